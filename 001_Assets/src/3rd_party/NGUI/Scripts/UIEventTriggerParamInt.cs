@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace NGUI{
+	public class UIEventTriggerParamInt : AUIEventTriggerParam {
+		public int data;
+		public override object Data
+		{
+			get { return data; }
+		}
+	}
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+using Fensanix;
+
+namespace Torvaria
+{
+	public class TorvariaApp : BaseApp
+	{
+	}
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace Test
+{
+	public class KeyboardController : MonoBehaviour
+	{
+	}
+}

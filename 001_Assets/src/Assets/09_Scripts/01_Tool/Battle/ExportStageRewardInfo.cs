@@ -1,0 +1,9 @@
+using UnityEngine;
+using AdvancedInspector;
+
+namespace Torvaria
+{
+	public class ExportStageRewardInfo : MonoBehaviour
+	{
+	}
+}

@@ -1,0 +1,10 @@
+namespace Torvaria
+{
+    using UnityEngine;
+    using AdvancedInspector;
+
+    [AdvancedInspector]
+    public class TestThings : MonoBehaviour
+    {
+    }
+}

@@ -1,0 +1,8 @@
+namespace Test
+{
+    using UnityEngine;
+
+    public class TestParticleColorChanger : MonoBehaviour
+    {
+    }
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+using Fensanix;
+using Torvaria;
+
+namespace Test
+{
+    public class DevilTriggerViewer : MonoBehaviour
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace Torvaria.ServerDataScheme
+{
+	public struct RefreshServerData
+	{
+		public int count;
+
+		public int e_time;
+	}
+}

@@ -1,0 +1,8 @@
+namespace Torvaria.ServerDataScheme
+{
+    public struct ServantExp
+    {
+        public int exp;
+        public int level;
+    }
+}

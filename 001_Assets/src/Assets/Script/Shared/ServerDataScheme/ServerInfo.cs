@@ -1,0 +1,11 @@
+namespace Torvaria.ServerDataScheme
+{
+	public struct ServerInfo
+	{
+		public string addr;
+
+		public string port;
+
+		public string channel;
+	}
+}

@@ -1,0 +1,9 @@
+namespace Torvaria.ServerDataScheme
+{
+	public struct Stage
+	{
+		public int count;
+
+		public int complete;
+	}
+}

@@ -1,0 +1,9 @@
+namespace Torvaria.ServerDataScheme
+{
+	public struct Ticket
+	{
+		public int count;
+
+		public int u_time;
+	}
+}

@@ -1,0 +1,9 @@
+namespace Torvaria.ServerDataScheme
+{
+	public struct UseExpPotion
+	{
+		public int guardian_no;
+
+		public int count;
+	}
+}

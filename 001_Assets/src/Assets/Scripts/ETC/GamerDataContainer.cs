@@ -1,0 +1,10 @@
+using UnityEngine;
+
+namespace Torvaria
+{
+	public class GamerDataContainer : MonoBehaviour {
+	
+		public GamerData data;
+	
+	}
+}

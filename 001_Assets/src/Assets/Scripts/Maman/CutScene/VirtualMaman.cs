@@ -1,0 +1,15 @@
+using UnityEngine;
+
+namespace Torvaria
+{
+    public class VirtualMaman : MonoBehaviour
+    {
+        void OnInit()
+        {
+            MamanController controller = GetComponentInChildren<MamanController>();
+			controller.enabled = true;
+        }
+    }
+
+
+}

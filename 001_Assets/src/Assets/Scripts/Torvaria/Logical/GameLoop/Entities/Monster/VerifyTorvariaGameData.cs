@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace Torvaria
+{
+	public class VerifyTorvariaGameData : MonoBehaviour
+	{
+	}
+}

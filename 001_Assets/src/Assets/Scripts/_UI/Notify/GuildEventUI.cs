@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class GuildEventUI : MonoBehaviour {
+	void Start () {
+		
+	}
+	
+	void Update () {
+		
+	}
+}

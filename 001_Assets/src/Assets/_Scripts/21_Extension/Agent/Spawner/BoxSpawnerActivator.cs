@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace Torvaria
+{
+	[RequireComponent(typeof(Spawner), typeof(BoxCollider))]
+	public class BoxSpawnerActivator : SpawnerActivator
+	{
+		
+	}
+
+} // Torvaria

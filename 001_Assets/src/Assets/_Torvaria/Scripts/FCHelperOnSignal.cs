@@ -1,0 +1,12 @@
+using UnityEngine;
+
+namespace Torvaria
+{
+	public class FCHelperOnSignal : FCHelperOnEvent
+	{
+		public void OnSignal()
+		{
+			Call();
+		}
+	}
+}

@@ -1,0 +1,23 @@
+using System;
+using Fensanix;
+using Fensanix.ANewGDR;
+
+namespace Torvaria
+{
+    [Serializable()]
+    public class ExpWater
+    {
+        public float                    Exp;
+        public float                    RemainExp;
+        public int                      Level;
+        public int                      DummyLevel;
+        public int                      Count;
+        public int                      TotalCount;
+        public bool                     IsStart;
+
+        public ExpWater()
+        {
+
+        }
+    }
+}

@@ -1,0 +1,7 @@
+using Fensanix.Action;
+namespace Torvaria
+{
+	public class ManualActionAgentContainer : ActionAgentContainer
+	{
+	}
+}

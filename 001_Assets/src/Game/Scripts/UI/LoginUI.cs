@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class LoginUI : MonoBehaviour 
+{
+    void Start()
+    {
+
+    }
+
+    void Update()
+    {
+
+    }
+}

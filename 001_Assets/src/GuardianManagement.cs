@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class GuardianManagement : MonoBehaviour {
+
+	void Start () {
+	
+	}
+	
+	void Update () {
+	
+	}
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class ChatAlarmUI : MonoBehaviour
+{
+	void Start()
+    {
+	
+	}
+	
+	void Update()
+    {
+	
+	}
+}

@@ -1,0 +1,10 @@
+using Fensanix;
+using UnityEngine;
+
+namespace Torvaria
+{
+	public class ItemInfoUI : BaseSceneUI
+	{
+
+	}
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+namespace Test
+{
+    public class AnimPlay : MonoBehaviour {
+    }
+}

@@ -1,0 +1,9 @@
+namespace Torvaria.ServerDataScheme
+{
+	public struct ShopItem
+	{
+		public int count;
+
+		public int item_no;
+	}
+}

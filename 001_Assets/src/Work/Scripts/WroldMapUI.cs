@@ -1,0 +1,12 @@
+using UnityEngine;
+
+namespace Torvaria
+{
+	public class WroldMapUI : MonoBehaviour {
+
+		public WorldMapSlot[] mWorldMapSlot;
+
+		void Start () {
+		}
+	}
+}

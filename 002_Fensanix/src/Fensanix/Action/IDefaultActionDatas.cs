@@ -1,0 +1,11 @@
+using ANewGDR;
+
+namespace Fensanix.Action
+{
+    public interface IDefaultActionDatas
+    {
+        AData GetData();
+        AData GetData(int _index);
+        void OnSucceed(AData _skillData);
+    }
+}
