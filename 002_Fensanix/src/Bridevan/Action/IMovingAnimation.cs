@@ -1,5 +1,5 @@
 using System;
-using Fensanix.Util;
+using static Fensanix.Util;
 using Fensanix;
 using UnityEngine;
 

@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using UnityEngine;
 
-using ANewGDR;
+using static Fensanix.ANewGDR;
 
 namespace Fensanix
 {

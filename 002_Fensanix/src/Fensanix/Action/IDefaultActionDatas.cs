@@ -1,4 +1,4 @@
-using ANewGDR;
+using static Fensanix.ANewGDR;
 
 namespace Fensanix.Action
 {

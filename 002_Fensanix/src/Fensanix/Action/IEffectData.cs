@@ -1,5 +1,5 @@
 using System.Collections;
-using ANewGDR;
+using static Fensanix.ANewGDR;
 using UnityEngine;
 
 namespace Fensanix.Action

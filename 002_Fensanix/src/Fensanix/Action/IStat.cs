@@ -1,6 +1,6 @@
 using System;
 using Fensanix;
-using Fensanix.Util;
+using static Fensanix.Util;
 
 namespace Fensanix.Action
 {

@@ -3,7 +3,7 @@ using System;
 using System.Collections;
 using Fensanix;
 using Fensanix.Action;
-using ANewGDR;
+using static Fensanix.ANewGDR;
 
 namespace Fensanix.Action
 {

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using Fensanix;
-using ANewGDR;
+using static Fensanix.ANewGDR;
 
 namespace Fensanix.Action
 {

@@ -1,7 +1,7 @@
 using System;
 using UnityEngine;
 using Fensanix;
-using ANewGDR;
+using static Fensanix.ANewGDR;
 
 namespace Fensanix.Action
 {

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Fensanix;
 using Fensanix.Action;
-using ANewGDR;
+using static Fensanix.ANewGDR;
 
 namespace Fensanix.Action
 {
