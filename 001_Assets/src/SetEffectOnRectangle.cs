@@ -5,7 +5,7 @@ namespace Torvaria
 {
 	using Fensanix;
 	using Fensanix.Action;
-	using Fensanix.ANewGDR;
+	using static Fensanix.ANewGDR;
 	
 	public class SetEffectOnRectangle : MonoBehaviour
 	{

@@ -1,7 +1,7 @@
 using UnityEngine;
 using ABDR.Cache;
-using Fensanix.ABDR;
-using Fensanix.ANewGDR;
+using static Fensanix.ABDR;
+using static Fensanix.ANewGDR;
 using Fensanix.ABDS;
 
 namespace Torvaria

@@ -1,8 +1,8 @@
 using UnityEngine;
 using ABDR.Cache;
-using ABDR;
-using Fensanix.ABDR;
-using Fensanix.ANewGDR;
+using static Fensanix.ABDR;
+using static Fensanix.ABDR;
+using static Fensanix.ANewGDR;
 using Fensanix.ABDS;
 
 namespace Torvaria

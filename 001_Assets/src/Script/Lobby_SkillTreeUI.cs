@@ -2,8 +2,8 @@ using UnityEngine;
 using System.Collections;
 using ABDR.Cache;
 using ABDM;
-using ABDR;
-using Fensanix.ANewGDR;
+using static Fensanix.ABDR;
+using static Fensanix.ANewGDR;
 using Fensanix.ABDS;
 
 namespace Torvaria

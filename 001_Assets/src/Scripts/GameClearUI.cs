@@ -2,7 +2,7 @@ using System.Collections;
 using UnityEngine;
 
 using Fensanix;
-using Fensanix.ABDR;
+using static Fensanix.ABDR;
 using Fensanix.Action;
 using Fensanix.Bundle;
 using Fensanix.Control;

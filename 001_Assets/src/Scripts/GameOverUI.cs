@@ -6,8 +6,8 @@ using Torvaria;
 using Torvaria.Msg;
 using Torvaria.Net.Request;
 using Fensanix;
-using Fensanix.ANewGDR;
-using Fensanix.ABDR;
+using static Fensanix.ANewGDR;
+using static Fensanix.ABDR;
 using Fensanix.Action;
 
 using Msg = Torvaria.Msg;

@@ -1,5 +1,5 @@
 using System.Collections;
-using Fensanix.ANewGDR;
+using static Fensanix.ANewGDR;
 using UnityEngine;
 using Torvaria;
 

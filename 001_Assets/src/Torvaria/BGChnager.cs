@@ -1,7 +1,7 @@
 using UnityEngine;
 
 using Fensanix;
-using Fensanix.ANewGDR;
+using static Fensanix.ANewGDR;
 
 namespace Torvaria {
 	/// <summary>

@@ -2,7 +2,7 @@ using UnityEngine;
 
 using System;
 using Fensanix;
-using Fensanix.ANewGDR;
+using static Fensanix.ANewGDR;
 
 namespace Torvaria
 {

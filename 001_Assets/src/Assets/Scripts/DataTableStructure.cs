@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Xml.Serialization;
 using Ionic.Zip;
 using Fensanix;
-using Fensanix.ANewGDR;
+using static Fensanix.ANewGDR;
 
 
 namespace Torvaria

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using Fensanix;
 using Fensanix.Action;
-using Fensanix.ANewGDR;
+using static Fensanix.ANewGDR;
 
 namespace Torvaria
 {

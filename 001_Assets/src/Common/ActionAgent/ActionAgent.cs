@@ -4,8 +4,8 @@ using System.Collections.Generic;
 
 using Fensanix;
 using Fensanix.Action;
-using Fensanix.ANewGDR;
-using Fensanix.Util;
+using static Fensanix.ANewGDR;
+using static Fensanix.Util;
 using System;
 
 namespace Torvaria

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using Fensanix;
-using Fensanix.ANewGDR;
+using static Fensanix.ANewGDR;
 using Fensanix.Action;
 
 namespace Torvaria {

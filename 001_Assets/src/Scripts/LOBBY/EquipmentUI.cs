@@ -1,6 +1,6 @@
 using Fensanix;
-using Fensanix.ABDR;
-using Fensanix.ANewGDR;
+using static Fensanix.ABDR;
+using static Fensanix.ANewGDR;
 using Fensanix.Cloud.TableData;
 using UnityEngine;
 

@@ -1,6 +1,6 @@
 using UnityEngine;
 using Fensanix;
-using Fensanix.ABDR;
+using static Fensanix.ABDR;
 using Fensanix.Cloud.TableData;
 
 namespace Torvaria

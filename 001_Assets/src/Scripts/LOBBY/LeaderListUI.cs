@@ -1,8 +1,8 @@
 using Fensanix;
 using UnityEngine;
-using Fensanix.ANewGDR;
+using static Fensanix.ANewGDR;
 using Fensanix.Cloud.TableData;
-using Fensanix.ABDR;
+using static Fensanix.ABDR;
 using Fensanix.Cloud;
 
 namespace Torvaria

@@ -5,7 +5,7 @@ using System;
 using UnityEngine;
 
 using Fensanix;
-using Fensanix.ANewGDR;
+using static Fensanix.ANewGDR;
 using Fensanix.Action;
 using BaseDelegateParams = Fensanix.Util.BaseDelegateParams;
 using CheckerDelegateParams = Fensanix.Util.CheckerDelegateParams;

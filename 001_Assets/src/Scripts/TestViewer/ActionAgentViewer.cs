@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using Fensanix.Action;
-using Fensanix.Util;
+using static Fensanix.Util;
 using Torvaria;
 
 namespace Test

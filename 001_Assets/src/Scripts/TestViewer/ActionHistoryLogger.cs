@@ -2,8 +2,8 @@ using UnityEngine;
 using System.Collections;
 using Torvaria;
 using Fensanix.Action;
-using Fensanix.ANewGDR;
-using Fensanix.Util;
+using static Fensanix.ANewGDR;
+using static Fensanix.Util;
 using System.Collections.Generic;
 
 namespace Test

@@ -1,7 +1,7 @@
 using System.Collections;
 using UnityEngine;
 using Fensanix;
-using Fensanix.Util;
+using static Fensanix.Util;
 
 namespace Torvaria
 {

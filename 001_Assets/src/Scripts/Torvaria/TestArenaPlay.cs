@@ -1,9 +1,9 @@
 using System.Collections;
 using UnityEngine;
 using Fensanix;
-using Fensanix.Util;
-using Fensanix.ANewGDR;
-using Fensanix.ABDR;
+using static Fensanix.Util;
+using static Fensanix.ANewGDR;
+using static Fensanix.ABDR;
 using System.IO;
 using System.Text;
 using CharacterInfo = ExportCharacterStat.CharacterInfo;

@@ -1,5 +1,5 @@
 using UnityEngine;
-using Fensanix.ABDR;
+using static Fensanix.ABDR;
 
 namespace Torvaria
 {

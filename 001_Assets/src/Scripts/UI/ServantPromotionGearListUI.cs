@@ -1,7 +1,7 @@
 using UnityEngine;
 using Fensanix;
 
-using Fensanix.ABDR;
+using static Fensanix.ABDR;
 
 namespace Torvaria
 {

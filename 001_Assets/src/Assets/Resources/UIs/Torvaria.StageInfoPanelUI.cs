@@ -5,7 +5,7 @@ using System;
 using System.Linq;
 
 using Fensanix;
-using Fensanix.ANewGDR;
+using static Fensanix.ANewGDR;
 using LitJson;
 using Torvaria.Net;
 

@@ -1,9 +1,9 @@
 using UnityEngine;
 using System.Collections;
-using Fensanix.ANewGDR;
+using static Fensanix.ANewGDR;
 using System.Collections.Generic;
 using System.Xml;
-using Fensanix.Util;
+using static Fensanix.Util;
 
 namespace Torvaria 
 {

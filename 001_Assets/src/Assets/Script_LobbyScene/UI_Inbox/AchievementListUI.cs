@@ -4,8 +4,8 @@ namespace Torvaria
     using UnityEngine;
     using System;
     using Fensanix;
-    using Fensanix.ANewGDR;
-    using Fensanix.ABDR;
+    using static Fensanix.ANewGDR;
+    using static Fensanix.ABDR;
     using Fensanix.Network;
     using LitJson;
 

@@ -3,7 +3,7 @@ namespace Torvaria {
 	using System.Collections;
 	using System.Collections.Generic;
 	using Fensanix;
-	using Fensanix.ANewGDR;
+	using static Fensanix.ANewGDR;
 	using Fensanix.Action;
 	using Fensanix.CharacterTable;
 	using Fensanix.XML;

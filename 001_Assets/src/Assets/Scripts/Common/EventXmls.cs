@@ -3,7 +3,7 @@ using System.Xml;
 using System.IO;
 using System.Collections;
 using System.Collections.Generic;
-using Fensanix.Util;
+using static Fensanix.Util;
 
 namespace Torvaria
 {

@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using Fensanix;
-using Fensanix.ABDR;
+using static Fensanix.ABDR;
 
 using Torvaria.Net.Request.Gamer;
 using Torvaria.Net.Request.Inventory;

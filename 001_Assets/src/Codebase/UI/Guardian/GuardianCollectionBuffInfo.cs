@@ -1,5 +1,5 @@
 using Fensanix;
-using Fensanix.ANewGDR;
+using static Fensanix.ANewGDR;
 using System.Collections.Generic;
 using Torvaria.GameData.User;
 

@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using Fensanix;
-using Fensanix.ANewGDR;
+using static Fensanix.ANewGDR;
 using Fensanix.ANewGDR.Repository;
 using UnityEngine;
 using Fensanix.Action ;

@@ -2,7 +2,7 @@ using System.Collections ;
 using System.Collections.Generic ;
 using Fensanix;
 using Fensanix.Contents;
-using Fensanix.ANewGDR;
+using static Fensanix.ANewGDR;
 using Fensanix.ANewGDR.Repository;
 using Fensanix.Action ;
 using UnityEngine;

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Fensanix.ANewGDR;
+using static Fensanix.ANewGDR;
 
 namespace Torvaria
 {

@@ -3,8 +3,8 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using Fensanix;
-using Fensanix.ANewGDR;
-using Fensanix.Util;
+using static Fensanix.ANewGDR;
+using static Fensanix.Util;
 using Fensanix.Action;
 
 namespace Torvaria

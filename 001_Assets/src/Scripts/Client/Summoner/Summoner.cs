@@ -2,7 +2,7 @@ namespace Torvaria{
 	using UnityEngine;
 	using System.Collections;
 	using Fensanix;
-	using Fensanix.ANewGDR;
+	using static Fensanix.ANewGDR;
 	
 	public class Summoner : BaseSummoner
 	{

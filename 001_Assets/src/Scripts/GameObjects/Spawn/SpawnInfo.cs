@@ -3,8 +3,8 @@ using System.Collections;
 using AdvancedInspector;
 using Fensanix;
 using Fensanix.Action;
-using Fensanix.ANewGDR;
-using Fensanix.ABDR;
+using static Fensanix.ANewGDR;
+using static Fensanix.ABDR;
 using Fensanix.Shortcuts;
 
 namespace Torvaria

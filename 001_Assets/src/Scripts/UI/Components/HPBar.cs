@@ -3,8 +3,8 @@ using UnityEngine;
 using Torvaria;
 
 using Fensanix;
-using Fensanix.ABDR;
-using Fensanix.ANewGDR;
+using static Fensanix.ABDR;
+using static Fensanix.ANewGDR;
 using Fensanix.Action;
 
 namespace Torvaria

@@ -1,5 +1,5 @@
 using UnityEngine;
-using Fensanix.ANewGDR;
+using static Fensanix.ANewGDR;
 using Fensanix;
 
 namespace Torvaria

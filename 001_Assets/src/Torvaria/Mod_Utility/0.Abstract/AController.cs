@@ -2,7 +2,7 @@ using Com.Game;
 using Com.Game.Global;
 using UnityEngine;
 using Fensanix;
-using Fensanix.ANewGDR;
+using static Fensanix.ANewGDR;
 using Sm;
 
 namespace Torvaria

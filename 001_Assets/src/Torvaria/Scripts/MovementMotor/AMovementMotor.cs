@@ -1,4 +1,4 @@
-using Fensanix.Util;
+using static Fensanix.Util;
 using UnityEngine;
 
 namespace Torvaria

@@ -1,5 +1,5 @@
 using Fensanix;
-using Fensanix.Util;
+using static Fensanix.Util;
 using UnityEngine;
 
 namespace Torvaria

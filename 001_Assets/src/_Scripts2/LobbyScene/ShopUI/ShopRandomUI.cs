@@ -1,7 +1,7 @@
 using System.Collections;
 
 using Fensanix;
-using Fensanix.ANewGDR;
+using static Fensanix.ANewGDR;
 
 using UnityEngine;
 

@@ -1,7 +1,7 @@
 using Fensanix;
-using Fensanix.ABDR;
-using Fensanix.ANewGDR;
-using Fensanix.Util;
+using static Fensanix.ABDR;
+using static Fensanix.ANewGDR;
+using static Fensanix.Util;
 using System;
 using System.Collections;
 using System.IO;

@@ -1,5 +1,5 @@
 using UnityEngine;
-using ABDR;
+using static Fensanix.ABDR;
 using ABDR.Cache;
 using Fensanix;
 

@@ -6,7 +6,7 @@ using System.Collections.Generic;
 using LitJson;
 using ABDR.Cache;
 using Fensanix;
-using Fensanix.ANewGDR;
+using static Fensanix.ANewGDR;
 
 namespace Torvaria
 {

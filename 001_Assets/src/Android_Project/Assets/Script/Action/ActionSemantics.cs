@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections;
 using Fensanix;
 using Fensanix.Action;
-using Fensanix.ANewGDR;
+using static Fensanix.ANewGDR;
 
 namespace Torvaria
 {

@@ -1,5 +1,5 @@
 using Fensanix;
-using Fensanix.ANewGDR;
+using static Fensanix.ANewGDR;
 using LitJson;
 using System;
 using System.Collections;

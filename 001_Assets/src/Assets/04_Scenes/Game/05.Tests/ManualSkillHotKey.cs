@@ -1,6 +1,6 @@
 using UnityEngine;
 using Torvaria;
-using Fensanix.ANewGDR;
+using static Fensanix.ANewGDR;
 
 namespace Test
 {

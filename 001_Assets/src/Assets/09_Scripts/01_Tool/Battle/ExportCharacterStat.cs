@@ -3,8 +3,8 @@ using System.Collections;
 using System.IO;
 using System;
 using Fensanix;
-using Fensanix.ABDR;
-using Fensanix.ANewGDR;
+using static Fensanix.ABDR;
+using static Fensanix.ANewGDR;
 
 namespace Torvaria
 {

@@ -1,6 +1,6 @@
 using UnityEngine;
 using Fensanix;
-using Fensanix.ANewGDR;
+using static Fensanix.ANewGDR;
 
 namespace Torvaria
 {

@@ -2,8 +2,8 @@ using UnityEngine;
 using System.Collections;
 using Fensanix;
 using System.IO;
-using Fensanix.ANewGDR;
-using Fensanix.ABDR;
+using static Fensanix.ANewGDR;
+using static Fensanix.ABDR;
 
 namespace Torvaria
 {

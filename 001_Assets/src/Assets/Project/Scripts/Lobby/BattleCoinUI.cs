@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Fensanix;
-using Fensanix.ANewGDR;
+using static Fensanix.ANewGDR;
 
 namespace Torvaria
 {

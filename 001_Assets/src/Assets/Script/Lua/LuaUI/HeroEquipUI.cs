@@ -4,8 +4,8 @@ namespace Torvaria
 {
 	using Net;
 	using Fensanix;
-	using Fensanix.ANewGDR;
-	using Fensanix.ABDR;
+	using static Fensanix.ANewGDR;
+	using static Fensanix.ABDR;
 
 	public class HeroEquipUI : BaseSceneUI 
 	{

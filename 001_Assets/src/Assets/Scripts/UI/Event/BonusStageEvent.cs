@@ -2,7 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using Torvaria.ServerDataScheme;
-using Fensanix.ANewGDR;
+using static Fensanix.ANewGDR;
 using Torvaria.Net.Request.Daily;
 
 namespace Torvaria

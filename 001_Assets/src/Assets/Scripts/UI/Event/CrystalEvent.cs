@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using Torvaria.ServerDataScheme;
-using Fensanix.ANewGDR;
+using static Fensanix.ANewGDR;
 using Torvaria.Net.Request.Daily;
 using Torvaria.Net.Request.Event;
 

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Torvaria.ServerDataScheme;
-using Fensanix.ANewGDR;
+using static Fensanix.ANewGDR;
 using Torvaria.Net.Request.Payment;
 using Torvaria.Net.Request.Own;
 using Torvaria.Net.Request.Event;

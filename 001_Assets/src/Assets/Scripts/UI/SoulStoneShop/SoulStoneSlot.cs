@@ -1,4 +1,4 @@
-using Fensanix.ANewGDR;
+using static Fensanix.ANewGDR;
 using Torvaria.Net.Request.Payment;
 using Torvaria.ANewGDR.Network;
 using Torvaria.Msg;

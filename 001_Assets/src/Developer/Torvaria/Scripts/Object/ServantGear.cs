@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Fensanix;
-using Fensanix.ANewGDR;
+using static Fensanix.ANewGDR;
 
 namespace Torvaria
 {

@@ -1,6 +1,6 @@
 using UnityEngine;
 using Fensanix;
-using Fensanix.Util;
+using static Fensanix.Util;
 
 
 namespace Torvaria

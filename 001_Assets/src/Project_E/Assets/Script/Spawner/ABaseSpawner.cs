@@ -2,7 +2,7 @@ using System.Collections;
 using UnityEngine;
 using Fensanix;
 using Fensanix.Action;
-using Fensanix.ANewGDR;
+using static Fensanix.ANewGDR;
 
 namespace Torvaria
 {

@@ -2,7 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using Fensanix;
-using Fensanix.ANewGDR;
+using static Fensanix.ANewGDR;
 using Torvaria.Msg;
 using Torvaria.Net;
 using Torvaria.Net.Request.Shop.EventShop;

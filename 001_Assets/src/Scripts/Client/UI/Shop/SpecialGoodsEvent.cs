@@ -1,7 +1,7 @@
 using UnityEngine;
 using LitJson;
 using Fensanix;
-using Fensanix.ANewGDR;
+using static Fensanix.ANewGDR;
 using Torvaria.Msg;
 using Torvaria.Net;
 using Torvaria.Net.Request.Shop.EventShop;

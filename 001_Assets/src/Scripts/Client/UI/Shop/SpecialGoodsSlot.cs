@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using LitJson;
-using Fensanix.ANewGDR;
+using static Fensanix.ANewGDR;
 using Torvaria.Msg;
 using Torvaria.Net;
 using Torvaria.Net.Request.Shop.EventShop;

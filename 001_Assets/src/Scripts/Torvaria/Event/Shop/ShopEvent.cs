@@ -1,8 +1,8 @@
 using UnityEngine;
-using Fensanix.Util;
+using static Fensanix.Util;
 using System.Collections;
 using System.Collections.Generic;
-using Fensanix.ANewGDR;
+using static Fensanix.ANewGDR;
 
 namespace Torvaria
 {

@@ -1,7 +1,7 @@
 using UnityEngine;
-using Fensanix.Util;
+using static Fensanix.Util;
 using System.Collections.Generic;
-using Fensanix.ANewGDR;
+using static Fensanix.ANewGDR;
 
 namespace Torvaria
 {

@@ -1,6 +1,6 @@
 using UnityEngine;
-using Fensanix.Util;
-using Fensanix.ANewGDR;
+using static Fensanix.Util;
+using static Fensanix.ANewGDR;
 
 namespace Torvaria
 {

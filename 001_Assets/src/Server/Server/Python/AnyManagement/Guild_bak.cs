@@ -1,7 +1,7 @@
 using System;
 using UnityEngine;
 using System.Collections.Generic;
-using Fensanix.ANewGDR;
+using static Fensanix.ANewGDR;
 using LitJson;
 using Torvaria;
 using Torvaria.Msg;

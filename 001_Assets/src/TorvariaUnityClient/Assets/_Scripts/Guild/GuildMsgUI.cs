@@ -6,7 +6,7 @@
 
 using UnityEngine;
 using Fensanix;
-using Fensanix.Util;
+using static Fensanix.Util;
 
 namespace Torvaria
 {

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using Fensanix;
-using Fensanix.ANewGDR;
+using static Fensanix.ANewGDR;
 namespace Torvaria {
 	public class SealCombineTreeUI : BaseSceneUI
 	{

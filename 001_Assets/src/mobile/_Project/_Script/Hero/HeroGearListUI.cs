@@ -3,7 +3,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using Torvaria.ServerDataScheme;
 using Fensanix;
-using Fensanix.ANewGDR;
+using static Fensanix.ANewGDR;
 namespace Torvaria
 {
     public class HeroGearListUI : BaseSceneUI

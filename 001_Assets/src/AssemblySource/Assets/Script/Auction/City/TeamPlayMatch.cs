@@ -2,8 +2,8 @@ using UnityEngine;
 using System.Collections;
 using Fensanix.Action;
 using Fensanix;
-using Fensanix.Util;
-using ANewGDR;
+using static Fensanix.Util;
+using static Fensanix.ANewGDR;
 
 namespace Torvaria
 {

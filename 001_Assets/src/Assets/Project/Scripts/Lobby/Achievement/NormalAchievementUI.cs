@@ -3,7 +3,7 @@ using UnityEngine;
 using Torvaria.Net.Request.Achievement;
 using Torvaria.Net;
 using Torvaria.Msg;
-using Fensanix.ANewGDR;
+using static Fensanix.ANewGDR;
 
 namespace Torvaria
 {

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using Fensanix;
-using Fensanix.ANewGDR;
+using static Fensanix.ANewGDR;
 using LitJson;
 
 namespace Torvaria

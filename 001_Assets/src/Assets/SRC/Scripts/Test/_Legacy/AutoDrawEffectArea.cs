@@ -1,6 +1,6 @@
 using UnityEngine;
 using Fensanix.Action;
-using Fensanix.Util;
+using static Fensanix.Util;
 using Fensanix;
 using Torvaria;
 

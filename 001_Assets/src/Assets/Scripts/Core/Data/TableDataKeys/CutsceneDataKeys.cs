@@ -1,6 +1,6 @@
 using System;
 using UnityEngine;
-using Fensanix.ANewGDR;
+using static Fensanix.ANewGDR;
 using Fensanix;
 
 namespace Torvaria {

@@ -2,8 +2,8 @@ using System.Collections;
 using Fensanix;
 using UnityEngine;
 using Torvaria;
-using Fensanix.ANewGDR;
-using Fensanix.ABDR;
+using static Fensanix.ANewGDR;
+using static Fensanix.ABDR;
 
 namespace Torvaria
 {

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using Fensanix;
-using Fensanix.ANewGDR;
+using static Fensanix.ANewGDR;
 using Torvaria.ServerDataScheme;
 using Torvaria.Net.Request.Servant;
 using Torvaria.Msg;

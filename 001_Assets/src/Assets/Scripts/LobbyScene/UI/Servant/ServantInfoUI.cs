@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using Fensanix;
-using Fensanix.ANewGDR;
+using static Fensanix.ANewGDR;
 using System.Collections.Generic;
 using Torvaria.Msg;
 using Torvaria.Net;

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using Fensanix.Util;
+using static Fensanix.Util;
 
 using QgsInfo;
 using Torvaria.Net;

@@ -1,5 +1,5 @@
 using UnityEngine;
-using Fensanix.Util;
+using static Fensanix.Util;
 
 namespace Torvaria
 {

@@ -1,5 +1,5 @@
 using UnityEngine;
-using Fensanix.Util;
+using static Fensanix.Util;
 using Torvaria.Net.Request;
 using Torvaria.Msg;
 using LitJson;

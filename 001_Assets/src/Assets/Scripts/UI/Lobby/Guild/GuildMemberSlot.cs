@@ -2,7 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using LitJson;
-using Fensanix.Util;
+using static Fensanix.Util;
 using Torvaria.Net.Request;
 using QgsInfo;
 using Torvaria.Net;

@@ -1,8 +1,8 @@
 using UnityEngine;
 
 using Fensanix;
-using Fensanix.Util;
-using ANewGDR;
+using static Fensanix.Util;
+using static Fensanix.ANewGDR;
 
 namespace Torvaria
 {

@@ -5,7 +5,7 @@ namespace Torvaria
 	using System.Collections.Generic;
 	using UnityEngine;
 	using Torvaria.Msg;
-	using Fensanix.ANewGDR;
+	using static Fensanix.ANewGDR;
 
 	public class GuardianPromotionGearUI : BaseSceneUI 
 	{

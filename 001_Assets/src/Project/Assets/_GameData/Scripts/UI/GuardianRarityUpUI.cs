@@ -1,8 +1,8 @@
 namespace Torvaria
 {
 	using U = Fensanix.Utility;
-	using Fensanix.ABDR;
-	using Fensanix.ANewGDR;
+	using static Fensanix.ABDR;
+	using static Fensanix.ANewGDR;
 	using LitJson;
 	
 	public class GuardianRarityUpUI : UnityEngine.MonoBehaviour 

@@ -1,7 +1,7 @@
 namespace Torvaria
 {
 	using U = Fensanix.Utility;
-	using Fensanix.ANewGDR;
+	using static Fensanix.ANewGDR;
 
 	public class GuardianShowModelUI : UnityEngine.MonoBehaviour 
 	{

@@ -1,6 +1,6 @@
 namespace Torvaria
 {
-	using Fensanix.ANewGDR;
+	using static Fensanix.ANewGDR;
 
 	public class GuardianSkillSlot : UnityEngine.MonoBehaviour 
 	{

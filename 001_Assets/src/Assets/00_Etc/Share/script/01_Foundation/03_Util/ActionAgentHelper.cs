@@ -3,7 +3,7 @@ using System;
 using UnityEngine;
 using System.Collections;
 using Fensanix;
-using Fensanix.ANewGDR;
+using static Fensanix.ANewGDR;
 
 namespace Torvaria
 {

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using Torvaria;
 using Torvaria.ServerDataScheme;
 using Fensanix;
-using Fensanix.ANewGDR;
+using static Fensanix.ANewGDR;
 using LitJson;
 namespace Torvaria
 {

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using Fensanix;
-using Fensanix.ANewGDR;
+using static Fensanix.ANewGDR;
 using Torvaria;
 using LitJson;
 namespace Torvaria {

@@ -1,7 +1,7 @@
 using System;
 using UnityEngine;
 using Fensanix;
-using Fensanix.ANewGDR;
+using static Fensanix.ANewGDR;
 
 namespace Torvaria
 {

@@ -1,4 +1,4 @@
-using Fensanix.ANewGDR;
+using static Fensanix.ANewGDR;
 using Fensanix.Action;
 using UnityEngine;
 namespace Torvaria

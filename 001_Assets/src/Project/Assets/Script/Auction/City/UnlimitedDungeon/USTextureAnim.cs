@@ -1,7 +1,7 @@
 using UnityEngine;
-using ANewGDR;
+using static Fensanix.ANewGDR;
 using Fensanix;
-using Fensanix.Util;
+using static Fensanix.Util;
 
 namespace Torvaria
 {

@@ -1,10 +1,10 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using ANewGDR;
+using static Fensanix.ANewGDR;
 using Fensanix;
 using Fensanix.Action;
-using Fensanix.Util;
+using static Fensanix.Util;
 using UnityEngine;
 
 namespace Torvaria

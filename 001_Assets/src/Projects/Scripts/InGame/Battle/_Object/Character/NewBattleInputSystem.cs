@@ -8,7 +8,7 @@ using d = Define;
 
 using Fensanix;
 using Fensanix.Action;
-using Fensanix.ANewGDR;
+using static Fensanix.ANewGDR;
 using FId = Fensanix.Identifier;
 
 namespace Torvaria

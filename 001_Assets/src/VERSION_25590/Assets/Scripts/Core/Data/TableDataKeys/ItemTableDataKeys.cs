@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Fensanix.ANewGDR;
+using static Fensanix.ANewGDR;
 
 
 //! 성장시키기 관련 잡다한 테이블들..

@@ -8,7 +8,7 @@ namespace Torvaria
     using CDT;
     using CDT.Ad;
     using Fensanix;
-    using Fensanix.ANewGDR;
+    using static Fensanix.ANewGDR;
 
     public class EquipItemSlot : MonoBehaviour
     {

@@ -8,7 +8,7 @@ namespace Torvaria
     using CDT;
     using CDT.Ad;
     using Fensanix;
-    using Fensanix.ANewGDR;
+    using static Fensanix.ANewGDR;
     using System;
     using System.Collections.Generic;
     using LitJson;

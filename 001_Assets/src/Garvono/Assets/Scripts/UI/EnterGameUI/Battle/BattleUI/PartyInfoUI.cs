@@ -5,7 +5,7 @@ using Fensanix;
 
 using LitJson;
 using Torvaria;
-using Fensanix.ANewGDR;
+using static Fensanix.ANewGDR;
 using Torvaria.Msg;
 using Torvaria.ServerDataScheme;
 using Torvaria.Net.Request.LeagueUp;

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Fensanix;
 using Fensanix.FunctionCollection;
-using Fensanix.ANewGDR;
+using static Fensanix.ANewGDR;
 
 namespace Torvaria
 {

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 using Torvaria;
 using Fensanix;
-using Fensanix.ANewGDR;
+using static Fensanix.ANewGDR;
 
 
 
