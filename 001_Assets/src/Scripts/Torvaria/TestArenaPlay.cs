@@ -269,7 +269,7 @@ namespace Torvaria
 			SetSimulEnemy();
 			simulationLogs.Clear();
 
-			if (simulationInfo.speed > Fensanix.Define.Value.CorrectMoveSpeed)
+			if (simulationInfo.speed > Torvaria.Define.Value.CorrectMoveSpeed)
 				Time.timeScale = simulationInfo.speed;
 		}
 
@@ -472,7 +472,7 @@ namespace Torvaria
 						// 전투가 끝난 경우 다음 캐릭터를 추가하도록 한다.
 						if (allyList.Count == 0)
 						{
-							Time.timeScale = Fensanix.Define.Value.CorrectMoveSpeed;
+							Time.timeScale = Torvaria.Define.Value.CorrectMoveSpeed;
 							return false;
 						}
 						ChooseAlly();

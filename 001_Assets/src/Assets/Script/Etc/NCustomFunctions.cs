@@ -5,7 +5,7 @@ using System;
 using System.Reflection;
 using Fensanix;
 using Torvaria;
-using Torvaria.Define;
+using static Torvaria.Define;
 
 namespace Extension
 {

@@ -120,7 +120,7 @@ public class ScenarioSceneSystem : MonoBehaviour
 		}
 		else
 		{
-			GameData.References.ClientServerData servers = UserData.GetValue (GameData.Define.Value.UserServerDataKey) as GameData.References.ClientServerData;
+			GameData.References.ClientServerData servers = UserData.GetValue (Define.Value.UserServerDataKey) as GameData.References.ClientServerData;
 			GameData.References.ClientData client = UserData.GetValue ((object)servers.mLastServer.mGroupNum) as GameData.References.ClientData;
 			
 			if (client.mParty.Length > 0)
@@ -154,7 +154,7 @@ public class ScenarioSceneSystem : MonoBehaviour
 					NoScenario = true;
 					return ;
 				}
-				else if (_startID > GameData.Define.Value.HardModeScenarioStartId && _startID < GameData.Define.Value.HardModeScenarioEndId)// 이벤트대사
+				else if (_startID > Define.Value.HardModeScenarioStartId && _startID < Define.Value.HardModeScenarioEndId)// 이벤트대사
 				{
 				}
 				else
@@ -233,7 +233,7 @@ public class ScenarioSceneSystem : MonoBehaviour
 		   GameData.References._GamerData.selectStageID > Stage.hardModeIndex &&
 		   GameData.References._GamerData.selectPartyID <= 2 )
 		{
-			if( _startID > GameData.Define.Value.HardModeScenarioStartId && _startID < GameData.Define.Value.HardModeScenarioEndId )// 이벤트대사
+			if( _startID > Define.Value.HardModeScenarioStartId && _startID < Define.Value.HardModeScenarioEndId )// 이벤트대사
 			{
 			}
 			else
@@ -622,7 +622,7 @@ public class ScenarioSceneSystem : MonoBehaviour
 	{
 		InactivateScripts();
 		IsLeft = true;
-		string[] _fields = ProcessStrArray( StringTable.GetScenarioText(curId, curChar, ScenarioSceneDataKey.desc, _td).Split(new string[] { GameData.Define.String.LineSep }, System.StringSplitOptions.None) ) ;
+		string[] _fields = ProcessStrArray( StringTable.GetScenarioText(curId, curChar, ScenarioSceneDataKey.desc, _td).Split(new string[] { Define.String.LineSep }, System.StringSplitOptions.None) ) ;
 		
 		Color _c = GetDescColor( _td ) ;
 		

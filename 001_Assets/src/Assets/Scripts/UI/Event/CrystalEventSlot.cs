@@ -185,7 +185,7 @@ namespace Torvaria
 			if (Net.Response.CheckErrorMsg(_msg.error, _msg.result) == false)
 			{
 				// ## 이미 보상을 받은 상황!
-				if (_msg.result == (long)Define.ServerResult.ERR_FAILED_ALREADY_REWARD)
+				if (_msg.result == Define.ServerResult.ERR_FAILED_ALREADY_REWARD)
 				{
 					References.Inst.sysMsgUI.Show(StringTable.Get("$$AlreadyAttend"));
 				}

@@ -149,7 +149,7 @@ namespace Torvaria
 		{
 			if (Net.Response.CheckErrorMsg(_msg.error, _msg.result) == false)
 			{
-				if (_msg.result == (long)Define.ServerResult.ERR_FAILED_ALREADY_TIMEOUT)
+				if (_msg.result == Define.ServerResult.ERR_FAILED_ALREADY_TIMEOUT)
 				{
 					References.Inst.sysMsgUI.Show(StringTable.Get("$$NoDailyTime"));
 					SetBtn(true);

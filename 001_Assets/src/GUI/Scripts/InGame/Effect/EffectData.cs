@@ -1,6 +1,6 @@
 using static Fensanix.ANewGDR;
 using Fensanix.Action;
-using Fensanix.Define;
+using static Torvaria.Define;
 using Fensanix.KeyValue;
 using System;
 using UnityEngine;

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 
-using d = Define;
+using d = Torvaria.Define;
 
 using Fensanix;
 using Fensanix.Action;
