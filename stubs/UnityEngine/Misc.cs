@@ -390,15 +390,19 @@ namespace UnityEngine
     }
     public enum AndroidActivityIndicatorStyle { DontShow = -1, Large = 0, InversedLarge = 1, Small = 2, InversedSmall = 3 }
     public enum iOSActivityIndicatorStyle { DontShow = -1, WhiteLarge = 0, White = 1, Gray = 2 }
+    /// <summary>No device: the activity indicator and vibrations are only recorded (ActivityIndicatorShown, VibrateCount).</summary>
     public static class Handheld
     {
+        static int s_Style = -1;
         public static bool use32BitDisplayBuffer { get; set; } = true;
-        public static void Vibrate() { }
-        public static void SetActivityIndicatorStyle(AndroidActivityIndicatorStyle style) { }
-        public static void SetActivityIndicatorStyle(iOSActivityIndicatorStyle style) { }
-        public static int GetActivityIndicatorStyle() { return -1; }
-        public static void StartActivityIndicator() { }
-        public static void StopActivityIndicator() { }
+        public static bool ActivityIndicatorShown { get; private set; }
+        public static int VibrateCount { get; private set; }
+        public static void Vibrate() { VibrateCount++; }
+        public static void SetActivityIndicatorStyle(AndroidActivityIndicatorStyle style) { s_Style = (int)style; }
+        public static void SetActivityIndicatorStyle(iOSActivityIndicatorStyle style) { s_Style = (int)style; }
+        public static int GetActivityIndicatorStyle() { return s_Style; }
+        public static void StartActivityIndicator() { ActivityIndicatorShown = s_Style != -1; }
+        public static void StopActivityIndicator() { ActivityIndicatorShown = false; }
         public static bool PlayFullScreenMovie(string path) { return true; }
     }
     public static class iPhoneSettings
@@ -448,6 +452,8 @@ namespace UnityEngine
     {
         /// <summary>The social platform (e.g. Google Play Games' when it activates); default: a local one whose sign-in fails.</summary>
         public static ISocialPlatform Active { get; set; } = new LocalSocialPlatform();
+        /// <summary>Test switch: lets the default platform's sign-in succeed (nothing in the game sets it).</summary>
+        public static bool TestAllowSignIn;
         public static ILocalUser localUser { get { return Active.localUser; } }
         public static void ReportProgress(string achievementID, double progress, Action<bool> callback) { Active.ReportProgress(achievementID, progress, callback); }
         public static void ReportScore(long score, string board, Action<bool> callback) { Active.ReportScore(score, board, callback); }
@@ -544,14 +550,22 @@ namespace UnityEngine.SocialPlatforms
         public bool underage { get { return false; } }
         public void Authenticate(Action<bool> callback) { Social.Active.Authenticate(this, callback); }
     }
-    /// <summary>Default platform: there is no service to sign in to, so sign-in fails and reports fail.</summary>
+    /// <summary>Default platform: no service to sign in to, so sign-in is refused unless a test set Social.TestAllowSignIn;
+    /// scores and achievement progress are accepted (callback true) and recorded in Reports.</summary>
     public class LocalSocialPlatform : ISocialPlatform
     {
         readonly LocalUser m_User = new LocalUser();
+        public readonly System.Collections.Generic.List<string> Reports = new System.Collections.Generic.List<string>();
         public ILocalUser localUser { get { return m_User; } }
-        public void Authenticate(ILocalUser user, Action<bool> callback) { if (callback != null) callback(false); }
-        public void ReportProgress(string achievementID, double progress, Action<bool> callback) { if (callback != null) callback(false); }
-        public void ReportScore(long score, string board, Action<bool> callback) { if (callback != null) callback(false); }
+        public void Authenticate(ILocalUser user, Action<bool> callback)
+        {
+            bool ok = Social.TestAllowSignIn;
+            LocalUser lu = user as LocalUser;
+            if (lu != null) lu.authenticated = ok;
+            if (callback != null) callback(ok);
+        }
+        public void ReportProgress(string achievementID, double progress, Action<bool> callback) { Reports.Add("achievement:" + achievementID + "=" + progress); if (callback != null) callback(true); }
+        public void ReportScore(long score, string board, Action<bool> callback) { Reports.Add("score:" + board + "=" + score); if (callback != null) callback(true); }
         public void ShowAchievementsUI() { }
         public void ShowLeaderboardUI() { }
     }

@@ -108,7 +108,7 @@ namespace UnityEngine
     public class AssetBundle : Object
     {
         readonly Dictionary<string, Object> m_Assets = new Dictionary<string, Object>();
-        Object m_Main;
+        internal Object m_Main;
         internal AssetBundle(string name) { this.name = name; }
 
         public static AssetBundle LoadFromFile(string path) { return new AssetBundle(Path.GetFileNameWithoutExtension(path ?? "bundle")); }
