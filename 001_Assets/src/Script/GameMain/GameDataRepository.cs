@@ -6,15 +6,15 @@ using Fensanix;
 using AData = Fensanix.ANewGDR.AData;
 using AHandle = Fensanix.ANewGDR.AHandle;
 
-using ScenarioSceneDataKey = Torvaria.ScenarioSceneTable.TableDataKey;
-using StageLevelTableKey = Torvaria.StageLevelTable.TableDataKey;
-using ItemLevelTableKey = Torvaria.ItemLevelTable.TableDataKey;
-using ItemTableKey = Torvaria.ItemTable.TableDataKey;
+using ScenarioSceneDataKey = Torvaria.ScenarioSceneDataKey;
+using StageLevelTableKey = Torvaria.StageLevelTableKey;
+using ItemLevelTableKey = Torvaria.ItemLevelTableKey;
+using ItemTableKey = Torvaria.ItemTableKey;
 using ItemTable = Torvaria.ItemTable;
-using ServantRarityTableKey = Torvaria.ServantRarityTable.TableDataKey;
-using HPBarTableKey = Torvaria.HPBarTable.TableDataKey;
-using ItemLevelNameTableKey = Torvaria.ItemLevelNameTable.TableDataKey;
-using GradeUpItemTableKey = Torvaria.GradeUpItemTable.TableDataKey;
+using ServantRarityTableKey = Torvaria.ServantRarityTableKey;
+using HPBarTableKey = Torvaria.HPBarTableKey;
+using ItemLevelNameTableKey = Torvaria.ItemLevelNameTableKey;
+using GradeUpItemTableKey = Torvaria.GradeUpItemTableKey;
 
 namespace Torvaria
 {

@@ -123,8 +123,8 @@ public class ResourcesLoader : MonoBehaviour
     {
         if (mGameObjects.ContainsKey(mDependenyDatas[_Path].Name))
         {
-            T go = mGameObjects[mDependenyDatas[_Path].Name] as T;
-            return go;
+            T cached = mGameObjects[mDependenyDatas[_Path].Name] as T;
+            return cached;
         }
 
         List<string> di = mDependencyLoads;

@@ -195,14 +195,14 @@ namespace Fensanix
 
             return ids;
         }
-        public static string GenID(int[] _ids)
+        public static string GenID(params int[] _ids)
         {
             string id = _ids[0].ToString();
             for (int i = 1; i < _ids.Length; ++i)
                 id += "." + _ids[i];
             return id;
         }
-        public static string GenID(string[] _ids)
+        public static string GenID(params string[] _ids)
         {
             string id = _ids[0];
             for (int i = 1; i < _ids.Length; ++i)
@@ -264,7 +264,7 @@ namespace Fensanix
         {
             LoadTable(_handle, _path, new[] { 0, _count });
         }
-        public void LoadTable(AHandle _handle, string _path, int[] _paramID)
+        public void LoadTable(AHandle _handle, string _path, params int[] _paramID)
         {
             StreamReader sr = null;
             Hashtable di = null;

@@ -52,6 +52,23 @@ namespace Fensanix
             return go;
         }
 
+        /// _local: 프리팹의 local 위치, 회전, 크기를 유지한다 (false 면 월드 값을 유지)
+        public static GameObject InstantiatePrefab(GameObject _prefab, Transform _parent, bool _local)
+        {
+            if (_local) return InstantiatePrefab(_prefab, _parent);
+            GameObject go = UnityEngine.Object.Instantiate(_prefab) as GameObject;
+            go.transform.SetParent(_parent, true);
+            return go;
+        }
+
+        public static GameObject InstantiatePrefab(GameObject _prefab, Vector3 _pos, bool _local)
+        {
+            GameObject go = UnityEngine.Object.Instantiate(_prefab) as GameObject;
+            if (_local) go.transform.localPosition = _pos;
+            else go.transform.position = _pos;
+            return go;
+        }
+
         public static GameObject InstantiatePrefab(GameObject _prefab, Vector3 _pos, Quaternion _rot)
         {
             return UnityEngine.Object.Instantiate(_prefab, _pos, _rot) as GameObject;
