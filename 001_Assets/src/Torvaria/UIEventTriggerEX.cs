@@ -1,10 +1,10 @@
 using UnityEngine;
 using Debug = UnityEngine.Debug;
 
-using iTween = Torvaria.iTweenEx;
 
 namespace Torvaria
 {
+	using iTween = iTweenEx;
 	[RequireComponent(typeof(BoxCollider))]
 	public class UIEventTriggerEX : MonoBehaviour
 	{
