@@ -1,5 +1,5 @@
 using UnityEngine;
-using ABDR.Cache;
+//using ABDR.Cache;
 using static Fensanix.ANewGDR;
 
 namespace Torvaria

@@ -1,8 +1,8 @@
 using UnityEngine;
-using ABDR.Cache;
+//using ABDR.Cache;
 using static Fensanix.ABDR;
 using static Fensanix.ANewGDR;
-using Fensanix.ABDS;
+//using Fensanix.ABDS;
 
 namespace Torvaria
 {

@@ -1,9 +1,9 @@
 using UnityEngine;
-using ABDR.Cache;
+//using ABDR.Cache;
 using static Fensanix.ABDR;
 using static Fensanix.ABDR;
 using static Fensanix.ANewGDR;
-using Fensanix.ABDS;
+//using Fensanix.ABDS;
 
 namespace Torvaria
 {

@@ -1,10 +1,10 @@
 using UnityEngine;
 using System.Collections;
-using ABDR.Cache;
-using ABDM;
+//using ABDR.Cache;
+//using ABDM;
 using static Fensanix.ABDR;
 using static Fensanix.ANewGDR;
-using Fensanix.ABDS;
+//using Fensanix.ABDS;
 
 namespace Torvaria
 {

@@ -4,8 +4,8 @@ using UnityEngine;
 using Fensanix;
 using static Fensanix.ABDR;
 using Fensanix.Action;
-using Fensanix.Bundle;
-using Fensanix.Control;
+//using Fensanix.Bundle;
+//using Fensanix.Control;
 
 namespace Torvaria
 {

@@ -14,7 +14,7 @@ using Msg = Torvaria.Msg;
 using Torvaria.Net.Request.Daily;
 using Torvaria.Net.Request.Stage;
 using Torvaria.Net.Request.PvP;
-using Fensanix.Control;
+//using Fensanix.Control;
 
 namespace Torvaria
 {

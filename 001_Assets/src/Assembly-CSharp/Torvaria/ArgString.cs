@@ -1,7 +1,7 @@
 using UnityEngine;
 using AdvancedInspector;
 using Fensanix;
-using TorvariaEnum;
+//using TorvariaEnum;
 
 namespace Torvaria
 {

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using Fensanix;
 using static Fensanix.ANewGDR;
-using Torvaria.GameData.User;
+//using Torvaria.GameData.User;
 using System.Collections;
 
 namespace Torvaria

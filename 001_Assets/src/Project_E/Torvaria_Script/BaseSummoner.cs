@@ -1,5 +1,5 @@
 using Fensanix;
-using Fensanix.ExUI;
+//using Fensanix.ExUI;
 using UnityEngine;
 
 namespace Torvaria

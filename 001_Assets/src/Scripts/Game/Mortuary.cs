@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections;
 using Fensanix;
 using Fensanix.Action;
-using Fensanix.Asset;
+//using Fensanix.Asset;
 
 namespace Torvaria {
   /// <summary>

@@ -1,5 +1,5 @@
 using UnityEngine;
-using Fensanix.Map;
+//using Fensanix.Map;
 
 namespace Torvaria {
 	public class ObjectSetup : ABaseObjSetup {

@@ -1,7 +1,7 @@
 using Fensanix;
 using static Fensanix.ABDR;
 using static Fensanix.ANewGDR;
-using Fensanix.Cloud.TableData;
+//using Fensanix.Cloud.TableData;
 using UnityEngine;
 
 namespace Torvaria

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Fensanix;
 using static Fensanix.ABDR;
-using Fensanix.Cloud.TableData;
+//using Fensanix.Cloud.TableData;
 
 namespace Torvaria
 {

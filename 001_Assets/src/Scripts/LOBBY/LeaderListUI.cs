@@ -1,9 +1,9 @@
 using Fensanix;
 using UnityEngine;
 using static Fensanix.ANewGDR;
-using Fensanix.Cloud.TableData;
+//using Fensanix.Cloud.TableData;
 using static Fensanix.ABDR;
-using Fensanix.Cloud;
+//using Fensanix.Cloud;
 
 namespace Torvaria
 {

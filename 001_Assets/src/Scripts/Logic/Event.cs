@@ -1,4 +1,4 @@
-using Infomation;
+//using Infomation;
 using System;
 using System.Collections.Generic;
 using Torvaria.ServerDataScheme;

@@ -19,7 +19,7 @@ namespace Test
 
 		private void RequestTest()
 		{
-			NetworkProcessor.Inst.Request(new Hero.Information(), OnResponseTest);
+			NetworkProcessor.Inst.Request(new Torvaria.Net.Request.Hero.Information(), OnResponseTest);
 		}
 		
 		private void OnResponseTest(ResultRequestServer _msg)

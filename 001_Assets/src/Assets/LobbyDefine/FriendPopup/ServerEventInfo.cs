@@ -3,7 +3,7 @@ using System;
 using System.Collections.Generic;
 using Torvaria;
 using Torvaria.ServerDataScheme;
-using Torvaria.DataDefine;
+//using Torvaria.DataDefine;
 
 namespace Torvaria
 {

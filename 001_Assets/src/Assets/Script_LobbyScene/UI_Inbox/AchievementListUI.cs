@@ -6,7 +6,7 @@ namespace Torvaria
     using Fensanix;
     using static Fensanix.ANewGDR;
     using static Fensanix.ABDR;
-    using Fensanix.Network;
+    //using Fensanix.Network;
     using LitJson;
 
     public class AchievementListUI : BaseSceneUI

@@ -5,9 +5,9 @@ namespace Torvaria {
 	using Fensanix;
 	using static Fensanix.ANewGDR;
 	using Fensanix.Action;
-	using Fensanix.CharacterTable;
-	using Fensanix.XML;
-	using Fensanix.ANewSvr;
+	//using Fensanix.CharacterTable;
+	//using Fensanix.XML;
+	//using Fensanix.ANewSvr;
 
 	public class ArenaLauncher : BaseAppLauncher
 	{

@@ -7,7 +7,7 @@ using System.Collections.Generic;
 using Torvaria.ServerDataScheme;
 using Torvaria.Msg;
 
-using Torvaria.PvP;
+//using Torvaria.PvP;
 
 namespace Torvaria
 {

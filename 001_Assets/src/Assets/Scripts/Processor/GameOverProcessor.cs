@@ -1,8 +1,8 @@
 using UnityEngine;
 using Fensanix;
 using Fensanix.Action;
-using Fensanix.Event;
-using Fensanix.FSM;
+//using Fensanix.Event;
+//using Fensanix.FSM;
 
 namespace Torvaria
 {

@@ -1,13 +1,13 @@
 using UnityEngine;
 using Fensanix;
-using ActiveMap;
+//using ActiveMap;
 using Torvaria.Msg;
 using Torvaria.Net;
 using Torvaria.ServerDataScheme;
 using Torvaria.Net.Request;
 using Torvaria.Net.Request.Lobby;
 using Torvaria.Net.Request.Game;
-using Ixvarex;
+//using Ixvarex;
 using LitJson;
 
 namespace Torvaria

@@ -1,14 +1,14 @@
 using UnityEngine;
 using Fensanix;
 using static Fensanix.ANewGDR;
-using ActiveMap;
+//using ActiveMap;
 using Torvaria.Msg;
 using Torvaria.Net;
 using Torvaria.ServerDataScheme;
 using Torvaria.Net.Request;
 using Torvaria.Net.Request.Lobby;
 using Torvaria.Net.Request.Game;
-using Ixvarex;
+//using Ixvarex;
 
 namespace Torvaria
 {

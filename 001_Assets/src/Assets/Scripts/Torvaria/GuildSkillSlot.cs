@@ -1,8 +1,8 @@
 using System;
 using UnityEngine;
 using Fensanix;
-using ActiveMap;
-using Ixvarex;
+//using ActiveMap;
+//using Ixvarex;
 
 namespace Torvaria
 {

@@ -2,15 +2,15 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Fensanix;
-using ActiveMap;
+//using ActiveMap;
 using Torvaria.Msg;
 using Torvaria.Net;
 using Torvaria.ServerDataScheme;
 using Torvaria.Net.Request;
 using Torvaria.Net.Request.Lobby;
 using Torvaria.Net.Request.Game;
-using Torvaria.AI;
-using Ixvarex;
+//using Torvaria.AI;
+//using Ixvarex;
 
 namespace Torvaria
 {

@@ -1,6 +1,6 @@
 using UnityEngine;
 using Fensanix;
-using Fensanix.GDR;
+//using Fensanix.GDR;
 using System.Collections.Generic;
 
 namespace Torvaria

@@ -2,8 +2,8 @@ using UnityEngine;
 using Fensanix;
 using static Fensanix.ANewGDR;
 using Fensanix.Action;
-using Fensanix.Event;
-using Fensanix.Processor;
+//using Fensanix.Event;
+//using Fensanix.Processor;
 
 namespace Torvaria
 {

@@ -4,7 +4,7 @@ using Fensanix;
 using Torvaria.Msg;
 using Torvaria.ServerDataScheme;
 using Torvaria.Net.Request.Guild;
-using NetUtils;
+//using NetUtils;
 using LitJson;
 using System.Collections.Generic;
 namespace Torvaria

@@ -1,11 +1,11 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using NetUtils;
+//using NetUtils;
 using Torvaria.Msg;
 using System;
 using Torvaria.ServerDataScheme;
-using Torvaria.Net.Request.Endless;
+using static Torvaria.Net.Request.Endless;
 using LitJson;
 
 namespace Torvaria

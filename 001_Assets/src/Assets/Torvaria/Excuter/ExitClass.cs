@@ -1,6 +1,6 @@
 using UnityEngine;
 using Torvaria;
-using Torvaria.Excuter;
+//using Torvaria.Excuter;
 
 namespace Torvaria
 {

@@ -1,6 +1,6 @@
 using UnityEngine;
 using Torvaria.ServerDataScheme;
-using Torvaria.DataDefine;
+//using Torvaria.DataDefine;
 
 namespace Torvaria
 {

@@ -1,7 +1,7 @@
 using Fensanix;
 using static Fensanix.ANewGDR;
 using System.Collections.Generic;
-using Torvaria.GameData.User;
+//using Torvaria.GameData.User;
 
 namespace Torvaria
 {

@@ -1,7 +1,7 @@
 using System.Collections ;
 using System.Collections.Generic ;
 using Fensanix;
-using Fensanix.Contents;
+//using Fensanix.Contents;
 using static Fensanix.ANewGDR;
 using Fensanix.ANewGDR.Repository;
 using Fensanix.Action ;

@@ -9,7 +9,7 @@ namespace Torvaria
     {
         SocketIO.SocketIOComponent socket;
         ChatUI ui;
-        public string serverip = "203.0.113.10";
+        public string serverip = Net.Config.chatHost;
 
         private ChattingManager(string ip)
         {
@@ -55,7 +55,7 @@ namespace Torvaria
             GameObject go = new GameObject ("SocketIO");
 			go.AddComponent ("SocketIOComponent");//컴포넌트 추가
 			socket = go.GetComponent<SocketIO.SocketIOComponent> ();
-			socket.ConnectStart ("ws://" + serverip + ":4567/socket.io/?EIO=4&transport=websocket");
+			socket.ConnectStart ("ws://" + serverip + ":" + Net.Config.chatPort + "/socket.io/?EIO=4&transport=websocket");
 			//접속하는 방식, 서버 주소 넣기
 			socket.On ("error", OnError);//에러 받으면 ...
 			socket.On ("close", OnClose);

@@ -6,8 +6,8 @@ using Torvaria.Msg;
 using LitJson;
 using Torvaria;
 using Torvaria.Net;
-using Torvaria.Xml;
-using Torvaria.Network;
+//using Torvaria.Xml;
+//using Torvaria.Network;
 
 namespace Torvaria
 {

@@ -5,7 +5,7 @@ using Fensanix;
 using Fensanix.Action;
 using static Fensanix.ANewGDR;
 using static Fensanix.ABDR;
-using Fensanix.Shortcuts;
+//using Fensanix.Shortcuts;
 
 namespace Torvaria
 {

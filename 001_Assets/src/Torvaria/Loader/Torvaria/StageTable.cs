@@ -1,6 +1,6 @@
 using Fensanix;
 using static Fensanix.ANewGDR;
-using Sm;
+//using Sm;
 
 // scriptName = "StageTable.cs"
 // dataName   = "Stage.xls"

@@ -1,9 +1,9 @@
-using Com.Game;
-using Com.Game.Global;
+//using Com.Game;
+//using Com.Game.Global;
 using UnityEngine;
 using Fensanix;
 using static Fensanix.ANewGDR;
-using Sm;
+//using Sm;
 
 namespace Torvaria
 {

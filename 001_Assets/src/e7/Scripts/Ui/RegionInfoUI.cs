@@ -1,6 +1,6 @@
 using UnityEngine;
 using static Fensanix.ABDR;
-using ABDR.Cache;
+//using ABDR.Cache;
 using Fensanix;
 
 

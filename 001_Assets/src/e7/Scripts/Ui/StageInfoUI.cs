@@ -4,7 +4,7 @@ using System.Collections;
 using UnityEngine.UI;
 using System.Collections.Generic;
 using LitJson;
-using ABDR.Cache;
+//using ABDR.Cache;
 using Fensanix;
 using static Fensanix.ANewGDR;
 

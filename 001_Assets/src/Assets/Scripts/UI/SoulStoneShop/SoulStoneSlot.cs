@@ -1,6 +1,6 @@
 using static Fensanix.ANewGDR;
 using Torvaria.Net.Request.Payment;
-using Torvaria.ANewGDR.Network;
+//using Torvaria.ANewGDR.Network;
 using Torvaria.Msg;
 using Torvaria.Net.Request.Worship;
 using Torvaria.Net.Request.Poket;

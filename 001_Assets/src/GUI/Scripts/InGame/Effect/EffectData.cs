@@ -1,7 +1,7 @@
 using static Fensanix.ANewGDR;
 using Fensanix.Action;
 using static Torvaria.Define;
-using Fensanix.KeyValue;
+//using Fensanix.KeyValue;
 using System;
 using UnityEngine;
 namespace Torvaria

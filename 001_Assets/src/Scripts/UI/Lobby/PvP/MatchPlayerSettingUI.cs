@@ -1,6 +1,6 @@
 using UnityEngine;
 using Torvaria;
-using Torvaria.Table;
+//using Torvaria.Table;
 using KeyValue = Torvaria.Info.KeyValue;
 
 namespace Torvaria

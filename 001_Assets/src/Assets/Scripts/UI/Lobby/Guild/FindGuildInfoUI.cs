@@ -1,8 +1,8 @@
 using UnityEngine;
 using static Fensanix.Util;
-using Torvaria.Gacha;
+//using Torvaria.Gacha;
 
-using QgsInfo;
+//using QgsInfo;
 using Torvaria.Net;
 
 namespace Torvaria

@@ -3,7 +3,7 @@ using System;
 using System.Collections.Generic;
 using static Fensanix.Util;
 
-using QgsInfo;
+//using QgsInfo;
 using Torvaria.Net;
 
 namespace Torvaria

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using LitJson;
 using static Fensanix.Util;
 using Torvaria.Net.Request;
-using QgsInfo;
+//using QgsInfo;
 using Torvaria.Net;
 
 namespace Torvaria

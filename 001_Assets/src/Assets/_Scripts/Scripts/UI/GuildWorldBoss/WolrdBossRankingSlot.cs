@@ -1,5 +1,5 @@
 using UnityEngine;
-using UnityGuild;
+//using UnityGuild;
 using Torvaria;
 
 namespace Torvaria

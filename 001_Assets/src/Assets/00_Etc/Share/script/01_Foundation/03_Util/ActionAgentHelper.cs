@@ -1,4 +1,4 @@
-using SerializedData;
+//using SerializedData;
 using System;
 using UnityEngine;
 using System.Collections;

@@ -3,7 +3,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using LitJson;
 using Torvaria.ServerDataScheme;
-using Torvaria.DataDefine;
+//using Torvaria.DataDefine;
 using Torvaria;
 using Torvaria.Net;
 using Torvaria.Msg;

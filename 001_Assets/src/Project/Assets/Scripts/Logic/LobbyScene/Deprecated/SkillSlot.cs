@@ -2,7 +2,7 @@ using UnityEngine;
 using Fensanix;
 using System;
 using Torvaria.ServerDataScheme;
-using TalentUI;
+//using TalentUI;
 
 namespace Torvaria
 {

@@ -4,7 +4,7 @@ using Torvaria.Net;
 using Torvaria.ServerDataScheme;
 using Fensanix;
 using Torvaria;
-using AttendUI;
+using static Torvaria.AttendUI;
 namespace Torvaria
 {
     public class VipEvent : BaseSceneUI

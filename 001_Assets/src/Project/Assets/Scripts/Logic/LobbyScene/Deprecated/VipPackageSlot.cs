@@ -3,7 +3,7 @@ using UnityEngine;
 using Torvaria.ServerDataScheme;
 using Fensanix;
 using Torvaria.Net;
-using AttendUI;
+using static Torvaria.AttendUI;
 
 namespace Torvaria
 {
@@ -208,11 +208,11 @@ namespace Torvaria
         {
             if (mType == VipPackageType.Once)
             {
-                NetworkProcessor.Inst.Request(new Request.VipEvent.Once(mPackageInfo.mVipLevel), OnResponseVipOnceEvent);
+                NetworkProcessor.Inst.Request(new Net.Request.VipEvent.Once(mPackageInfo.mVipLevel), OnResponseVipOnceEvent);
             }
             else
             {
-                NetworkProcessor.Inst.Request(new Request.VipEvent.Week(mPackageInfo.mVipLevel), OnResponseVipWeekEvent);
+                NetworkProcessor.Inst.Request(new Net.Request.VipEvent.Week(mPackageInfo.mVipLevel), OnResponseVipWeekEvent);
             }
         }
         private void BuyCancle(params object[] _params)

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using Torvaria.Net.Request.Hunt;
-using Torvaria.GameMessage.Quest;
+//using Torvaria.GameMessage.Quest;
 using Torvaria.Net.Request;
 
 namespace Torvaria

@@ -1,12 +1,12 @@
 namespace Torvaria
 {
     using Torvaria.ServerDataScheme;
-    using Torvaria.Vo;
-    using Torvaria.ContentHolder;
-    using GDConst;
+    //using Torvaria.Vo;
+    //using Torvaria.ContentHolder;
+    //using GDConst;
     using UnityEngine;
-    using CDT;
-    using CDT.Ad;
+    //using CDT;
+    //using CDT.Ad;
     using Fensanix;
     using static Fensanix.ANewGDR;
     using System;

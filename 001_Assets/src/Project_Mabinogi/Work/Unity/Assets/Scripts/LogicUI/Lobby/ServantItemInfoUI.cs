@@ -221,7 +221,7 @@ namespace Torvaria
 		#region send to Server
 		public void OnRequestPutOnItem()
 		{
-			Net.Request request = new Torvaria.Net.Request.Servant.ItemEquip(servant.tableID, servantSlot.position.ToString(), servantSlot.tableIDPreloaded);
+			var request = new Torvaria.Net.Request.Servant.ItemEquip(servant.tableID, servantSlot.position.ToString(), servantSlot.tableIDPreloaded);
 			NetworkProcessor.Inst.Request(request, OnResponsePutOnItem);
 		}
 
@@ -456,7 +456,7 @@ namespace Torvaria
 
 			itemMixIds = temp.ToArray();
 
-			Net.Request request = new Net.Request.Inventory.ItemCombine (combinationTargetItemId);
+			var request = new Net.Request.Inventory.ItemCombine (combinationTargetItemId);
 			NetworkProcessor.Inst.RequestOtherPath (request, OnResponseItemCombine);
 		}
 

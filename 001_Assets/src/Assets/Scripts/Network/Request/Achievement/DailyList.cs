@@ -1,0 +1,12 @@
+// 서버 요청 클래스: 요청 경로와 필드 이름은 서버(stubs/GameServer)와 같은 규칙 (BaseData 참고)
+
+namespace Torvaria.Net.Request.Achievement
+{
+    /// <summary>서버 요청 Achievement.DailyList ("/Achievement/DailyList")</summary>
+    public class DailyList : BaseData
+    {
+        public DailyList() : base(ID.Achievement_DailyList)
+        {
+        }
+    }
+}

@@ -1,0 +1,16 @@
+// 서버 요청 클래스: 요청 경로와 필드 이름은 서버(stubs/GameServer)와 같은 규칙 (BaseData 참고)
+
+namespace Torvaria.Net.Request.Guild
+{
+    /// <summary>서버 요청 Guild.Apply ("/Guild/Apply")</summary>
+    public class Apply : BaseData
+    {
+        public readonly int guild_no;
+
+        public Apply(int _guild_no) : base(ID.Guild_Apply)
+        {
+            guild_no = _guild_no;
+            AddField("guild_no", _guild_no);
+        }
+    }
+}

@@ -1,0 +1,12 @@
+// 서버 요청 클래스: 요청 경로와 필드 이름은 서버(stubs/GameServer)와 같은 규칙 (BaseData 참고)
+
+namespace Torvaria.Net.Request.Hero
+{
+    /// <summary>서버 요청 Hero.Information ("/Hero/Information")</summary>
+    public class Information : BaseData
+    {
+        public Information() : base(ID.Hero_Information)
+        {
+        }
+    }
+}

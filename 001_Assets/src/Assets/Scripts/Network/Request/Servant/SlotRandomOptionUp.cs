@@ -1,0 +1,22 @@
+// 서버 요청 클래스: 요청 경로와 필드 이름은 서버(stubs/GameServer)와 같은 규칙 (BaseData 참고)
+
+namespace Torvaria.Net.Request.Servant
+{
+    /// <summary>서버 요청 Servant.SlotRandomOptionUp ("/Servant/SlotRandomOptionUp")</summary>
+    public class SlotRandomOptionUp : BaseData
+    {
+        public readonly int guardian_no;
+        public readonly string slot;
+        public readonly int keep;
+
+        public SlotRandomOptionUp(int _guardian_no, string _slot, int _keep) : base(ID.Servant_SlotRandomOptionUp)
+        {
+            guardian_no = _guardian_no;
+            slot = _slot;
+            keep = _keep;
+            AddField("guardian_no", _guardian_no);
+            AddField("slot", _slot);
+            AddField("keep", _keep);
+        }
+    }
+}

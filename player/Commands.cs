@@ -1,0 +1,63 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+
+namespace Player
+{
+    /// <summary>
+    /// Typed commands, one a line, as a person would give them to the running game:
+    ///   tap PATH | fire PATH METHOD [ARG...] | type PATH TEXT | submit PATH TEXT
+    ///   key KEY | hold KEY SECONDS | frames N | seconds S | dump [PATH] | quit
+    /// PATH is a GameObject path from a root ("UIRoot/Login/Guest"), or a name found anywhere.
+    /// </summary>
+    public static class Commands
+    {
+        public static bool Run(string _line, TextWriter _out)
+        {
+            string line = _line.Trim();
+            if (line == "" || line.StartsWith("#")) return true;
+            string[] w = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            string rest(int i) => string.Join(" ", w.Skip(i));
+            switch (w[0])
+            {
+                case "quit": return false;
+                case "frames": Engine.Frames(int.Parse(w[1])); break;
+                case "seconds": Engine.Seconds(float.Parse(w[1], System.Globalization.CultureInfo.InvariantCulture)); break;
+                case "dump":
+                    _out.WriteLine(w.Length > 1 ? NGUIDump.Dump(Find(rest(1))) : NGUIDump.Dump());
+                    break;
+                case "tap":
+                    if (!UICamera.Tap(Find(rest(1)))) _out.WriteLine("! not tappable: " + rest(1));
+                    Engine.Frames(1);
+                    break;
+                case "fire":
+                    if (!EventDelegate.Fire(Find(w[1]), w[2], w.Skip(3).Cast<object>().ToArray())) _out.WriteLine("! no method " + w[2] + " on " + w[1]);
+                    Engine.Frames(1);
+                    break;
+                case "type":
+                case "submit":
+                    if (!UIInput.Type(Find(w[1]), rest(2), w[0] == "submit")) _out.WriteLine("! no input at " + w[1]);
+                    Engine.Frames(1);
+                    break;
+                case "key":
+                    Input.PressKey(Key(w[1])); Engine.Frames(1); Input.ReleaseKey(Key(w[1])); Engine.Frames(1);
+                    break;
+                case "hold":
+                    Input.PressKey(Key(w[1])); Engine.Seconds(float.Parse(w[2], System.Globalization.CultureInfo.InvariantCulture)); Input.ReleaseKey(Key(w[1])); Engine.Frames(1);
+                    break;
+                default: _out.WriteLine("! unknown command: " + w[0]); break;
+            }
+            return true;
+        }
+
+        static KeyCode Key(string _name) { return (KeyCode)Enum.Parse(typeof(KeyCode), _name, true); }
+
+        static GameObject Find(string _path)
+        {
+            GameObject go = GameObject.Find(_path);
+            if (go == null) throw new ArgumentException("no object " + _path);
+            return go;
+        }
+    }
+}
