@@ -11,12 +11,6 @@ namespace Tests.Fensanix
     // ANewGDR and ABDR reading table files laid out as their readers parse them.
     public class TableReaderTests
     {
-        class Gdr : ANewGDR
-        {
-            public static string Dir = Path.Combine(Path.GetTempPath(), "torvaria-gdr-" + Environment.ProcessId);
-            protected override string GetFullPath(string _relativePath) { return Path.Combine(Dir, _relativePath); }
-        }
-
         class Handle : ANewGDR.AHandle
         {
             Dictionary<string, int> column;
@@ -31,17 +25,20 @@ namespace Tests.Fensanix
             protected override int GetColumn(string _key) { return column[_key]; }
         }
 
+        // The game's own reader: "TestTables/x" is Application.dataPath/TestTables/x.txt.
+        static readonly string Dir = Path.Combine(Application.dataPath, "TestTables");
+
         static ANewGDR Gdr0
         {
             get
             {
                 if (ANewGDR.Inst == null)
                 {
-                    Directory.CreateDirectory(Gdr.Dir);
                     GameObject go = new GameObject("GDR");
-                    go.AddComponent<Gdr>();
                     UnityEngine.Object.DontDestroyOnLoad(go);
+                    Torvaria.NewGDR.CheckSingleton(go);
                 }
+                Directory.CreateDirectory(Dir);
                 return ANewGDR.Inst;
             }
         }
@@ -51,15 +48,15 @@ namespace Tests.Fensanix
         {
             var lines = new List<string> { "desc", "type", "comment", "etc", "id\tname\tatk\trate" };
             lines.AddRange(_rows);
-            File.WriteAllText(Path.Combine(Gdr.Dir, _name), string.Join("\r\n", lines) + "\r\n", Encoding.Unicode);
-            return _name;
+            File.WriteAllText(Path.Combine(Dir, _name + ".txt"), string.Join("\r\n", lines) + "\r\n", Encoding.Unicode);
+            return "TestTables/" + _name;
         }
 
         [Fact]
         public void NewGdrLoadsRowsByIdWithTypedValues()
         {
             var h = new Handle();
-            Gdr0.LoadTable(h, WriteGdr("hero.txt", "101\tKnight\t45\t1.5", "102\tArcher\t\t", "\t\t\t", "103\tAfterBlank\t1\t1"));
+            Gdr0.LoadTable(h, WriteGdr("hero", "101\tKnight\t45\t1.5", "102\tArcher\t\t", "\t\t\t", "103\tAfterBlank\t1\t1"));
 
             ANewGDR.AData knight = h.GetData(101);
             Assert.Equal("Knight", knight.GetValue("name"));
@@ -79,13 +76,13 @@ namespace Tests.Fensanix
         public void NewGdrJoinsKeyColumnsIntoGenIdAndNumbersNoIdTables()
         {
             var h = new Handle();
-            Gdr0.LoadTable(h, WriteGdr("level.txt", "1\t2\t30\t0.5", "1\t3\t40\t0.7"), 2);
+            Gdr0.LoadTable(h, WriteGdr("level", "1\t2\t30\t0.5", "1\t3\t40\t0.7"), 2);
             Assert.Equal(40, h.GetData(ANewGDR.GenID(new[] { 1, 3 })).GetValueInt("atk"));
             Assert.Equal("1.2", ANewGDR.GenID(new[] { "1", "2" }));
             Assert.Null(h.GetData("1"));
 
             var n = new Handle();
-            Gdr0.LoadTableNoID(n, WriteGdr("noid.txt", "7\ta\t1\t1", "7\tb\t2\t2"));
+            Gdr0.LoadTableNoID(n, WriteGdr("noid", "7\ta\t1\t1", "7\tb\t2\t2"));
             Assert.Equal("b", n.GetData(2).GetValue("name"));
         }
 
@@ -93,7 +90,7 @@ namespace Tests.Fensanix
         public void NewGdrCacheHandsBackTheSameRow()
         {
             var h = new Handle();
-            Gdr0.LoadTable(h, WriteGdr("cache.txt", "5\tX\t1\t1"));
+            Gdr0.LoadTable(h, WriteGdr("cache", "5\tX\t1\t1"));
             ANewGDR.UseCache = true;
             try { Assert.Same(h.GetData(5), h.GetData(5)); }
             finally { ANewGDR.UseCache = false; }
@@ -103,7 +100,7 @@ namespace Tests.Fensanix
         [Fact]
         public void NewGdrMissingFileThrows()
         {
-            Assert.ThrowsAny<IOException>(() => Gdr0.LoadTable(new Handle(), "absent.txt"));
+            Assert.ThrowsAny<IOException>(() => Gdr0.LoadTable(new Handle(), "TestTables/absent"));
         }
 
         class Bdr : ABDR

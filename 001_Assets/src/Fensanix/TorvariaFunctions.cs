@@ -7,7 +7,7 @@ namespace Torvaria
 {
     public static class TorvariaFunctions
     {
-        public static void Call (string _func, object[] _args)
+        public static void Call (string _func, params object[] _args)
         {
             if (MethodCollection.HasMethod(typeof(TorvariaFunctions), _func))
             {
@@ -50,7 +50,7 @@ namespace Torvaria
                 }
                 else
                 {
-                    MethodCollection.Call("SetActive", _targets, _active);
+                    MethodCollection.Call("SetActive", new object[] { _targets, _active });
                     break;
                 }
             }
@@ -62,7 +62,7 @@ namespace Torvaria
                 yield return new WaitForSeconds(_delay);
             }
 
-            MethodCollection.Call("SetActive", _targets, _active);
+            MethodCollection.Call("SetActive", new object[] { _targets, _active });
         }
         static void SetActiveDelayed(Object[] _targets, bool _active, float _delay)
         {

@@ -1,6 +1,6 @@
 using UnityEngine;
 using Fensanix;
-using Fensanix.ANewGDR.Table;
+using static Fensanix.ANewGDR;
 
 using Debug = UnityEngine.Debug;
 

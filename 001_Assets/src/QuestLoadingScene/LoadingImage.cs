@@ -5,7 +5,7 @@ using UnityEngine;
 
 using Fensanix;
 using Rand = UnityEngine.Random;
-using LobbyResourceID = PacketClass.Packets.GetLobbyResourcePath.ResourceID;
+//using LobbyResourceID = PacketClass.Packets.GetLobbyResourcePath.ResourceID;
 
 namespace Torvaria
 {

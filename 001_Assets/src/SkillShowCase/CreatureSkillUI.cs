@@ -3,7 +3,7 @@ using UnityEngine;
 using Fensanix;
 using static Fensanix.ANewGDR;
 
-using PacketClass;
+//using PacketClass;
 
 namespace Torvaria
 {
@@ -41,7 +41,7 @@ namespace Torvaria
             .GetComponent<CharacterPortraitUI>()
             .Init(charTable, 0);
 
-            Fensanix.ANewGDR.AData skillTable = Fensanix.ANewGDR.CharacterTable.GetDefaultActiveSkillTableData(servant.tableID);
+            Fensanix.ANewGDR.AData skillTable = CharacterTable.GetDefaultActiveSkillTableData(servant.tableID);
 
             GameObject icon = Util.InstantiatePrefab(skillPrefab, actSkillSlot);
             if( icon.GetComponent<SkillIconUI>().InitWithSkillTableData(skillTable) )

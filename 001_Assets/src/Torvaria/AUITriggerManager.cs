@@ -4,7 +4,7 @@ using System.Collections;
 using static Fensanix.ANewGDR;
 using Fensanix;
 
-using PacketClass;
+//using PacketClass;
 
 namespace Torvaria
 {

@@ -2,7 +2,7 @@ using UnityEngine;
 
 using Fensanix;
 using static Fensanix.ANewGDR;
-using PacketClass;
+//using PacketClass;
 
 using Debug = UnityEngine.Debug;
 

@@ -4,7 +4,7 @@ using System.Diagnostics;
 using Debug = UnityEngine.Debug;
 using Fensanix;
 using static Fensanix.ANewGDR;
-using PacketClass;
+//using PacketClass;
 
 namespace Torvaria
 {

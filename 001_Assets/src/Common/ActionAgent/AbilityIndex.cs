@@ -25,5 +25,6 @@ namespace Torvaria
         Incapacitation,
         Absorb,
         Reflection,
+        Resurrection = 25,      // 부활 (EffectData.IsAbilResurrection)
     }
 }

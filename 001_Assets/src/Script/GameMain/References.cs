@@ -212,13 +212,24 @@ namespace Torvaria
 
         public static string GetIconName(int _tableID)
         {
-            if (_tableID <= 0) return DefaultIconName;
+            if (_tableID <= 0 || GameDataRepository.Inst == null) return DefaultIconName;
             ANewGDR.AData td = GameDataRepository.Inst.GetCharacterTableData(_tableID);
             if (td == null) return DefaultIconName;
             return td.GetValue(CharacterTableKey.character_icon);
         }
 
-        public const string DefaultIconName = "Icon_Hero_01";
+        /// 아이콘을 고르지 않았으면 기본 파티 주인공의 아이콘
+        public static string DefaultIconName
+        {
+            get
+            {
+                if (_GamerData == null || GameDataRepository.Inst == null) return string.Empty;
+                Servant hero = _GamerData.GetHeroInParty();
+                if (hero == null) return string.Empty;
+                ANewGDR.AData td = GameDataRepository.Inst.GetCharacterTableData(hero.tableID);
+                return td != null ? td.GetValue(CharacterTableKey.character_icon) : string.Empty;
+            }
+        }
 
         /// References 와 2D 전투 UI 프리팹의 경로
         public const string PrefabPathReferences = "Management/References";
@@ -290,13 +301,31 @@ namespace Torvaria
         /// 파일에 저장된 서버 선택 정보가 있는지
         public static bool ServerDataExists()
         {
-            return UserData.GetValue(Define.Value.UserServerDataKey) != null;
+            return StoredValueExists(Define.Value.UserServerDataKey);
         }
 
         /// 파일에 저장된 언어 설정이 있는지
         public static bool LanguageDataExists()
         {
-            return UserData.GetValue(Define.Value.UserLanguageKey) != null;
+            return StoredValueExists(Define.Value.UserLanguageKey);
+        }
+
+        /// 기기의 파일에 _key 가 있는지 (아직 읽지 않았으면 읽는다)
+        static bool StoredValueExists(object _key)
+        {
+            if (UserData.IsValue(_key)) return UserData.GetValue(_key) != null;
+            if (!UserData.Exists()) return false;
+
+            try
+            {
+                UserData.Read();
+            }
+            catch (Exception e)
+            {
+                Debug.LogWarning("UserData.Read: " + e.Message);
+                return false;
+            }
+            return UserData.GetValue(_key) != null;
         }
 
         /// 플레이어 쪽 캐릭터가 모두 살아 있는지
@@ -357,8 +386,18 @@ namespace Torvaria
         [Serializable]
         public class ClientData
         {
+            /// 기본 파티의 한 사람 (tableId: 캐릭터 번호, 주인공이 먼저)
+            [Serializable]
+            public class PartyMember
+            {
+                public int tableId;
+            }
+
             public string mID = string.Empty;
-            public Party[] mParty = new Party[0];
+            /// 기본 파티의 사람들
+            public PartyMember[] mParty = new PartyMember[0];
+            /// 파티 번호별 파티들
+            public Party[] mParties = new Party[0];
             public int mSelectPartyID = 1;
             /// 컷신을 본 스테이지들
             public ArrayList touchStages = new ArrayList();
@@ -368,6 +407,8 @@ namespace Torvaria
         [Serializable]
         public class ClientServerData
         {
+            /// 계정 아이디
+            public string mID = string.Empty;
             public ArrayList mSelectServers = new ArrayList();
             public ServerData mLastServer;
             public int mLoginType;
@@ -458,9 +499,20 @@ namespace Torvaria
         /// 새 플레이어 데이터로 시작한다
         public void InitData(GamerData _data)
         {
+            KeepAccount(_GamerData, _data);
             _GamerData = _data;
             clientData = new ClientData();
             if (_data != null) clientData.mID = _data.Id;
+        }
+
+        /// 새 데이터에 비어 있는 계정 정보(아이디, 유저 번호...)는 로그인한 계정의 것을 잇는다
+        static void KeepAccount(GamerData _old, GamerData _new)
+        {
+            if (_old == null || _new == null || _old == _new) return;
+            if (string.IsNullOrEmpty(_new.Id)) _new.Id = _old.Id;
+            if (string.IsNullOrEmpty(_new.uuId)) _new.uuId = _old.uuId;
+            if (_new.userNum == 0) _new.userNum = _old.userNum;
+            if (string.IsNullOrEmpty(_new.chatting_ip)) _new.chatting_ip = _old.chatting_ip;
         }
 
         /// 기기에 저장된 서버별 데이터로 플레이어 데이터를 만든다 (없으면 새로)
@@ -478,9 +530,10 @@ namespace Torvaria
             data.Inven = new Inventory();
             data.Inven.init(new Dictionary<int, Inventory.Item>());
             data.InitPartyList();
-            data.SetParty(clientData.mParty, null);
+            data.SetParty(clientData.mParties, null);
             if (clientData.mSelectPartyID > 0) data.selectPartyID = clientData.mSelectPartyID;
 
+            KeepAccount(_GamerData, data);
             _GamerData = data;
         }
 
@@ -509,7 +562,17 @@ namespace Torvaria
             if (clientData == null) clientData = new ClientData();
             clientData.mID = _GamerData.Id;
             clientData.mSelectPartyID = _GamerData.selectPartyID;
-            clientData.mParty = _GamerData.GetPartyList();
+            clientData.mParties = _GamerData.GetPartyList();
+
+            List<ClientData.PartyMember> members = new List<ClientData.PartyMember>();
+            Servant hero = _GamerData.GetHeroInParty();
+            if (hero != null) members.Add(new ClientData.PartyMember { tableId = hero.tableID });
+            foreach (int id in _GamerData.GetPartyTableIDs(GamerData.MainPartyID))
+            {
+                if (hero != null && id == hero.tableID) continue;
+                members.Add(new ClientData.PartyMember { tableId = id });
+            }
+            clientData.mParty = members.ToArray();
 
             UserData.SetValue(serverGUID, clientData);
             UserData.SetValue(Define.Value.UserSettingData, settingData);
@@ -524,6 +587,7 @@ namespace Torvaria
             data.mLastServer = _lastServer;
             data.mLoginType = (int)_loginType;
             data.mChanel = _channel;
+            data.mID = _GamerData != null ? _GamerData.Id : string.Empty;
 
             if (_lastServer != null)
             {

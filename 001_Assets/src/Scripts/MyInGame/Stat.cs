@@ -24,12 +24,21 @@ public class Stat : IStat
         {
             AllFlags = -1,
             DMG_PHYSICAL, DMG_MAGIC, RES_PHYSICAL, RES_MAGIC, HP_MAX, ATK_SPEED, MOVE_SPEED, CRI_RATE, CRI_DMG,
-            RES_COLD, RES_FIRE, RES_ELEC, RES_SLOW, RES_STUN, GAUGE_UP, HP_RESTORE, PIERCE_RATE, GAUGE_RESTORE, EVASION, HIT, DODGE, NUM
+            RES_COLD, RES_FIRE, RES_ELEC, RES_SLOW, RES_STUN, GAUGE_UP, HP_RESTORE, PIERCE_RATE, GAUGE_RESTORE, EVASION, HIT, DODGE, NUM,
+            ATKINTERVAL = ATK_SPEED, DEF_PHYSICAL = RES_PHYSICAL, DEF_MAGIC = RES_MAGIC,
+            PwhAtk = DMG_PHYSICAL, MgcAtk = DMG_MAGIC, PwhDef = RES_PHYSICAL, MgcDef = RES_MAGIC
         }
 
         public Parameter()
         {
         }
+
+        // 능력치 배열(float[])의 개수와 자주 쓰는 자리.
+        public const int Count = (int)ElementIndex.NUM;
+        public const int attackDamage = (int)ElementIndex.DMG_PHYSICAL;
+        public const int maxHealth = (int)ElementIndex.HP_MAX;
+        public const int physicalDefence = (int)ElementIndex.RES_PHYSICAL;
+        public const int magicalDefence = (int)ElementIndex.RES_MAGIC;
 
         public static float[] CreateEmptyElements()
         {
@@ -604,7 +613,7 @@ public class Stat : IStat
 
     float GetHitRate(EffectData _eff)
     {
-        float result = Mathf.Max(_eff.actionAgent._Stat.GetTotalValue(Parameter.ElementIndex.HIT) - GetTotalValue(Parameter.ElementIndex.DODGE), 0.03f);
+        float result = Mathf.Max(_eff.actionAgent._Stat.GetTotalValue((int)Parameter.ElementIndex.HIT) - GetTotalValue(Parameter.ElementIndex.DODGE), 0.03f);
         return result;
     }
 
@@ -643,10 +652,10 @@ public class Stat : IStat
                 resultDmg = _damage * ratio;
             } else {
                 var statInterface = _eff.actionAgent._Stat;
-                var cri_rate = statInterface.GetTotalValue(Parameter.ElementIndex.CRI_RATE);
+                var cri_rate = statInterface.GetTotalValue((int)Parameter.ElementIndex.CRI_RATE);
                 randVal = UnityEngine.Random.Range(0f, 1f);
                 if (cri_rate > randVal) {
-                    resultDmg = (float)globalDelegateCalcCri(_damage, statInterface.GetTotalValue(Parameter.ElementIndex.CRI_DMG));
+                    resultDmg = (float)globalDelegateCalcCri(_damage, statInterface.GetTotalValue((int)Parameter.ElementIndex.CRI_DMG));
                     ratio = 1.1f;
                 } else {
                     resultDmg = _damage;
@@ -686,7 +695,7 @@ public class Stat : IStat
         if (globalDelegateCalcDmg == null) {
             resultDmg = CalcPhysicalDamage(_values, _eff.actionAgent._Stat as Stat);
         } else {
-            object[] res = (object[])globalDelegateCalcDmg(_eff.actionAgent, _eff.actionAgent._Stat.GetTotalValue(Parameter.ElementIndex.DMG_PHYSICAL), totalParameter.elements[(int)Parameter.ElementIndex.RES_PHYSICAL], GetAtkAdjust(_eff), _values);
+            object[] res = (object[])globalDelegateCalcDmg(_eff.actionAgent, _eff.actionAgent._Stat.GetTotalValue((int)Parameter.ElementIndex.DMG_PHYSICAL), totalParameter.elements[(int)Parameter.ElementIndex.RES_PHYSICAL], GetAtkAdjust(_eff), _values);
             resultDmg = (float)res[0];
             lastCalcDmg = (float)res[1];
         }
@@ -700,7 +709,7 @@ public class Stat : IStat
         if (globalDelegateCalcDmg == null) {
             resultDmg = CalcMagicalDamage(_values, _eff.actionAgent._Stat as Stat);
         } else {
-            object[] res = (object[])globalDelegateCalcDmg(_eff.actionAgent, _eff.actionAgent._Stat.GetTotalValue(Parameter.ElementIndex.DMG_MAGIC), totalParameter.elements[(int)Parameter.ElementIndex.RES_MAGIC], GetAtkAdjust(_eff), _values);
+            object[] res = (object[])globalDelegateCalcDmg(_eff.actionAgent, _eff.actionAgent._Stat.GetTotalValue((int)Parameter.ElementIndex.DMG_MAGIC), totalParameter.elements[(int)Parameter.ElementIndex.RES_MAGIC], GetAtkAdjust(_eff), _values);
             resultDmg = (float)res[0];
             lastCalcDmg = (float)res[1];
         }
@@ -733,7 +742,7 @@ public class Stat : IStat
         if (_eff.actionAgent == null) {
             return _values[0];
         }
-        return _eff.actionAgent._Stat.GetTotalValue(Parameter.ElementIndex.DMG_MAGIC) * (1f + _values[1]) + _values[0];
+        return _eff.actionAgent._Stat.GetTotalValue((int)Parameter.ElementIndex.DMG_MAGIC) * (1f + _values[1]) + _values[0];
     }
 
     public void SetHealing(EffectData _eff, float[] _values)

@@ -57,7 +57,7 @@ namespace Test
                 targetAgent = ActionAgent.Get(gameObject);
             }
 
-            IActionController ac = targetAgent.GetAC();
+            AActionController ac = targetAgent.GetAC() as AActionController;
             ac.eventOnStartAction += OnStartAction;
             (ac as ActionController)._MovingAnimation.eventOnSetActive += OnSetActiveMA;
             targetAgent._Stat.eventOnDie += OnDie;

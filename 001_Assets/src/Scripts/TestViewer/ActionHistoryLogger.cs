@@ -30,7 +30,7 @@ namespace Test
         void Awake()
         {
             agent = ActionAgent.Get(gameObject);
-            IActionController ac = agent.GetAC();
+            AActionController ac = agent.GetAC() as AActionController;
 
             ac.eventOnStartAction += OnStartAction;
             ac.eventOnEndAction += OnEndAction;

@@ -6,7 +6,7 @@ using static Fensanix.ANewGDR;
 using static Fensanix.ABDR;
 using System.IO;
 using System.Text;
-using CharacterInfo = ExportCharacterStat.CharacterInfo;
+using CharacterInfo = Torvaria.ExportCharacterStat.CharacterInfo;
 using System;
 
 namespace Torvaria
@@ -16,7 +16,7 @@ namespace Torvaria
 		ArrayList allyList = new ArrayList();
 		ArrayList enemyList = new ArrayList();
 		[System.Serializable]
-		public class CharInfoExt : CharacterInfo
+		public class CharInfoExt : ExportCharacterStat.CharacterInfo
 		{
 			public int tableID;
 		}
@@ -323,7 +323,7 @@ namespace Torvaria
 		{
 			foreach (TableData td in _tableDatas)
 			{
-				int id = td.GetValueInt(CharacterInfo.DataKey.id);
+				int id = td.GetValueInt(ExportCharacterStat.CharacterInfo.DataKey.id);
 				AData charTableData = GameDataRepository.Inst.GetCharacterTableData(id);
 
 				if (charTableData.GetValueInt(CharacterTableKey.character_type) == (int)CharacterType.Hero)
@@ -351,17 +351,17 @@ namespace Torvaria
 
 		void ReplaceData(TestArenaPlay.CharInfoExt _ci, TableData _data)
 		{
-			_ci.tableID = _data.GetValueInt(CharacterInfo.DataKey.id);
-			_ci.level = _data.GetValueInt(CharacterInfo.DataKey.lv);
-			_ci.grade = _data.GetValueInt(CharacterInfo.DataKey.grade);
-			_ci.rarity = _data.GetValueInt(CharacterInfo.DataKey.rarity);
-			_ci.skillLVs = new int[CharacterInfo.DataKey.count_skill_lv_slot];
-			for (int i = 0; i < CharacterInfo.DataKey.count_skill_lv_slot; ++i)
-				_ci.skillLVs[i] = _data.GetValueInt(CharacterInfo.DataKey.skill_lv_slot + Define.String.ArraySep + (i + 1));
+			_ci.tableID = _data.GetValueInt(ExportCharacterStat.CharacterInfo.DataKey.id);
+			_ci.level = _data.GetValueInt(ExportCharacterStat.CharacterInfo.DataKey.lv);
+			_ci.grade = _data.GetValueInt(ExportCharacterStat.CharacterInfo.DataKey.grade);
+			_ci.rarity = _data.GetValueInt(ExportCharacterStat.CharacterInfo.DataKey.rarity);
+			_ci.skillLVs = new int[ExportCharacterStat.CharacterInfo.DataKey.count_skill_lv_slot];
+			for (int i = 0; i < ExportCharacterStat.CharacterInfo.DataKey.count_skill_lv_slot; ++i)
+				_ci.skillLVs[i] = _data.GetValueInt(ExportCharacterStat.CharacterInfo.DataKey.skill_lv_slot + Define.String.ArraySep + (i + 1));
 
-			_ci.equipLevels = new int[CharacterInfo.DataKey.count_item_slot];
-			for (int i = 0; i < CharacterInfo.DataKey.count_item_slot; ++i)
-				_ci.equipLevels[i] = _data.GetValueInt(CharacterInfo.DataKey.item_grade + Define.String.ArraySep + (i + 1));
+			_ci.equipLevels = new int[ExportCharacterStat.CharacterInfo.DataKey.count_item_slot];
+			for (int i = 0; i < ExportCharacterStat.CharacterInfo.DataKey.count_item_slot; ++i)
+				_ci.equipLevels[i] = _data.GetValueInt(ExportCharacterStat.CharacterInfo.DataKey.item_grade + Define.String.ArraySep + (i + 1));
 		}
 		#endregion
 
@@ -507,7 +507,7 @@ namespace Torvaria
 			AData td = GameDataRepository.Inst.GetCharacterTableData(ally[0].tableID);
 
 			sw.WriteLine("TestID," + ally[0].tableID);
-			sw.WriteLine("Name," + Fensanix.StringTable.GetCharacterText(ally[0].tableID, CharacterTableKey.character_name, td));
+			sw.WriteLine("Name," + StringTable.GetCharacterText(ally[0].tableID, CharacterTableKey.character_name, td));
 			sw.WriteLine("Prefab," + td.GetValue(CharacterTableKey.prefab_name));
 			sw.WriteLine("Class," + CharacterTable.GetClassType(td));
 			sw.WriteLine("Grade," + simulationInfo.grade);

@@ -122,6 +122,7 @@ namespace Torvaria
 
 		protected override void OnShow(object _param)
 		{
+			LobbySceneLogic.Inst.topMenuUpperObject.ShowUI(true, Hide);
 			LoadStarRewards();
 
 			if (mModeButtons != null)

@@ -9,6 +9,7 @@ namespace Torvaria
         ArenaDefense = 3,           // 아레나 방어팀
         ArenaAttack = 4,            // 아레나 공격팀
         pvp_offense = ArenaAttack,
+        ClassPvP = 5,               // 클래스 대전 (아레나 친선전 스테이지)
         AvoidTrap = 6,              // 보너스 이벤트 (ContentsInfoTableKey.bonus)
         DefenseCrystal = 7,
         SecretBox = 8,
@@ -18,8 +19,7 @@ namespace Torvaria
         SuperiorArenaAttack1 = 21,  // 상위 아레나 공격팀 (ContentsInfoTableKey.SuperPvPAttack)
         WorldBoss = 24,             // Define.ID.WorldBoss
         GuildDungeon = 25,
-        ClassPvP = 26,
-        TerritoryWar = 27,
+        TerritoryWar = 26,          // 길드 영토전
         Expedition = 28,            // 원정 (ExpeditionPartyUI)
     }
 }

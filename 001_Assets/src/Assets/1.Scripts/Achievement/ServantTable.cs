@@ -18,16 +18,16 @@ namespace Torvaria
         public static readonly string skill_gold = "skill_gold";
 
         /// <summary>
-        /// 희귀도 종류. (ServantRarity/Item 테이블의 rarity_type)
+        /// 희귀도 종류. (ServantRarity/Item 테이블의 rarity_type : 1 부터 별 수, 0 은 희귀도 없음)
         /// </summary>
         public enum RarityType
         {
-            Normal = 0,     // 흰색
-            Magic = 1,      // 초록
-            Rare = 2,       // 파랑
-            Epic = 3,       // 보라
-            Unique = 4,     // 주황
-            Legend = 5,     // 빨강
+            None = 0,       // 희귀도 없음 (흰색)
+            Normal = 1,     // 별 하나 (흰색)
+            Magic = 2,      // 별 둘 (초록)
+            Rare = 3,       // 별 셋 (파랑)
+            Epic = 4,       // 별 넷 (보라)
+            Legend = 5,     // 별 다섯 (주황)
         }
 
         /// <summary>
@@ -44,12 +44,12 @@ namespace Torvaria
 
         static readonly Color[] rarityColors = new Color[]
         {
+            new Color(1f, 1f, 1f),                  // None
             new Color(1f, 1f, 1f),                  // Normal
             new Color(0.3f, 0.85f, 0.2f),           // Magic
             new Color(0.2f, 0.55f, 1f),             // Rare
             new Color(0.7f, 0.3f, 1f),              // Epic
-            new Color(1f, 0.55f, 0f),               // Unique
-            new Color(1f, 0.2f, 0.2f),              // Legend
+            new Color(1f, 0.55f, 0f),               // Legend
         };
 
         static readonly Color[] gradeColors = new Color[]

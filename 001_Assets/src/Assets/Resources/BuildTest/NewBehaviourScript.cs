@@ -28,14 +28,14 @@ public class NewBehaviourScript : MonoBehaviour {
 	}
 	IEnumerator LoadingObj()
 	{
-		yield return(StartCoroutine(ComPT.DownLoadDependencyInfo(@"https://patch.example/patch/dev/AssetBundleDependencyInfo.xml")));
+		yield return(StartCoroutine(ComPT.DownLoadDependencyInfo(Torvaria.Net.Config.localServer + @"/patch/dev/AssetBundleDependencyInfo.xml")));
 		ResourcesLoader.SetDenpendencyData(ComPT.DependencyDataInfo);
 	}
 	IEnumerator LoadingGame()
 	{
 		AssetBundleDependencyInfo DependencyDataInfo = new AssetBundleDependencyInfo();
-		yield return(StartCoroutine(ComPT.DownLoadServerPatchTable(@"https://patch.example/patch/dev/PatchTable.xml")));
-		yield return(StartCoroutine(ComPT.DownLoadDependencyInfo(@"https://patch.example/patch/dev/AssetBundleDependencyInfo.xml")));
+		yield return(StartCoroutine(ComPT.DownLoadServerPatchTable(Torvaria.Net.Config.localServer + @"/patch/dev/PatchTable.xml")));
+		yield return(StartCoroutine(ComPT.DownLoadDependencyInfo(Torvaria.Net.Config.localServer + @"/patch/dev/AssetBundleDependencyInfo.xml")));
 		ResourcesLoader.SetDenpendencyData(ComPT.DependencyDataInfo);
 		
 		if(ComPT.IsFristDownload)

@@ -174,7 +174,7 @@ namespace Torvaria
             mEnterCount.text = (EnterCount - mAreaData.mEnterCount).ToString() + "/" + EnterCount.ToString();
 
             GuildDungeonUI.CollectionItem item = mData.mCollection;
-            mGuildCollectionSlot.SetData(item.mID, item.mMaxCount, item.mCount, 0);
+            mGuildCollectionSlot.SetData(item.mID, item.mMaxCount, item.mCount, 0, false);
 
             AData data = GameDataRepository.Inst.GetItemTableData(item.mID);
             mCollectionDesc.text = string.Concat(
@@ -358,7 +358,7 @@ namespace Torvaria
         {
             GameObject slotItem = Fensanix.Util.InstantiatePrefab(mItem, _slot);
             slotItem.SetActive(true);
-            slotItem.GetComponent<ShopItemSlot>().InitData(_tableid);
+            slotItem.GetComponent<ShopItemSlot>().InitData(_tableid, 0, false);
             mItemIcons.Add(slotItem);
         }
 
@@ -414,7 +414,7 @@ namespace Torvaria
                     }
                     else
                     {
-                        mItemIcons[i].GetComponent<ShopItemSlot>().InitData(tableID);
+                        mItemIcons[i].GetComponent<ShopItemSlot>().InitData(tableID, 0, false);
                     }
                 }
                 for (int i = RewardCount; i < mItemIcons.Count; i++)
@@ -455,7 +455,7 @@ namespace Torvaria
                     }
                     else
                     {
-                        mItemIcons[i].GetComponent<ShopItemSlot>().InitData(tableID);
+                        mItemIcons[i].GetComponent<ShopItemSlot>().InitData(tableID, 0, false);
                     }
                 }
                 for (int i = RewardCount; i < mItemIcons.Count; i++)

@@ -34,7 +34,7 @@ public class OpeningDownloader :  MonoBehaviour {
 	{
 		if(ComPT.ReadLocalPatchTable(Application.persistentDataPath + @"/OpeningPatchTable.xml"))	
 		{
-			yield return(StartCoroutine(ComPT.DownLoadOpeningInfo("https://patch.example/patch/dev/OpeningPatchTable.xml")));
+			yield return(StartCoroutine(ComPT.DownLoadOpeningInfo(Torvaria.Net.Config.localServer + "/patch/dev/OpeningPatchTable.xml")));
 			if(ComPT.IsError) yield break;
 			
 			if(Application.internetReachability == NetworkReachability.ReachableViaLocalAreaNetwork)
@@ -52,7 +52,7 @@ public class OpeningDownloader :  MonoBehaviour {
 			ComPT.DependencyDataInfo = ComPT.ReadXmlTable<AssetBundleDependencyInfo>(Application.persistentDataPath + @"/AssetBundleDependencyInfo.xml");
 			if(ComPT.DependencyDataInfo == null)
 			{
-				yield return(StartCoroutine(ComPT.DownLoadDependencyInfo("https://patch.example/patch/dev/AssetBundleDependencyInfo.xml")));
+				yield return(StartCoroutine(ComPT.DownLoadDependencyInfo(Torvaria.Net.Config.localServer + "/patch/dev/AssetBundleDependencyInfo.xml")));
 			}
 			ResourcesLoader.SetDenpendencyData(ComPT.DependencyDataInfo);
 			
@@ -74,7 +74,7 @@ public class OpeningDownloader :  MonoBehaviour {
 	
 	IEnumerator DownLoadingGame(Util.BaseDelegate _Funtion)
 	{
-		yield return(StartCoroutine(ComPT.DownLoadDependencyInfo("https://patch.example/patch/dev/AssetBundleDependencyInfo.xml")));
+		yield return(StartCoroutine(ComPT.DownLoadDependencyInfo(Torvaria.Net.Config.localServer + "/patch/dev/AssetBundleDependencyInfo.xml")));
 		
 		if(ComPT.IsError) yield break;		
 		

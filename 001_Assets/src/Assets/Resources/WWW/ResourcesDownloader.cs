@@ -136,19 +136,19 @@ namespace Torvaria {
 			{
 				if(LoginSelectUI.testerRelease)
 				{
-					ServerPath = "https://cdn.example/patch/test/";
-					VersionXmlPath = "https://cdn.example/table/test/";
+					ServerPath = Net.Config.localServer + "/patch/test/";
+					VersionXmlPath = Net.Config.localServer + "/table/test/";
 				}
 				else
 				{
-					ServerPath = "https://cdn.example/patch/pub/";
-					VersionXmlPath = "https://cdn.example/table/pub/";
+					ServerPath = Net.Config.localServer + "/patch/pub/";
+					VersionXmlPath = Net.Config.localServer + "/table/pub/";
 				}				
 			}
 			else
 			{
-				ServerPath = "https://patch.example/patch/dev/";
-				VersionXmlPath = "https://patch.example/table/dev/";
+				ServerPath = Net.Config.localServer + "/patch/dev/";
+				VersionXmlPath = Net.Config.localServer + "/table/dev/";
 			}
 
 			WWWDownloader.ServerPath = ServerPath;

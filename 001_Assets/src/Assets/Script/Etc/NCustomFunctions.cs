@@ -28,7 +28,7 @@ namespace Extension
 		// method ----------------------------------------------------------
 		// -----------------------------------------------------------------
 
-		public void Call( string _Function, object[] _Param )
+		public void Call( string _Function, params object[] _Param )
 		{
 			InvokeFunction( _Function, _Param );
 		}

@@ -84,14 +84,14 @@ namespace Torvaria
                 int key = int.Parse(dicItems[i][0].ToJson());
                 int value = int.Parse(dicItems[i][1].ToJson());
 
-                AData data = GameDataRepository.Inst.GetItemTableData(key);
+                Fensanix.ANewGDR.AData data = GameDataRepository.Inst.GetItemTableData(key);
                 GachaResult[i].nType = (ItemTable.ItemType)data.GetValueInt(ItemTableKey.type);
                 GachaResult[i].nTableID = key;
 
                 if (GachaResult[i].nType == ItemTable.ItemType.SoulCard)
                 {
                     int nHeroId = data.GetValueInt(ItemTableKey.servant_id);
-                    AData sGuardianTable = GameDataRepository.Inst.GetCharacterTableData(nHeroId);
+                    Fensanix.ANewGDR.AData sGuardianTable = GameDataRepository.Inst.GetCharacterTableData(nHeroId);
 
                     int nNeedStoneCount = 0;
                     for (int nGrade = 1; nGrade <= sGuardianTable.GetValueInt(CharacterTableKey.grade); ++nGrade)

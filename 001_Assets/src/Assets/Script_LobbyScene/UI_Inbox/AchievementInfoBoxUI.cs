@@ -287,10 +287,10 @@ namespace Torvaria {
                 case AchievementTable.AchievementType.ACHIVEMENT_TYPE_MONSTER_RARITYUP:
                     GoGuardianlist();
                     break;
-                case AchievementTable.AchievementType.ACHIVEMENT_TYPE_SUMMON:
+                case AchievementTable.AchievementType.ACHIVEMENT_TYPE_OPEN_RANDOMBOX:
                     LobbySceneLogic.Inst.shopUpperObject.mShopMainUI.Show(ShopMainUI.ShopType.eShopType_Gacha);
                     break;
-                case AchievementTable.AchievementType.ACHIVEMENT_TYPE_CLEAR_ANY_STAGE:
+                case AchievementTable.AchievementType.ACHIVEMENT_TYPE_CLEAR_AREA:
                     GoNormalWorld();
                     break;
             }

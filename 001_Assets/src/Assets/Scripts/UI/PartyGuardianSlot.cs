@@ -110,7 +110,7 @@ namespace Torvaria
             mLv.text = "Lv." + _guardianInfo.mGuardian.level.ToString();
             SetStar( mGuardianInfo.mGuardian);
 
-            if (mGuardianInfo.mPartyCount == PartyInfoUI.PartyCount.Common)
+            if (mGuardianInfo.mPartyCount == PartyInfoUI.PartyCount.Normal)
             {
                 Party tempParty = References._GamerData.GetPartyObject(References._GamerData.selectPartyID);
 

@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections;
-using static Fensanix.Util;
+using Fensanix; using static Fensanix.Util;
 using System.Collections.Generic;
 
 namespace Torvaria {

@@ -219,7 +219,7 @@ namespace Torvaria
             int i = 5;
             while(true)
             {
-                ANewGDR.AData _userData = GameDataRepository.Inst.GetUDTableData(i);
+                Fensanix.ANewGDR.AData _userData = GameDataRepository.Inst.GetUDTableData(i);
                 if (_userData == null)
                     break;
                 mRewardGrid.AddItem(i, false);
@@ -231,7 +231,7 @@ namespace Torvaria
         }
         public void SetEnterCount()
         {
-            ANewGDR.AData _userData = GameDataRepository.Inst.GetContentsInfoTableData((int)Define.ID.InfiniteDungeon);
+            Fensanix.ANewGDR.AData _userData = GameDataRepository.Inst.GetContentsInfoTableData((int)Define.ID.InfiniteDungeon);
             int _EnterCount = _userData.GetValueInt(ContentsTableKey.enter_limit);
             mCount = _EnterCount - References._GamerData.infiniteRecord.count;
             mEnterCount.text = mCount.ToString() + "/" + _EnterCount.ToString();

@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using Fensanix;
 using static Fensanix.ANewGDR;
-using Fensanix.ANewGDR.Repository;
+using static Fensanix.ANewGDR;
 using UnityEngine;
 using Fensanix.Action ;
 
@@ -301,8 +301,8 @@ public class RefInGameUI : MonoBehaviour
 	
 	string GetStageInfo()
 	{
-		int _tableID = GameData.References._GamerData.selectStageID;
-		int _partyID = GameData.References._GamerData.selectPartyID;
+		int _tableID = References._GamerData.selectStageID;
+		int _partyID = References._GamerData.selectPartyID;
 		
 		//부대전투는 스테이지 ID를 기준으로 자료를 구한다.
 		if( _partyID == 1 || _partyID == 2 )
@@ -352,7 +352,7 @@ public class RefInGameUI : MonoBehaviour
 			return _stageName += " (" + _m + " - " + _n + ")";
 		}
 		
-		if( !GameData.References._GamerData.IsSubStage )
+		if( !References._GamerData.IsSubStage )
 		{
 			int _which = (_StageId % 10000 / 10) + 1;
 			int _level = _StageId % 10;

@@ -3,7 +3,7 @@ using System.Collections.Generic ;
 using Fensanix;
 //using Fensanix.Contents;
 using static Fensanix.ANewGDR;
-using Fensanix.ANewGDR.Repository;
+using static Fensanix.ANewGDR;
 using Fensanix.Action ;
 using UnityEngine;
 
@@ -109,19 +109,19 @@ public class ScenarioSceneSystem : MonoBehaviour
 	
 	private int GetMainPCID()
 	{
-		if (GameData.References._GamerData == null)
+		if (References._GamerData == null)
 		{
 			return 4;
 		}
-		Entity.Servant mainPC = GameData.References._GamerData.GetHeroInParty();
+		Servant mainPC = References._GamerData.GetHeroInParty();
 		if (mainPC != null)
 		{
 			return mainPC.tableID;
 		}
 		else
 		{
-			GameData.References.ClientServerData servers = UserData.GetValue (Define.Value.UserServerDataKey) as GameData.References.ClientServerData;
-			GameData.References.ClientData client = UserData.GetValue ((object)servers.mLastServer.mGroupNum) as GameData.References.ClientData;
+			References.ClientServerData servers = UserData.GetValue (Define.Value.UserServerDataKey) as References.ClientServerData;
+			References.ClientData client = UserData.GetValue ((object)servers.mLastServer.mGroupNum) as References.ClientData;
 			
 			if (client.mParty.Length > 0)
 			{
@@ -140,16 +140,16 @@ public class ScenarioSceneSystem : MonoBehaviour
 		int MainPCId = GetMainPCID ();
 		AData _td = GameDataRepository.Inst.GetScenarioSceneTableData ( _startID, MainPCId );
 		
-		if (GameData.References._GamerData != null)
+		if (References._GamerData != null)
 		{
-			if (GameData.References._GamerData.StageData.IsNormalClearStage (GameData.References._GamerData.selectStageID)) // 이미첫스테이지클리어
+			if (References._GamerData.StageData.IsNormalClearStage (References._GamerData.selectStageID)) // 이미첫스테이지클리어
 			{
 				NoScenario = true;
 				return ;
 			}
-			if (GameData.References._GamerData.selectStageID > Stage.hardModeIndex)
+			if (References._GamerData.selectStageID > Stage.hardModeIndex)
 			{
-				if (GameData.References._GamerData.StageData.IsClearHardStage(GameData.References._GamerData.selectStageID))
+				if (References._GamerData.StageData.IsClearHardStage(References._GamerData.selectStageID))
 				{
 					NoScenario = true;
 					return ;
@@ -163,13 +163,13 @@ public class ScenarioSceneSystem : MonoBehaviour
 					return ;
 				}
 			}
-			if (GameData.References._GamerData.StageData.IsClearHellStage (GameData.References._GamerData.selectStageID))
+			if (References._GamerData.StageData.IsClearHellStage (References._GamerData.selectStageID))
 			{
 				NoScenario = true;
 				return ;
 			}
-			if (GameData.References._GamerData.selectStageID > Stage.guildDungeonIndex
-			         && GameData.References._GamerData.selectPartyID == 25)
+			if (References._GamerData.selectStageID > Stage.guildDungeonIndex
+			         && References._GamerData.selectPartyID == 25)
 			{
 				// 어밴던시에 엔드콜 대사가 터지고 메인 콜 화이트 아웃이 겹쳐서 발생한 버그
 				// 해당 던전 기능 첢배치시 다시 확인 
@@ -206,16 +206,16 @@ public class ScenarioSceneSystem : MonoBehaviour
 		curId = _startID ;
 		curTD = GameDataRepository.Inst.GetScenarioSceneTableData ( _startID, MainPCId );
 		
-		if(_checkInGame && GameData.References._GamerData != null &&
-		   GameData.References._GamerData.StageData.IsNormalClearStage(GameData.References._GamerData.selectStageID) ) // 이미첫스테이지클리어
+		if(_checkInGame && References._GamerData != null &&
+		   References._GamerData.StageData.IsNormalClearStage(References._GamerData.selectStageID) ) // 이미첫스테이지클리어
 		{
 			NoScenario = true ;
 			curTD = null;
 			return ;
 		}
-		if(GameData.References._GamerData != null && GameData.References._GamerData.selectStageID > Stage.hardModeIndex )
+		if(References._GamerData != null && References._GamerData.selectStageID > Stage.hardModeIndex )
 		{	
-			if( GameData.References._GamerData.StageData.IsClearHardStage( GameData.References._GamerData.selectStageID) )
+			if( References._GamerData.StageData.IsClearHardStage( References._GamerData.selectStageID) )
 			{
 				NoScenario = true ;
 				curTD = null;
@@ -223,15 +223,15 @@ public class ScenarioSceneSystem : MonoBehaviour
 			}
 		}
 
-		if( GameData.References._GamerData != null &&
-		    GameData.References._GamerData.StageData.IsClearHellStage( GameData.References._GamerData.selectStageID) )
+		if( References._GamerData != null &&
+		    References._GamerData.StageData.IsClearHellStage( References._GamerData.selectStageID) )
 		{
 			NoScenario = true ;
 			return ;
 		}
-		if(GameData.References._GamerData != null && // 노멀 콜로세움
-		   GameData.References._GamerData.selectStageID > Stage.hardModeIndex &&
-		   GameData.References._GamerData.selectPartyID <= 2 )
+		if(References._GamerData != null && // 노멀 콜로세움
+		   References._GamerData.selectStageID > Stage.hardModeIndex &&
+		   References._GamerData.selectPartyID <= 2 )
 		{
 			if( _startID > Define.Value.HardModeScenarioStartId && _startID < Define.Value.HardModeScenarioEndId )// 이벤트대사
 			{
@@ -243,9 +243,9 @@ public class ScenarioSceneSystem : MonoBehaviour
 				return ;
 			}
 		}
-		if(GameData.References._GamerData != null &&
-		   GameData.References._GamerData.selectStageID > Stage.guildDungeonIndex
-		   && GameData.References._GamerData.selectPartyID == 25)
+		if(References._GamerData != null &&
+		   References._GamerData.selectStageID > Stage.guildDungeonIndex
+		   && References._GamerData.selectPartyID == 25)
 		{
 			// 어밴던시에 엔드콜 대사가 터지고 메인 콜 화이트 아웃이 겹쳐서 발생한 버그
 			// 해당 던전 기능 첢배치시 다시 확인 
@@ -260,9 +260,9 @@ public class ScenarioSceneSystem : MonoBehaviour
 			return ;
 		}
 		
-		if (GameData.References._GamerData != null)
+		if (References._GamerData != null)
 		{
-			if(GameData.References._GamerData.IsClearMission( GameData.References._GamerData.selectPartyID ) )// 이미 클리어한 미션은 패스
+			if(References._GamerData.IsClearMission( References._GamerData.selectPartyID ) )// 이미 클리어한 미션은 패스
 			{
 				NoScenario = true ;
 				curTD = null;
@@ -312,29 +312,29 @@ public class ScenarioSceneSystem : MonoBehaviour
 		}
 		
 		
-		if(GameData.References._GamerData != null &&
-		   GameData.References._GamerData.StageData.IsNormalClearStage (GameData.References._GamerData.selectStageID) )// 이미첫스테이지클리어
+		if(References._GamerData != null &&
+		   References._GamerData.StageData.IsNormalClearStage (References._GamerData.selectStageID) )// 이미첫스테이지클리어
 		{
 			NoScenario = true ;
 		}
 		
-		if(GameData.References._GamerData != null &&
-		   GameData.References._GamerData.selectStageID > Stage.hardModeIndex )
+		if(References._GamerData != null &&
+		   References._GamerData.selectStageID > Stage.hardModeIndex )
 		{	
-			if( GameData.References._GamerData != null &&
-		   GameData.References._GamerData.StageData.IsClearHardStage( GameData.References._GamerData.selectStageID) )
+			if( References._GamerData != null &&
+		   References._GamerData.StageData.IsClearHardStage( References._GamerData.selectStageID) )
 			{
 				NoScenario = true ;
 			}
 		}
 		
-		if( GameData.References._GamerData != null &&
-		    GameData.References._GamerData.StageData.IsClearHellStage( GameData.References._GamerData.selectStageID) )
+		if( References._GamerData != null &&
+		    References._GamerData.StageData.IsClearHellStage( References._GamerData.selectStageID) )
 		{
 			NoScenario = true ;
 		}
 		
-		if(GameData.References._GamerData == null)	// 이미첫스테이지클리어
+		if(References._GamerData == null)	// 이미첫스테이지클리어
 		{
 			NoScenario = true ;
 		}
@@ -354,9 +354,9 @@ public class ScenarioSceneSystem : MonoBehaviour
 		// 마지막 대사
 		if (curTD.GetValueInt (ScenarioSceneDataKey.port_loc) > 1 && curTD.GetValueInt (ScenarioSceneDataKey.port_loc) < 4)
 		{
-			if(GameData.References._GamerData != null)
+			if(References._GamerData != null)
 			{
-				if(GameData.References._GamerData.selectPartyID == 16)
+				if(References._GamerData.selectPartyID == 16)
 				{
 					callMsgUI.SetEventOnEnd(OnUDEndEvent);
 				}
@@ -638,7 +638,7 @@ public class ScenarioSceneSystem : MonoBehaviour
 	
 	void PlayVoice()
 	{
-		if( GameData.References.Inst.settingData.IsEffectSound == false )
+		if( References.Inst.settingData.IsEffectSound == false )
 			return;
 		
 		string _voice = curTD.GetValue( ScenarioSceneDataKey.voice_path );
@@ -683,8 +683,8 @@ public class ScenarioSceneSystem : MonoBehaviour
 		{
 			if(clearGame)
 			{
-				if( GameData.References._GamerData != null &&
-					GameData.References._GamerData.selectPartyID == 16 )
+				if( References._GamerData != null &&
+					References._GamerData.selectPartyID == 16 )
 				{
 					OnUDEndEvent();
 				}

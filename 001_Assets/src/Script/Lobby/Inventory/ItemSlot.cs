@@ -1,6 +1,6 @@
 using UnityEngine;
 using static Fensanix.ANewGDR;
-using Fensanix.FunctionCollection;
+using static Fensanix.FunctionCollection;
 
 namespace Torvaria
 {

@@ -110,6 +110,11 @@ namespace Torvaria
             get { return agent; }
         }
 
+        public void Init(ActionAgent _agent, AData _aiTable, LayerMask _targetLayer, float _sightRange, MoveLimit _ml)
+        {
+            Init(_agent, _aiTable, _targetLayer, _sightRange, _ml, 0f);
+        }
+
         public void Init(ActionAgent _agent, AData _aiTable, LayerMask _targetLayer, float _sightRange, MoveLimit _ml, float _delay)
         {
             agent = _agent;
@@ -559,7 +564,8 @@ namespace Torvaria
             {
                 return true;
             }
-            return aiTable.GetValueInt(AIDataKey.hostile_check) == 0;
+            // hostile_check : 1 이면 시야 안의 적을 스스로 찾는다. 0 이면 공격받기 전까지 가만히 있는다.
+            return aiTable.GetValueInt(AIDataKey.hostile_check) != 0;
         }
 
         bool InSight(GameObject _go)
@@ -600,7 +606,8 @@ namespace Torvaria
 
         /// <summary>
         /// AI 테이블의 스킬 슬롯(1~count_skill)마다 조건과 확률을 보고 쓸 스킬을 고른다.
-        /// skill_condition_type : 0 조건 없음, 1 내 HP% 이하, 2 대상 HP% 이하, 3 대상과의 거리 이하.
+        /// skill_condition_type : 0 조건 없음, 1 내 HP 비율 이하, 2 대상 HP 비율 이하, 3 대상과의 거리 이하.
+        /// (HP 비율은 0~1, 1 보다 크면 퍼센트로 본다)
         /// </summary>
         protected virtual AData SelectSkill(GameObject _target)
         {
@@ -654,14 +661,15 @@ namespace Torvaria
 
         bool CheckCondition(int _type, float _value, GameObject _target)
         {
+            float rate = _value > 1f ? _value * 0.01f : _value;
             switch (_type)
             {
                 case 1:
-                    return (agent._Stat as Stat).HPRate * 100f <= _value;
+                    return agent._Stat.HPRate <= rate;
                 case 2:
                     {
                         ActionAgent ta = ActionAgent.Get(_target);
-                        return ta != null && (ta._Stat as Stat).HPRate * 100f <= _value;
+                        return ta != null && ta._Stat.HPRate <= rate;
                     }
                 case 3:
                     return (_target.transform.position - agent.transform.position).magnitude <= _value;

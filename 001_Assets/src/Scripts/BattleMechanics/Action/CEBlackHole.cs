@@ -75,7 +75,7 @@ namespace Torvaria
             float left = dis - minRadius;
             Vector3 move = (transform.position - _target.transform.position).normalized * left;
             Vector3 pos = _target.transform.position + move;
-            iTweenEx.Macro.MoveTo(_target, powerProp, pos, false, obj, "Do");
+            iTweenEx.Macro.MoveTo(_target, powerProp, pos, false, obj, "Do", null);
             StartCoroutine(CoroutineHit(_target));
         }
 

@@ -142,7 +142,12 @@ namespace Torvaria
                 return;
             }
 
-            AData skillData = agent.PlayingData;
+            // (bool _cri, GameObject _target, AData _skillData)
+            AData skillData = _params != null && _params.Length > 2 ? _params[2] as AData : null;
+            if (skillData == null)
+            {
+                skillData = agent.PlayingData;
+            }
             if (skillData == null)
             {
                 return;

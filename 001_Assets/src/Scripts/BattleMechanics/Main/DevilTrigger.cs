@@ -146,7 +146,7 @@ namespace Torvaria
                 AData sed = GameDataRepository.Inst.GetSkillEffectTableData(sid);
                 EffectData ed = new EffectData(agent, skillData, sed);
                 ed.forceTic = tickLife;
-                agent.SetEffect(ed);
+                agent.SetEffect(ed, null);
             }
             int skillActID = CharacterTable.GetUltimateSkill(agent.TableData).GetValueInt(SkillTableKey.act_id);
             TextFX.Inst.SetUltimateSkill(agent.transform, StringTable.GetSkillText(skillActID, SkillTableKey.name, CharacterTable.GetUltimateSkill(agent.TableData)));

@@ -2,7 +2,7 @@ namespace Torvaria{
 	using UnityEngine;
 	using System.Collections;
 	using Fensanix;
-	using static Fensanix.ANewGDR;
+	using static Fensanix.ANewGDR; using static Fensanix.Util; using Fensanix.Action;
 	
 	public class Summoner : BaseSummoner
 	{

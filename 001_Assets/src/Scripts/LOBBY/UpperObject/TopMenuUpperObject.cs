@@ -351,7 +351,7 @@ public class TopMenuUpperObject : MonoBehaviour
     #region 아이템
     public void ShowInventoryListUI()
     {
-        LobbySceneLogic.Inst.invenUpperObject.mInventoryUI.Show(Unit.TemplateBaseInfo.eCATEGORY.ORDINARY);
+        LobbySceneLogic.Inst.invenUpperObject.mInventoryUI.Show(InventoryUI.InventoryTab.Item);
     }
     #endregion
 

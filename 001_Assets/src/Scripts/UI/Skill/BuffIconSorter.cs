@@ -1,4 +1,4 @@
-using System.Collections;
+using System.Collections; using Fensanix;
 using UnityEngine;
 
 namespace Torvaria

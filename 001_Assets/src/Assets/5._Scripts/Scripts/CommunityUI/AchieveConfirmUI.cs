@@ -99,7 +99,7 @@ namespace Torvaria
             else if (_RewardType == 3 || _RewardType == 4)
             {
                 NowText = "[7B68EE]" + _RewardTypeValue + "[000000]" + StringTable.Get("$$RewardCount") + " " + StringTable.Get("$$RewardLast");
-                _Reward.mItem.InitData(_RewardTypeId);
+                _Reward.mItem.InitData(_RewardTypeId, 0, false);
                 _Reward.mItem.gameObject.SetActive(true);
             }
             else if (_RewardType == 5)

@@ -408,9 +408,9 @@ namespace Torvaria
 
         void SetLabel()
         {
-            AData _MainContentsTableData = GameDataRepository.Inst.GetContentsInfoTableData(ContentsInfoTableKey.ID.LEAGUE);
+            AData _MainContentsTableData = GameDataRepository.Inst.GetContentsInfoTableData((int)Party.ID.League);
 
-            mTitle.text = StringTable.GetContentText(ContentsInfoTableKey.ID.LEAGUE, ContentsInfoTableKey.group_name_str, _MainContentsTableData);
+            mTitle.text = StringTable.GetContentText((int)Party.ID.League, ContentsInfoTableKey.group_name_str, _MainContentsTableData);
 
             mCountLabel.text = StringTable.Get("$$RemainCount") + ":";
 
@@ -1088,7 +1088,7 @@ namespace Torvaria
 
             Party _Party = References._GamerData.GetPartyObject((int)Party.ID.League);
 
-            mPartySettingInfoUI.Init(_Party, (int)PartySettingInfoUI.AttackType.TeamGradeTopIcon);
+            mPartySettingInfoUI.Init(_Party, 1);
 
             mMyIcon.spriteName = References.GetIconName(References._GamerData.iconName);
 

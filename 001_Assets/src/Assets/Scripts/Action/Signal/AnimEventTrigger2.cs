@@ -556,7 +556,7 @@ namespace Torvaria {
 			
 			Vector3 goalPos = _target.transform.position + (_dir * _distance);
 
-            iTweenEx.Macro.MoveTo(_target.gameObject, _prop, goalPos);
+            iTweenEx.Macro.MoveTo(_target.gameObject, _prop, goalPos, false);
 		}
 
 		// method for animation event

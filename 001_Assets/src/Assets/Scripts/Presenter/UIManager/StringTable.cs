@@ -5,11 +5,12 @@ using System.Collections.Generic;
 
 namespace Torvaria
 {
-	public class StringTable : Fensanix.ABDR
+	public partial class StringTable : Fensanix.ABDR
 	{
 		public enum StringLanguage
 		{
 			Korean,
+			KO = Korean,
 			Englash,
 		}
 

@@ -5,7 +5,7 @@ using LitJson;
 namespace Torvaria
 {
     [System.Serializable]
-    public class Party
+    public partial class Party
     {
         public int tableId;
         public int[] party = new int[ContentsInfoTableKey.slot_id_type_count];

@@ -141,7 +141,7 @@ namespace Torvaria
 			this.skillEffectData = _effectData.skillEffectData;
 			this.hitEffectInfo = _effectData.hitEffectInfo;
 		}
-		public EffectData(AActionAgent _owner, AData _skillData, AData _effectData, EffectData.HitEffectInfo _hitEffectInfo) : this(_owner, _skillData, _effectData, _hitEffectInfo, null)
+		public EffectData(AActionAgent _owner, AData _skillData, AData _effectData, EffectData.HitEffectInfo _hitEffectInfo = null) : this(_owner, _skillData, _effectData, _hitEffectInfo, null)
 		{
 		}
 		public EffectData(AActionAgent _owner, AData _skillData, AData _effectData, EffectData.HitEffectInfo _hitEffectInfo, GameObject _ot)

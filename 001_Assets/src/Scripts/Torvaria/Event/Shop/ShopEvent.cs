@@ -1,5 +1,5 @@
 using UnityEngine;
-using static Fensanix.Util;
+using Fensanix; using static Fensanix.Util;
 using System.Collections;
 using System.Collections.Generic;
 using static Fensanix.ANewGDR;

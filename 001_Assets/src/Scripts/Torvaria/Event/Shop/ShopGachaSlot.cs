@@ -1,5 +1,5 @@
 using UnityEngine;
-using static Fensanix.Util;
+using Fensanix; using static Fensanix.Util;
 using static Fensanix.ANewGDR;
 
 namespace Torvaria

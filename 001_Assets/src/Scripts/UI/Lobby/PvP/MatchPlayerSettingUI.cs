@@ -1,7 +1,7 @@
 using UnityEngine;
 using Torvaria;
 //using Torvaria.Table;
-using KeyValue = Torvaria.Info.KeyValue;
+//using KeyValue = Torvaria.Info.KeyValue;
 
 namespace Torvaria
 {

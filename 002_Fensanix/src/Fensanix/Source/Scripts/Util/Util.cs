@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using UnityEngine;
 
 namespace Fensanix
@@ -14,6 +15,9 @@ namespace Fensanix
         public delegate void BaseDelegateString(string _str);
         public delegate bool CheckerDelegate();
         public delegate bool CheckerDelegateParams(params object[] _params);
+        public delegate float FloatDelegateParams(params object[] _params);
+        public delegate void BaseDelegateInt(int _value);
+        public delegate void BaseDelegateGO(GameObject _go);
 
         public static void CheckCondition(bool _condition)
         {
@@ -87,6 +91,122 @@ namespace Fensanix
         {
             yield return new WaitForSeconds(_delay);
             _func();
+        }
+
+        /// Resources 의 프리팹을 만든다
+        public static GameObject InstantiateResource(string _path)
+        {
+            GameObject prefab = Resources.Load<GameObject>(_path);
+            CheckCondition(prefab != null, _path);
+            return UnityEngine.Object.Instantiate(prefab) as GameObject;
+        }
+
+        /// Resources 의 프리팹을 만들어 부모에 붙인다 (프리팹의 local 값을 유지)
+        public static GameObject InstantiateResource(string _path, Transform _parent)
+        {
+            GameObject prefab = Resources.Load<GameObject>(_path);
+            CheckCondition(prefab != null, _path);
+            return InstantiatePrefab(prefab, _parent);
+        }
+
+        public static GameObject InstantiateResource(string _path, Transform _parent, bool _local)
+        {
+            GameObject prefab = Resources.Load<GameObject>(_path);
+            CheckCondition(prefab != null, _path);
+            return InstantiatePrefab(prefab, _parent, _local);
+        }
+
+        public static GameObject InstantiateResource(string _path, Vector3 _pos, Quaternion _rot)
+        {
+            GameObject prefab = Resources.Load<GameObject>(_path);
+            CheckCondition(prefab != null, _path);
+            return InstantiatePrefab(prefab, _pos, _rot);
+        }
+
+        /// Resources 의 프리팹을 부모 아래 _offset (local) 위치에 만든다
+        public static GameObject InstantiateResource(string _path, Transform _parent, Vector3 _offset)
+        {
+            GameObject go = InstantiateResource(_path, _parent);
+            go.transform.localPosition = _offset;
+            return go;
+        }
+
+        /// Resources 의 프리팹을 월드 위치 _pos 에 만든다
+        public static GameObject InstantiateResource(string _path, Vector3 _pos)
+        {
+            GameObject go = InstantiateResource(_path);
+            go.transform.position = _pos;
+            return go;
+        }
+
+        /// 자식들을 모두 지운다
+        public static void SafeDestroyAllTransform(this Transform _parent)
+        {
+            if (_parent == null) return;
+            for (int i = _parent.childCount - 1; i >= 0; i--)
+            {
+                GameObject child = _parent.GetChild(i).gameObject;
+                child.SetActive(false);
+                UnityEngine.Object.Destroy(child);
+            }
+        }
+
+        /// 레이어 이름의 마스크
+        public static LayerMask ToLayerMask(string _layerName)
+        {
+            LayerMask mask = 1 << LayerMask.NameToLayer(_layerName);
+            return mask;
+        }
+
+        public static LayerMask ToLayerMask(int _layer)
+        {
+            LayerMask mask = 1 << _layer;
+            return mask;
+        }
+
+        /// Time.timeScale 에 상관없이 기다린다
+        public static IEnumerator CoroutineWaitForRealSeconds(float _seconds)
+        {
+            float end = Time.realtimeSinceStartup + _seconds;
+            while (Time.realtimeSinceStartup < end)
+            {
+                yield return null;
+            }
+        }
+
+        static DateTime ServerTimeToLocal(double _time)
+        {
+            return new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc).AddSeconds(_time).ToLocalTime();
+        }
+
+        /// 서버 시각(초)의 그 해 몇 번째 주인지
+        public static int GetCurrentWeekOfYear(double _time)
+        {
+            DateTime date = ServerTimeToLocal(_time);
+            return System.Globalization.CultureInfo.InvariantCulture.Calendar.GetWeekOfYear(date, System.Globalization.CalendarWeekRule.FirstDay, DayOfWeek.Sunday);
+        }
+
+        /// 서버 시각(초)의 요일 (일요일 = 0)
+        public static int GetCurrentDayOfWeek(double _time)
+        {
+            return (int)ServerTimeToLocal(_time).DayOfWeek;
+        }
+
+        public static T ToEnum<T>(string _value)
+        {
+            return (T)Enum.Parse(typeof(T), _value, true);
+        }
+
+        /// 섞는다
+        public static void Shuffle<T>(IList<T> _list)
+        {
+            for (int i = _list.Count - 1; i > 0; i--)
+            {
+                int j = UnityEngine.Random.Range(0, i + 1);
+                T temp = _list[i];
+                _list[i] = _list[j];
+                _list[j] = temp;
+            }
         }
     }
 }

@@ -63,8 +63,8 @@ namespace Torvaria
 				bool bPice = DataInfoExtractor.IsPice(nTableID);
 				if (!bPice)
 				{
-					if (itemData.GetValueInt(ItemTableKey.type) == (int)ItemTable.Type.Servant ||
-						itemData.GetValueInt(ItemTableKey.type) == (int)ItemTable.Type.Parts )
+					if (itemData.GetValueInt(ItemTableKey.type) == (int)ItemTable.ItemType.SoulStone ||
+						itemData.GetValueInt(ItemTableKey.type) == (int)ItemTable.ItemType.SoulCard )
 					{
 						_CharImg.gameObject.SetActive(true);
 						var svData =
@@ -152,7 +152,7 @@ namespace Torvaria
 							mMaterialSlot.Init(item);
 					}
 
-					if (itemData.GetValueInt(ItemTableKey.type) == (int)ItemTable.Type.Servant)
+					if (itemData.GetValueInt(ItemTableKey.type) == (int)ItemTable.ItemType.SoulStone)
 					{
 						_CharImg.gameObject.SetActive(true);
 

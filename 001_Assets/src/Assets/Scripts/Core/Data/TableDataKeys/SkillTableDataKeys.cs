@@ -33,7 +33,7 @@ namespace Torvaria
             BelowHP         = 5,
             IncludeSkill    = 6, 
             CheckCollider   = 7, // 패턴에서 체크
-            Num,                 // Enum 의 갯수.
+            Num, Area,           // Enum 의 갯수. (Area : 영역 이펙트, 대상 위치를 따르지 않는다)
         };
         
         public enum RemainType1 :int{

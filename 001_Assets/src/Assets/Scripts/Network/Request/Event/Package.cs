@@ -9,9 +9,9 @@ namespace Torvaria.Net.Request.Event
         public readonly int event_id;
         public readonly int package_id;
         public readonly Torvaria.ServerDataScheme.PurchaseGoogle receipt;
-        public readonly int build_type;
+        public readonly string build_type;
 
-        public Package(int _version, int _event_id, int _package_id, Torvaria.ServerDataScheme.PurchaseGoogle _receipt, int _build_type) : base(ID.Event_Package)
+        public Package(int _version, int _event_id, int _package_id, Torvaria.ServerDataScheme.PurchaseGoogle _receipt, string _build_type) : base(ID.Event_Package)
         {
             version = _version;
             event_id = _event_id;

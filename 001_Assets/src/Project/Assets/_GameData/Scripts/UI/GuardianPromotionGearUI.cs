@@ -1,6 +1,6 @@
 namespace Torvaria
 {
-	using U = Fensanix.Utility;
+	using U = Torvaria.Utility;
 	using System.Collections;
 	using System.Collections.Generic;
 	using UnityEngine;

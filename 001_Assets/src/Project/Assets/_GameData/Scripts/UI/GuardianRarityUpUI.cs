@@ -1,6 +1,6 @@
 namespace Torvaria
 {
-	using U = Fensanix.Utility;
+	using U = Torvaria.Utility;
 	using static Fensanix.ABDR;
 	using static Fensanix.ANewGDR;
 	using LitJson;

@@ -578,7 +578,7 @@ namespace Torvaria
             }
         }
 
-		public static HPBar AttachHPGauge(GameObject _target, Transform _parentUI, bool _autoDestroyUI)
+		public static HPBar AttachHPGauge(this GameObject _target, Transform _parentUI, bool _autoDestroyUI)
 		{
 			return ActionAgentHelper.AttachHPGauge(_target, _parentUI, _autoDestroyUI, string.Empty);
 		}

@@ -4,8 +4,8 @@ using LitJson;
 using Torvaria.Net;
 using Torvaria.Msg;
 
-using EDirection = TorvariaLib.EDirection;
-using Logger = TorvariaLib.Logger;
+//using EDirection = TorvariaLib.EDirection;
+//using Logger = TorvariaLib.Logger;
 
 namespace Torvaria
 {
@@ -151,11 +151,11 @@ namespace Torvaria
 		}
 		public void OnClickAllLevelUp()
 		{
-			bool isOpen 			= TorvariaLib.SystemOpenTable.IsAvailable(TorvariaLib.SystemOpenTable.Type.NormalEquipLevelUp);
+			bool isOpen 			= SystemOpenTable.IsAvailable(SystemOpenTable.Type.NormalEquipLevelUp);
 			int 	availableNum	= 0;
 			if(!isOpen)
 			{
-				availableNum	= TorvariaLib.SystemOpenTable.GetAvailableLevel(TorvariaLib.SystemOpenTable.Type.NormalEquipLevelUp);
+				availableNum	= SystemOpenTable.GetAvailableLevel(SystemOpenTable.Type.NormalEquipLevelUp);
                 References.Inst.sysMsgUI
                 .Show(StringTable.Get("$$Team") +" "+availableNum.ToString()+" "+ StringTable.Get("$$TeamPossible"));
 				return;

@@ -1,5 +1,5 @@
 using UnityEngine;
-using TorvariaLib;
+//using TorvariaLib;
 
 using AData = Fensanix.ANewGDR.AData;
 

@@ -4,8 +4,8 @@ using LitJson;
 using Torvaria.Net;
 using Torvaria.Msg;
 
-using EDirection = TorvariaLib.EDirection;
-using Logger = TorvariaLib.Logger;
+//using EDirection = TorvariaLib.EDirection;
+//using Logger = TorvariaLib.Logger;
 
 namespace Torvaria
 {
@@ -197,19 +197,19 @@ namespace Torvaria
 			{
                 if(IsHeroGaer)
 				{
-					isOpen 			= TorvariaLib.SystemOpenTable.IsAvailable(TorvariaLib.SystemOpenTable.Type.LeaderEquipGradeUp);
-					availableNum 	= TorvariaLib.SystemOpenTable.GetAvailableLevel(TorvariaLib.SystemOpenTable.Type.LeaderEquipGradeUp);
+					isOpen 			= SystemOpenTable.IsAvailable(SystemOpenTable.Type.LeaderEquipGradeUp);
+					availableNum 	= SystemOpenTable.GetAvailableLevel(SystemOpenTable.Type.LeaderEquipGradeUp);
 				}
 				else
 				{
-					isOpen			= TorvariaLib.SystemOpenTable.IsAvailable(TorvariaLib.SystemOpenTable.Type.HighEquipGradeUp);
-					availableNum 	= TorvariaLib.SystemOpenTable.GetAvailableLevel(TorvariaLib.SystemOpenTable.Type.HighEquipGradeUp);
+					isOpen			= SystemOpenTable.IsAvailable(SystemOpenTable.Type.HighEquipGradeUp);
+					availableNum 	= SystemOpenTable.GetAvailableLevel(SystemOpenTable.Type.HighEquipGradeUp);
 				}
 			}
             else
 			{
-				isOpen			= TorvariaLib.SystemOpenTable.IsAvailable(TorvariaLib.SystemOpenTable.Type.NormalEquipGradeUp);
-				availableNum 	= TorvariaLib.SystemOpenTable.GetAvailableLevel(TorvariaLib.SystemOpenTable.Type.NormalEquipGradeUp);
+				isOpen			= SystemOpenTable.IsAvailable(SystemOpenTable.Type.NormalEquipGradeUp);
+				availableNum 	= SystemOpenTable.GetAvailableLevel(SystemOpenTable.Type.NormalEquipGradeUp);
 			}
 
 			if(!isOpen)

@@ -33,7 +33,7 @@ namespace Torvaria
 			OnInit ();
 		}
 
-		public void Show (object _param)
+		public void Show (object _param = null)
 		{
 			window.SetActive (true);
 			OnShow (_param);

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using Fensanix;
 using Torvaria.Msg;
 using Torvaria.Net.Request;
-using Torvaria.Net.Response;
+using static Torvaria.Net.Response;
 using Torvaria.Net;
 
 using Debug = UnityEngine.Debug;

@@ -7,7 +7,7 @@ using Fensanix;
 using LitJson;
 using Torvaria.Msg;
 using Torvaria.Net.Request;
-using Torvaria.Net.Response;
+using static Torvaria.Net.Response;
 using Torvaria.Net;
 
 namespace Torvaria

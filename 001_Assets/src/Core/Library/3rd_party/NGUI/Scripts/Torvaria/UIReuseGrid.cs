@@ -287,6 +287,53 @@ public class UIReuseGrid : UIGrid
 		}
 	}
 
+	//셀 프리팹에 붙은 셀 (상속받은 슬롯)
+	static UIReuseScrollViewCell FindCell(GameObject _go)
+	{
+		foreach (UIReuseScrollViewCell c in _go.GetComponents<UIReuseScrollViewCell>())
+			if (c != null && c.GetType() != typeof(UIReuseScrollViewCell))
+				return c;
+		return null;
+	}
+
+	//셀 프리팹에 슬롯이 없을 때 (프리팹이 비어 있는 경우): 데이터 형을 필드로 가진 슬롯이 하나뿐이면 그 슬롯을 붙인다.
+	System.Type GuessCellType()
+	{
+		if (m_Datas.Count == 0 || m_Datas[0] == null)
+			return null;
+
+		System.Type data = m_Datas[0].GetType();
+		System.Type found;
+		if (s_GuessedCellTypes.TryGetValue(data, out found))
+			return found;
+
+		found = FindCellTypeFor(data);
+		s_GuessedCellTypes[data] = found;
+		return found;
+	}
+
+	static Dictionary<System.Type, System.Type> s_GuessedCellTypes = new Dictionary<System.Type, System.Type>();
+
+	static System.Type FindCellTypeFor(System.Type data)
+	{
+		System.Type found = null;
+		foreach (System.Type t in typeof(UIReuseScrollViewCell).Assembly.GetTypes())
+		{
+			if (t.IsAbstract || !t.IsSubclassOf(typeof(UIReuseScrollViewCell)))
+				continue;
+			foreach (System.Reflection.FieldInfo f in t.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly))
+			{
+				if (f.FieldType != data)
+					continue;
+				if (found != null && found != t)
+					return null;
+				found = t;
+				break;
+			}
+		}
+		return found;
+	}
+
 	UIReuseScrollViewCell CreateCell()
 	{
 		if (m_CellPrefab == null)
@@ -296,9 +343,12 @@ public class UIReuseGrid : UIGrid
 		go.name = m_CellPrefab.name + "_" + m_Cells.Count;
 		go.SetActive(true);
 
-		UIReuseScrollViewCell cell = go.GetComponent<UIReuseScrollViewCell>();
+		UIReuseScrollViewCell cell = FindCell(go);
 		if (cell == null)
-			cell = go.AddComponent<UIReuseScrollViewCell>();
+		{
+			System.Type type = GuessCellType();
+			cell = (UIReuseScrollViewCell)go.AddComponent(type != null ? type : typeof(UIReuseScrollViewCell));
+		}
 		cell.m_Grid = this;
 		m_Cells.Add(cell);
 		return cell;

@@ -123,7 +123,7 @@ namespace Torvaria
                 var guardian = References._GamerData.guardians.GetGuardianByTableID(mExpeditionData.mGuadrians[i]);
                 if (guardian != null)
                 {
-                    mPartyMembers[i].Init(guardian);
+                    mPartyMembers[i].Init(guardian, false);
                 }
                 else
                     mPartyMembers[i].SetPartyActive(false);

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Torvaria.ServerDataScheme;
 using Torvaria.Net.Request;
-using Torvaria.Util;
+using static Fensanix.Util;
 
 
 namespace Torvaria

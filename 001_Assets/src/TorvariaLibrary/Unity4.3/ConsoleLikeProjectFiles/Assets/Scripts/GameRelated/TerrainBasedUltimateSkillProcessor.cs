@@ -44,7 +44,7 @@ namespace Torvaria
 						fxPath = Define.EffectPath.CommonAreaRectangleGlyph;
 						break;
 					}
-					case Fensanix.Action.EffectAreaType.SemiRectangle:
+					case Fensanix.Action.EffectAreaType.Semirectangle:
 					{
 						fxPath = Define.EffectPath.CommonAreaSemiRectangleGlyph;
 						break;

@@ -140,6 +140,15 @@ namespace Torvaria
 	public static class ItemTable {
 		public static readonly int PassTicket = 5000001;
 
+		// 아이템 테이블의 rarity_type : 별 수. (ServantTable.RarityType 과 같은 값)
+		public enum RarityType : int {
+			None      = 0,
+			OneStar   = 1,
+			TwoStar   = 2,
+			ThreeStar = 3,
+			FourStar  = 4,
+		};
+
 		public enum ItemPosition : int {
 			Head     = 0,
 			Body     = 1,
@@ -155,6 +164,12 @@ namespace Torvaria
 			Commercial_Weapon = 12,
 			Commercial_Start  = 10,
 			Commercial_End    = 12,
+		};
+
+		/// 아이템 종류의 묶음: 가디언(소울스톤)과 장비 조각
+		public enum Type : int {
+			Servant = ItemType.SoulStone,
+			Parts   = ItemType.EquipPiece,
 		};
 
 		public enum ItemType : int {

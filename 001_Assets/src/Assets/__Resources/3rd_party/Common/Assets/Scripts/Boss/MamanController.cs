@@ -76,6 +76,13 @@ public class MamanController : MonoBehaviour
         ActionEnd,      //    3단 동작의 일부분.
         Madness,        // 광기 패턴.
 	};
+    // PlayAction 의 번호 : 시나리오 행동 목록(act_N)의 자리.
+    public static class ActionType
+    {
+        public const int Attack = 0;
+        public const int Skill = 1;
+        public const int Death = 2;
+    }
     public ActionStep CurActionStep { get { return this.curActionStep; } }
 	ActionStep		curActionStep;
 

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using Fensanix;
-using Fensanix.FunctionCollection;
+using static Fensanix.FunctionCollection;
 using static Fensanix.ANewGDR;
 
 namespace Torvaria

@@ -1,0 +1,177 @@
+// Stand-in for the game's server: the in-memory accounts it keeps while it runs (not the game's server code).
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.Json.Nodes;
+
+namespace Torvaria.GameServer
+{
+    public class Guardian
+    {
+        public int No;
+        public int Exp;
+        public int Level = 1;
+        public int Rare = 1;
+        public int Grade = 1;
+        public readonly Dictionary<string, int> Slots = new Dictionary<string, int>();   // p_equips: slot -> item_no
+        public readonly Dictionary<string, int> Skills = new Dictionary<string, int>();  // skill_no -> level
+    }
+
+    public class MailItem
+    {
+        public string Id;
+        public string Sender = "GM";
+        public string Title = "";
+        public string Body = "";
+        public int Time;
+        public int Gold, Jewel, Ticket, LCoin, UCoin;
+        public readonly Dictionary<int, int> Items = new Dictionary<int, int>();
+    }
+
+    public class DailyState
+    {
+        public int Count;
+        public bool Reward;
+    }
+
+    /// <summary>One player: login (id, password) and the game data of that player.</summary>
+    public class Account
+    {
+        public int UserNo;
+        public string Id;
+        public string Password;         // null: guest without password
+        public string Uuid = Guid.NewGuid().ToString("N");
+        public string Nick;              // as the client sends it (URL-escaped); null until chosen
+        public string Icon = "0";
+        public int Gold = 10000;
+        public int Jewel = 100;
+        public int Ticket;               // leaf (stamina)
+        public int TeamLevel = 1;
+        public int TeamExp;
+        public int SkillPoint = 10;
+        public int GuildNo;
+        public int GCoin, LCoin, UCoin;
+        public int LeagueNo, LeagueUpNo;
+        public int BanBegin, BanEnd;     // black user between these times
+        public int DailyStart;           // start of the day of the daily achievements
+        public readonly Dictionary<int, Guardian> Guardians = new Dictionary<int, Guardian>();
+        public readonly Dictionary<int, int> Items = new Dictionary<int, int>();
+        public readonly List<MailItem> Mails = new List<MailItem>();
+        public readonly Dictionary<int, int> Quests = new Dictionary<int, int>();          // normal achievement -> count
+        public readonly Dictionary<int, DailyState> Dailys = new Dictionary<int, DailyState>();
+        public readonly Dictionary<int, int> StageStars = new Dictionary<int, int>();      // stage -> stars
+        public readonly Dictionary<int, int> PartyEnter = new Dictionary<int, int>();      // daily_ticket/daily_item/daily_gold entries
+
+        public bool IsBanned(int now) { return BanEnd > now && BanBegin <= now; }
+
+        public JsonObject GuardianJson(Guardian g)
+        {
+            var p = new JsonObject();
+            foreach (var s in g.Slots) p[s.Key] = new JsonObject { ["item_no"] = s.Value };
+            var sk = new JsonObject();
+            foreach (var s in g.Skills) sk[s.Key] = new JsonObject { ["skill_no"] = s.Key, ["level"] = s.Value };
+            return new JsonObject
+            {
+                ["guardian_no"] = g.No, ["exp"] = g.Exp, ["level"] = g.Level, ["rare"] = g.Rare, ["grade"] = g.Grade,
+                ["p_equips"] = p, ["equips"] = new JsonObject(), ["skills"] = sk,
+            };
+        }
+
+        public JsonObject GuardiansJson()
+        {
+            var o = new JsonObject();
+            foreach (var g in Guardians.Values.OrderBy(x => x.No)) o[g.No.ToString()] = GuardianJson(g);
+            return o;
+        }
+
+        /// items: "item_no" -> { item_no, count }
+        public JsonObject ItemsJson()
+        {
+            var o = new JsonObject();
+            foreach (var i in Items.OrderBy(x => x.Key)) o[i.Key.ToString()] = new JsonObject { ["item_no"] = i.Key, ["count"] = i.Value };
+            return o;
+        }
+
+        /// mails: mail_id -> ServerDataScheme.Mail
+        public JsonObject MailsJson()
+        {
+            var o = new JsonObject();
+            foreach (var m in Mails)
+            {
+                var items = new JsonObject();
+                foreach (var i in m.Items) items[i.Key.ToString()] = new JsonObject { ["item_no"] = i.Key, ["count"] = i.Value };
+                o[m.Id] = new JsonObject
+                {
+                    ["mail_id"] = m.Id, ["sender_id"] = m.Sender, ["title"] = m.Title, ["body"] = m.Body, ["lastmodified"] = m.Time,
+                    ["gold"] = m.Gold, ["jewel"] = m.Jewel, ["ticket"] = m.Ticket, ["l_coin"] = m.LCoin, ["u_coin"] = m.UCoin, ["items"] = items,
+                };
+            }
+            return o;
+        }
+
+        /// quest: quest_no -> ServerDataScheme.Normal { quest_no, count }
+        public JsonObject QuestJson()
+        {
+            var o = new JsonObject();
+            foreach (var q in Quests.OrderBy(x => x.Key)) o[q.Key.ToString()] = new JsonObject { ["quest_no"] = q.Key.ToString(), ["count"] = q.Value };
+            return o;
+        }
+
+        /// daily: ServerDataScheme.Dailys { s_time, e_time, dailys: [ { daily_no, count, reward } ] }
+        public JsonObject DailyJson()
+        {
+            var list = new JsonArray();
+            foreach (var d in Dailys.OrderBy(x => x.Key))
+                list.Add(new JsonObject { ["daily_no"] = d.Key.ToString(), ["count"] = d.Value.Count, ["reward"] = d.Value.Reward });
+            return new JsonObject { ["s_time"] = DailyStart, ["e_time"] = DailyStart + 86400, ["dailys"] = list };
+        }
+
+        /// chapter: chapter -> { stage: { stage_no: { complete } } } (a chapter is stage / 100)
+        public JsonObject ChapterJson()
+        {
+            var o = new JsonObject();
+            foreach (var group in StageStars.GroupBy(s => s.Key / 100).OrderBy(g => g.Key))
+            {
+                var stages = new JsonObject();
+                foreach (var s in group.OrderBy(x => x.Key)) stages[s.Key.ToString()] = new JsonObject { ["complete"] = s.Value };
+                o[group.Key.ToString()] = new JsonObject { ["stage"] = stages };
+            }
+            return o;
+        }
+    }
+
+    /// <summary>All accounts, by login id and by user number.</summary>
+    public class Accounts
+    {
+        readonly Dictionary<string, Account> byId = new Dictionary<string, Account>();
+        readonly Dictionary<int, Account> byNo = new Dictionary<int, Account>();
+        int nextNo = 1000001;
+
+        public Account Find(string id) { Account a; lock (this) return id != null && byId.TryGetValue(id, out a) ? a : null; }
+        public Account Find(int userNo) { Account a; lock (this) return byNo.TryGetValue(userNo, out a) ? a : null; }
+        public IEnumerable<Account> All { get { lock (this) return byNo.Values.ToList(); } }
+
+        public Account Create(string id, string password, Tables tables, int now)
+        {
+            lock (this)
+            {
+                var a = new Account { UserNo = nextNo++, Id = id, Password = password, DailyStart = now - now % 86400 };
+                // a new player has the heroes (character_type 0) and the leaves of team level 1
+                foreach (var row in tables["Character"].Rows)
+                    if (Table.Int(row, "character_type") == 0)
+                        a.Guardians[Table.Int(row, "id")] = new Guardian { No = Table.Int(row, "id"), Grade = Math.Max(1, Table.Int(row, "grade")) };
+                a.Ticket = Table.Int(tables["TeamLevel"].Row(1), "max_ticket");
+                foreach (var row in tables["Daily_Achievement"].Rows)
+                    a.Dailys[Table.Int(row, "ID")] = new DailyState();
+                byId[id] = a;
+                byNo[a.UserNo] = a;
+                return a;
+            }
+        }
+
+        public bool NickTaken(string nick, Account except)
+        {
+            lock (this) return byNo.Values.Any(a => a != except && a.Nick == nick);
+        }
+    }
+}
