@@ -50,7 +50,7 @@ namespace Torvaria
             if (index == 0)
             {
                 IsUltimate = true;
-                if (servant.characterType == (int)Servant.characterTypes.mainChar) IsHero = true;
+                if (servant.characterType == (int)CharacterType.Main) IsHero = true;
 
                 skillID = servant.GetCharacterTableData().GetValueInt(CharacterTableKey.ultimate_skill_id);
             }

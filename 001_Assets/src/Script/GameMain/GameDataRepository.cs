@@ -743,6 +743,8 @@ namespace Torvaria
         public Hashtable GetGuildMemberAttendTableData() { return ANewGDR.Inst.GetTable( hGuildMemberAttend ); }
         public AHandle GetGuildMemberAttendTableHanle() { return hGuildMemberAttend; }
 
+        /// 핸들의 테이블에서 한 줄 (개발 도구가 GetHandleCharacter() 와 함께 쓴다)
+        public AData GetData(AHandle _h, string _id) { return ANewGDR.Inst.GetData(_h, _id); }
         public AData GetCharacterTableData(int _id) { return ANewGDR.Inst.GetData(hCharacter, _id); }
         public Hashtable GetCharacterTable()
         {

@@ -107,6 +107,18 @@ namespace Torvaria
             }
         }
 
+        /// 서버가 준 인벤토리 줄 (ServerDataScheme.Item): NItem 과 같이 개수를 서버의 것으로 맞춘다
+        public void AddItem(Dictionary<string, ServerDataScheme.Item> _items)
+        {
+            if (_items == null) return;
+            foreach (KeyValuePair<string, ServerDataScheme.Item> pair in _items)
+            {
+                int tableID = pair.Value.item_no;
+                if (tableID <= 0) int.TryParse(pair.Key, out tableID);
+                SetItem(tableID, pair.Value.count);
+            }
+        }
+
         /// 서버 결과의 "items" 를 반영한다
         public void AddItem(Msg.ResultRequestServer _msg)
         {

@@ -92,7 +92,7 @@ namespace Torvaria
         public static bool IsPice(AData _ItemTd)
         {
             int iType = _ItemTd.GetValueInt(ItemTableKey.type);
-            if (iType == (int)ItemTable.ItemType.Piece)
+            if (iType == (int)ItemTable.ItemType.EquipPiece)
             {
                 return true;
             }

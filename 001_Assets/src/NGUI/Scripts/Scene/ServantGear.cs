@@ -193,6 +193,13 @@ namespace Torvaria
 
     public class HeroGear : ServantSuperGear
     {
+        /// 장비 칸 번호 (0 부터: 일반 0~5, 초월 6~7, 영웅 8~9 = position - 1). heroGear[0] 목걸이, heroGear[1] 반지
+        public enum HeroGearSlotType
+        {
+            HeroNeck = 8,
+            HeroRing = 9,
+        }
+
         public HeroGear(int _position)
             : base(_position)
         {

@@ -348,6 +348,186 @@ namespace Torvaria
 				sv.SetServantGearOption(pair.Value.equips);
 			}
 		}
+
+        #region 서버 응답을 Torvaria.Servant 로 읽은 것 (키 = 가디언 번호): 위의 ServerDataScheme.Servant 판과 같은 일을 한다
+        static int GetGuardianNo(KeyValuePair<string, Servant> _pair)
+        {
+            if (_pair.Value != null && _pair.Value.tableID > 0)
+                return _pair.Value.tableID;
+
+            int no;
+            return int.TryParse(_pair.Key, out no) ? no : 0;
+        }
+
+        /// JSON 을 Torvaria.Servant 로 읽으면 이름이 같은 값(exp, level, grade)만 들어 있다: 들어 있는 것만 옮기고 나머지는 그대로 둔다
+        public void SetGuardian(Servant _Guardian, int _TableId, Servant _Data, bool _IsUpdata)
+        {
+            _Guardian.tableID = _TableId;
+            _Guardian.exp = _Data.exp;
+            _Guardian.level = _Data.level;
+            if (_Data.rarityId > 0)
+                _Guardian.rarityId = _Data.rarityId;
+            _Guardian.characterType = GameDataRepository.Inst.GetCharacterTableData(_TableId).GetValueInt(CharacterTableKey.character_type);
+            _Guardian.grade = _Data.grade;
+            _Guardian.IsUpdata = _IsUpdata;
+            if (_Guardian.servantSlot == null)
+                _Guardian.InitServantSlot();
+            if (_Guardian.servantGear == null)
+                _Guardian.InitServantGear();
+            if (_Data.servantSlot != null)
+            {
+                foreach (ServantSlot slot in _Data.servantSlot)
+                {
+                    if (slot != null && slot.position >= 1 && slot.position <= _Guardian.servantSlot.Length)
+                        _Guardian.servantSlot[slot.position - 1].tableID = slot.tableID;
+                }
+            }
+            CopyGearLevel(_Guardian, _Data, true, true);
+            CopyGearGrade(_Guardian, _Data);
+            if (_Data.skillList != null && _Data.skillList.Length > 0)
+            {
+                _Guardian.skillList = new Skill[0];
+                foreach (Skill skill in _Data.skillList)
+                {
+                    if (skill != null)
+                        _Guardian.CreateSkill(new Skill(skill.tableID, skill.level));
+                }
+            }
+        }
+
+        static void CopyGearLevel(Servant _Guardian, Servant _Data, bool _Level, bool _MaxLevel)
+        {
+            if (_Data.servantGear == null || _Guardian.servantGear == null)
+                return;
+            foreach (ServantGear gear in _Data.servantGear)
+            {
+                if (gear == null || gear.position < 1 || gear.position > _Guardian.servantGear.Length)
+                    continue;
+                if (_Level) _Guardian.servantGear[gear.position - 1].level = gear.level;
+                if (_MaxLevel) _Guardian.servantGear[gear.position - 1].maxLevel = gear.maxLevel;
+            }
+        }
+
+        static void CopyGearGrade(Servant _Guardian, Servant _Data)
+        {
+            if (_Data.servantGear != null && _Guardian.servantGear != null)
+            {
+                foreach (ServantGear gear in _Data.servantGear)
+                {
+                    if (gear != null && gear.position >= 1 && gear.position <= _Guardian.servantGear.Length)
+                        _Guardian.servantGear[gear.position - 1].grade = gear.grade;
+                }
+            }
+            CopyGearOption(_Guardian, _Data, true);
+        }
+
+        static void CopyGearOption(Servant _Guardian, Servant _Data, bool _Grade)
+        {
+            if (_Data.servantSuperGear != null && _Guardian.servantSuperGear != null)
+            {
+                foreach (ServantSuperGear gear in _Data.servantSuperGear)
+                {
+                    int index = gear == null ? -1 : gear.position - ServantSlotTableKey.super_gear_postion;
+                    if (index < 0 || index >= _Guardian.servantSuperGear.Length)
+                        continue;
+                    if (_Grade) _Guardian.servantSuperGear[index].grade = gear.grade;
+                    _Guardian.servantSuperGear[index].options = gear.options;
+                    _Guardian.servantSuperGear[index].FakeOptions = gear.FakeOptions;
+                }
+            }
+            if (_Data.heroGear != null && _Guardian.heroGear != null)
+            {
+                foreach (HeroGear gear in _Data.heroGear)
+                {
+                    int index = gear == null ? -1 : gear.position - ServantSlotTableKey.hero_gear_postion;
+                    if (index < 0 || index >= _Guardian.heroGear.Length)
+                        continue;
+                    if (_Grade) _Guardian.heroGear[index].grade = gear.grade;
+                    _Guardian.heroGear[index].options = gear.options;
+                    _Guardian.heroGear[index].FakeOptions = gear.FakeOptions;
+                }
+            }
+        }
+
+        public void AddGuardian(Dictionary<string, Servant> _Guardians)
+        {
+            if (mGuardianList == null)
+                mGuardianList = new Servant[0];
+
+            ArrayList sList = new ArrayList(mGuardianList);
+            foreach (KeyValuePair<string, Servant> pair in _Guardians)
+            {
+                int characterTableID = GetGuardianNo(pair);
+                if (characterTableID <= 0 || pair.Value == null)
+                    continue;
+                var tbData = GameDataRepository.Inst.GetCharacterTableData(characterTableID);
+                Fensanix.Util.CheckCondition(tbData != null, "Invalid Character Table ID: " + characterTableID);
+                Servant sv = new Servant();
+                SetGuardian(sv, characterTableID, pair.Value, false);
+                sList.Add(sv);
+            }
+            mGuardianList = (Servant[])sList.ToArray(typeof(Servant));
+            SetAddGuardianCollectionInfos();
+        }
+
+        public void SetGuardian(Dictionary<string, Servant> _Guardians)
+        {
+            foreach (KeyValuePair<string, Servant> pair in _Guardians)
+            {
+                int characterTableID = GetGuardianNo(pair);
+                if (characterTableID <= 0 || pair.Value == null)
+                    continue;
+                var tbData = GameDataRepository.Inst.GetCharacterTableData(characterTableID);
+                Fensanix.Util.CheckCondition(tbData != null, "Invalid Character Table ID: " + characterTableID);
+
+                Servant sv = GetGuardianByTableID(characterTableID);
+                if (sv == null)
+                    continue;
+                SetGuardian(sv, characterTableID, pair.Value, sv.IsUpdata);
+            }
+        }
+
+        public void SetGuardianGearLevel(Dictionary<string, Servant> _Guardians)
+        {
+            foreach (KeyValuePair<string, Servant> pair in _Guardians)
+            {
+                Servant sv = GetGuardianByTableID(GetGuardianNo(pair));
+                if (sv != null && pair.Value != null)
+                    CopyGearLevel(sv, pair.Value, true, false);
+            }
+        }
+
+        public void SetGuardianGearMaxLevel(Dictionary<string, Servant> _Guardians)
+        {
+            foreach (KeyValuePair<string, Servant> pair in _Guardians)
+            {
+                Servant sv = GetGuardianByTableID(GetGuardianNo(pair));
+                if (sv != null && pair.Value != null)
+                    CopyGearLevel(sv, pair.Value, false, true);
+            }
+        }
+
+        public void SetGuardianGearGrade(Dictionary<string, Servant> _Guardians)
+        {
+            foreach (KeyValuePair<string, Servant> pair in _Guardians)
+            {
+                Servant sv = GetGuardianByTableID(GetGuardianNo(pair));
+                if (sv != null && pair.Value != null)
+                    CopyGearGrade(sv, pair.Value);
+            }
+        }
+
+        public void SetGuardianGearOption(Dictionary<string, Servant> _Guardians)
+        {
+            foreach (KeyValuePair<string, Servant> pair in _Guardians)
+            {
+                Servant sv = GetGuardianByTableID(GetGuardianNo(pair));
+                if (sv != null && pair.Value != null)
+                    CopyGearOption(sv, pair.Value, false);
+            }
+        }
+        #endregion
+
 		public bool GuardianInfoNew(){
 			foreach (var guardian in mGuardianList) {
 				if (guardian.IsInfoNew ())
@@ -391,6 +571,11 @@ namespace Torvaria
 				value += mGuardianList [i].GetPower ();
 			}
 			return value;
+		}
+
+		/// 테두리 없이 클래스 아이콘만
+		public static void SetClassIcon(Servant _Guardian, UISprite _ClassIcon){
+			SetClassIcon(_Guardian, _ClassIcon, null);
 		}
 
 		public static void SetClassIcon(Servant _Guardian, UISprite _ClassIcon, UISprite _Frame){

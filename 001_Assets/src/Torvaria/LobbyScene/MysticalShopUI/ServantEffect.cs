@@ -38,7 +38,7 @@ namespace Torvaria
         public void SetRarityParticleEffect(Transform _Pos)
         {
             LobbySceneLogic.Inst.PlayAudio(LobbyAudio.GuardianRarity);
-            var effect = Instantiate(mEffectParticleSystemForRarity, _Pos.position, new Quaternion()) as GameObject;
+            var effect = Instantiate<Object>(mEffectParticleSystemForRarity, _Pos.position, new Quaternion()) as GameObject;
         }
 
         public GameObject SetLevelEffect(Transform _Pos)

@@ -45,6 +45,8 @@ namespace Torvaria.Net.Request
         Cheat_AddTeamLevel,
         Cheat_AddTicket,
         Cheat_AddGuildDungeonCount,
+        Cheat_AddGold,
+        Cheat_AddAllSoulstones,
         Daily_Gold,
         Daily_Item,
         Daily_Ticket,

@@ -829,6 +829,7 @@ namespace Torvaria
         public GuildRecord mRecord;
         public bool IsMaster;
         public int mType;
+        public int mJob;    // Define.GuildJob
 
         public ServerDataScheme.GuildActivePoint mActivePoint;
 
@@ -839,6 +840,17 @@ namespace Torvaria
             mLevel = 0;
             mLastmodified = 0;
             mRecord = new GuildRecord();
+        }
+
+        /// 직위(Define.GuildJob)만 아는 길드원 (월드보스 참가자 목록)
+        public Member(string _ID, string _Icon, int _Num, int _Job)
+        {
+            mID = References.UTF8toKorean(_ID);
+            mIcon = _Icon;
+            mNum = _Num;
+            mJob = _Job;
+            mRecord = new GuildRecord();
+            IsMaster = false;
         }
 
         public Member(string _ID, string _Icon, int _Num, int _Level, int _Lastmdified)

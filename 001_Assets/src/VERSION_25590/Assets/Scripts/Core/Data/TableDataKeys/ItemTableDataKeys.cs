@@ -166,12 +166,6 @@ namespace Torvaria
 			Commercial_End    = 12,
 		};
 
-		/// 아이템 종류의 묶음: 가디언(소울스톤)과 장비 조각
-		public enum Type : int {
-			Servant = ItemType.SoulStone,
-			Parts   = ItemType.EquipPiece,
-		};
-
 		public enum ItemType : int {
 			Equipment            = 0,
 			SoulStone            = 1,

@@ -299,7 +299,7 @@ namespace Torvaria
             string option = string.Empty;
             if (!IsSuperGear)
             {
-                string[] _stat = ItemTable.GetItemStatDesc(mServantGear, mGuardian);
+                string[] _stat = ItemTable.GetItemStatDesc(mServantGear, mGuardian, false);
 
                 for (int i = 0; i < _stat.Length; i++)
                 {

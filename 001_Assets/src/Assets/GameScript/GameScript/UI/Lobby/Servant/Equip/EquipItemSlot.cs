@@ -41,6 +41,17 @@ namespace Torvaria
         GameObject mLevelEffectObj;
         GameObject mLimitBreakEffectObj;
 
+        /// 칸 번호는 장비 위치에서 (position - 1: GuardianEquipUI 와 같은 0 부터의 칸)
+        public void Init(ServantGear _ServantGear, Servant _Servant)
+        {
+            Init(_ServantGear, _Servant, _ServantGear.position - 1);
+        }
+
+        public void Init(ServantSuperGear _ServantSuperGear, Servant _Servant)
+        {
+            Init(_ServantSuperGear, _Servant, _ServantSuperGear.position - 1);
+        }
+
         public void Init(ServantGear _ServantGear, Servant _Servant, int _Postion)
         {
             mPostion = _Postion;

@@ -1,0 +1,40 @@
+using Fensanix;
+using LitJson;
+using Torvaria.Msg;
+using Torvaria.Net;
+
+namespace Torvaria
+{
+    /// <summary>
+    /// 개발용 치트 (SevantTestMobileCheat): 모든 가디언의 소울스톤을 _count 개씩 더한다 (Cheat.AddAllSoulstones): 서버가 바뀐 아이템 줄(items)을 돌려준다.
+    /// 응답을 반영한 뒤 eventOnEnd 를 부른다 (치트를 차례로 잇는 데 쓴다).
+    /// </summary>
+    public static class ServantTestAddAllSoulstones
+    {
+        public static event Util.BaseDelegate eventOnEnd;
+
+        public static void Set(int _count)
+        {
+            NetworkProcessor.Inst.Request(new Net.Request.Cheat.AddAllSoulstones(_count), OnResponse);
+        }
+
+        static void OnResponse(ResultRequestServer _msg)
+        {
+            if (!Response.CheckErrorMsg(_msg.error, _msg.result))
+                return;
+
+            References._GamerData.Inven.AddItem(_msg);
+
+            End();
+        }
+
+        static void End()
+        {
+            if (LobbySceneLogic.Inst != null)
+                LobbySceneLogic.Inst.UpdatePlayerInfo();
+
+            if (eventOnEnd != null)
+                eventOnEnd();
+        }
+    }
+}
