@@ -20,6 +20,8 @@ namespace Player
             Scenes.Register();
             Application.LoadLevel(Scenes.First);
             Engine.Frames(1);
+            Scenes.AfterFirstFrame();
+            Engine.Frames(1);
 
             TextWriter o = Console.Out;
             string line;

@@ -5,33 +5,102 @@ using UnityEngine;
 namespace Player
 {
     /// <summary>
-    /// The scene table: each scene of the game with the root components its scene would hold.
-    /// Types are named, and looked up in the game's assemblies, so a scene lists its roots whether or not
-    /// every class is in the build yet; a missing one is reported when the scene loads.
+    /// The scene table: each scene of the game with the root components its scene would hold (in the order
+    /// they wake), and the prefabs (Resources paths) whose components the code needs.
+    /// Types are named, and looked up in the game's assemblies; a missing one is reported when the scene loads.
     /// </summary>
     public static class Scenes
     {
         public const string First = "Launcher";
 
-        static readonly (string scene, string[] roots)[] table =
+        /// A root: its object's name and the components it carries.
+        static (string name, string[] components) R(string _name, params string[] _components) { return (_name, _components); }
+
+        static readonly (string scene, (string name, string[] components)[] roots)[] table =
         {
-            ("Launcher", new[] { "Torvaria.ResourcesDownloader" }),
-            ("Login", new[] { "Torvaria.LoginSelectUI" }),
-            ("Lobby", new[] { "Torvaria.LobbySceneLauncher", "Torvaria.LobbySceneLogic" }),
+            // 첫 씬: 패치 확인 후 로그인 씬으로 (UseAssetbundle 0 이면 바로)
+            ("Launcher", new[] {
+                R("ResourcesDownloader", "Torvaria.ResourcesDownloader"),
+            }),
+            // 로그인 씬: 시작 객체와 로그인 UI 들
+            ("Login", new[] {
+                R("LoginLauncher", "Torvaria.LoginLauncher"),
+                R("LoginSelectUI", "Torvaria.LoginSelectUI"),
+                R("LoginGuestUI", "Torvaria.LoginGuestUI"),
+                R("CreatePlayerUI", "Torvaria.CreatePlayerUI"),
+                R("ServerSelectUI", "Torvaria.ServerSelectUI"),
+                R("NickNameUI", "Torvaria.NickNameUI"),
+                R("LoginSetUI", "Torvaria.LoginSetUI"),
+                R("SelectLanguageUI", "Torvaria.SelectLanguageUI"),
+            }),
+            // 로비 씬
+            ("Lobby", new[] {
+                R("LobbySceneLauncher", "Torvaria.LobbySceneLauncher"),
+                R("LobbySceneLogic", "Torvaria.LobbySceneLogic"),
+            }),
+        };
+
+        /// Prefabs loaded from Resources whose components the code uses.
+        static readonly (string path, string[] components)[] prefabs =
+        {
+            ("Management/App", new[] { "Torvaria.App", "Fensanix.MonoBehaviourFunctions" }),
         };
 
         public static void Register()
         {
+            foreach (var (path, comps) in prefabs)
+                Resources.RegisterPrefab(path, go => { foreach (string c in comps) { Type t = Find(c); if (t != null) go.AddComponent(t); } });
+            Resources.RegisterPrefab("Management/StringTable", go => SetupStringTable(go));
+
             foreach (var (scene, roots) in table)
                 SceneTable.Register(scene, () =>
                 {
-                    foreach (string r in roots)
+                    if (scene == First) SetupStringTable(SceneTable.CreateRoot("StringTable"));
+                    foreach (var (name, comps) in roots)
                     {
-                        Type t = Find(r);
-                        if (t == null) Console.Error.WriteLine("! scene " + scene + ": class " + r + " is not in the build");
-                        else SceneTable.CreateRoot(t.Name, t);
+                        Type[] types = comps.Select(c => { Type t = Find(c); if (t == null) Console.Error.WriteLine("! scene " + scene + ": class " + c + " is not in the build"); return t; })
+                            .Where(t => t != null).ToArray();
+                        SceneTable.CreateRoot(name, types);
                     }
+                    if (scene == First) SetupLauncher();
+                    if (scene == "Login") SetupLogin();
                 });
+        }
+
+        /// The first scene's downloader as the scene had it: its version file and the level it goes to.
+        /// (The first scene also holds the string table object, kept across scenes.)
+        static void SetupLauncher()
+        {
+            var dl = UnityEngine.Object.FindObjectOfType<Torvaria.ResourcesDownloader>();
+            dl.mVersionData = Resources.Load<TextAsset>("Version/VersionData");
+            dl.level = "Login";
+        }
+
+        /// The login scene's objects that a scene lists by hand: the three login buttons (guest, Google, Mobi).
+        static void SetupLogin()
+        {
+            var sel = UnityEngine.Object.FindObjectOfType<Torvaria.LoginSelectUI>();
+            sel.mLoginObjs = new[] { "GuestLogin", "GoogleLogin", "MobiLogin" }.Select(n =>
+            {
+                var go = new GameObject(n);
+                go.transform.parent = sel.transform;
+                return go;
+            }).ToArray();
+        }
+
+        static void SetupStringTable(GameObject _go)
+        {
+            var st = _go.AddComponent<Torvaria.StringTable>();
+            st.PatchString = Resources.Load<TextAsset>("StringTable/PatchString");
+            st.BanChattingString = Resources.Load<TextAsset>("StringTable/BanChattingString");
+            _go.AddComponent<Torvaria.GameDataRepository>();
+        }
+
+        /// After the first scene's Start: the downloader's DownLoad, as the scene called it.
+        public static void AfterFirstFrame()
+        {
+            var dl = UnityEngine.Object.FindObjectOfType<Torvaria.ResourcesDownloader>();
+            if (dl != null) dl.DownLoad();
         }
 
         static Type Find(string _name)

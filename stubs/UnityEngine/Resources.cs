@@ -41,6 +41,27 @@ namespace UnityEngine
 
         internal static void ClearCache() { s_Cache.Clear(); }
 
+        // ---- prefab table: what a missing prefab carried (the start program registers it) ----
+        static readonly Dictionary<string, Action<GameObject>> s_Prefabs = new Dictionary<string, Action<GameObject>>();
+        /// <summary>The placeholder loaded from Resources at path carries these components (added in order).</summary>
+        public static void RegisterPrefab(string path, params Type[] components)
+        {
+            RegisterPrefab(path, go => { foreach (Type t in components) go.AddComponent(t); });
+        }
+        /// <summary>The placeholder loaded from Resources at path is set up by setup (add components, set their fields).</summary>
+        public static void RegisterPrefab(string path, Action<GameObject> setup)
+        {
+            s_Prefabs[path.Replace('\\', '/')] = setup;
+            s_Cache.Clear();
+        }
+        internal static GameObject PrefabTemplate(string path, string leaf)
+        {
+            GameObject go = Placeholders.Template(leaf);
+            Action<GameObject> setup;
+            if (path != null && s_Prefabs.TryGetValue(path.Replace('\\', '/'), out setup)) setup(go);
+            return go;
+        }
+
         internal static string FindTextFile(string path)
         {
             foreach (string root in Folders)
@@ -212,8 +233,8 @@ namespace UnityEngine
                 if (f != null) return new TextAsset(leaf, File.ReadAllBytes(f));
                 return fromResources ? null : new TextAsset(leaf, new byte[0]);
             }
-            if (type == typeof(GameObject)) return Template(leaf);
-            if (typeof(Component).IsAssignableFrom(type)) return Template(leaf).GetComponent(type);
+            if (type == typeof(GameObject)) return fromResources ? Resources.PrefabTemplate(path, leaf) : Template(leaf);
+            if (typeof(Component).IsAssignableFrom(type)) return (fromResources ? Resources.PrefabTemplate(path, leaf) : Template(leaf)).GetComponent(type);
             if (typeof(ScriptableObject).IsAssignableFrom(type))
             {
                 if (type.IsAbstract) return null;

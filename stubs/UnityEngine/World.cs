@@ -76,10 +76,36 @@ namespace UnityEngine
                     if (t != null && t != type && go.FindComponent(t) == null)
                         AddComponent(go, t.IsAbstract ? Placeholders.Concrete(t) : t);
             Component c = CreateInstance(type);
+            SerializedDefaults(c, 0);
             Attach(go, c);
             if (go.m_AutoFill && !s_DeferFill) Placeholders.Fill(c);
             if (go.activeInHierarchy && !s_DeferAwake) Lifecycle.Activate(c);
             return c;
+        }
+
+        /// <summary>As Unity's serializer does for a script's serialized fields (public or [SerializeField]): a null
+        /// string becomes "", a null array or List an empty one (those of
+        /// GameObjects and components are left to the placeholder filling), a null [Serializable] class a new instance (nested too).</summary>
+        internal static void SerializedDefaults(object o, int depth)
+        {
+            if (depth > 7 || o.GetType().Assembly == typeof(Object).Assembly) return;
+            for (Type t = o.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(object); t = t.BaseType)
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (f.IsInitOnly || !(f.IsPublic || f.IsDefined(typeof(SerializeField), true)) || f.IsDefined(typeof(NonSerializedAttribute), true)) continue;
+                    Type ft = f.FieldType;
+                    if (f.GetValue(o) != null) continue;
+                    if (ft == typeof(string)) f.SetValue(o, "");
+                    else if (ft.IsArray && ft.GetArrayRank() == 1) { if (!typeof(Object).IsAssignableFrom(ft.GetElementType())) f.SetValue(o, Array.CreateInstance(ft.GetElementType(), 0)); }
+                    else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) { if (!typeof(Object).IsAssignableFrom(ft.GetGenericArguments()[0])) f.SetValue(o, Activator.CreateInstance(ft)); }
+                    else if (ft.IsClass && !ft.IsAbstract && ft.IsSerializable && !typeof(Object).IsAssignableFrom(ft) && !typeof(Delegate).IsAssignableFrom(ft)
+                             && ft.GetConstructor(Type.EmptyTypes) != null)
+                    {
+                        object v = Activator.CreateInstance(ft);
+                        f.SetValue(o, v);
+                        SerializedDefaults(v, depth + 1);
+                    }
+                }
         }
 
         // ---- destroy ----

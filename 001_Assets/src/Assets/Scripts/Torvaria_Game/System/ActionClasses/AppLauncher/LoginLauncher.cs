@@ -20,6 +20,7 @@ namespace Torvaria
 
 		protected override void OnInit()
 		{
+			if (StringTable.Inst != null) StringTable.Inst.Init();
 			References.CheckUI();
 		}
 
