@@ -46,9 +46,29 @@ namespace Player
                 case "hold":
                     Input.PressKey(Key(w[1])); Engine.Seconds(float.Parse(w[2], System.Globalization.CultureInfo.InvariantCulture)); Input.ReleaseKey(Key(w[1])); Engine.Frames(1);
                     break;
-                default: _out.WriteLine("! unknown command: " + w[0]); break;
+                default: _out.WriteLine("! unknown command: " + w[0]); return true;
             }
+            Settle();
             return true;
+        }
+
+        /// <summary>
+        /// Game time runs faster than the network: while requests are on the way, frames go on in real time
+        /// (as on a device) until every answer is in and handled, then a few frames more.
+        /// </summary>
+        public static void Settle(int _timeoutSeconds = 30)
+        {
+            var sw = System.Diagnostics.Stopwatch.StartNew();
+            while (sw.Elapsed.TotalSeconds < _timeoutSeconds)
+            {
+                if (WWW.Pending == 0)
+                {
+                    Engine.Frames(3);
+                    if (WWW.Pending == 0) return;
+                }
+                System.Threading.Thread.Sleep(2);
+                Engine.Frames(1);
+            }
         }
 
         static KeyCode Key(string _name) { return (KeyCode)Enum.Parse(typeof(KeyCode), _name, true); }

@@ -17,11 +17,13 @@ namespace Player
             Application.dataPath = Path.GetFullPath(data);
             Application.persistentDataPath = save;
             Resources.rootFolder = Path.Combine(Application.dataPath, "Resources");
+            Placeholders.MaxDepth = 4;   // list cells made from placeholder cells sit one level deeper than a scene's widgets
             Scenes.Register();
             Application.LoadLevel(Scenes.First);
             Engine.Frames(1);
             Scenes.AfterFirstFrame();
             Engine.Frames(1);
+            Commands.Settle();
 
             TextWriter o = Console.Out;
             string line;

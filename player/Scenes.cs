@@ -64,6 +64,7 @@ namespace Player
                     }
                     if (scene == First) SetupLauncher();
                     if (scene == "Login") SetupLogin();
+                    if (scene == "Lobby") SetupLobby();
                 });
         }
 
@@ -86,6 +87,25 @@ namespace Player
                 go.transform.parent = sel.transform;
                 return go;
             }).ToArray();
+        }
+
+        /// The lobby's opening (a new player's first visit): the prefab LobbySceneLogic.mTutorial holds a panel whose
+        /// second child fades in (a tween) and, when done, starts the opening story.
+        static void SetupLobby()
+        {
+            var logic = UnityEngine.Object.FindObjectOfType<Torvaria.LobbySceneLogic>();
+            GameObject tutorial = Placeholders.Template("Tutorial");
+            GameObject panel = Child(tutorial, "Opening");
+            Child(panel, "Back");
+            Child(panel, "Title").AddComponent<TweenAlpha>();
+            logic.mTutorial = tutorial;
+        }
+
+        static GameObject Child(GameObject _parent, string _name)
+        {
+            var go = new GameObject(_name);
+            go.transform.parent = _parent.transform;
+            return go;
         }
 
         static void SetupStringTable(GameObject _go)

@@ -75,6 +75,14 @@ namespace Torvaria.GameServer
         /// Joining the game server: "first" is true until the player has a nick name.
         static JsonObject Join(Request r)
         {
+            // the client drops the login cookie before joining (Response.SetCookie) and joins with its id: the game
+            // server takes an account that has signed in (a session made by a login) and gives the join its own session
+            if (r.Session == null || r.Session.Account == null)
+            {
+                Account byId = r.Server.Accounts.Find(r.Str("id"));
+                if (byId == null || !r.Server.HasSession(byId)) throw new ResultException(Results.NOT_FOUND_USER);
+                r.Session = r.Server.NewSession(byId);
+            }
             Account a = r.Account;
             r.SetCookie = "TSESSION=" + r.Session.Token + "; Path=/";
             return new JsonObject { ["first"] = a.Nick == null };

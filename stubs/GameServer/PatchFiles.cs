@@ -1,6 +1,7 @@
 // Stand-in for the game's patch server (the CDN the launcher downloads from): the static files of the first scene's patcher
 // (Torvaria.ResourcesDownloader, ComparePatchTabel, WWWDownloader), generated from a small patch description.
 //   GET /table/<channel>/version.xml                  DATA/ACTIVE: client_version, google, onestore (APK version codes), daily_bonus
+//   GET /table/<gid>/<event file>.xml                 DATA/ACTIVE, empty: no event running (EventXmls)
 //   GET /patch/<channel>/PatchTable.xml               PatchTable: Version, PatchTableDatas/PatchTableData (Name, Ver, VersionName, IsText, Size, IsZip)
 //   GET /patch/<channel>/OpeningPatchTable.xml        the same form, the opening's bundles
 //   GET /patch/<channel>/AssetBundleDependencyInfo.xml AssetBundleDependencyInfo: Version, Count, DependencyInfos/DependencyInfo (Name, Path, Version)
@@ -77,6 +78,9 @@ namespace Torvaria.GameServer
         public byte[] Get(string path)
         {
             string[] parts = (path ?? "").Trim('/').Split('/');
+            int gid;
+            if (parts.Length == 3 && parts[0] == "table" && int.TryParse(parts[1], out gid))
+                return EventFiles.Contains(WebUtility.UrlDecode(parts[2])) ? EventXml() : null;
             if (parts.Length != 3 || !Channels.Contains(parts[1], StringComparer.OrdinalIgnoreCase)) return null;
             string file = WebUtility.UrlDecode(parts[2]);
             if (parts[0] == "table")
@@ -111,6 +115,16 @@ namespace Torvaria.GameServer
             }
             ctx.Response.Close();
             return true;
+        }
+
+        /// The event files of a server group (EventXmls.FileName / UpdateFileName): GET /table/<gid>/<file>.
+        static readonly string[] EventFiles = { "open_package_data.xml", "chapter_reward_star.xml", "month_pay.xml",
+            "crystal_double_event.xml", "server_open_rollbook.xml", "open_event_data.xml" };
+
+        /// An event file with no event running: DATA/ACTIVE, empty (no EVENT, CHAPTER... under it).
+        public static byte[] EventXml()
+        {
+            return Write(w => { w.WriteStartElement("DATA"); w.WriteStartElement("ACTIVE"); w.WriteEndElement(); w.WriteEndElement(); });
         }
 
         public byte[] VersionXml()

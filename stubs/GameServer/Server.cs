@@ -137,6 +137,12 @@ namespace Torvaria.GameServer
             return p;
         }
 
+        /// <summary>Whether the account has signed in (has a session).</summary>
+        public bool HasSession(Account account)
+        {
+            lock (sessions) return sessions.Values.Any(x => x.Account == account);
+        }
+
         public Session NewSession(Account account)
         {
             var s = new Session { Token = Guid.NewGuid().ToString("N"), Account = account };

@@ -260,8 +260,17 @@ namespace UnityEngine
         internal static void Fill(Component c)
         {
             if (c is Transform || c.GetType().Assembly == typeof(Object).Assembly) return;
-            GameObject go = c.gameObject;
-            for (Type t = c.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
+            FillFields(c, c.GetType(), c, c.gameObject, 0);
+        }
+
+        /// <summary>
+        /// Fills the serialized reference fields of target (the component itself, or a [Serializable] class held in one
+        /// of its fields, which Unity never leaves null: it is made, and its own references are filled under a child
+        /// placeholder named after the field).
+        /// </summary>
+        static void FillFields(object target, Type type, Component owner, GameObject go, int nest)
+        {
+            for (Type t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component) && t != typeof(object); t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     if (f.IsInitOnly || f.IsLiteral) continue;
@@ -270,26 +279,50 @@ namespace UnityEngine
                     Type ft = f.FieldType;
                     Type elem = ft.IsArray ? ft.GetElementType()
                         : ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) ? ft.GetGenericArguments()[0] : null;
-                    Type target = elem ?? ft;
-                    if (target != typeof(GameObject) && !typeof(Component).IsAssignableFrom(target)) continue;
+                    Type target2 = elem ?? ft;
                     object cur;
-                    try { cur = f.GetValue(c); } catch { continue; }
+                    if (target2 != typeof(GameObject) && !typeof(Component).IsAssignableFrom(target2))
+                    {
+                        if (elem != null || nest >= 2 || !SerializedClass(ft)) continue;
+                        try
+                        {
+                            cur = f.GetValue(target);
+                            if (cur == null) { cur = Activator.CreateInstance(ft, true); f.SetValue(target, cur); }
+                        }
+                        catch { continue; }
+                        Transform holder = Child(go, f.Name);
+                        FillFields(cur, ft, owner, holder != null ? holder.gameObject : go, nest + 1);
+                        continue;
+                    }
+                    try { cur = f.GetValue(target); } catch { continue; }
                     if (cur != null) continue;
-                    Object v = Resolve(c, go, target, f.Name);
-                    if (elem == null) { if (v) f.SetValue(c, v); continue; }
+                    Object v = Resolve(owner, go, target2, f.Name);
+                    if (elem == null) { if (v) f.SetValue(target, v); continue; }
                     if (ft.IsArray)
                     {
                         Array a = Array.CreateInstance(elem, v ? 1 : 0);
                         if (v) a.SetValue(v, 0);
-                        f.SetValue(c, a);
+                        f.SetValue(target, a);
                     }
                     else
                     {
                         var l = (IList)Activator.CreateInstance(ft);
                         if (v) l.Add(v);
-                        f.SetValue(c, l);
+                        f.SetValue(target, l);
                     }
                 }
+        }
+
+        /// <summary>A game's own [Serializable] class (not an engine or system type) that Unity would make for a field.</summary>
+        static bool SerializedClass(Type t)
+        {
+#pragma warning disable SYSLIB0050
+            if (!t.IsClass || t.IsAbstract || t.IsArray || t.IsGenericType || (t.Attributes & TypeAttributes.Serializable) == 0) return false;
+#pragma warning restore SYSLIB0050
+            if (typeof(Object).IsAssignableFrom(t) || typeof(Delegate).IsAssignableFrom(t) || t == typeof(string)) return false;
+            if (t.Assembly == typeof(Object).Assembly || t.Assembly == typeof(object).Assembly) return false;
+            if (t.Namespace != null && t.Namespace.StartsWith("System")) return false;
+            return t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null;
         }
 
         static Object Resolve(Component owner, GameObject go, Type type, string fieldName)

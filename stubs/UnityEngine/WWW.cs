@@ -21,6 +21,10 @@ namespace UnityEngine
     {
         static readonly HttpClient s_Client = new HttpClient(new HttpClientHandler { UseCookies = false, AllowAutoRedirect = true }) { Timeout = TimeSpan.FromSeconds(60) };
 
+        static int s_Pending;
+        /// <summary>Requests started and not yet completed (the start program waits on them as a device waits on its network).</summary>
+        public static int Pending { get { return Volatile.Read(ref s_Pending); } }
+
         readonly string m_Url;
         readonly CancellationTokenSource m_Cancel = new CancellationTokenSource();
         volatile bool m_Done;
@@ -39,6 +43,7 @@ namespace UnityEngine
         {
             m_Url = url ?? "";
             var hdrs = headers != null ? new Dictionary<string, string>(headers) : new Dictionary<string, string>();
+            Interlocked.Increment(ref s_Pending);
             Task.Run(() => Run(postData, hdrs));
         }
 
@@ -77,7 +82,7 @@ namespace UnityEngine
             catch (OperationCanceledException) { m_Error = m_Cancel.IsCancellationRequested ? "Request aborted" : "Request timeout"; }
             catch (HttpRequestException e) { m_Error = "Cannot connect to destination host" + (e.InnerException != null ? " (" + e.InnerException.Message + ")" : ""); }
             catch (Exception e) { m_Error = e.Message; }
-            finally { m_Done = true; }
+            finally { m_Done = true; Interlocked.Decrement(ref s_Pending); }
         }
 
         public override bool keepWaiting { get { return !m_Done; } }

@@ -29,6 +29,17 @@ public class Stat : IStat
             PwhAtk = DMG_PHYSICAL, MgcAtk = DMG_MAGIC, PwhDef = RES_PHYSICAL, MgcDef = RES_MAGIC
         }
 
+        // 별칭(ATKINTERVAL, PwhAtk...) 때문에 ToString 은 어느 이름이 나올지 모른다: 테이블의 열 이름은 처음 선언된 이름
+        static readonly System.Collections.Generic.Dictionary<ElementIndex, string> keys = new System.Collections.Generic.Dictionary<ElementIndex, string>();
+        public static string Key(ElementIndex _index)
+        {
+            string key;
+            if (keys.TryGetValue(_index, out key)) return key;
+            foreach (System.Reflection.FieldInfo f in typeof(ElementIndex).GetFields(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static))
+                if ((ElementIndex)f.GetValue(null) == _index) { key = f.Name; break; }
+            return keys[_index] = key ?? _index.ToString();
+        }
+
         public Parameter()
         {
         }
@@ -97,7 +108,7 @@ public class Stat : IStat
 
     public static float GetParameter(AData _td, Parameter.ElementIndex _index)
     {
-        return _td.GetValueSingle(_index.ToString());
+        return _td.GetValueSingle(Parameter.Key(_index));
     }
 
     public static float[] GetParameters(AData _td)
@@ -122,7 +133,7 @@ public class Stat : IStat
 
     public static float GetUIParameter(AData _td, Parameter.ElementIndex _index)
     {
-        var param = _td.GetValueSingle(_index.ToString());
+        var param = _td.GetValueSingle(Parameter.Key(_index));
         if (IsPercentage(_index)) {
             param *= 100f;
         }

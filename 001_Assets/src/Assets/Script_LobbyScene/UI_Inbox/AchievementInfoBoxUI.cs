@@ -16,9 +16,9 @@ namespace Torvaria {
         public Achievement(int _tableID, int _count, AchievementTable.AchievementRepeat _type) {
             tableID = _tableID;
             DoneCnt = _count;
+			type = _type;
             var td = GetAchievementTableData();
             MaxCnt = td.GetValueInt(AchievementTableKey.achievement_value);
-			type = _type;
         }
 
         public Fensanix.ANewGDR.AData GetAchievementTableData() {

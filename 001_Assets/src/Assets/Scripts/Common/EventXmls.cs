@@ -57,7 +57,7 @@ namespace Torvaria
 		private static object[] eventOnCompleteCachingParams;
 
 		// test url
-		public static string testURL = "https://tables.example/table/";	
+		public static string testURL = Torvaria.Net.Config.localServer + "/table/";	
 
 		public static string cdnURL = "http://cdn.example/table/";
 		public static string versionUrl = string.Empty;
