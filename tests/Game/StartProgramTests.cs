@@ -5,8 +5,8 @@ using Xunit;
 
 namespace Tests.Game
 {
-    // The start program as the README runs it: its scene table and loop take a new player from the first scene
-    // through login to the Lobby, against the server stand-in.
+    // The start program as the README runs it, against the server stand-in: its scene table and loop take the game
+    // from its first scene (patch check) through login to the Lobby.
     public class StartProgramTests
     {
         static string Script()
@@ -16,11 +16,38 @@ namespace Tests.Game
             throw new FileNotFoundException("player/login.txt");
         }
 
-        [Fact]
-        public void ANewPlayerGoesFromTheFirstSceneThroughLoginToTheLobby()
+        // Runs the start program with the script on its standard input; returns what it printed.
+        static string RunPlayer(Torvaria.GameServer.Server _server, string _script, string _save, string _data)
+        {
+            string args = "\"" + Path.Combine(AppContext.BaseDirectory, "Player.dll") + "\" --save \"" + _save + "\"" + (_data == null ? "" : " --data \"" + _data + "\"");
+            var start = new ProcessStartInfo("dotnet", args)
+            {
+                RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false,
+            };
+            start.Environment["TORVARIA_SERVER_PORT"] = _server.Port.ToString();
+            start.Environment["TORVARIA_CHAT_PORT"] = _server.ChatPort.ToString();
+            using (Process player = Process.Start(start))
+            {
+                var errors = player.StandardError.ReadToEndAsync();
+                player.StandardInput.Write(_script);
+                player.StandardInput.Close();
+                string screen = player.StandardOutput.ReadToEnd();
+                Assert.True(player.WaitForExit(120000));
+                return screen;
+            }
+        }
+
+        static Torvaria.GameServer.Server StartServer()
         {
             var server = new Torvaria.GameServer.Server(Path.Combine(AppContext.BaseDirectory, "Datas")) { Log = s => { } };
             server.Start();
+            return server;
+        }
+
+        [Fact]
+        public void ANewPlayerGoesFromTheFirstSceneThroughLoginToTheLobby()
+        {
+            var server = StartServer();
             string save = Directory.CreateTempSubdirectory("torvaria-save").FullName;
             try
             {
@@ -29,29 +56,49 @@ namespace Tests.Game
                 account.Gold = 12345;
                 account.Jewel = 77;
 
-                var start = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "Player.dll") + "\" --save \"" + save + "\"")
-                {
-                    RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false,
-                };
-                start.Environment["TORVARIA_SERVER_PORT"] = server.Port.ToString();
-                start.Environment["TORVARIA_CHAT_PORT"] = server.ChatPort.ToString();
-                using (Process player = Process.Start(start))
-                {
-                    var errors = player.StandardError.ReadToEndAsync();
-                    player.StandardInput.Write(Script());
-                    player.StandardInput.Close();
-                    string screen = player.StandardOutput.ReadToEnd();
-                    Assert.True(player.WaitForExit(120000));
-                    Assert.Contains("nick label=\"Newbie\"", screen);
-                    Assert.Contains("gold label=\"12,345\"", screen);
-                    Assert.Contains("cash label=\"77\"", screen);
-                }
+                string screen = RunPlayer(server, Script(), save, null);
+                Assert.Contains("nick label=\"Newbie\"", screen);
+                Assert.Contains("gold label=\"12,345\"", screen);
+                Assert.Contains("cash label=\"77\"", screen);
                 Assert.Equal("Newbie", Uri.UnescapeDataString(server.Accounts.Find("newbie01").Nick));
             }
             finally
             {
                 server.Stop();
                 Directory.Delete(save, true);
+            }
+        }
+
+        [Fact]
+        public void AFirstLaunchWithBundlesAsksAndDownloadsThePatchThenGoesToLogin()
+        {
+            var server = StartServer();
+            string save = Directory.CreateTempSubdirectory("torvaria-save").FullName;
+            string data = Directory.CreateTempSubdirectory("torvaria-data").FullName;
+            try
+            {
+                // the game's files, with a version file that loads from asset bundles (its third line)
+                foreach (string dir in new[] { "Datas", "Resources" })
+                    foreach (string f in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, dir), "*", SearchOption.AllDirectories))
+                    {
+                        string to = Path.Combine(data, Path.GetRelativePath(AppContext.BaseDirectory, f));
+                        Directory.CreateDirectory(Path.GetDirectoryName(to));
+                        File.Copy(f, to);
+                    }
+                File.WriteAllText(Path.Combine(data, "Resources", "Version", "VersionData.txt"), "1.0.1\n1\n1\n0\n1\n0\n");
+
+                string screen = RunPlayer(server, "seconds 2\ndump ResourcesDownloader\nfire ResourcesDownloader/mPatchSystemMsgUI OnYes\nseconds 3\ndump LoginSelectUI\nquit\n", save, data);
+                Assert.Contains("추가 데이터를 내려받으시겠습니까", screen);                 // the size prompt of a first download
+                Assert.True(File.Exists(Path.Combine(save, "PatchTable.xml")));
+                Assert.True(File.Exists(Path.Combine(save, "AssetBundle", "patchtest.unity3d")));
+                Assert.True(File.Exists(Path.Combine(save, "AssetBundle", "patchzip.unity3d")));   // unzipped
+                Assert.Contains("LoginSelectUI", screen);
+            }
+            finally
+            {
+                server.Stop();
+                Directory.Delete(save, true);
+                Directory.Delete(data, true);
             }
         }
     }
