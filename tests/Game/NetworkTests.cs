@@ -77,5 +77,30 @@ namespace Tests.Game
             Assert.False(Response.CheckErrorMsg(reply.error, reply.result));
             Assert.Equal(StringTable.Get("$$ERR_NETWORK"), Shown);
         }
+
+        [Fact]
+        public void TheChatConnectsToTheRelayJoinsAChannelAndGetsTheNotice()
+        {
+            References._GamerData = new GamerData { userId = "chatter" };
+            References.serverGUID = 1;
+            server.Chat.Notice = "점검 안내";
+            Config.chatPort = server.ChatPort;
+            ChattingManager.initInstance("127.0.0.1");
+            try
+            {
+                ChattingManager chat = ChattingManager.getInstance();
+                Assert.True(Wait(() => chat.getConnected() && References._GamerData.notice != ""));
+                Assert.Equal("점검 안내", References._GamerData.notice);
+                chat.ChangeChannel(1, 3);
+                Assert.True(Wait(() => chat.channelNum == 3));
+            }
+            finally { ChattingManager.close(); }
+        }
+
+        static bool Wait(System.Func<bool> _done)
+        {
+            for (int i = 0; i < 5000 && !_done(); i++) { Engine.Frames(1); Thread.Sleep(1); }
+            return _done();
+        }
     }
 }
