@@ -7,49 +7,48 @@ namespace Player
     /// <summary>
     /// The scene table: each scene of the game with the root components its scene would hold (in the order
     /// they wake), and the prefabs (Resources paths) whose components the code needs.
-    /// Types are named, and looked up in the game's assemblies; a missing one is reported when the scene loads.
     /// </summary>
     public static class Scenes
     {
         public const string First = "Launcher";
 
         /// A root: its object's name and the components it carries.
-        static (string name, string[] components) R(string _name, params string[] _components) { return (_name, _components); }
+        static (string name, Type[] components) R(string _name, params Type[] _components) { return (_name, _components); }
 
-        static readonly (string scene, (string name, string[] components)[] roots)[] table =
+        static readonly (string scene, (string name, Type[] components)[] roots)[] table =
         {
             // 첫 씬: 패치 확인 후 로그인 씬으로 (UseAssetbundle 0 이면 바로)
             ("Launcher", new[] {
-                R("ResourcesDownloader", "Torvaria.ResourcesDownloader"),
+                R("ResourcesDownloader", typeof(Torvaria.ResourcesDownloader)),
             }),
             // 로그인 씬: 시작 객체와 로그인 UI 들
             ("Login", new[] {
-                R("LoginLauncher", "Torvaria.LoginLauncher"),
-                R("LoginSelectUI", "Torvaria.LoginSelectUI"),
-                R("LoginGuestUI", "Torvaria.LoginGuestUI"),
-                R("CreatePlayerUI", "Torvaria.CreatePlayerUI"),
-                R("ServerSelectUI", "Torvaria.ServerSelectUI"),
-                R("NickNameUI", "Torvaria.NickNameUI"),
-                R("LoginSetUI", "Torvaria.LoginSetUI"),
-                R("SelectLanguageUI", "Torvaria.SelectLanguageUI"),
+                R("LoginLauncher", typeof(Torvaria.LoginLauncher)),
+                R("LoginSelectUI", typeof(Torvaria.LoginSelectUI)),
+                R("LoginGuestUI", typeof(Torvaria.LoginGuestUI)),
+                R("CreatePlayerUI", typeof(Torvaria.CreatePlayerUI)),
+                R("ServerSelectUI", typeof(Torvaria.ServerSelectUI)),
+                R("NickNameUI", typeof(Torvaria.NickNameUI)),
+                R("LoginSetUI", typeof(Torvaria.LoginSetUI)),
+                R("SelectLanguageUI", typeof(Torvaria.SelectLanguageUI)),
             }),
             // 로비 씬
             ("Lobby", new[] {
-                R("LobbySceneLauncher", "Torvaria.LobbySceneLauncher"),
-                R("LobbySceneLogic", "Torvaria.LobbySceneLogic"),
+                R("LobbySceneLauncher", typeof(Torvaria.LobbySceneLauncher)),
+                R("LobbySceneLogic", typeof(Torvaria.LobbySceneLogic)),
             }),
         };
 
         /// Prefabs loaded from Resources whose components the code uses.
-        static readonly (string path, string[] components)[] prefabs =
+        static readonly (string path, Type[] components)[] prefabs =
         {
-            ("Management/App", new[] { "Torvaria.App", "Fensanix.MonoBehaviourFunctions" }),
+            ("Management/App", new[] { typeof(Torvaria.App), typeof(Fensanix.MonoBehaviourFunctions) }),
         };
 
         public static void Register()
         {
             foreach (var (path, comps) in prefabs)
-                Resources.RegisterPrefab(path, go => { foreach (string c in comps) { Type t = Find(c); if (t != null) go.AddComponent(t); } });
+                Resources.RegisterPrefab(path, comps);
             Resources.RegisterPrefab("Management/StringTable", go => SetupStringTable(go));
 
             foreach (var (scene, roots) in table)
@@ -57,11 +56,7 @@ namespace Player
                 {
                     if (scene == First) SetupStringTable(SceneTable.CreateRoot("StringTable"));
                     foreach (var (name, comps) in roots)
-                    {
-                        Type[] types = comps.Select(c => { Type t = Find(c); if (t == null) Console.Error.WriteLine("! scene " + scene + ": class " + c + " is not in the build"); return t; })
-                            .Where(t => t != null).ToArray();
-                        SceneTable.CreateRoot(name, types);
-                    }
+                        SceneTable.CreateRoot(name, comps);
                     if (scene == First) SetupLauncher();
                     if (scene == "Login") SetupLogin();
                     if (scene == "Lobby") SetupLobby();
@@ -121,12 +116,6 @@ namespace Player
         {
             var dl = UnityEngine.Object.FindObjectOfType<Torvaria.ResourcesDownloader>();
             if (dl != null) dl.DownLoad();
-        }
-
-        static Type Find(string _name)
-        {
-            return AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(_name)).FirstOrDefault(t => t != null)
-                ?? Type.GetType(_name + ", Torvaria");
         }
     }
 }

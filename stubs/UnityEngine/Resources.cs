@@ -314,7 +314,7 @@ namespace UnityEngine
         }
 
         /// <summary>A game's own [Serializable] class (not an engine or system type) that Unity would make for a field.</summary>
-        static bool SerializedClass(Type t)
+        internal static bool SerializedClass(Type t)
         {
 #pragma warning disable SYSLIB0050
             if (!t.IsClass || t.IsAbstract || t.IsArray || t.IsGenericType || (t.Attributes & TypeAttributes.Serializable) == 0) return false;

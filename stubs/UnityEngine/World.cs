@@ -98,10 +98,9 @@ namespace UnityEngine
                     if (ft == typeof(string)) f.SetValue(o, "");
                     else if (ft.IsArray && ft.GetArrayRank() == 1) { if (!typeof(Object).IsAssignableFrom(ft.GetElementType())) f.SetValue(o, Array.CreateInstance(ft.GetElementType(), 0)); }
                     else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) { if (!typeof(Object).IsAssignableFrom(ft.GetGenericArguments()[0])) f.SetValue(o, Activator.CreateInstance(ft)); }
-                    else if (ft.IsClass && !ft.IsAbstract && ft.IsSerializable && !typeof(Object).IsAssignableFrom(ft) && !typeof(Delegate).IsAssignableFrom(ft)
-                             && ft.GetConstructor(Type.EmptyTypes) != null)
+                    else if (Placeholders.SerializedClass(ft))
                     {
-                        object v = Activator.CreateInstance(ft);
+                        object v = Activator.CreateInstance(ft, true);
                         f.SetValue(o, v);
                         SerializedDefaults(v, depth + 1);
                     }

@@ -216,17 +216,8 @@ namespace Torvaria
                 Hashtable table = GameDataRepository.Inst.GetExpedtionData();
                 if (table == null) return;
 
-                List<int> ids = new List<int>();
-                foreach (DictionaryEntry entry in table)
-                {
-                    ANewGDR.AData td = entry.Value as ANewGDR.AData;
-                    if (td == null) continue;
-                    ids.Add(td.GetValueInt("id"));
-                }
-                ids.Sort();
-
                 int index = 0;
-                foreach (int id in ids)
+                foreach (int id in SortedIds(table))
                 {
                     mExpeditions.Add(index++, id);
                 }
@@ -1195,19 +1186,24 @@ namespace Torvaria
             Hashtable table = GameDataRepository.Inst.GetGuildAreaTableData();
             if (table == null) return;
 
+            foreach (int id in SortedIds(table))
+            {
+                mGDDatas.Add(new GuildDungeonUI.GuilDungeonData(id));
+            }
+        }
+
+        /// 테이블 행들의 id (작은 것부터)
+        static List<int> SortedIds(Hashtable _table)
+        {
             List<int> ids = new List<int>();
-            foreach (DictionaryEntry entry in table)
+            foreach (DictionaryEntry entry in _table)
             {
                 ANewGDR.AData td = entry.Value as ANewGDR.AData;
                 if (td == null) continue;
                 ids.Add(td.GetValueInt("id"));
             }
             ids.Sort();
-
-            foreach (int id in ids)
-            {
-                mGDDatas.Add(new GuildDungeonUI.GuilDungeonData(id));
-            }
+            return ids;
         }
 
         /// 길드 던전 정보 (data.guilds.dungeons: 지역 번호 -> { count, stage: [ { uuid, stage_no, count } ] })

@@ -423,29 +423,23 @@ namespace Torvaria
 
         static void CopyGearOption(Servant _Guardian, Servant _Data, bool _Grade)
         {
-            if (_Data.servantSuperGear != null && _Guardian.servantSuperGear != null)
+            CopyGearOption(_Guardian.servantSuperGear, _Data.servantSuperGear, ServantSlotTableKey.super_gear_postion, _Grade);
+            CopyGearOption(_Guardian.heroGear, _Data.heroGear, ServantSlotTableKey.hero_gear_postion, _Grade);
+        }
+
+        /// 장비 위치(position - _firstPosition)가 같은 칸에 등급(_Grade 일 때)과 옵션을 옮긴다
+        static void CopyGearOption(ServantSuperGear[] _Dest, ServantSuperGear[] _Src, int _firstPosition, bool _Grade)
+        {
+            if (_Src == null || _Dest == null)
+                return;
+            foreach (ServantSuperGear gear in _Src)
             {
-                foreach (ServantSuperGear gear in _Data.servantSuperGear)
-                {
-                    int index = gear == null ? -1 : gear.position - ServantSlotTableKey.super_gear_postion;
-                    if (index < 0 || index >= _Guardian.servantSuperGear.Length)
-                        continue;
-                    if (_Grade) _Guardian.servantSuperGear[index].grade = gear.grade;
-                    _Guardian.servantSuperGear[index].options = gear.options;
-                    _Guardian.servantSuperGear[index].FakeOptions = gear.FakeOptions;
-                }
-            }
-            if (_Data.heroGear != null && _Guardian.heroGear != null)
-            {
-                foreach (HeroGear gear in _Data.heroGear)
-                {
-                    int index = gear == null ? -1 : gear.position - ServantSlotTableKey.hero_gear_postion;
-                    if (index < 0 || index >= _Guardian.heroGear.Length)
-                        continue;
-                    if (_Grade) _Guardian.heroGear[index].grade = gear.grade;
-                    _Guardian.heroGear[index].options = gear.options;
-                    _Guardian.heroGear[index].FakeOptions = gear.FakeOptions;
-                }
+                int index = gear == null ? -1 : gear.position - _firstPosition;
+                if (index < 0 || index >= _Dest.Length)
+                    continue;
+                if (_Grade) _Dest[index].grade = gear.grade;
+                _Dest[index].options = gear.options;
+                _Dest[index].FakeOptions = gear.FakeOptions;
             }
         }
 

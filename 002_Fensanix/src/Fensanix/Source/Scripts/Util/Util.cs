@@ -93,34 +93,33 @@ namespace Fensanix
             _func();
         }
 
-        /// Resources 의 프리팹을 만든다
-        public static GameObject InstantiateResource(string _path)
+        static GameObject LoadPrefab(string _path)
         {
             GameObject prefab = Resources.Load<GameObject>(_path);
             CheckCondition(prefab != null, _path);
-            return UnityEngine.Object.Instantiate(prefab) as GameObject;
+            return prefab;
+        }
+
+        /// Resources 의 프리팹을 만든다
+        public static GameObject InstantiateResource(string _path)
+        {
+            return UnityEngine.Object.Instantiate(LoadPrefab(_path)) as GameObject;
         }
 
         /// Resources 의 프리팹을 만들어 부모에 붙인다 (프리팹의 local 값을 유지)
         public static GameObject InstantiateResource(string _path, Transform _parent)
         {
-            GameObject prefab = Resources.Load<GameObject>(_path);
-            CheckCondition(prefab != null, _path);
-            return InstantiatePrefab(prefab, _parent);
+            return InstantiatePrefab(LoadPrefab(_path), _parent);
         }
 
         public static GameObject InstantiateResource(string _path, Transform _parent, bool _local)
         {
-            GameObject prefab = Resources.Load<GameObject>(_path);
-            CheckCondition(prefab != null, _path);
-            return InstantiatePrefab(prefab, _parent, _local);
+            return InstantiatePrefab(LoadPrefab(_path), _parent, _local);
         }
 
         public static GameObject InstantiateResource(string _path, Vector3 _pos, Quaternion _rot)
         {
-            GameObject prefab = Resources.Load<GameObject>(_path);
-            CheckCondition(prefab != null, _path);
-            return InstantiatePrefab(prefab, _pos, _rot);
+            return InstantiatePrefab(LoadPrefab(_path), _pos, _rot);
         }
 
         /// Resources 의 프리팹을 부모 아래 _offset (local) 위치에 만든다
