@@ -9,54 +9,19 @@ namespace Tests.Game
     // from its first scene (patch check) through login to the Lobby.
     public class StartProgramTests
     {
-        static string Script()
-        {
-            for (var d = new DirectoryInfo(AppContext.BaseDirectory); d != null; d = d.Parent)
-                if (File.Exists(Path.Combine(d.FullName, "player", "login.txt"))) return File.ReadAllText(Path.Combine(d.FullName, "player", "login.txt"));
-            throw new FileNotFoundException("player/login.txt");
-        }
-
-        // Runs the start program with the script on its standard input; returns what it printed.
-        static string RunPlayer(Torvaria.GameServer.Server _server, string _script, string _save, string _data)
-        {
-            string args = "\"" + Path.Combine(AppContext.BaseDirectory, "Player.dll") + "\" --save \"" + _save + "\"" + (_data == null ? "" : " --data \"" + _data + "\"");
-            var start = new ProcessStartInfo("dotnet", args)
-            {
-                RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false,
-            };
-            start.Environment["TORVARIA_SERVER_PORT"] = _server.Port.ToString();
-            start.Environment["TORVARIA_CHAT_PORT"] = _server.ChatPort.ToString();
-            using (Process player = Process.Start(start))
-            {
-                var errors = player.StandardError.ReadToEndAsync();
-                player.StandardInput.Write(_script);
-                player.StandardInput.Close();
-                string screen = player.StandardOutput.ReadToEnd();
-                Assert.True(player.WaitForExit(120000));
-                return screen;
-            }
-        }
-
-        static Torvaria.GameServer.Server StartServer()
-        {
-            var server = new Torvaria.GameServer.Server(Path.Combine(AppContext.BaseDirectory, "Datas")) { Log = s => { } };
-            server.Start();
-            return server;
-        }
-
         [Fact]
         public void ANewPlayerGoesFromTheFirstSceneThroughLoginToTheLobby()
         {
-            var server = StartServer();
+            var server = Play.StartServer();
             string save = Directory.CreateTempSubdirectory("torvaria-save").FullName;
             try
             {
                 // the id the script signs up with, holding values of its own
-                var account = server.Accounts.Create("newbie01", "pass1234", server.Tables, (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds());
+                var account = Play.Account(server);
                 account.Gold = 12345;
                 account.Jewel = 77;
 
-                string screen = RunPlayer(server, Script(), save, null);
+                string screen = Play.Run(server, Play.Script("login"), save);
                 Assert.Contains("nick label=\"Newbie\"", screen);
                 Assert.Contains("gold label=\"12,345\"", screen);
                 Assert.Contains("cash label=\"77\"", screen);
@@ -72,7 +37,7 @@ namespace Tests.Game
         [Fact]
         public void AFirstLaunchWithBundlesAsksAndDownloadsThePatchThenGoesToLogin()
         {
-            var server = StartServer();
+            var server = Play.StartServer();
             string save = Directory.CreateTempSubdirectory("torvaria-save").FullName;
             string data = Directory.CreateTempSubdirectory("torvaria-data").FullName;
             try
@@ -87,7 +52,7 @@ namespace Tests.Game
                     }
                 File.WriteAllText(Path.Combine(data, "Resources", "Version", "VersionData.txt"), "1.0.1\n1\n1\n0\n1\n0\n");
 
-                string screen = RunPlayer(server, "seconds 2\ndump ResourcesDownloader\nfire ResourcesDownloader/mPatchSystemMsgUI OnYes\nseconds 3\ndump LoginSelectUI\nquit\n", save, data);
+                string screen = Play.Run(server, "seconds 2\ndump ResourcesDownloader\nfire ResourcesDownloader/mPatchSystemMsgUI OnYes\nseconds 3\ndump LoginSelectUI\nquit\n", save, data);
                 Assert.Contains("추가 데이터를 내려받으시겠습니까", screen);                 // the size prompt of a first download
                 Assert.True(File.Exists(Path.Combine(save, "PatchTable.xml")));
                 Assert.True(File.Exists(Path.Combine(save, "AssetBundle", "patchtest.unity3d")));
