@@ -50,6 +50,7 @@ namespace Player
             foreach (var (path, comps) in prefabs)
                 Resources.RegisterPrefab(path, comps);
             Resources.RegisterPrefab("Management/StringTable", go => SetupStringTable(go));
+            Resources.RegisterPrefab(Torvaria.References.PrefabPathReferences, go => SetupReferences(go));
 
             foreach (var (scene, roots) in table)
                 SceneTable.Register(scene, () =>
@@ -101,6 +102,17 @@ namespace Player
             var go = new GameObject(_name);
             go.transform.parent = _parent.transform;
             return go;
+        }
+
+        /// The References prefab: its summoner holds a portrait per summoned guardian, and the scenario window waits
+        /// inactive until ScenarioSceneSystem.Show activates its root.
+        static void SetupReferences(GameObject _go)
+        {
+            var refs = _go.AddComponent<Torvaria.References>();
+            refs.summoner.info.portraits = Enumerable.Range(0, Torvaria.Define.Value.SummonCreatureCount)
+                .Select(i => Child(refs.summoner.gameObject, "portrait" + i).AddComponent<UISprite>()).ToArray();
+            refs.scenarioSceneSystem.root = refs.scenarioSceneSystem.gameObject;
+            refs.scenarioSceneSystem.gameObject.SetActive(false);
         }
 
         static void SetupStringTable(GameObject _go)

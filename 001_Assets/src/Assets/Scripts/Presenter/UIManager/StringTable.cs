@@ -650,10 +650,19 @@ namespace Torvaria
 
 		public void LoadAll()
 		{
+			Init();
+			LoadTable();
+			LoadBanChattingList();
 		}
 
 		private void LoadTable()
 		{
+			table.Clear();
+			foreach(DictionaryEntry data in GetPatchStringTableData())
+			{
+				TableData tData = data.Value as TableData;
+				table[tData.GetValue(StringTableKey.key)] = tData.GetValue(tableKey);
+			}
 		}
 
 		private void LoadBanChattingList()
