@@ -21,16 +21,16 @@ namespace Player
             ("Launcher", new[] {
                 R("ResourcesDownloader", typeof(Torvaria.ResourcesDownloader)),
             }),
-            // 로그인 씬: 시작 객체와 로그인 UI 들
+            // 로그인 씬: 시작 객체와 로그인 UI 들 (LoginSelectUI 는 다른 화면들이 준비된 다음에 그것들로 로그인을 시작한다)
             ("Login", new[] {
                 R("LoginLauncher", typeof(Torvaria.LoginLauncher)),
-                R("LoginSelectUI", typeof(Torvaria.LoginSelectUI)),
                 R("LoginGuestUI", typeof(Torvaria.LoginGuestUI)),
                 R("CreatePlayerUI", typeof(Torvaria.CreatePlayerUI)),
                 R("ServerSelectUI", typeof(Torvaria.ServerSelectUI)),
                 R("NickNameUI", typeof(Torvaria.NickNameUI)),
                 R("LoginSetUI", typeof(Torvaria.LoginSetUI)),
                 R("SelectLanguageUI", typeof(Torvaria.SelectLanguageUI)),
+                R("LoginSelectUI", typeof(Torvaria.LoginSelectUI)),
             }),
             // 로비 씬
             ("Lobby", new[] {

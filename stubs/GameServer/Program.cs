@@ -1,5 +1,6 @@
 // Stand-in for the game's server: the command line that starts it (not the game's server code).
 // Usage: GameServer [httpPort] [chatPort]   (defaults: TORVARIA_SERVER_PORT or 18080, TORVARIA_CHAT_PORT or 4567)
+// TORVARIA_SERVER_DOWN=1 starts it in maintenance; TORVARIA_SERVER_BAN=id,id starts it with those ids banned for a day.
 using System;
 using System.Threading;
 
@@ -13,6 +14,13 @@ namespace Torvaria.GameServer
             int chatPort = args.Length > 1 ? int.Parse(args[1]) : Setting.Int("TORVARIA_CHAT_PORT", 4567);
 
             var server = new Server();
+            server.Down = Setting.Get("TORVARIA_SERVER_DOWN", "0") == "1";
+            foreach (string id in Setting.Get("TORVARIA_SERVER_BAN", "").Split(',', StringSplitOptions.RemoveEmptyEntries))
+            {
+                Account a = server.Accounts.Create(id, null, server.Tables, server.Now);
+                a.BanBegin = server.Now;
+                a.BanEnd = server.Now + 86400;
+            }
             server.Start(port, chatPort);
             Console.WriteLine("Torvaria game server stand-in: http://127.0.0.1:{0}/  chat ws://127.0.0.1:{1}/socket.io/  (encrypt={2})",
                 server.Port, server.ChatPort, server.Encrypt);
