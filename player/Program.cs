@@ -20,9 +20,7 @@ namespace Player
             Placeholders.MaxDepth = 4;   // list cells made from placeholder cells sit one level deeper than a scene's widgets
             Scenes.Register();
             Application.LoadLevel(Scenes.First);
-            Engine.Frames(1);
-            Scenes.AfterFirstFrame();
-            Engine.Frames(1);
+            Engine.Frames(2);
             Commands.Settle();
 
             TextWriter o = Console.Out;
@@ -31,6 +29,7 @@ namespace Player
             {
                 try { if (!Commands.Run(line, o)) break; }
                 catch (Exception e) { o.WriteLine("! " + e.Message); }
+                if (Application.quitRequested) { o.WriteLine("(the game quit)"); break; }
             }
             Application.Quit();
             return 0;

@@ -55,7 +55,7 @@ namespace Player
             foreach (var (scene, roots) in table)
                 SceneTable.Register(scene, () =>
                 {
-                    if (scene == First) SetupStringTable(SceneTable.CreateRoot("StringTable"));
+                    if (scene == First && Torvaria.StringTable.Inst == null) SetupStringTable(SceneTable.CreateRoot("StringTable"));   // kept across scenes
                     foreach (var (name, comps) in roots)
                         SceneTable.CreateRoot(name, comps);
                     if (scene == First) SetupLauncher();
@@ -71,6 +71,14 @@ namespace Player
             var dl = UnityEngine.Object.FindObjectOfType<Torvaria.ResourcesDownloader>();
             dl.mVersionData = Resources.Load<TextAsset>("Version/VersionData");
             dl.level = "Login";
+            dl.StartCoroutine(DownLoadAfterStart(dl));
+        }
+
+        /// The scene calls the downloader's DownLoad once it has started (each time the first scene loads).
+        static System.Collections.IEnumerator DownLoadAfterStart(Torvaria.ResourcesDownloader _dl)
+        {
+            yield return null;
+            _dl.DownLoad();
         }
 
         /// The login scene's objects that a scene lists by hand: the three login buttons (guest, Google, Mobi).
@@ -104,11 +112,12 @@ namespace Player
             return go;
         }
 
-        /// The References prefab: its summoner holds a portrait per summoned guardian, and the scenario window waits
-        /// inactive until ScenarioSceneSystem.Show activates its root.
+        /// The References prefab: the references, the UI sounds; its summoner holds a portrait per summoned guardian, and
+        /// the scenario window waits inactive until ScenarioSceneSystem.Show activates its root.
         static void SetupReferences(GameObject _go)
         {
             var refs = _go.AddComponent<Torvaria.References>();
+            _go.AddComponent<Torvaria.ReferencesSound>();
             refs.summoner.info.portraits = Enumerable.Range(0, Torvaria.Define.Value.SummonCreatureCount)
                 .Select(i => Child(refs.summoner.gameObject, "portrait" + i).AddComponent<UISprite>()).ToArray();
             refs.scenarioSceneSystem.root = refs.scenarioSceneSystem.gameObject;
@@ -121,13 +130,6 @@ namespace Player
             st.PatchString = Resources.Load<TextAsset>("StringTable/PatchString");
             st.BanChattingString = Resources.Load<TextAsset>("StringTable/BanChattingString");
             _go.AddComponent<Torvaria.GameDataRepository>();
-        }
-
-        /// After the first scene's Start: the downloader's DownLoad, as the scene called it.
-        public static void AfterFirstFrame()
-        {
-            var dl = UnityEngine.Object.FindObjectOfType<Torvaria.ResourcesDownloader>();
-            if (dl != null) dl.DownLoad();
         }
     }
 }
