@@ -17,8 +17,9 @@ namespace Tests.Game
             Assert.False(GameDataRepository.Inst.LoadOther());          // loaded once
             Assert.Equal("확인", StringTable.Get("$$Confirm"));
             StringTable.Inst.SetLanguage(StringTable.StringLanguage.Englash);
-            try { Assert.Equal("OK", StringTable.Get("$$Confirm")); }
+            try { Assert.Equal("OK", StringTable.Get("$$Confirm")); Assert.Equal("OK", StringTable.Inst.GetPatchString("$$Confirm")); }
             finally { StringTable.Inst.SetLanguage(StringTable.StringLanguage.Korean); }
+            Assert.Equal("확인", StringTable.Inst.GetPatchString("$$Confirm"));      // the patch strings follow the language
             Assert.True(StringTable.Inst.IsBanChattingList("you fuck"));
         }
 

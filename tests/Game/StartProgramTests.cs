@@ -34,24 +34,52 @@ namespace Tests.Game
             }
         }
 
+        /// The game's files, with a version file that loads from asset bundles (its third line).
+        static string BundleData()
+        {
+            string data = Directory.CreateTempSubdirectory("torvaria-data").FullName;
+            foreach (string dir in new[] { "Datas", "Resources" })
+                foreach (string f in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, dir), "*", SearchOption.AllDirectories))
+                {
+                    string to = Path.Combine(data, Path.GetRelativePath(AppContext.BaseDirectory, f));
+                    Directory.CreateDirectory(Path.GetDirectoryName(to));
+                    File.Copy(f, to);
+                }
+            File.WriteAllText(Path.Combine(data, "Resources", "Version", "VersionData.txt"), "1.0.1\n1\n1\n0\n1\n0\n");
+            return data;
+        }
+
+        [Fact]
+        public void ANewerAppOrAnUnreachablePatchServerStopsTheLaunchWithItsPrompt()
+        {
+            var server = Play.StartServer();
+            string data = BundleData();
+            try
+            {
+                server.Patch.ApkVersion = 2;          // above the version file's code (1): the store has a newer app
+                string screen = Play.Run(server, "seconds 2\ndump ResourcesDownloader/mPatchSystemMsgUI/label\n", null, data);
+                Assert.Contains("새 버전이 있습니다", screen);
+
+                server.Stop();                         // the patch check can't reach the server: the error prompt, and Yes tries again
+                screen = Play.Run(server, "seconds 2\nfire ResourcesDownloader/mPatchSystemMsgUI OnYes\nseconds 2\ndump ResourcesDownloader/mPatchSystemMsgUI/label\ndump LoginSelectUI\n", null, data);
+                Assert.Contains("내려받기에 실패했습니다", screen);
+                Assert.Contains("! no object LoginSelectUI", screen);   // still in the first scene
+            }
+            finally
+            {
+                server.Stop();
+                Directory.Delete(data, true);
+            }
+        }
+
         [Fact]
         public void AFirstLaunchWithBundlesAsksAndDownloadsThePatchThenGoesToLogin()
         {
             var server = Play.StartServer();
             string save = Directory.CreateTempSubdirectory("torvaria-save").FullName;
-            string data = Directory.CreateTempSubdirectory("torvaria-data").FullName;
+            string data = BundleData();
             try
             {
-                // the game's files, with a version file that loads from asset bundles (its third line)
-                foreach (string dir in new[] { "Datas", "Resources" })
-                    foreach (string f in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, dir), "*", SearchOption.AllDirectories))
-                    {
-                        string to = Path.Combine(data, Path.GetRelativePath(AppContext.BaseDirectory, f));
-                        Directory.CreateDirectory(Path.GetDirectoryName(to));
-                        File.Copy(f, to);
-                    }
-                File.WriteAllText(Path.Combine(data, "Resources", "Version", "VersionData.txt"), "1.0.1\n1\n1\n0\n1\n0\n");
-
                 string screen = Play.Run(server, "seconds 2\ndump ResourcesDownloader\nfire ResourcesDownloader/mPatchSystemMsgUI OnYes\nseconds 3\ndump LoginSelectUI\nquit\n", save, data);
                 Assert.Contains("추가 데이터를 내려받으시겠습니까", screen);                 // the size prompt of a first download
                 Assert.True(File.Exists(Path.Combine(save, "PatchTable.xml")));
