@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 
 namespace Player
@@ -35,26 +36,88 @@ namespace Player
             // 로비 씬
             ("Lobby", new[] {
                 R("LobbySceneLauncher", typeof(Torvaria.LobbySceneLauncher)),
-                R("LobbySceneLogic", typeof(Torvaria.LobbySceneLogic)),
             }),
         };
 
         /// Prefabs loaded from Resources whose components the code uses.
         static readonly (string path, Type[] components)[] prefabs =
         {
-            ("Management/App", new[] { typeof(Torvaria.App), typeof(Fensanix.MonoBehaviourFunctions) }),
         };
+
+        /// Prefabs set up as they were built: parts the placeholder lacks, parts off until shown, and lists of objects (the
+        /// placeholder gives one of each) as long as the prefab held them.
+        static void RegisterLists()
+        {
+            // the app object also names the layers of allies (the player's side) and of enemies
+            Resources.RegisterPrefab("Management/App", go =>
+            {
+                go.AddComponent<Torvaria.App>();
+                go.AddComponent<Fensanix.MonoBehaviourFunctions>();
+                var id = go.AddComponent<Torvaria.TorvariaIdentifier>();
+                id.allyLayerMask = 1 << LayerMask.NameToLayer(Torvaria.Define.LayerName.Player);
+                id.enemyLayerMask = 1 << LayerMask.NameToLayer(Torvaria.Define.LayerName.Enemy);
+            });
+            Resources.RegisterPrefab("Management/References", go =>
+            {
+                var refs = go.AddComponent<Torvaria.References>();
+                refs.uiRoot.GetComponent<Torvaria.ReferencesUIRoot>().chatUI.gameObject.SetActive(false);
+                // the story screen is its own root: off until a story shows
+                refs.scenarioSceneSystem.root = refs.scenarioSceneSystem.gameObject;
+                refs.scenarioSceneSystem.gameObject.SetActive(false);
+                Many(refs.scenarioSceneSystem, "scriptLabels", 3, refs.scenarioSceneSystem.gameObject);
+                refs.prefab2D = null;   // loaded from its own path (Check2D)
+                var summoner = refs.summoner;
+                foreach (var f in typeof(Torvaria.BaseSummoner.Info).GetFields().Where(f => f.FieldType.IsArray))
+                    Many(summoner.info, f.Name, Torvaria.Define.Value.SummonCreatureCount, summoner.gameObject);
+            });
+            Resources.RegisterPrefab("Management/References2D", go =>
+            {
+                var skills = go.AddComponent<Torvaria.References2D>().refInGameUI.skillInfoView;
+                Many(skills, "items", 3, skills.gameObject);
+            });
+            Resources.RegisterPrefab("UIPrefabs/MainUI/01_LobbyUI", go =>
+            {
+                var top = go.AddComponent<Torvaria.TopMenuUpperObject>();
+                Many(top.mLeftArrow, "BtnLabels", 5, top.mLeftArrow.mMenu);
+                Many(top.mRightArrow, "BtnLabels", 5, top.mRightArrow.mMenu);
+                Many(top.mTopArrow, "BtnLabels", 4, top.mTopArrow.mMenu);
+            });
+            Resources.RegisterPrefab("UIPrefabs/Servant/01_GuardianSelect", go =>
+            {
+                var gear = go.AddComponent<Torvaria.GuardianSelectUI>().mGuardianHeroGearUI;
+                Many(gear, "mNames", 2, gear.gameObject);
+                Many(gear, "mDescs", 2, gear.gameObject);
+            });
+        }
+
+        /// An array field of a prefab's part as the prefab held it: _count objects (children named after the field) with
+        /// the element's component.
+        static void Many(object _holder, string _field, int _count, GameObject _parent)
+        {
+            var f = _holder.GetType().GetField(_field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+            Type e = f.FieldType.GetElementType();
+            Array a = Array.CreateInstance(e, _count);
+            for (int i = 0; i < _count; i++)
+            {
+                GameObject go = Placeholders.Template(_field + i);
+                go.transform.parent = _parent.transform;
+                a.SetValue(e == typeof(GameObject) ? (object)go : go.AddComponent(e), i);
+            }
+            f.SetValue(_holder, a);
+        }
 
         public static void Register()
         {
             foreach (var (path, comps) in prefabs)
                 Resources.RegisterPrefab(path, comps);
+            RegisterLists();
             Resources.RegisterPrefab("Management/StringTable", go => SetupStringTable(go));
 
             foreach (var (scene, roots) in table)
                 SceneTable.Register(scene, () =>
                 {
                     if (scene == First) SetupStringTable(SceneTable.CreateRoot("StringTable"));
+                    if (scene == "Lobby") SetupLobbyMenus();
                     foreach (var (name, comps) in roots)
                         SceneTable.CreateRoot(name, comps);
                     if (scene == First) SetupLauncher();
@@ -84,16 +147,51 @@ namespace Player
             }).ToArray();
         }
 
-        /// The lobby's opening (a new player's first visit): the prefab LobbySceneLogic.mTutorial holds a panel whose
-        /// second child fades in (a tween) and, when done, starts the opening story.
+        /// The screens LobbySceneLogic loads itself (LoadUI) are empty in the scene.
+        static readonly string[] lobbyLoads = { "sysMsgUI", "topMenuUpperObject", "bottomMenuUpperObject", "characterInfosUI", "partyInfoUI",
+            "mNeedItemMsgUI", "attendUI", "rewardInfoUI", "vipInfoUI" };
+
+        /// LobbySceneLogic as the scene held it: the menu objects of the scene, its own parts, and the lobby's opening (a new
+        /// player's first visit): the prefab mTutorial holds a panel whose second child fades in (a tween) and, when done,
+        /// starts the opening story.
         static void SetupLobby()
         {
-            var logic = UnityEngine.Object.FindObjectOfType<Torvaria.LobbySceneLogic>();
+            var root = new GameObject("LobbySceneLogic");
+            var logic = root.AddComponent<Torvaria.LobbySceneLogic>();
             GameObject tutorial = Placeholders.Template("Tutorial");
             GameObject panel = Child(tutorial, "Opening");
             Child(panel, "Back");
             Child(panel, "Title").AddComponent<TweenAlpha>();
             logic.mTutorial = tutorial;
+            foreach (var f in typeof(Torvaria.LobbySceneLogic).GetFields())
+            {
+                if (lobbyLoads.Contains(f.Name) || f.IsStatic || f.GetValue(logic) != null) continue;
+                bool go = f.FieldType == typeof(GameObject);
+                if (!go && !typeof(Component).IsAssignableFrom(f.FieldType)) continue;
+                UnityEngine.Object have = go ? null : UnityEngine.Object.FindObjectOfType(f.FieldType);
+                if (have == null)
+                {
+                    GameObject part = SceneTable.CreateRoot(f.Name);
+                    part.transform.parent = root.transform;
+                    have = go ? part : part.GetComponent(f.FieldType) ?? part.AddComponent(f.FieldType);
+                }
+                f.SetValue(logic, have);
+            }
+        }
+
+        /// The lobby's menu objects (scene objects LobbySceneLogic holds): each loads its screens' prefabs (LoadUI) into the
+        /// fields the scene left empty; the shop's event effect is a scene object of its own.
+        static void SetupLobbyMenus()
+        {
+            foreach (Type t in new[] { typeof(Torvaria.WorldUpperObject), typeof(Torvaria.ServantUpperObject), typeof(Torvaria.InvenUpperObject),
+                typeof(Torvaria.AchievementUpperObject), typeof(Torvaria.ShopUpperObject), typeof(Torvaria.ContentUpperObject),
+                typeof(Torvaria.FriendUpperObject), typeof(Torvaria.ChatUpperObject), typeof(Torvaria.MailUpperObject), typeof(Torvaria.GuildUpperObject) })
+                new GameObject(char.ToLower(t.Name[0]) + t.Name.Substring(1), t);
+            var shop = UnityEngine.Object.FindObjectOfType<Torvaria.ShopUpperObject>();
+            GameObject effect = SceneTable.CreateRoot("mShopEventEffect");
+            effect.SetActive(false);
+            effect.transform.parent = shop.transform;
+            shop.mShopEventEffect = effect.AddComponent<Torvaria.ShopEvent>();
         }
 
         static GameObject Child(GameObject _parent, string _name)

@@ -674,7 +674,7 @@ namespace Torvaria
         /// 2D 전투 UI 를 (없으면 만들고) 켜거나 끈다
         public void Check2D(bool _active)
         {
-            if (References2D.Inst == null && _active)
+            if (References2D.Inst == null)
             {
                 GameObject prefab = prefab2D;
                 if (prefab == null) prefab = Resources.Load<GameObject>(PrefabPathReferences2D);
