@@ -44,10 +44,48 @@ namespace Player
         {
         };
 
+        /// The lobby's screens (LoadUI loads each from its path into a menu object, off until shown): the screen's own
+        /// object is its window, and the screens inside it are off until shown.
+        static readonly (string path, Type type)[] screens =
+        {
+            ("UIPrefabs/Achievement/01_AchievementList", typeof(Torvaria.AchievementListUI)), ("UIPrefabs/Achievement/02_AchieveShow", typeof(Torvaria.AchieveShowUI)),
+            ("UIPrefabs/Inven/01_Inventory", typeof(Torvaria.InventoryUI)), ("UIPrefabs/Friend/01_Friend", typeof(Torvaria.FriendUI)),
+            ("UIPrefabs/Content/01_PvP", typeof(Torvaria.PvPUpperUI)), ("UIPrefabs/Content/02_GuildContent", typeof(Torvaria.GuildContentUI)),
+            ("UIPrefabs/Content/03_Mission", typeof(Torvaria.MissionUI)), ("UIPrefabs/Content/04_BonusEvent", typeof(Torvaria.BonusEventUI)),
+            ("UIPrefabs/Content/05_BonusEventLevel", typeof(Torvaria.BonusEventLevelUI)), ("UIPrefabs/Content/06_Expedition", typeof(Torvaria.ExpeditionUI)),
+            ("UIPrefabs/Content/07_InfiniteDungeon", typeof(Torvaria.InfiniteDungeonUI)), ("UIPrefabs/Content/00_Exploration", typeof(Torvaria.ExplorationUI)),
+            ("UIPrefabs/Guild/01_MyGuild", typeof(Torvaria.MyGuildInfoUI)), ("UIPrefabs/Guild/02_GuildSearch", typeof(Torvaria.GuildSearchUI)),
+            ("UIPrefabs/Shop/00_ShopEffect", typeof(Torvaria.ShopEffectUI)), ("UIPrefabs/Shop/01_ShopMain", typeof(Torvaria.ShopMainUI)),
+            ("UIPrefabs/Shop/02_SavantCard", typeof(Torvaria.ShopSevantCard)), ("UIPrefabs/Shop/03_Shop", typeof(Torvaria.GuildShopUI)),
+            ("UIPrefabs/Shop/04_ShopSpecial", typeof(Torvaria.SpecialEvent)), ("UIPrefabs/Shop/05_ShopItemSell", typeof(Torvaria.ShopItemSellUI)),
+            ("UIPrefabs/Shop/06_CrystalShop", typeof(Torvaria.ShopCrystalUI)), ("UIPrefabs/Shop/08_ShopSoulStone", typeof(Torvaria.ShopSoulStoneUI)),
+            ("UIPrefabs/Chat/01_Chat", typeof(Torvaria.ChatUI)), ("UIPrefabs/Mail/01_Mail", typeof(Torvaria.MailUI)),
+            ("UIPrefabs/World/01_Stage", typeof(Torvaria.StageSelectUI)), ("UIPrefabs/World/02_StageInfo", typeof(Torvaria.StageInfoPanelUI)),
+            ("UIPrefabs/MainUI/00_SysMsgUI", typeof(Torvaria.SystemMsgUI)), ("UIPrefabs/MainUI/02_CharacterInfo", typeof(Torvaria.CharacterInfosUI)),
+            ("UIPrefabs/MainUI/04_Party_list", typeof(Torvaria.PartyInfoUI)), ("UIPrefabs/MainUI/08_SystemMsgUI", typeof(Torvaria.GuardianSystemMsgUI)),
+            ("UIPrefabs/MainUI/05_Attend", typeof(Torvaria.AttendUI)), ("UIPrefabs/MainUI/06_RewardInfo", typeof(Torvaria.RewardInfoUI)),
+            ("UIPrefabs/MainUI/07_VipInfo", typeof(Torvaria.VipInfoUI)),
+        };
+
+        static Component Screen(GameObject _go, Type _type)
+        {
+            Component top = _go.AddComponent(_type);
+            foreach (var ui in _go.GetComponentsInChildren<Torvaria.BaseSceneUI>(true)) Window(ui, ui != top);
+            return top;
+        }
+
+        static void Window(Torvaria.BaseSceneUI _ui, bool _off)
+        {
+            if (_ui.window != null && _ui.window.transform.parent == _ui.transform) UnityEngine.Object.DestroyImmediate(_ui.window);
+            _ui.window = _ui.gameObject;
+            if (_off) _ui.gameObject.SetActive(false);
+        }
+
         /// Prefabs set up as they were built: parts the placeholder lacks, parts off until shown, and lists of objects (the
         /// placeholder gives one of each) as long as the prefab held them.
         static void RegisterLists()
         {
+            foreach (var (path, type) in screens) Resources.RegisterPrefab(path, go => Screen(go, type));
             // the app object also names the layers of allies (the player's side) and of enemies
             Resources.RegisterPrefab("Management/App", go =>
             {
@@ -60,7 +98,8 @@ namespace Player
             Resources.RegisterPrefab("Management/References", go =>
             {
                 var refs = go.AddComponent<Torvaria.References>();
-                refs.uiRoot.GetComponent<Torvaria.ReferencesUIRoot>().chatUI.gameObject.SetActive(false);
+                go.AddComponent<Torvaria.ReferencesSound>();   // the interface sounds
+                Window(refs.uiRoot.GetComponent<Torvaria.ReferencesUIRoot>().chatUI, true);
                 // the story screen is its own root: off until a story shows
                 refs.scenarioSceneSystem.root = refs.scenarioSceneSystem.gameObject;
                 refs.scenarioSceneSystem.gameObject.SetActive(false);
@@ -78,13 +117,14 @@ namespace Player
             Resources.RegisterPrefab("UIPrefabs/MainUI/01_LobbyUI", go =>
             {
                 var top = go.AddComponent<Torvaria.TopMenuUpperObject>();
+                foreach (var ui in go.GetComponentsInChildren<Torvaria.BaseSceneUI>(true)) Window(ui, true);
                 Many(top.mLeftArrow, "BtnLabels", 5, top.mLeftArrow.mMenu);
                 Many(top.mRightArrow, "BtnLabels", 5, top.mRightArrow.mMenu);
                 Many(top.mTopArrow, "BtnLabels", 4, top.mTopArrow.mMenu);
             });
             Resources.RegisterPrefab("UIPrefabs/Servant/01_GuardianSelect", go =>
             {
-                var gear = go.AddComponent<Torvaria.GuardianSelectUI>().mGuardianHeroGearUI;
+                var gear = ((Torvaria.GuardianSelectUI)Screen(go, typeof(Torvaria.GuardianSelectUI))).mGuardianHeroGearUI;
                 Many(gear, "mNames", 2, gear.gameObject);
                 Many(gear, "mDescs", 2, gear.gameObject);
             });
