@@ -29,7 +29,7 @@ namespace Player
             string line;
             while ((line = Console.ReadLine()) != null)
             {
-                try { if (!Commands.Run(line, o)) break; }
+                try { if (!Commands.Run(line, o) || Application.quitRequested) break; }
                 catch (Exception e) { o.WriteLine("! " + e.Message); }
             }
             Application.Quit();

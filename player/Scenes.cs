@@ -21,6 +21,7 @@ namespace Player
             // 첫 씬: 패치 확인 후 로그인 씬으로 (UseAssetbundle 0 이면 바로)
             ("Launcher", new[] {
                 R("ResourcesDownloader", typeof(Torvaria.ResourcesDownloader)),
+                R("ExitClass", typeof(Torvaria.ExitClass)),
             }),
             // 로그인 씬: 시작 객체와 로그인 UI 들
             ("Login", new[] {
@@ -36,6 +37,7 @@ namespace Player
             // 로비 씬
             ("Lobby", new[] {
                 R("LobbySceneLauncher", typeof(Torvaria.LobbySceneLauncher)),
+                R("LobbyClock", typeof(Torvaria.LobbyClock)),
             }),
         };
 
@@ -100,6 +102,9 @@ namespace Player
                 var refs = go.AddComponent<Torvaria.References>();
                 go.AddComponent<Torvaria.ReferencesSound>();   // the interface sounds
                 Window(refs.uiRoot.GetComponent<Torvaria.ReferencesUIRoot>().chatUI, true);
+                UnityEngine.Object.DestroyImmediate(refs.gameQuitMsgUI.window);   // the quit dialog is its own window, off until asked
+                refs.gameQuitMsgUI.window = refs.gameQuitMsgUI.gameObject;
+                refs.gameQuitMsgUI.gameObject.SetActive(false);
                 // the story screen is its own root: off until a story shows
                 refs.scenarioSceneSystem.root = refs.scenarioSceneSystem.gameObject;
                 refs.scenarioSceneSystem.gameObject.SetActive(false);
@@ -121,6 +126,12 @@ namespace Player
                 Many(top.mLeftArrow, "BtnLabels", 5, top.mLeftArrow.mMenu);
                 Many(top.mRightArrow, "BtnLabels", 5, top.mRightArrow.mMenu);
                 Many(top.mTopArrow, "BtnLabels", 4, top.mTopArrow.mMenu);
+                Many(top.mPlayerUI, "mTabs", 4, top.mPlayerUI.gameObject);   // info, settings, account, etc.
+                var clock = Placeholders.Template("mTicketClock");             // the ticket count's regeneration clock
+                clock.transform.parent = go.transform;
+                var ticketClock = clock.AddComponent<Torvaria.LobbyTicketClockUI>();
+                UnityEngine.Object.DestroyImmediate(ticketClock.ticketCount.gameObject);
+                ticketClock.ticketCount = top.mPlayerInfo.ticket;
             });
             Resources.RegisterPrefab("UIPrefabs/Servant/01_GuardianSelect", go =>
             {
@@ -136,6 +147,11 @@ namespace Player
         {
             var f = _holder.GetType().GetField(_field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
             Type e = f.FieldType.GetElementType();
+            foreach (object old in (Array)f.GetValue(_holder) ?? new object[0])   // the one the placeholder gave
+            {
+                GameObject o = old as GameObject ?? (old as Component)?.gameObject;
+                if (o != null && o.name == _field) UnityEngine.Object.DestroyImmediate(o);
+            }
             Array a = Array.CreateInstance(e, _count);
             for (int i = 0; i < _count; i++)
             {

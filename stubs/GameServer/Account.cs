@@ -61,6 +61,12 @@ namespace Torvaria.GameServer
         public readonly Dictionary<int, DailyState> Dailys = new Dictionary<int, DailyState>();
         public readonly Dictionary<int, int> StageStars = new Dictionary<int, int>();      // stage -> stars
         public readonly Dictionary<int, int> PartyEnter = new Dictionary<int, int>();      // daily_ticket/daily_item/daily_gold entries
+        public int TicketTime;                                                               // the ticket clock counts from here
+        public readonly HashSet<string> UsedCoupons = new HashSet<string>();
+        public readonly List<int> Friends = new List<int>();                                 // friends' user numbers
+        public readonly Dictionary<string, int> Gifts = new Dictionary<string, int>();       // tickets from friends: gift id -> sender
+        public readonly Dictionary<int, int> TicketSent = new Dictionary<int, int>();        // friend -> day a ticket went to them
+        public int Kicks, KickDay;                                                           // friends removed on that day
 
         public bool IsBanned(int now) { return BanEnd > now && BanBegin <= now; }
 

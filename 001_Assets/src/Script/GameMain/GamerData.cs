@@ -442,6 +442,7 @@ namespace Torvaria
 
             mGold.SetResetCount(now);
             mCrystal.SetResetCount(now);
+            SetUTime();
         }
 
         public DateTime GetDateTime()
@@ -636,6 +637,7 @@ namespace Torvaria
                 {
                     ticket = Int(t, "count");
                     ticketUTime = Double(t, "u_time");
+                    SetUTime();
                     if (Has(t, "vip")) mRefreshCount.mTicket = Int(t["vip"], "v_count");
                 }
                 else
@@ -709,6 +711,8 @@ namespace Torvaria
             if (Has(refresh, "league")) mRefreshCount.mPvPCountRefresh = Int(refresh, "league");
             if (Has(refresh, "leagueup")) mRefreshCount.mSPvPCountRefresh = Int(refresh, "leagueup");
             if (Has(refresh, "mission")) mRefreshCount.mMissionCount = Int(refresh, "mission");
+            // 친구 목록 (오늘 보낸 행동력, 받을 선물)
+            if (Has(_msg.data, "friends")) SetFriends(_msg, ref myFriends, "friends", false);
         }
 
         /// 업적 횟수 (user.quest, user.daily)
@@ -1319,6 +1323,7 @@ namespace Torvaria
                     Int(f, "lastmodified"),
                     Int(f, "lv"),
                     _isSend || Int(f, "send") > 0);
+                if (Has(f, "gift")) data.mGiftValue = f["gift"].ToString();
                 _friends.Add(data);
             }
         }

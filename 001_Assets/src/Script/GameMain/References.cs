@@ -436,6 +436,8 @@ namespace Torvaria
 
         #region Scene objects
         public SystemMsgUI sysMsgUI;
+        /// 게임 종료 확인 창 (Back 키로 닫을 UI 가 없을 때)
+        public GameQuitSystemMsgUI gameQuitMsgUI;
         public PlayerController pc;
         public FollowTargetCamera ftc;
         public SceneManager sceneMgr;
@@ -491,7 +493,18 @@ namespace Torvaria
         {
             if (Input.GetKeyDown(KeyCode.Escape))
             {
-                Back();
+                if (Back()) return;
+                // 로비 상단 메뉴로 연 UI 는 상단 메뉴가 닫는다
+                if (UIStatu == UIBack.LobbyUI && LobbySceneLogic.Inst != null)
+                {
+                    LobbySceneLogic.Inst.topMenuUpperObject.SetHideUI();
+                    return;
+                }
+                if (gameQuitMsgUI != null)
+                {
+                    gameQuitMsgUI.SetFuncQuit(_params => FindObjectOfType<ExitClass>().Exit(string.Empty));
+                    gameQuitMsgUI.Show();
+                }
             }
         }
 

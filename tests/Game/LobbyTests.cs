@@ -1,0 +1,69 @@
+using System;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Xunit;
+
+namespace Tests.Game
+{
+    // Issue 10: the Lobby's jobs through the start program (player/lobby-*.txt after player/login.txt), then the rules the
+    // server stand-in keeps for them.
+    public class LobbyTests
+    {
+        static int Count(string _text, string _part) { return Regex.Matches(_text, Regex.Escape(_part)).Count; }
+
+        [Fact]
+        public void EnteringTheLobbyShowsTheAccountsValuesAndTheTicketClock()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                var a = Play.Account(server);
+                a.Gold = 23456;
+                a.Jewel = 321;
+                a.Ticket = 40;
+                a.TicketTime = server.Now - 100;     // the next ticket in 200 s (Cost "ticket": 300 s)
+                string screen = Play.InLobby(server, Play.Script("lobby-enter"));
+                Assert.DoesNotContain("[Exception]", Play.Errors);
+                Assert.Contains("gold label=\"23,456\"", screen);
+                Assert.Contains("cash label=\"321\"", screen);
+                Assert.Contains("ticket label=\"40[626262]/[409FFF]61\"", screen);    // TeamLevel 1: max_ticket 61
+                Assert.Matches("clockLabel label=\"\\(03\\[BDBDBD\\]:\\[FFFFFF\\]1\\d\\)\"", screen);
+                Assert.Contains("Hero_Leon(Clone)", screen);
+            }
+            finally { server.Stop(); }
+        }
+
+        [Fact]
+        public void TheMenusOpenTheirScreensAndBackClosesThem()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                string screen = Play.InLobby(server, Play.Script("lobby-menus"));
+                Assert.DoesNotContain("[Exception]", Play.Errors);
+                string[] parts = screen.Split("mailUpperObject");
+                Assert.Contains("mTitle label=\"우편함\"", parts[1]);                  // opened
+                Assert.DoesNotContain("01_Mail(Clone)", parts[2]);                    // closed by the back button
+                Assert.Contains("mEmptyLabel label=\"친구가 없습니다.\"", screen);
+                Assert.Contains("mBGMLabel label=\"배경음\"", screen);                // the settings tab over the friends
+                Assert.Equal(2, Count(screen, "friendUpperObject\n  01_Friend(Clone)"));   // open, open under the settings
+                Assert.EndsWith("friendUpperObject\n\n", screen.Replace("\r", ""));          // then closed by the back key
+            }
+            finally { server.Stop(); }
+        }
+
+        [Fact]
+        public void TheBackKeyAsksToQuitAndQuitEndsTheGame()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                string screen = Play.InLobby(server, Play.Script("lobby-quit"));
+                Assert.Equal(2, Count(screen, "mDesc label=\"게임을 종료하시겠습니까?\""));
+                Assert.Equal(1, Count(screen, "mPlayerInfo\n"));     // the login's panel only: the game ended before the last dump
+                Assert.Contains("[Igaw] EndSession", Play.Errors);
+            }
+            finally { server.Stop(); }
+        }
+    }
+}
