@@ -72,14 +72,19 @@ namespace Player
         static Component Screen(GameObject _go, Type _type)
         {
             Component top = _go.AddComponent(_type);
-            foreach (var ui in _go.GetComponentsInChildren<Torvaria.BaseSceneUI>(true)) Window(ui, ui != top);
+            Window(top, false);
+            foreach (var ui in _go.GetComponentsInChildren<Torvaria.BaseSceneUI>(true)) if (ui != top) Window(ui, true);
             return top;
         }
 
-        static void Window(Torvaria.BaseSceneUI _ui, bool _off)
+        /// A screen or dialog whose window is its own object (the placeholder gave it a child of that name).
+        static void Window(Component _ui, bool _off)
         {
-            if (_ui.window != null && _ui.window.transform.parent == _ui.transform) UnityEngine.Object.DestroyImmediate(_ui.window);
-            _ui.window = _ui.gameObject;
+            var f = _ui.GetType().GetField("window");
+            if (f == null || f.FieldType != typeof(GameObject)) return;
+            var window = (GameObject)f.GetValue(_ui);
+            if (window != null && window.transform.parent == _ui.transform) UnityEngine.Object.DestroyImmediate(window);
+            f.SetValue(_ui, _ui.gameObject);
             if (_off) _ui.gameObject.SetActive(false);
         }
 
@@ -102,9 +107,8 @@ namespace Player
                 var refs = go.AddComponent<Torvaria.References>();
                 go.AddComponent<Torvaria.ReferencesSound>();   // the interface sounds
                 Window(refs.uiRoot.GetComponent<Torvaria.ReferencesUIRoot>().chatUI, true);
-                UnityEngine.Object.DestroyImmediate(refs.gameQuitMsgUI.window);   // the quit dialog is its own window, off until asked
-                refs.gameQuitMsgUI.window = refs.gameQuitMsgUI.gameObject;
-                refs.gameQuitMsgUI.gameObject.SetActive(false);
+                Window(refs.gameQuitMsgUI, true);   // the dialogs are their own windows, off until asked
+                Window(refs.sysMsgUI, true);
                 // the story screen is its own root: off until a story shows
                 refs.scenarioSceneSystem.root = refs.scenarioSceneSystem.gameObject;
                 refs.scenarioSceneSystem.gameObject.SetActive(false);
@@ -127,6 +131,7 @@ namespace Player
                 Many(top.mRightArrow, "BtnLabels", 5, top.mRightArrow.mMenu);
                 Many(top.mTopArrow, "BtnLabels", 4, top.mTopArrow.mMenu);
                 Many(top.mPlayerUI, "mTabs", 4, top.mPlayerUI.gameObject);   // info, settings, account, etc.
+                Cell(top.mPlayerUI.mPlayerInfoUI.mIconGrid, typeof(Torvaria.GuildIconSlot));
                 var clock = Placeholders.Template("mTicketClock");             // the ticket count's regeneration clock
                 clock.transform.parent = go.transform;
                 var ticketClock = clock.AddComponent<Torvaria.LobbyTicketClockUI>();
@@ -139,6 +144,15 @@ namespace Player
                 Many(gear, "mNames", 2, gear.gameObject);
                 Many(gear, "mDescs", 2, gear.gameObject);
             });
+        }
+
+        /// A list's cell prefab as the prefab held it: a cell (a child of the grid) with its slot component.
+        static void Cell(UIReuseGrid _grid, Type _slot)
+        {
+            if (_grid.m_CellPrefab != null) UnityEngine.Object.DestroyImmediate(_grid.m_CellPrefab);
+            _grid.m_CellPrefab = Placeholders.Template("m_CellPrefab");
+            _grid.m_CellPrefab.transform.parent = _grid.transform;
+            _grid.m_CellPrefab.AddComponent(_slot);
         }
 
         /// An array field of a prefab's part as the prefab held it: _count objects (children named after the field) with

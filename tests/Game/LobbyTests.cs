@@ -65,5 +65,41 @@ namespace Tests.Game
             }
             finally { server.Stop(); }
         }
+    
+        [Fact]
+        public void TheProfileShowsTheTeamAndAnOwnedGuardiansIconReplacesTheOldOne()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                string screen = Play.InLobby(server, Play.Script("lobby-profile"));
+                Assert.DoesNotContain("[Exception]", Play.Errors);
+                Assert.Contains("mPlayerExp label=\"(0/60)\"", screen);                 // TeamLevel 1: team_exp 60
+                Assert.Contains("mGuildName label=\"가입한 길드가 없습니다.\"", screen);
+                Assert.Contains("mIcon sprite=Icon_Hero_Kaia", screen);                 // a guardian's icon in the box
+                Assert.EndsWith("icon sprite=Icon_Hero_Kaia\n\n", screen.Replace("\r", ""));
+                Assert.Equal("Icon_Hero_Kaia", server.Accounts.Find("newbie01").Icon);
+            }
+            finally { server.Stop(); }
+        }
+
+        [Fact]
+        public void CouponsAreCheckedOnTheDeviceAndTheServerAndTheirRewardsComeByMail()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                string screen = Play.InLobby(server, Play.Script("lobby-coupon"));
+                Assert.DoesNotContain("[Exception]", Play.Errors);
+                Assert.Contains("mAccountId label=\"계정: [FFC843]newbie01\"", screen);
+                Assert.Contains("label label=\"존재하지 않는 쿠폰입니다.\"", screen);      // Hangul: refused before sending
+                Assert.Contains("label label=\"이미 사용한 쿠폰입니다.\"", screen);        // the server's answer
+                Assert.Contains("mTitle label=\"Coupon TORVARIA2026\"", screen);
+                Assert.Contains("mRewardCount label=\"x30\"", screen);                    // the serial's crystals
+                var a = server.Accounts.Find("newbie01");
+                Assert.Equal(new[] { 5000, 0 }, a.Mails.Select(m => m.Gold).ToArray());
+            }
+            finally { server.Stop(); }
+        }
     }
 }
