@@ -101,5 +101,36 @@ namespace Tests.Game
             }
             finally { server.Stop(); }
         }
+
+        [Fact]
+        public void FriendsSendAndTakeTicketsAndDeletesStopAtTheDaysLimit()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                var a = Play.Account(server);
+                a.Ticket = 30;
+                var friends = Enumerable.Range(1, 7).Select(i =>
+                {
+                    var f = server.Accounts.Create("friend0" + i, "pw", server.Tables, server.Now);
+                    f.Nick = "Pal" + i;
+                    f.TeamLevel = i;
+                    a.Friends.Add(f.UserNo);
+                    f.Friends.Add(a.UserNo);
+                    return f;
+                }).ToList();
+                a.Gifts["gift_from_pal2"] = friends[1].UserNo;
+                string screen = Play.InLobby(server, Play.Script("lobby-friends"));
+                Assert.DoesNotContain("[Exception]", Play.Errors);
+                Assert.Contains("mName label=\"Pal1\"", screen);
+                Assert.Contains("mLv label=\"Lv.2\"", screen);
+                Assert.Single(friends[0].Gifts);                                   // one ticket sent, not two
+                Assert.Equal(31, a.Ticket);                                         // Pal2's ticket taken
+                Assert.Contains("ticket label=\"31[626262]/[409FFF]61\"", screen);
+                Assert.Equal(2, a.Friends.Count);                                   // 5 deleted, the 6th refused
+                Assert.Contains("label label=\"오늘은 더 이상", screen);
+            }
+            finally { server.Stop(); }
+        }
     }
 }
