@@ -132,5 +132,24 @@ namespace Tests.Game
             }
             finally { server.Stop(); }
         }
+
+        [Fact]
+        public void TooLittleGoldOrCrystalsShowsTheMessageThenTheGoldOrCrystalScreen()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                var a = Play.Account(server);
+                a.Gold = 20000;
+                a.Jewel = 40;
+                string screen = Play.InLobby(server, Play.Script("lobby-nogold"));
+                Assert.DoesNotContain("[Exception]", Play.Errors);
+                Assert.Equal(1, Count(screen, "label label=\"골드가 부족합니다.\""));     // 50000 only, not 5000
+                Assert.Contains("label label=\"팀 7 편성 가능\"", screen);          // Midas: Table_SystemOpen
+                Assert.Contains("label label=\"크리스탈이 부족합니다.\"", screen);
+                Assert.Contains("06_CrystalShop(Clone)", screen);
+            }
+            finally { server.Stop(); }
+        }
     }
 }
