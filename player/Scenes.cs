@@ -112,7 +112,7 @@ namespace Player
                 // the story screen is its own root: off until a story shows
                 refs.scenarioSceneSystem.root = refs.scenarioSceneSystem.gameObject;
                 refs.scenarioSceneSystem.gameObject.SetActive(false);
-                Many(refs.scenarioSceneSystem, "scriptLabels", 3, refs.scenarioSceneSystem.gameObject);
+                Many(refs.scenarioSceneSystem, "scriptLabels", 5, refs.scenarioSceneSystem.gameObject);   // three lines, or two
                 refs.prefab2D = null;   // loaded from its own path (Check2D)
                 var summoner = refs.summoner;
                 foreach (var f in typeof(Torvaria.BaseSummoner.Info).GetFields().Where(f => f.FieldType.IsArray))

@@ -151,5 +151,26 @@ namespace Tests.Game
             }
             finally { server.Stop(); }
         }
+
+        [Fact]
+        public void TheLobbyClockCountsTheTicketDownAndTurnsTheDay()
+        {
+            var server = Play.StartServer();
+            var log = new System.Collections.Concurrent.ConcurrentQueue<string>();
+            server.Log = s => log.Enqueue(s);
+            try
+            {
+                server.ClockOffset = 86400 - 30 - server.Now % 86400;    // the day turns half a minute after the login
+                var a = Play.Account(server);
+                a.Ticket = 40;
+                a.TicketTime = server.Now - 290;     // a ticket back in 10 s, the next 300 s later
+                string screen = Play.InLobby(server, Play.Script("lobby-timers"));
+                Assert.DoesNotContain("[Exception]", Play.Errors);
+                Assert.Contains("ticket label=\"41[626262]/[409FFF]61\"", screen);
+                Assert.Equal(2, log.Count(l => l.StartsWith("/Event/Info")));               // at the login and at the day's turn
+                Assert.Equal(2, log.Count(l => l.StartsWith("/Achievement/DailyList")));
+            }
+            finally { server.Stop(); }
+        }
     }
 }
