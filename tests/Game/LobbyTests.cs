@@ -172,5 +172,25 @@ namespace Tests.Game
             }
             finally { server.Stop(); }
         }
+
+        [Fact]
+        public void TheMailboxListsTheAccountsMailsAndOpensOne()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                var a = Play.Account(server);
+                a.Mails.Add(new Torvaria.GameServer.MailItem { Id = "m1", Title = "Welcome", Body = "Gold to start with.", Time = server.Now - 7200, Gold = 3000 });
+                a.Mails.Add(new Torvaria.GameServer.MailItem { Id = "m2", Title = "Event", Body = "Crystals for the event.", Time = server.Now - 60, Jewel = 20 });
+                string screen = Play.InLobby(server, Play.Script("lobby-mail"));
+                Assert.DoesNotContain("[Exception]", Play.Errors);
+                int ev = screen.IndexOf("mTitle label=\"Event\""), wel = screen.IndexOf("mTitle label=\"Welcome\"");
+                Assert.True(ev >= 0 && wel > ev);                                         // newest first
+                Assert.Contains("mRewardCount label=\"x3000\"", screen);
+                Assert.Contains("mBoby label=\"Gold to start with.\"", screen);          // the second mail opened
+                Assert.Contains("mEmptyLabel label=\"받은 우편이 없습니다.\"", screen);     // no notices
+            }
+            finally { server.Stop(); }
+        }
     }
 }
