@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 
 namespace Player
@@ -20,6 +21,7 @@ namespace Player
             // 첫 씬: 패치 확인 후 로그인 씬으로 (UseAssetbundle 0 이면 바로)
             ("Launcher", new[] {
                 R("ResourcesDownloader", typeof(Torvaria.ResourcesDownloader)),
+                R("ExitClass", typeof(Torvaria.ExitClass)),
             }),
             // 로그인 씬: 시작 객체와 로그인 UI 들 (LoginSelectUI 는 다른 화면들이 준비된 다음에 그것들로 로그인을 시작한다)
             ("Login", new[] {
@@ -35,27 +37,157 @@ namespace Player
             // 로비 씬
             ("Lobby", new[] {
                 R("LobbySceneLauncher", typeof(Torvaria.LobbySceneLauncher)),
-                R("LobbySceneLogic", typeof(Torvaria.LobbySceneLogic)),
+                R("LobbyClock", typeof(Torvaria.LobbyClock)),
             }),
         };
 
         /// Prefabs loaded from Resources whose components the code uses.
         static readonly (string path, Type[] components)[] prefabs =
         {
-            ("Management/App", new[] { typeof(Torvaria.App), typeof(Fensanix.MonoBehaviourFunctions) }),
         };
+
+        /// The lobby's screens (LoadUI loads each from its path into a menu object, off until shown): the screen's own
+        /// object is its window, and the screens inside it are off until shown.
+        static readonly (string path, Type type)[] screens =
+        {
+            ("UIPrefabs/Achievement/01_AchievementList", typeof(Torvaria.AchievementListUI)), ("UIPrefabs/Achievement/02_AchieveShow", typeof(Torvaria.AchieveShowUI)),
+            ("UIPrefabs/Inven/01_Inventory", typeof(Torvaria.InventoryUI)), ("UIPrefabs/Friend/01_Friend", typeof(Torvaria.FriendUI)),
+            ("UIPrefabs/Content/01_PvP", typeof(Torvaria.PvPUpperUI)), ("UIPrefabs/Content/02_GuildContent", typeof(Torvaria.GuildContentUI)),
+            ("UIPrefabs/Content/03_Mission", typeof(Torvaria.MissionUI)), ("UIPrefabs/Content/04_BonusEvent", typeof(Torvaria.BonusEventUI)),
+            ("UIPrefabs/Content/05_BonusEventLevel", typeof(Torvaria.BonusEventLevelUI)), ("UIPrefabs/Content/06_Expedition", typeof(Torvaria.ExpeditionUI)),
+            ("UIPrefabs/Content/07_InfiniteDungeon", typeof(Torvaria.InfiniteDungeonUI)), ("UIPrefabs/Content/00_Exploration", typeof(Torvaria.ExplorationUI)),
+            ("UIPrefabs/Guild/01_MyGuild", typeof(Torvaria.MyGuildInfoUI)), ("UIPrefabs/Guild/02_GuildSearch", typeof(Torvaria.GuildSearchUI)),
+            ("UIPrefabs/Shop/00_ShopEffect", typeof(Torvaria.ShopEffectUI)), ("UIPrefabs/Shop/01_ShopMain", typeof(Torvaria.ShopMainUI)),
+            ("UIPrefabs/Shop/02_SavantCard", typeof(Torvaria.ShopSevantCard)), ("UIPrefabs/Shop/03_Shop", typeof(Torvaria.GuildShopUI)),
+            ("UIPrefabs/Shop/04_ShopSpecial", typeof(Torvaria.SpecialEvent)), ("UIPrefabs/Shop/05_ShopItemSell", typeof(Torvaria.ShopItemSellUI)),
+            ("UIPrefabs/Shop/06_CrystalShop", typeof(Torvaria.ShopCrystalUI)), ("UIPrefabs/Shop/08_ShopSoulStone", typeof(Torvaria.ShopSoulStoneUI)),
+            ("UIPrefabs/Chat/01_Chat", typeof(Torvaria.ChatUI)), ("UIPrefabs/Mail/01_Mail", typeof(Torvaria.MailUI)),
+            ("UIPrefabs/World/01_Stage", typeof(Torvaria.StageSelectUI)), ("UIPrefabs/World/02_StageInfo", typeof(Torvaria.StageInfoPanelUI)),
+            ("UIPrefabs/MainUI/00_SysMsgUI", typeof(Torvaria.SystemMsgUI)), ("UIPrefabs/MainUI/02_CharacterInfo", typeof(Torvaria.CharacterInfosUI)),
+            ("UIPrefabs/MainUI/04_Party_list", typeof(Torvaria.PartyInfoUI)), ("UIPrefabs/MainUI/08_SystemMsgUI", typeof(Torvaria.GuardianSystemMsgUI)),
+            ("UIPrefabs/MainUI/05_Attend", typeof(Torvaria.AttendUI)), ("UIPrefabs/MainUI/06_RewardInfo", typeof(Torvaria.RewardInfoUI)),
+            ("UIPrefabs/MainUI/07_VipInfo", typeof(Torvaria.VipInfoUI)),
+        };
+
+        static Component Screen(GameObject _go, Type _type)
+        {
+            Component top = _go.AddComponent(_type);
+            Window(top, false);
+            foreach (var ui in _go.GetComponentsInChildren<Torvaria.BaseSceneUI>(true)) if (ui != top) Window(ui, true);
+            return top;
+        }
+
+        /// A screen or dialog whose window is its own object (the placeholder gave it a child of that name).
+        static void Window(Component _ui, bool _off)
+        {
+            var f = _ui.GetType().GetField("window");
+            if (f == null || f.FieldType != typeof(GameObject)) return;
+            var window = (GameObject)f.GetValue(_ui);
+            if (window != null && window.transform.parent == _ui.transform) UnityEngine.Object.DestroyImmediate(window);
+            f.SetValue(_ui, _ui.gameObject);
+            if (_off) _ui.gameObject.SetActive(false);
+        }
+
+        /// Prefabs set up as they were built: parts the placeholder lacks, parts off until shown, and lists of objects (the
+        /// placeholder gives one of each) as long as the prefab held them.
+        static void RegisterLists()
+        {
+            foreach (var (path, type) in screens) Resources.RegisterPrefab(path, go => Screen(go, type));
+            // the app object also names the layers of allies (the player's side) and of enemies
+            Resources.RegisterPrefab("Management/App", go =>
+            {
+                go.AddComponent<Torvaria.App>();
+                go.AddComponent<Fensanix.MonoBehaviourFunctions>();
+                var id = go.AddComponent<Torvaria.TorvariaIdentifier>();
+                id.allyLayerMask = 1 << LayerMask.NameToLayer(Torvaria.Define.LayerName.Player);
+                id.enemyLayerMask = 1 << LayerMask.NameToLayer(Torvaria.Define.LayerName.Enemy);
+            });
+            Resources.RegisterPrefab("Management/References", go =>
+            {
+                var refs = go.AddComponent<Torvaria.References>();
+                go.AddComponent<Torvaria.ReferencesSound>();   // the interface sounds
+                Window(refs.uiRoot.GetComponent<Torvaria.ReferencesUIRoot>().chatUI, true);
+                Window(refs.gameQuitMsgUI, true);   // the dialogs are their own windows, off until asked
+                Window(refs.sysMsgUI, true);
+                // the story screen is its own root: off until a story shows
+                refs.scenarioSceneSystem.root = refs.scenarioSceneSystem.gameObject;
+                refs.scenarioSceneSystem.gameObject.SetActive(false);
+                Many(refs.scenarioSceneSystem, "scriptLabels", 5, refs.scenarioSceneSystem.gameObject);   // three lines, or two
+                refs.prefab2D = null;   // loaded from its own path (Check2D)
+                var summoner = refs.summoner;
+                foreach (var f in typeof(Torvaria.BaseSummoner.Info).GetFields().Where(f => f.FieldType.IsArray))
+                    Many(summoner.info, f.Name, Torvaria.Define.Value.SummonCreatureCount, summoner.gameObject);
+            });
+            Resources.RegisterPrefab("Management/References2D", go =>
+            {
+                var skills = go.AddComponent<Torvaria.References2D>().refInGameUI.skillInfoView;
+                Many(skills, "items", 3, skills.gameObject);
+            });
+            Resources.RegisterPrefab("UIPrefabs/MainUI/01_LobbyUI", go =>
+            {
+                var top = go.AddComponent<Torvaria.TopMenuUpperObject>();
+                foreach (var ui in go.GetComponentsInChildren<Torvaria.BaseSceneUI>(true)) Window(ui, true);
+                Many(top.mLeftArrow, "BtnLabels", 5, top.mLeftArrow.mMenu);
+                Many(top.mRightArrow, "BtnLabels", 5, top.mRightArrow.mMenu);
+                Many(top.mTopArrow, "BtnLabels", 4, top.mTopArrow.mMenu);
+                Many(top.mPlayerUI, "mTabs", 4, top.mPlayerUI.gameObject);   // info, settings, account, etc.
+                Cell(top.mPlayerUI.mPlayerInfoUI.mIconGrid, typeof(Torvaria.GuildIconSlot));
+                var clock = Placeholders.Template("mTicketClock");             // the ticket count's regeneration clock
+                clock.transform.parent = go.transform;
+                var ticketClock = clock.AddComponent<Torvaria.LobbyTicketClockUI>();
+                UnityEngine.Object.DestroyImmediate(ticketClock.ticketCount.gameObject);
+                ticketClock.ticketCount = top.mPlayerInfo.ticket;
+            });
+            Resources.RegisterPrefab("UIPrefabs/Servant/01_GuardianSelect", go =>
+            {
+                var gear = ((Torvaria.GuardianSelectUI)Screen(go, typeof(Torvaria.GuardianSelectUI))).mGuardianHeroGearUI;
+                Many(gear, "mNames", 2, gear.gameObject);
+                Many(gear, "mDescs", 2, gear.gameObject);
+            });
+        }
+
+        /// A list's cell prefab as the prefab held it: a cell (a child of the grid) with its slot component.
+        static void Cell(UIReuseGrid _grid, Type _slot)
+        {
+            if (_grid.m_CellPrefab != null) UnityEngine.Object.DestroyImmediate(_grid.m_CellPrefab);
+            _grid.m_CellPrefab = Placeholders.Template("m_CellPrefab");
+            _grid.m_CellPrefab.transform.parent = _grid.transform;
+            _grid.m_CellPrefab.AddComponent(_slot);
+        }
+
+        /// An array field of a prefab's part as the prefab held it: _count objects (children named after the field) with
+        /// the element's component.
+        static void Many(object _holder, string _field, int _count, GameObject _parent)
+        {
+            var f = _holder.GetType().GetField(_field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+            Type e = f.FieldType.GetElementType();
+            foreach (object old in (Array)f.GetValue(_holder) ?? new object[0])   // the one the placeholder gave
+            {
+                GameObject o = old as GameObject ?? (old as Component)?.gameObject;
+                if (o != null && o.name == _field) UnityEngine.Object.DestroyImmediate(o);
+            }
+            Array a = Array.CreateInstance(e, _count);
+            for (int i = 0; i < _count; i++)
+            {
+                GameObject go = Placeholders.Template(_field + i);
+                go.transform.parent = _parent.transform;
+                a.SetValue(e == typeof(GameObject) ? (object)go : go.AddComponent(e), i);
+            }
+            f.SetValue(_holder, a);
+        }
 
         public static void Register()
         {
             foreach (var (path, comps) in prefabs)
                 Resources.RegisterPrefab(path, comps);
+            RegisterLists();
             Resources.RegisterPrefab("Management/StringTable", go => SetupStringTable(go));
-            Resources.RegisterPrefab(Torvaria.References.PrefabPathReferences, go => SetupReferences(go));
 
             foreach (var (scene, roots) in table)
                 SceneTable.Register(scene, () =>
                 {
                     if (scene == First && Torvaria.StringTable.Inst == null) SetupStringTable(SceneTable.CreateRoot("StringTable"));   // kept across scenes
+                    if (scene == "Lobby") SetupLobbyMenus();
                     foreach (var (name, comps) in roots)
                         SceneTable.CreateRoot(name, comps);
                     if (scene == First) SetupLauncher();
@@ -93,16 +225,51 @@ namespace Player
             }).ToArray();
         }
 
-        /// The lobby's opening (a new player's first visit): the prefab LobbySceneLogic.mTutorial holds a panel whose
-        /// second child fades in (a tween) and, when done, starts the opening story.
+        /// The screens LobbySceneLogic loads itself (LoadUI) are empty in the scene.
+        static readonly string[] lobbyLoads = { "sysMsgUI", "topMenuUpperObject", "bottomMenuUpperObject", "characterInfosUI", "partyInfoUI",
+            "mNeedItemMsgUI", "attendUI", "rewardInfoUI", "vipInfoUI" };
+
+        /// LobbySceneLogic as the scene held it: the menu objects of the scene, its own parts, and the lobby's opening (a new
+        /// player's first visit): the prefab mTutorial holds a panel whose second child fades in (a tween) and, when done,
+        /// starts the opening story.
         static void SetupLobby()
         {
-            var logic = UnityEngine.Object.FindObjectOfType<Torvaria.LobbySceneLogic>();
+            var root = new GameObject("LobbySceneLogic");
+            var logic = root.AddComponent<Torvaria.LobbySceneLogic>();
             GameObject tutorial = Placeholders.Template("Tutorial");
             GameObject panel = Child(tutorial, "Opening");
             Child(panel, "Back");
             Child(panel, "Title").AddComponent<TweenAlpha>();
             logic.mTutorial = tutorial;
+            foreach (var f in typeof(Torvaria.LobbySceneLogic).GetFields())
+            {
+                if (lobbyLoads.Contains(f.Name) || f.IsStatic || f.GetValue(logic) != null) continue;
+                bool go = f.FieldType == typeof(GameObject);
+                if (!go && !typeof(Component).IsAssignableFrom(f.FieldType)) continue;
+                UnityEngine.Object have = go ? null : UnityEngine.Object.FindObjectOfType(f.FieldType);
+                if (have == null)
+                {
+                    GameObject part = SceneTable.CreateRoot(f.Name);
+                    part.transform.parent = root.transform;
+                    have = go ? part : part.GetComponent(f.FieldType) ?? part.AddComponent(f.FieldType);
+                }
+                f.SetValue(logic, have);
+            }
+        }
+
+        /// The lobby's menu objects (scene objects LobbySceneLogic holds): each loads its screens' prefabs (LoadUI) into the
+        /// fields the scene left empty; the shop's event effect is a scene object of its own.
+        static void SetupLobbyMenus()
+        {
+            foreach (Type t in new[] { typeof(Torvaria.WorldUpperObject), typeof(Torvaria.ServantUpperObject), typeof(Torvaria.InvenUpperObject),
+                typeof(Torvaria.AchievementUpperObject), typeof(Torvaria.ShopUpperObject), typeof(Torvaria.ContentUpperObject),
+                typeof(Torvaria.FriendUpperObject), typeof(Torvaria.ChatUpperObject), typeof(Torvaria.MailUpperObject), typeof(Torvaria.GuildUpperObject) })
+                new GameObject(char.ToLower(t.Name[0]) + t.Name.Substring(1), t);
+            var shop = UnityEngine.Object.FindObjectOfType<Torvaria.ShopUpperObject>();
+            GameObject effect = SceneTable.CreateRoot("mShopEventEffect");
+            effect.SetActive(false);
+            effect.transform.parent = shop.transform;
+            shop.mShopEventEffect = effect.AddComponent<Torvaria.ShopEvent>();
         }
 
         static GameObject Child(GameObject _parent, string _name)
@@ -110,18 +277,6 @@ namespace Player
             var go = new GameObject(_name);
             go.transform.parent = _parent.transform;
             return go;
-        }
-
-        /// The References prefab: the references, the UI sounds; its summoner holds a portrait per summoned guardian, and
-        /// the scenario window waits inactive until ScenarioSceneSystem.Show activates its root.
-        static void SetupReferences(GameObject _go)
-        {
-            var refs = _go.AddComponent<Torvaria.References>();
-            _go.AddComponent<Torvaria.ReferencesSound>();
-            refs.summoner.info.portraits = Enumerable.Range(0, Torvaria.Define.Value.SummonCreatureCount)
-                .Select(i => Child(refs.summoner.gameObject, "portrait" + i).AddComponent<UISprite>()).ToArray();
-            refs.scenarioSceneSystem.root = refs.scenarioSceneSystem.gameObject;
-            refs.scenarioSceneSystem.gameObject.SetActive(false);
         }
 
         static void SetupStringTable(GameObject _go)

@@ -1,0 +1,196 @@
+using System;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Xunit;
+
+namespace Tests.Game
+{
+    // Issue 10: the Lobby's jobs through the start program (player/lobby-*.txt after player/login.txt), then the rules the
+    // server stand-in keeps for them.
+    public class LobbyTests
+    {
+        static int Count(string _text, string _part) { return Regex.Matches(_text, Regex.Escape(_part)).Count; }
+
+        [Fact]
+        public void EnteringTheLobbyShowsTheAccountsValuesAndTheTicketClock()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                var a = Play.Account(server);
+                a.Gold = 23456;
+                a.Jewel = 321;
+                a.Ticket = 40;
+                a.TicketTime = server.Now - 100;     // the next ticket in 200 s (Cost "ticket": 300 s)
+                string screen = Play.InLobby(server, Play.Script("lobby-enter"));
+                Assert.DoesNotContain("[Exception]", Play.Errors);
+                Assert.Contains("gold label=\"23,456\"", screen);
+                Assert.Contains("cash label=\"321\"", screen);
+                Assert.Contains("ticket label=\"40[626262]/[409FFF]61\"", screen);    // TeamLevel 1: max_ticket 61
+                Assert.Matches("clockLabel label=\"\\(03\\[BDBDBD\\]:\\[FFFFFF\\]1\\d\\)\"", screen);
+                Assert.Contains("Hero_Leon(Clone)", screen);
+            }
+            finally { server.Stop(); }
+        }
+
+        [Fact]
+        public void TheMenusOpenTheirScreensAndBackClosesThem()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                string screen = Play.InLobby(server, Play.Script("lobby-menus"));
+                Assert.DoesNotContain("[Exception]", Play.Errors);
+                string[] parts = screen.Split("mailUpperObject");
+                Assert.Contains("mTitle label=\"우편함\"", parts[1]);                  // opened
+                Assert.DoesNotContain("01_Mail(Clone)", parts[2]);                    // closed by the back button
+                Assert.Contains("mEmptyLabel label=\"친구가 없습니다.\"", screen);
+                Assert.Contains("mBGMLabel label=\"배경음\"", screen);                // the settings tab over the friends
+                Assert.Equal(2, Count(screen, "friendUpperObject\n  01_Friend(Clone)"));   // open, open under the settings
+                Assert.EndsWith("friendUpperObject\n\n", screen.Replace("\r", ""));          // then closed by the back key
+            }
+            finally { server.Stop(); }
+        }
+
+        [Fact]
+        public void TheBackKeyAsksToQuitAndQuitEndsTheGame()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                string screen = Play.InLobby(server, Play.Script("lobby-quit"));
+                Assert.Equal(2, Count(screen, "mDesc label=\"게임을 종료하시겠습니까?\""));
+                Assert.Equal(1, Count(screen, "mPlayerInfo\n"));     // the login's panel only: the game ended before the last dump
+                Assert.Contains("[Igaw] EndSession", Play.Errors);
+            }
+            finally { server.Stop(); }
+        }
+    
+        [Fact]
+        public void TheProfileShowsTheTeamAndAnOwnedGuardiansIconReplacesTheOldOne()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                string screen = Play.InLobby(server, Play.Script("lobby-profile"));
+                Assert.DoesNotContain("[Exception]", Play.Errors);
+                Assert.Contains("mPlayerExp label=\"(0/60)\"", screen);                 // TeamLevel 1: team_exp 60
+                Assert.Contains("mGuildName label=\"가입한 길드가 없습니다.\"", screen);
+                Assert.Contains("mIcon sprite=Icon_Hero_Kaia", screen);                 // a guardian's icon in the box
+                Assert.EndsWith("icon sprite=Icon_Hero_Kaia\n\n", screen.Replace("\r", ""));
+                Assert.Equal("Icon_Hero_Kaia", server.Accounts.Find("newbie01").Icon);
+            }
+            finally { server.Stop(); }
+        }
+
+        [Fact]
+        public void CouponsAreCheckedOnTheDeviceAndTheServerAndTheirRewardsComeByMail()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                string screen = Play.InLobby(server, Play.Script("lobby-coupon"));
+                Assert.DoesNotContain("[Exception]", Play.Errors);
+                Assert.Contains("mAccountId label=\"계정: [FFC843]newbie01\"", screen);
+                Assert.Contains("label label=\"존재하지 않는 쿠폰입니다.\"", screen);      // Hangul: refused before sending
+                Assert.Contains("label label=\"이미 사용한 쿠폰입니다.\"", screen);        // the server's answer
+                Assert.Contains("mTitle label=\"Coupon TORVARIA2026\"", screen);
+                Assert.Contains("mRewardCount label=\"x30\"", screen);                    // the serial's crystals
+                var a = server.Accounts.Find("newbie01");
+                Assert.Equal(new[] { 5000, 0 }, a.Mails.Select(m => m.Gold).ToArray());
+            }
+            finally { server.Stop(); }
+        }
+
+        [Fact]
+        public void FriendsSendAndTakeTicketsAndDeletesStopAtTheDaysLimit()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                var a = Play.Account(server);
+                a.Ticket = 30;
+                var friends = Enumerable.Range(1, 7).Select(i =>
+                {
+                    var f = server.Accounts.Create("friend0" + i, "pw", server.Tables, server.Now);
+                    f.Nick = "Pal" + i;
+                    f.TeamLevel = i;
+                    a.Friends.Add(f.UserNo);
+                    f.Friends.Add(a.UserNo);
+                    return f;
+                }).ToList();
+                a.Gifts["gift_from_pal2"] = friends[1].UserNo;
+                string screen = Play.InLobby(server, Play.Script("lobby-friends"));
+                Assert.DoesNotContain("[Exception]", Play.Errors);
+                Assert.Contains("mName label=\"Pal1\"", screen);
+                Assert.Contains("mLv label=\"Lv.2\"", screen);
+                Assert.Single(friends[0].Gifts);                                   // one ticket sent, not two
+                Assert.Equal(31, a.Ticket);                                         // Pal2's ticket taken
+                Assert.Contains("ticket label=\"31[626262]/[409FFF]61\"", screen);
+                Assert.Equal(2, a.Friends.Count);                                   // 5 deleted, the 6th refused
+                Assert.Contains("label label=\"오늘은 더 이상", screen);
+            }
+            finally { server.Stop(); }
+        }
+
+        [Fact]
+        public void TooLittleGoldOrCrystalsShowsTheMessageThenTheGoldOrCrystalScreen()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                var a = Play.Account(server);
+                a.Gold = 20000;
+                a.Jewel = 40;
+                string screen = Play.InLobby(server, Play.Script("lobby-nogold"));
+                Assert.DoesNotContain("[Exception]", Play.Errors);
+                Assert.Equal(1, Count(screen, "label label=\"골드가 부족합니다.\""));     // 50000 only, not 5000
+                Assert.Contains("label label=\"팀 7 편성 가능\"", screen);          // Midas: Table_SystemOpen
+                Assert.Contains("label label=\"크리스탈이 부족합니다.\"", screen);
+                Assert.Contains("06_CrystalShop(Clone)", screen);
+            }
+            finally { server.Stop(); }
+        }
+
+        [Fact]
+        public void TheLobbyClockCountsTheTicketDownAndTurnsTheDay()
+        {
+            var server = Play.StartServer();
+            var log = new System.Collections.Concurrent.ConcurrentQueue<string>();
+            server.Log = s => log.Enqueue(s);
+            try
+            {
+                server.ClockOffset = 86400 - 30 - server.Now % 86400;    // the day turns half a minute after the login
+                var a = Play.Account(server);
+                a.Ticket = 40;
+                a.TicketTime = server.Now - 290;     // a ticket back in 10 s, the next 300 s later
+                string screen = Play.InLobby(server, Play.Script("lobby-timers"));
+                Assert.DoesNotContain("[Exception]", Play.Errors);
+                Assert.Contains("ticket label=\"41[626262]/[409FFF]61\"", screen);
+                Assert.Equal(2, log.Count(l => l.StartsWith("/Event/Info")));               // at the login and at the day's turn
+                Assert.Equal(2, log.Count(l => l.StartsWith("/Achievement/DailyList")));
+            }
+            finally { server.Stop(); }
+        }
+
+        [Fact]
+        public void TheMailboxListsTheAccountsMailsAndOpensOne()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                var a = Play.Account(server);
+                a.Mails.Add(new Torvaria.GameServer.MailItem { Id = "m1", Title = "Welcome", Body = "Gold to start with.", Time = server.Now - 7200, Gold = 3000 });
+                a.Mails.Add(new Torvaria.GameServer.MailItem { Id = "m2", Title = "Event", Body = "Crystals for the event.", Time = server.Now - 60, Jewel = 20 });
+                string screen = Play.InLobby(server, Play.Script("lobby-mail"));
+                Assert.DoesNotContain("[Exception]", Play.Errors);
+                int ev = screen.IndexOf("mTitle label=\"Event\""), wel = screen.IndexOf("mTitle label=\"Welcome\"");
+                Assert.True(ev >= 0 && wel > ev);                                         // newest first
+                Assert.Contains("mRewardCount label=\"x3000\"", screen);
+                Assert.Contains("mBoby label=\"Gold to start with.\"", screen);          // the second mail opened
+                Assert.Contains("mEmptyLabel label=\"받은 우편이 없습니다.\"", screen);     // no notices
+            }
+            finally { server.Stop(); }
+        }
+    }
+}
