@@ -27,7 +27,7 @@ namespace Player
             string line;
             while ((line = Console.ReadLine()) != null)
             {
-                try { if (!Commands.Run(line, o) || Application.quitRequested) break; }
+                try { if (!Commands.Run(line, o)) break; }
                 catch (Exception e) { o.WriteLine("! " + e.Message); }
                 if (Application.quitRequested) { o.WriteLine("(the game quit)"); break; }
             }
