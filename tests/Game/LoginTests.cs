@@ -116,14 +116,21 @@ namespace Tests.Game
         }
 
         [Fact]
-        public void LoggingOutFromTheServerListForgetsTheSavedLogin()
+        public void ChangingServerKeepsTheSavedLoginAndLoggingOutForgetsIt()
         {
             var server = Play.StartServer();
             string save = Directory.CreateTempSubdirectory("torvaria-save").FullName;
             try
             {
+                // from the Lobby's settings: change to the second server, then log out
+                string screen = Play.Run(server, Play.Script("login") + "\n" + Play.Script("login-settings"), save);
+                Assert.Contains("mServer label=\"서버: [409FFF]토르바리아 2\"", screen);
+                Assert.Contains("mSelectLogin", screen);
+                Assert.False(File.Exists(Path.Combine(save, "config.fensanix")));
+
+                // from the server list of a returning user
                 Play.Run(server, Play.Script("login"), save);
-                string screen = Play.Run(server, Play.Script("login-logout"), save);
+                screen = Play.Run(server, Play.Script("login-logout"), save);
                 Assert.Contains("mSelectLogin", screen);
                 Assert.False(File.Exists(Path.Combine(save, "config.fensanix")));
             }

@@ -301,7 +301,7 @@ namespace Torvaria
             }
 
             References.serverGUID = mServerData.mGroupNum;
-            EventXmls.testURL = (EventXmls.testURL + mServerData.mGroupNum + "/");
+            EventXmls.testURL = (Net.Config.localServer + "/table/" + mServerData.mGroupNum + "/");
 
             if (_msg.data.ToJson().Contains(mServerData.mGroupNum.ToString()) == true)
             {
