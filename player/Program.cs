@@ -17,7 +17,7 @@ namespace Player
             Application.dataPath = Path.GetFullPath(data);
             Application.persistentDataPath = save;
             Resources.rootFolder = Path.Combine(Application.dataPath, "Resources");
-            Placeholders.MaxDepth = 4;   // list cells made from placeholder cells sit one level deeper than a scene's widgets
+            Placeholders.MaxDepth = 6;   // list cells made from placeholder cells sit one level deeper than a scene's widgets
             Scenes.Register();
             Application.LoadLevel(Scenes.First);
             Engine.Frames(1);
@@ -30,7 +30,7 @@ namespace Player
             while ((line = Console.ReadLine()) != null)
             {
                 try { if (!Commands.Run(line, o)) break; }
-                catch (Exception e) { o.WriteLine("! " + e.Message); }
+                catch (Exception e) { o.WriteLine("! " + e.Message); Console.Error.WriteLine("[Exception] " + e); }
             }
             Application.Quit();
             return 0;
