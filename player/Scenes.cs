@@ -43,6 +43,7 @@ namespace Player
         static readonly (string path, Type[] components)[] prefabs =
         {
             ("Management/App", new[] { typeof(Torvaria.App), typeof(Fensanix.MonoBehaviourFunctions) }),
+            ("Management/References", new[] { typeof(Torvaria.References), typeof(Torvaria.ReferencesSound) }),
         };
 
         public static void Register()
@@ -94,6 +95,57 @@ namespace Player
             Child(panel, "Back");
             Child(panel, "Title").AddComponent<TweenAlpha>();
             logic.mTutorial = tutorial;
+            logic.gameObject.AddComponent<GearLayout>();
+        }
+
+        /// The lobby's windows are made when the scene wakes (LobbySceneLogic.Awake): their laid-out parts are set once it has.
+        sealed class GearLayout : MonoBehaviour
+        {
+            void OnLevelWasLoaded(int _level) { SetupGear(GetComponent<Torvaria.LobbySceneLogic>()); }
+        }
+
+        /// The guardian window's gear parts as its prefab laid them out: nine tabs (two guardian tabs, four sort labels),
+        /// eight gear slots (six normal, two superior) with five grade stars each, two hero gear slots, four option lines.
+        static void SetupGear(Torvaria.LobbySceneLogic _logic)
+        {
+            Torvaria.GuardianSelectUI ui = _logic.servantUpperObject.mGuardianSelectUI;
+            ui.mTabs = Cells(ui.mTabs, 9);
+            ui.mGuardianTabs = Cells(ui.mGuardianTabs, 2);
+            ui.mSortLabels = Cells(ui.mSortLabels, 4);
+            ui.mGuardianEquipUI.mGears = Cells(ui.mGuardianEquipUI.mGears, 8);
+            foreach (var slot in ui.mGuardianEquipUI.mGears.Concat(new[] { ui.mGuardianHeroGearUI.mHeroNecklace, ui.mGuardianHeroGearUI.mHeroRing }))
+                slot.mStars = Cells(slot.mStars, 5);
+            ui.mGuardianHeroGearUI.mOptionSlots = Cells(ui.mGuardianHeroGearUI.mOptionSlots, 4);
+            ui.mGuardianHeroGearUI.mNames = Cells(ui.mGuardianHeroGearUI.mNames, 2);
+            ui.mGuardianHeroGearUI.mDescs = Cells(ui.mGuardianHeroGearUI.mDescs, 2);
+            ui.mGuardianEquipUI.mSuperiorEquipInfoUI.mOptionSlots = Cells(ui.mGuardianEquipUI.mSuperiorEquipInfoUI.mOptionSlots, 4);
+            // the guardian window opens on its information: a star for each grade (1-6), one line (root, value, plus) per stat
+            for (int i = 1; i <= 6; i++) Child(ui.mGuardianInfoUI.mStarGrid, "star" + i);
+
+            Torvaria.ItemStatUI status = ui.mGuardianInfoUI.mGuardianStatusUI.mStatus;
+            foreach (var info in status.elements)
+            {
+                info.root = Child(status.gameObject, info.type.ToString());
+                info.stat = Child(info.root, "stat").AddComponent<UILabel>();
+                info.plus = Child(info.root, "plus").AddComponent<UILabel>();
+            }
+            var random = ui.mRandomOptionInfoUI.mRandomOptionUI;
+            random.mOptionSlots = Cells(random.mOptionSlots, 4);
+            random.mNextOptionSlots = Cells(random.mNextOptionSlots, 4);
+        }
+
+        /// An array the scene filled with one placeholder, as long as the prefab had it: copies of the first, named NAME0, NAME1...
+        static T[] Cells<T>(T[] _have, int _count) where T : UnityEngine.Object
+        {
+            var cells = new T[_count];
+            GameObject first = _have[0] is GameObject ? _have[0] as GameObject : (_have[0] as Component).gameObject;
+            string name = first.name;
+            for (int i = 0; i < _count; i++)
+            {
+                cells[i] = i < _have.Length ? _have[i] : UnityEngine.Object.Instantiate(_have[0], first.transform.parent);
+                (cells[i] is GameObject ? cells[i] as GameObject : (cells[i] as Component).gameObject).name = name + i;
+            }
+            return cells;
         }
 
         static GameObject Child(GameObject _parent, string _name)

@@ -15,6 +15,32 @@ namespace Torvaria.GameServer
         public int Grade = 1;
         public readonly Dictionary<string, int> Slots = new Dictionary<string, int>();   // p_equips: slot -> item_no
         public readonly Dictionary<string, int> Skills = new Dictionary<string, int>();  // skill_no -> level
+        public readonly Dictionary<string, Gear> Gears = new Dictionary<string, Gear>();  // equips: slot A..J -> gear
+        public readonly Dictionary<int, int> HeroItems = new Dictionary<int, int>();      // hero slot 7 (necklace) / 8 (ring) -> item_no worn
+
+        /// The gear at a slot (A-F normal, G-H superior, I-J hero): level 1 up to 10, grade 0 (superior gear sealed) until raised.
+        public Gear GearOf(string slot)
+        {
+            Gear g;
+            if (!Gears.TryGetValue(slot, out g)) Gears[slot] = g = new Gear();
+            return g;
+        }
+    }
+
+    public class Gear
+    {
+        public int Level = 1;
+        public int MaxLevel = 10;
+        public int Grade;
+        public List<int> Options = new List<int>();
+        public List<int> FOptions;       // rerolled options waiting to be kept or taken
+
+        public JsonObject Json()
+        {
+            var o = new JsonObject { ["level"] = Level, ["maxlevel"] = MaxLevel, ["grade"] = Grade, ["options"] = new JsonArray(Options.Select(x => (JsonNode)x).ToArray()) };
+            if (FOptions != null) o["f_options"] = new JsonArray(FOptions.Select(x => (JsonNode)x).ToArray());
+            return o;
+        }
     }
 
     public class MailItem
@@ -73,8 +99,16 @@ namespace Torvaria.GameServer
             return new JsonObject
             {
                 ["guardian_no"] = g.No, ["exp"] = g.Exp, ["level"] = g.Level, ["rare"] = g.Rare, ["grade"] = g.Grade,
-                ["p_equips"] = p, ["equips"] = new JsonObject(), ["skills"] = sk,
+                ["p_equips"] = p, ["equips"] = EquipsJson(g, "ABCDEFGHIJ"), ["skills"] = sk,
             };
+        }
+
+        /// equips: slot -> { level, maxlevel, grade, options, f_options } for the slots named
+        public static JsonObject EquipsJson(Guardian g, string slots)
+        {
+            var o = new JsonObject();
+            foreach (char c in slots) o[c.ToString()] = g.GearOf(c.ToString()).Json();
+            return o;
         }
 
         public JsonObject GuardiansJson()

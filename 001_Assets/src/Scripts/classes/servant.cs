@@ -197,6 +197,12 @@ namespace Torvaria {
                 case "H":
                     slotNum = 8;
                     break;
+                case "I":
+                    slotNum = 9;
+                    break;
+                case "J":
+                    slotNum = 10;
+                    break;
             }
             return slotNum;
         }

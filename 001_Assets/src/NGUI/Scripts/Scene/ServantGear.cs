@@ -115,6 +115,12 @@ namespace Torvaria
                 case 8:
                     slotNum = "H";
                     break;
+                case 9:
+                    slotNum = "I";
+                    break;
+                case 10:
+                    slotNum = "J";
+                    break;
             }
             return slotNum;
         }

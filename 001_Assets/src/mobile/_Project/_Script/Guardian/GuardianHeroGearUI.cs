@@ -256,7 +256,7 @@ namespace Torvaria
             References._GamerData.NowTimePass(double.Parse(_msg.data["now"].ToJson()));
             References._GamerData.SetPayment(_msg);
 
-            Dictionary<string, Servant> guardians = LitJson.JsonMapper.ToObject<Dictionary<string, Servant>>(_msg.data["guardians"].ToJson());
+            Dictionary<string, ServerDataScheme.Servant> guardians = LitJson.JsonMapper.ToObject<Dictionary<string, ServerDataScheme.Servant>>(_msg.data["guardians"].ToJson());
             References._GamerData.guardians.SetGuardianGearGrade(guardians);
 
             Dictionary<string, NItem> items = LitJson.JsonMapper.ToObject<Dictionary<string, NItem>>(_msg.data["items"].ToJson());
@@ -326,7 +326,7 @@ namespace Torvaria
             Dictionary<string, NItem> items = LitJson.JsonMapper.ToObject<Dictionary<string, NItem>>(_msg.data["items"].ToJson());
             References._GamerData.Inven.AddItem(items);
 
-            Dictionary<string, Servant> guardians = LitJson.JsonMapper.ToObject<Dictionary<string, Servant>>(_msg.data["guardians"].ToJson());
+            Dictionary<string, ServerDataScheme.Servant> guardians = LitJson.JsonMapper.ToObject<Dictionary<string, ServerDataScheme.Servant>>(_msg.data["guardians"].ToJson());
             References._GamerData.guardians.SetGuardianGearOption(guardians);
 
             LobbySceneLogic.Inst.UpdatePlayerInfo();

@@ -140,7 +140,7 @@ namespace Torvaria
 
             References._GamerData.NowTimePass(System.Double.Parse(_msg.data["now"].ToJson()));
 
-            Dictionary<string, Servant> _servats = JsonMapper.ToObject<Dictionary<string, Servant>>(_msg.data["guardians"].ToJson());
+            Dictionary<string, ServerDataScheme.Servant> _servats = JsonMapper.ToObject<Dictionary<string, ServerDataScheme.Servant>>(_msg.data["guardians"].ToJson());
             References._GamerData.guardians.SetGuardianGearOption(_servats);
 
             References._GamerData.SetPayment(_msg);

@@ -1,0 +1,72 @@
+using System;
+using System.Linq;
+using Torvaria.GameServer;
+using Xunit;
+
+namespace Tests.Game
+{
+    // The guardians' gear (issue 13): the jobs' scripts (player/gear-*.txt) through the start program against the server
+    // stand-in, then the server's rules they rest on.
+    public class GearTests
+    {
+        const string Equip = "LobbySceneLogic/servantUpperObject/mGuardianSelectUI/mGuardianEquipUI/";
+
+        static int Hero(Account _a) { return _a.Guardians.Keys.Min(); }
+
+        /// The lines of the dump under the object NAME (its first appearance after the text AFTER).
+        static string Part(string _screen, string _name, string _after = "")
+        {
+            int from = _screen.IndexOf(_after, StringComparison.Ordinal);
+            int i = _screen.IndexOf("\n" + _name + "\n", Math.Max(0, from), StringComparison.Ordinal);
+            if (i < 0) return "";
+            int end = _screen.IndexOf("\n\n", i + 1, StringComparison.Ordinal);
+            return _screen.Substring(i, (end < 0 ? _screen.Length : end) - i);
+        }
+
+        [Fact]
+        public void AGuardiansEquipmentShowsItsGearAndTheSlotPicked()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                var a = Play.Account(server);
+                string screen = Play.InLobby(server, Play.Script("gear-equip"));
+                Assert.DoesNotContain("\n! ", screen);
+                // the first gear's stats at level 1 (and the next level's), then the third gear picked: its own stat
+                Assert.Contains("mTitle label=\"마법 방어력\"", Part(screen, "mNormalEquipInfoUI"));
+                string equip = Part(screen, "mGuardianEquipUI");
+                Assert.Contains("mName label=\"영웅 투구\"", equip);
+                Assert.Contains("mFrame sprite=goldbox", equip);             // the superior gear slots
+                Assert.Contains("mTitle label=\"생명력\"", equip);            // gear C (boots) selected
+                Assert.Contains("mParamDisable", Part(screen, "mSuperiorEquipInfoUI"));   // superior gear G, still sealed
+            }
+            finally { server.Stop(); }
+        }
+
+        [Fact]
+        public void GearLevelsUpOneLevelThenAllGearToItsCapWithinTheGold()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                var a = Play.Account(server);
+                a.TeamLevel = 5;            // gear level-up opens at team level 4
+                a.Gold = 20000;
+                string screen = Play.InLobby(server, Play.Script("gear-levelup"));
+                Assert.DoesNotContain("\n! ", screen);
+                var g = a.Guardians[Hero(a)];
+                // A: one level (110), then A and B to their cap of 10 (7,240 + 7,350); C's 7,350 is more than the 5,300 left
+                Assert.Equal(10, g.GearOf("A").Level);
+                Assert.Equal(10, g.GearOf("B").Level);
+                Assert.Equal(1, g.GearOf("C").Level);
+                Assert.Equal(20000 - 110 - 7240 - 7350, a.Gold);
+                Assert.Contains("mLv label=\"Lv.2\"", Part(screen, "mGears0"));
+                Assert.Contains("gold label=\"5,300\"", screen);
+                Assert.Contains("label label=\"한계 돌파 골드\"", screen);     // all to the cap again: not gold enough for C
+                Assert.Contains("label label=\"레벨 제한에 걸렸습니다.\"", screen);   // A's limit break: the guardian is below 10
+                Assert.Equal(10, g.GearOf("A").MaxLevel);
+            }
+            finally { server.Stop(); }
+        }
+    }
+}
