@@ -68,5 +68,34 @@ namespace Tests.Game
             }
             finally { server.Stop(); }
         }
+
+        [Fact]
+        public void GearBreaksItsLimitGradesUpAndASuperiorGearIsUnsealed()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                var a = Play.Account(server);
+                a.TeamLevel = 25;           // gear grade-up opens at 10, superior gear at 20
+                a.Gold = 50000;
+                var g = a.Guardians[Hero(a)];
+                g.Level = 20;
+                g.GearOf("A").Level = 10;
+                a.Items[7200001] = 2;       // limit break 10 -> 20: 5,000 gold, 2 limit stones
+                a.Items[7400001] = 3;       // grade 0 -> 1: 1,000 gold, 2 grade stones; 1 -> 2 would take 4 and 2 iron ores
+                a.Items[7300001] = 2;       // superior gear G 0 -> 1: 1,000 gold, 2 superior stones
+                string screen = Play.InLobby(server, Play.Script("gear-gradeup"));
+                Assert.DoesNotContain("\n! ", screen);
+                Assert.Equal(20, g.GearOf("A").MaxLevel);
+                Assert.Equal(1, g.GearOf("A").Grade);
+                Assert.Equal(1, g.GearOf("G").Grade);
+                Assert.Single(g.GearOf("G").Options);
+                Assert.Equal(50000 - 5000 - 1000 - 1000, a.Gold);
+                Assert.Equal(new[] { 0, 1, 0 }, new[] { a.Items[7200001], a.Items[7400001], a.Items[7300001] });
+                Assert.Contains("label label=\"재료가 부족합니다.\"", screen);   // the second grade-up: materials short
+                Assert.Contains("mParamsEnable", Part(screen, "mSuperiorEquipInfoUI", "mPlayerInfo/gold") + Part(screen, "mSuperiorEquipInfoUI"));
+            }
+            finally { server.Stop(); }
+        }
     }
 }
