@@ -147,11 +147,13 @@ namespace Torvaria.GameServer
             return Reply(r, g, slot, items);
         }
 
-        /// An option of RandomOption for the n-th option line: rows of grade 100 + n (else any), drawn by rate.
-        static int NewOption(Tables t, int n)
+        /// An option of RandomOption for the n-th option line: rows of grade 100 + n (else any), drawn by rate; a reroll draws
+        /// another than the line's option now.
+        static int NewOption(Tables t, int n, int now = 0)
         {
             var rows = t["RandomOption"].Rows.Where(x => Table.Int(x, "grade") == 100 + n).ToList();
             if (rows.Count == 0) rows = t["RandomOption"].Rows;
+            if (rows.Count > 1) rows = rows.Where(x => Table.Int(x, "id") != now).ToList();
             int total = rows.Sum(x => Math.Max(1, Table.Int(x, "rate")));
             int pick;
             lock (random) pick = random.Next(total);
@@ -178,7 +180,7 @@ namespace Torvaria.GameServer
             var items = new JsonObject();
             if (have > 0) TakeItems(a, new Dictionary<int, int> { [item] = 1 }, items);
             else Pay(a, 0, Table.Int(cost, "cash"));
-            gear.FOptions = gear.Options.Select((x, i) => NewOption(r.Server.Tables, i + 1)).ToList();
+            gear.FOptions = gear.Options.Select((x, i) => NewOption(r.Server.Tables, i + 1, x)).ToList();
             return Reply(r, g, slot, items);
         }
 

@@ -97,5 +97,36 @@ namespace Tests.Game
             }
             finally { server.Stop(); }
         }
+
+        [Fact]
+        public void RandomOptionsAreRerolledThenChangedOrKeptForSuperiorAndHeroGear()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                var a = Play.Account(server);
+                a.TeamLevel = 25;
+                a.Jewel = 160;              // a superior reroll takes 50 crystals, a hero gear's 100
+                a.Items[7300001] = 1;       // one option item
+                var g = a.Guardians[Hero(a)];
+                g.GearOf("G").Grade = 1;
+                g.GearOf("G").Options.Add(1);
+                g.GearOf("I").Grade = 1;
+                g.GearOf("I").Options.Add(2);
+                string screen = Play.InLobby(server, Play.Script("gear-option"));
+                Assert.DoesNotContain("\n! ", screen);
+                Assert.Equal(0, a.Items[7300001]);
+                Assert.Equal(10, a.Jewel);
+                Assert.Null(g.GearOf("G").FOptions);
+                Assert.Null(g.GearOf("I").FOptions);
+                // G: 1 (physical attack) changed to 2 (magic attack), then a reroll kept away; the necklace: 2 changed to 1
+                Assert.Equal(new[] { 2 }, g.GearOf("G").Options);
+                Assert.Equal(new[] { 1 }, g.GearOf("I").Options);
+                Assert.Contains("mNextOptionSlots0\n    mTitle label=\"마법 공격력 : +10\"", screen);
+                Assert.Contains("label label=\"크리스탈이 부족합니다.\"", screen);
+                Assert.Contains("cash label=\"10\"", screen);
+            }
+            finally { server.Stop(); }
+        }
     }
 }
