@@ -17,7 +17,7 @@ namespace Player
             Application.dataPath = Path.GetFullPath(data);
             Application.persistentDataPath = save;
             Resources.rootFolder = Path.Combine(Application.dataPath, "Resources");
-            Placeholders.MaxDepth = 6;   // list cells made from placeholder cells sit one level deeper than a scene's widgets
+            Placeholders.MaxDepth = 8;   // list cells made from placeholder cells sit one level deeper than a scene's widgets
             Scenes.Register();
             Application.LoadLevel(Scenes.First);
             Engine.Frames(1);
