@@ -32,7 +32,7 @@ namespace Player
                     Engine.Frames(1);
                     break;
                 case "fire":
-                    if (!EventDelegate.Fire(Find(w[1]), w[2], w.Skip(3).Cast<object>().ToArray())) _out.WriteLine("! no method " + w[2] + " on " + w[1]);
+                    if (!EventDelegate.Fire(Find(w[1]), w[2], w.Skip(3).Select(Arg).ToArray())) _out.WriteLine("! no method " + w[2] + " on " + w[1]);
                     Engine.Frames(1);
                     break;
                 case "type":
@@ -70,6 +70,9 @@ namespace Player
                 Engine.Frames(1);
             }
         }
+
+        /// A typed argument: a whole number is a number (as a scene's int parameter), else text.
+        static object Arg(string _word) { int n; return int.TryParse(_word, out n) ? (object)n : _word; }
 
         static KeyCode Key(string _name) { return (KeyCode)Enum.Parse(typeof(KeyCode), _name, true); }
 

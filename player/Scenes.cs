@@ -129,6 +129,16 @@ namespace Player
                 info.stat = Child(info.root, "stat").AddComponent<UILabel>();
                 info.plus = Child(info.root, "plus").AddComponent<UILabel>();
             }
+            // the hero's rings and necklaces: a list (three tabs) of item cells whose tap opens the item's window, its two buttons
+            Torvaria.HeroGearListUI list = ui.mGuardianHeroGearUI.mHeroGearListUI;
+            list.ToggleArr = Cells(list.ToggleArr, 3);
+            list.Tabs = Cells(list.Tabs, 3);
+            list.NoSelectTabs = Cells(list.NoSelectTabs, 3);
+            GameObject cell = list.mItemList.m_CellPrefab;
+            cell.AddComponent<Torvaria.HeroItemSlot>().mHeroItemInfoUI = list.mHeroItemInfoUI;
+            UnityEngine.Object.DestroyImmediate(cell.transform.Find("mHeroItemInfoUI").gameObject);
+            foreach (GameObject button in new[] { list.mHeroItemInfoUI.mBottomBtn1, list.mHeroItemInfoUI.mBottomBtn2 })
+                button.GetComponent<Torvaria.UIClickEvent>().signalOnClick.functions = new[] { new Torvaria.FCHelperEX.HelperEX() };
             var random = ui.mRandomOptionInfoUI.mRandomOptionUI;
             random.mOptionSlots = Cells(random.mOptionSlots, 4);
             random.mNextOptionSlots = Cells(random.mNextOptionSlots, 4);

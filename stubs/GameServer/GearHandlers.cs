@@ -135,7 +135,7 @@ namespace Torvaria.GameServer
             string slot = Slot(r, slots);
             Gear gear = g.GearOf(slot);
             int position = slot[0] - 'A' + 1;
-            CheckOpen(r, position <= 6 ? 7 : position <= 8 ? 5 : 6);
+            CheckOpen(r, position <= 6 ? 7 : 5);
             var row = r.Server.Tables["itemGrade_Up"].Rows.FirstOrDefault(x => Table.Int(x, "slot") == position && Table.Int(x, "rank") == gear.Grade);
             if (row == null || gear.Grade >= 5) throw new ResultException(Results.FAILED);
             if (a.Gold < Table.Int(row, "gold")) throw new ResultException(Results.FAILED);

@@ -128,5 +128,33 @@ namespace Tests.Game
             }
             finally { server.Stop(); }
         }
+
+        [Fact]
+        public void TheHerosGearIsShownGradedUpAndARingPutOn()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                var a = Play.Account(server);
+                a.TeamLevel = 25;
+                a.Items[7300001] = 2;       // the first hero gear's grade 0 -> 1: 1,000 gold, 2 superior stones
+                a.Items[8000001] = 2;       // two rings
+                string screen = Play.InLobby(server, Play.Script("gear-hero"));
+                Assert.DoesNotContain("\n! ", screen);
+                var g = a.Guardians[Hero(a)];
+                Assert.Equal(1, g.GearOf("I").Grade);
+                Assert.Single(g.GearOf("I").Options);
+                Assert.Equal(0, g.GearOf("J").Grade);
+                Assert.Contains("mIcon sprite=Icon_Item_8000002", Part(screen, "mGuardianHeroGearUI"));   // the view: its two slots
+                Assert.Contains("label label=\"재료가 부족합니다.\"", screen);     // the second gear: no stones left
+                Assert.Contains("mCount label=\"x2\"", Part(screen, "mItemList"));  // the ring list
+                string info = Part(screen, "mHeroItemInfoUI");
+                Assert.Contains("mName label=\"영웅의 반지\"", info);
+                Assert.Contains("mBtn1 label=\"장착\"", info);
+                Assert.Equal(8000001, g.HeroItems[7]);
+                Assert.Equal(1, a.Items[8000001]);
+            }
+            finally { server.Stop(); }
+        }
     }
 }

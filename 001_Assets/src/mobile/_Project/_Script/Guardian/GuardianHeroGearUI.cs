@@ -23,6 +23,7 @@ namespace Torvaria
         public UILabel[] mDescs;
         public Collider mItemBtnCol;
         public Collider mCrystalBtnCol;
+        public HeroGearListUI mHeroGearListUI;
         private EquipItemSlot mSelectGear;
         private GearMaterial[] mGearMaterials;
         private Servant mGuardian;
@@ -70,6 +71,7 @@ namespace Torvaria
         protected override void OnShow(object _param)
         {
             mGuardian = (Servant)_param;
+            mHeroGearListUI.SetGuardian(mGuardian);
             SetHeroGear(mGuardian);
         }
 
