@@ -101,7 +101,11 @@ namespace Player
         /// The lobby's windows are made when the scene wakes (LobbySceneLogic.Awake): their laid-out parts are set once it has.
         sealed class GearLayout : MonoBehaviour
         {
-            void OnLevelWasLoaded(int _level) { SetupGear(GetComponent<Torvaria.LobbySceneLogic>()); }
+            void OnLevelWasLoaded(int _level)
+            {
+                SetupGear(GetComponent<Torvaria.LobbySceneLogic>());
+                SetupInventory(GetComponent<Torvaria.LobbySceneLogic>());
+            }
         }
 
         /// The guardian window's gear parts as its prefab laid them out: nine tabs (two guardian tabs, four sort labels),
@@ -142,6 +146,16 @@ namespace Player
             var random = ui.mRandomOptionInfoUI.mRandomOptionUI;
             random.mOptionSlots = Cells(random.mOptionSlots, 4);
             random.mNextOptionSlots = Cells(random.mNextOptionSlots, 4);
+        }
+
+        /// The bag as its prefab laid it out: four tabs, item cells that answer a tap (their click event's one function).
+        static void SetupInventory(Torvaria.LobbySceneLogic _logic)
+        {
+            Torvaria.InventoryUI bag = _logic.invenUpperObject.mInventoryUI;
+            bag.mTabs = Cells(bag.mTabs, 4);
+            GameObject cell = bag.mItemGrid.m_CellPrefab;
+            cell.AddComponent<Torvaria.ItemSlot>();
+            cell.GetComponent<Torvaria.UIClickEvent>().signalOnClick.functions = new[] { new Torvaria.FCHelperEX.HelperEX() };
         }
 
         /// An array the scene filled with one placeholder, as long as the prefab had it: copies of the first, named NAME0, NAME1...

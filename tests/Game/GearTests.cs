@@ -156,5 +156,29 @@ namespace Tests.Game
             }
             finally { server.Stop(); }
         }
+
+        [Fact]
+        public void TheBagIsBrowsedByTabAndAnItemTappedForItsDetails()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                var a = Play.Account(server);
+                a.Items[101001] = 3;        // a helmet (equipment)
+                a.Items[8000001] = 1;       // a hero ring (equipment)
+                a.Items[7000001] = 5;       // iron ore (material)
+                a.Items[7400001] = 2;       // grade stones (material)
+                string screen = Play.InLobby(server, Play.Script("inventory-browse"));
+                Assert.DoesNotContain("\n! ", screen);
+                Assert.Contains("mItemCount label=\"4\"", screen);                       // all: four kinds
+                Assert.Contains("Icon sprite=Icon_Item_8000001", Part(screen, "mItemGrid"));   // equipment: the helmet and the ring
+                string bag = Part(screen, "mInventoryUI");
+                Assert.Contains("Count label=\"x5\"", bag);                               // materials: the ore and the stones
+                Assert.Contains("mItemCount label=\"2\"", bag);
+                Assert.Contains("mInfoName label=\"승급석\"", bag);                        // the stones tapped
+                Assert.Contains("mInfoCount label=\"2\"", bag);
+            }
+            finally { server.Stop(); }
+        }
     }
 }
