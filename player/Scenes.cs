@@ -98,6 +98,44 @@ namespace Player
             logic.gameObject.AddComponent<GearLayout>();
         }
 
+        /// The older lobby windows beside LobbySceneLogic (LobbyUITriggerManager requires it and finds them on its object), each
+        /// with its own window and tabs, and the buttons that trigger them (LobbyUIEventTrigger, with a tab parameter). Added once
+        /// the scene has woken, so that LobbySceneLogic's own references are the scene's.
+        static void SetupTriggerWindows(GameObject _go)
+        {
+            _go.AddComponent<Torvaria.LobbyUITriggerManager>();
+            foreach (Type type in new[] { typeof(Torvaria.CharacterStatusUI), typeof(Torvaria.LeaderListUI), typeof(Torvaria.EquipmentUI),
+                typeof(Torvaria.StorageUI), typeof(Torvaria.SkillUI), typeof(Torvaria.ItemInfoUI) })
+            {
+                var ui = (Torvaria.BaseSceneUI)_go.AddComponent(type);
+                ui.window = Child(_go, type.Name);
+                ui.window.SetActive(false);
+            }
+            Tabs(_go.GetComponent<Torvaria.EquipmentUI>().tabUI, _go.GetComponent<Torvaria.EquipmentUI>().window);
+            Tabs(_go.GetComponent<Torvaria.StorageUI>().tabUI, _go.GetComponent<Torvaria.StorageUI>().window);
+            Tabs(_go.GetComponent<Torvaria.SkillUI>().tabUI, _go.GetComponent<Torvaria.SkillUI>().window);
+
+            GameObject triggers = Child(_go, "Triggers");
+            foreach (Torvaria.LobbyUIEvent e in Enum.GetValues(typeof(Torvaria.LobbyUIEvent)))
+            {
+                GameObject button = Child(triggers, e.ToString());
+                if (e == Torvaria.LobbyUIEvent.SelectInvenTab) button.AddComponent<Torvaria.EquipTabParam>().param = Torvaria.EquipmentUI.TabIndex.Equip;
+                if (e == Torvaria.LobbyUIEvent.SelectStorageTab) button.AddComponent<Torvaria.StorageTabParam>().param = Torvaria.StorageUI.TabIndex.Consume;
+                if (e == Torvaria.LobbyUIEvent.SelectSkillTab) button.AddComponent<Torvaria.SkillTabParam>().param = Torvaria.SkillUI.TabIndex.PassiveSkill;
+                button.AddComponent<Torvaria.LobbyUIEventTrigger>().eventID = e;
+            }
+        }
+
+        /// Four tabs, each an on and an off sprite, under a window.
+        static void Tabs(Torvaria.TabUI _tabs, GameObject _window)
+        {
+            _tabs.tabs = Enumerable.Range(0, 4).Select(i => new Torvaria.TabUI.Switch
+            {
+                on = Child(_window, "tab" + i + "On"),
+                off = Child(_window, "tab" + i + "Off"),
+            }).ToArray();
+        }
+
         /// The lobby's windows are made when the scene wakes (LobbySceneLogic.Awake): their laid-out parts are set once it has.
         sealed class GearLayout : MonoBehaviour
         {
@@ -105,6 +143,7 @@ namespace Player
             {
                 SetupGear(GetComponent<Torvaria.LobbySceneLogic>());
                 SetupInventory(GetComponent<Torvaria.LobbySceneLogic>());
+                SetupTriggerWindows(gameObject);
             }
         }
 

@@ -180,5 +180,25 @@ namespace Tests.Game
             }
             finally { server.Stop(); }
         }
+
+        [Fact]
+        public void TheOlderLobbyWindowsOpenFromTheirTriggers()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                Play.Account(server);
+                string screen = Play.InLobby(server, Play.Script("inventory-windows"));
+                Assert.DoesNotContain("\n! ", screen);
+                Assert.Contains("\nCharacterStatusUI\n", screen);
+                Assert.Contains("\nLeaderListUI\n", screen);
+                // equipment (its Equip tab), storage (its Consume tab), skill (its passive tab): the tab picked is the one on
+                Assert.Contains("tab1On", Part(screen, "EquipmentUI"));
+                Assert.Contains("tab3On", Part(screen, "StorageUI"));
+                Assert.Contains("tab3On", Part(screen, "SkillUI"));
+                Assert.Equal(1, screen.Split("\nEquipmentUI\n").Length - 1);   // not opened before the status window
+            }
+            finally { server.Stop(); }
+        }
     }
 }
