@@ -17,6 +17,7 @@ namespace Torvaria.GameServer
         public readonly Dictionary<string, int> Skills = new Dictionary<string, int>();  // skill_no -> level
         public readonly Dictionary<string, Gear> Gears = new Dictionary<string, Gear>();  // equips: slot A..J -> gear
         public readonly Dictionary<int, int> HeroItems = new Dictionary<int, int>();      // hero slot 7 (necklace) / 8 (ring) -> item_no worn
+        public readonly Dictionary<string, int[]> SlotUpgrades = new Dictionary<string, int[]>();   // p_equips slot -> { grade, exp } of its item
 
         /// The gear at a slot (A-F normal, G-H superior, I-J hero): level 1 up to 10, grade 0 (superior gear sealed) until raised.
         public Gear GearOf(string slot)

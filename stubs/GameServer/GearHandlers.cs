@@ -25,6 +25,8 @@ namespace Torvaria.GameServer
             s.On("Servant/SlotRandomOptionUp", r => RandomOptionUp(r, "GH"));
             s.On("Servant/HeroSlotRandomOptionUp", r => RandomOptionUp(r, "IJ"));
             s.On("Servant/HeroItemEquip", HeroItemEquip);
+            s.On("Inventory/Enhance", Enhance);
+            s.On("Charge/Enhance", ChargeEnhance);
         }
 
         static Guardian Owned(Request r)
@@ -217,6 +219,77 @@ namespace Torvaria.GameServer
                 ["heroes"] = new JsonArray(new JsonObject { ["guardian_no"] = g.No, ["equips"] = new JsonArray(new JsonObject { ["slot"] = slot, ["item_no"] = item }) }),
                 ["items"] = items,
             };
+        }
+
+        /// The ItemUpgrade row of an item's grade, as ServantUpgradeEquipUI reads it: from 1 (rarity 1), 2 (rarity 2) or 5 (rarity 3)
+        /// plus the grade, the row before when the row is of another rarity.
+        static Dictionary<string, string> UpgradeRow(Tables t, int rarity, int grade)
+        {
+            int id = (rarity == 1 ? 1 : rarity == 2 ? 2 : 5) + grade;
+            var row = t["ItemUpgrade"].Row(id);
+            if (row == null || Table.Int(row, "RARITY_ID") != rarity) row = t["ItemUpgrade"].Row(id - 1);
+            if (row == null) throw new ResultException(Results.FAILED);
+            return row;
+        }
+
+        /// The item a guardian holds in a slot (p_equips) and its { grade, exp }.
+        static int[] Upgrade(Request r, Guardian g, out Dictionary<string, string> item)
+        {
+            int held;
+            string slot = r.Str("slot");
+            if (!g.Slots.TryGetValue(slot, out held) || held != r.Int("item_no")) throw new ResultException(Results.FAILED);
+            item = r.Server.Tables["Item"].Row(held);
+            int[] up;
+            if (!g.SlotUpgrades.TryGetValue(slot, out up)) g.SlotUpgrades[slot] = up = new int[2];
+            if (up[0] >= Table.Int(item, "MAX_UPGRADE")) throw new ResultException(Results.FAILED);
+            return up;
+        }
+
+        static JsonObject EnhanceReply(Request r, Guardian g, int[] up, JsonObject items)
+        {
+            var reply = Reply(r, g, "", items);
+            reply["guardians"][g.No.ToString()]["p_equips"] = new JsonObject { [r.Str("slot")] = new JsonObject { ["item_no"] = r.Int("item_no"), ["grade"] = up[0], ["exp"] = up[1] } };
+            return reply;
+        }
+
+        /// Materials (item_no, count) give their ITEM_EXP to the item in the slot for 100 gold an EXP; its grade rises by the
+        /// ItemUpgrade rows' UPGRADE_EXP up to the item's MAX_UPGRADE.
+        static JsonObject Enhance(Request r)
+        {
+            Account a = r.Account;
+            Guardian g = Owned(r);
+            Dictionary<string, string> item;
+            int[] up = Upgrade(r, g, out item);
+            var need = new Dictionary<int, int>();
+            foreach (JsonNode m in JsonNode.Parse(r.Str("materials") is var text && text.Length > 0 ? text : "[]").AsArray())
+            {
+                int no = (int)m["item_no"], count = (int)m["count"];
+                if (count > 0) need[no] = (need.ContainsKey(no) ? need[no] : 0) + count;
+            }
+            int exp = need.Sum(n => Table.Int(r.Server.Tables["Item"].Row(n.Key), "ITEM_EXP") * n.Value);
+            if (exp <= 0 || a.Gold < exp * 100) throw new ResultException(Results.FAILED);
+            var items = new JsonObject();
+            TakeItems(a, need, items);
+            Pay(a, exp * 100, 0);
+            int rarity = Table.Int(item, "rarity_type"), max = Table.Int(item, "MAX_UPGRADE");
+            up[1] += exp;
+            while (up[0] < max && up[1] >= Table.Int(UpgradeRow(r.Server.Tables, rarity, up[0]), "UPGRADE_EXP"))
+                up[1] -= Table.Int(UpgradeRow(r.Server.Tables, rarity, up[0]++), "UPGRADE_EXP");
+            if (up[0] >= max) up[1] = 0;
+            return EnhanceReply(r, g, up, items);
+        }
+
+        /// The item to its highest grade at once for the crystals of its grade's row (MAX_COST).
+        static JsonObject ChargeEnhance(Request r)
+        {
+            Account a = r.Account;
+            Guardian g = Owned(r);
+            Dictionary<string, string> item;
+            int[] up = Upgrade(r, g, out item);
+            Pay(a, 0, Table.Int(UpgradeRow(r.Server.Tables, Table.Int(item, "rarity_type"), up[0]), "MAX_COST"));
+            up[0] = Table.Int(item, "MAX_UPGRADE");
+            up[1] = 0;
+            return EnhanceReply(r, g, up, null);
         }
     }
 }

@@ -200,5 +200,59 @@ namespace Tests.Game
             }
             finally { server.Stop(); }
         }
+
+        /// A request to the server stand-in as the client's request class sends it (path and form fields), from the account.
+        static string Ask(Server _server, Account _a, string _path, params (string name, object value)[] _form)
+        {
+            var r = new Request { Server = _server, Path = _path, Session = _server.NewSession(_a), Now = _server.Now };
+            foreach (var f in _form) r.Form[f.name] = Convert.ToString(f.value);
+            return (string)_server.Answer(r)["result"];
+        }
+
+        [Fact]
+        public void LevelUpIsRefusedBeforeItsTeamLevelOrWithoutTheGoldAndCostsTheLevelsGold()
+        {
+            var server = new Server(System.IO.Path.Combine(AppContext.BaseDirectory, "Datas"));
+            var a = server.Accounts.Create("gear-rules", "pw", server.Tables, server.Now);
+            int no = Hero(a);
+            a.Gold = 1000;
+            Assert.Equal("ERR_FAILED", Ask(server, a, "/Servant/SlotLevelUp", ("guardian_no", no), ("slot", "A")));   // team level 1 < 4
+            a.TeamLevel = 4;
+            Assert.Equal("ERR_SUCCEED", Ask(server, a, "/Servant/SlotLevelUp", ("guardian_no", no), ("slot", "A")));
+            Assert.Equal(2, a.Guardians[no].GearOf("A").Level);
+            Assert.Equal(1000 - 110, a.Gold);
+            Assert.Equal("ERR_FAILED", Ask(server, a, "/Servant/SlotMaxLevelUp", ("guardian_no", no), ("slot", "A")));   // 7,240 > 890
+            Assert.Equal("ERR_FAILED", Ask(server, a, "/Servant/SlotLevelUp", ("guardian_no", no), ("slot", "G")));      // no level on superior gear
+            Assert.Equal(2, a.Guardians[no].GearOf("A").Level);
+        }
+
+        [Fact]
+        public void EnhanceTurnsMaterialsIntoGradesForGoldAndChargeEnhanceTakesCrystalsToTheTop()
+        {
+            var server = new Server(System.IO.Path.Combine(AppContext.BaseDirectory, "Datas"));
+            var a = server.Accounts.Create("enhance-rules", "pw", server.Tables, server.Now);
+            int no = Hero(a);
+            var g = a.Guardians[no];
+            g.Slots["1"] = 102001;          // a rare helmet (rarity 2, up to grade 2) in slot 1
+            a.Gold = 20000;
+            a.Jewel = 3000;
+            a.Items[101001] = 3;            // 20 EXP each
+            a.Items[7000001] = 5;           // 10 EXP each
+            string mats = "[{\"item_no\":101001,\"count\":3},{\"item_no\":7000001,\"count\":5}]";
+            Assert.Equal("ERR_FAILED", Ask(server, a, "/Inventory/Enhance", ("guardian_no", no), ("item_no", 102002), ("slot", "1"), ("materials", mats)));
+            Assert.Equal("ERR_FAILED", Ask(server, a, "/Inventory/Enhance", ("guardian_no", no), ("item_no", 102001), ("slot", "1"),
+                ("materials", "[{\"item_no\":101001,\"count\":4}]")));       // only three held
+            Assert.Equal("ERR_SUCCEED", Ask(server, a, "/Inventory/Enhance", ("guardian_no", no), ("item_no", 102001), ("slot", "1"), ("materials", mats)));
+            // 110 EXP for 11,000 gold: grade 0 needs 100, so grade 1 with 10 over
+            Assert.Equal(new[] { 1, 10 }, g.SlotUpgrades["1"]);
+            Assert.Equal(9000, a.Gold);
+            Assert.Equal(0, a.Items[101001]);
+            // to the top at once: grade 1's row asks 4,000 crystals, more than held
+            Assert.Equal("ERR_FAILED", Ask(server, a, "/Charge/Enhance", ("guardian_no", no), ("item_no", 102001), ("slot", "1")));
+            a.Jewel = 4500;
+            Assert.Equal("ERR_SUCCEED", Ask(server, a, "/Charge/Enhance", ("guardian_no", no), ("item_no", 102001), ("slot", "1")));
+            Assert.Equal(new[] { 2, 0 }, g.SlotUpgrades["1"]);
+            Assert.Equal(500, a.Jewel);
+        }
     }
 }
