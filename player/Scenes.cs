@@ -255,6 +255,7 @@ namespace Player
                 }
                 f.SetValue(logic, have);
             }
+            logic.gameObject.AddComponent<GearLayout>();
         }
 
         /// The lobby's menu objects (scene objects LobbySceneLogic holds): each loads its screens' prefabs (LoadUI) into the
@@ -270,6 +271,119 @@ namespace Player
             effect.SetActive(false);
             effect.transform.parent = shop.transform;
             shop.mShopEventEffect = effect.AddComponent<Torvaria.ShopEvent>();
+        }
+
+        /// The older lobby windows beside LobbySceneLogic (LobbyUITriggerManager requires it and finds them on its object), each
+        /// with its own window and tabs, and the buttons that trigger them (LobbyUIEventTrigger, with a tab parameter). Added once
+        /// the scene has woken, so that LobbySceneLogic's own references are the scene's.
+        static void SetupTriggerWindows(GameObject _go)
+        {
+            _go.AddComponent<Torvaria.LobbyUITriggerManager>();
+            foreach (Type type in new[] { typeof(Torvaria.CharacterStatusUI), typeof(Torvaria.LeaderListUI), typeof(Torvaria.EquipmentUI),
+                typeof(Torvaria.StorageUI), typeof(Torvaria.SkillUI), typeof(Torvaria.ItemInfoUI) })
+            {
+                var ui = (Torvaria.BaseSceneUI)_go.AddComponent(type);
+                ui.window = Child(_go, type.Name);
+                ui.window.SetActive(false);
+            }
+            Tabs(_go.GetComponent<Torvaria.EquipmentUI>().tabUI, _go.GetComponent<Torvaria.EquipmentUI>().window);
+            Tabs(_go.GetComponent<Torvaria.StorageUI>().tabUI, _go.GetComponent<Torvaria.StorageUI>().window);
+            Tabs(_go.GetComponent<Torvaria.SkillUI>().tabUI, _go.GetComponent<Torvaria.SkillUI>().window);
+
+            GameObject triggers = Child(_go, "Triggers");
+            foreach (Torvaria.LobbyUIEvent e in Enum.GetValues(typeof(Torvaria.LobbyUIEvent)))
+            {
+                GameObject button = Child(triggers, e.ToString());
+                if (e == Torvaria.LobbyUIEvent.SelectInvenTab) button.AddComponent<Torvaria.EquipTabParam>().param = Torvaria.EquipmentUI.TabIndex.Equip;
+                if (e == Torvaria.LobbyUIEvent.SelectStorageTab) button.AddComponent<Torvaria.StorageTabParam>().param = Torvaria.StorageUI.TabIndex.Consume;
+                if (e == Torvaria.LobbyUIEvent.SelectSkillTab) button.AddComponent<Torvaria.SkillTabParam>().param = Torvaria.SkillUI.TabIndex.PassiveSkill;
+                button.AddComponent<Torvaria.LobbyUIEventTrigger>().eventID = e;
+            }
+        }
+
+        /// Four tabs, each an on and an off sprite, under a window.
+        static void Tabs(Torvaria.TabUI _tabs, GameObject _window)
+        {
+            _tabs.tabs = Enumerable.Range(0, 4).Select(i => new Torvaria.TabUI.Switch
+            {
+                on = Child(_window, "tab" + i + "On"),
+                off = Child(_window, "tab" + i + "Off"),
+            }).ToArray();
+        }
+
+        /// The lobby's windows are made when the scene wakes (LobbySceneLogic.Awake): their laid-out parts are set once it has.
+        sealed class GearLayout : MonoBehaviour
+        {
+            void OnLevelWasLoaded(int _level)
+            {
+                SetupGear(GetComponent<Torvaria.LobbySceneLogic>());
+                SetupInventory(GetComponent<Torvaria.LobbySceneLogic>());
+                SetupTriggerWindows(gameObject);
+            }
+        }
+
+        /// The guardian window's gear parts as its prefab laid them out: nine tabs (two guardian tabs, four sort labels),
+        /// eight gear slots (six normal, two superior) with five grade stars each, two hero gear slots, four option lines.
+        static void SetupGear(Torvaria.LobbySceneLogic _logic)
+        {
+            Torvaria.GuardianSelectUI ui = _logic.servantUpperObject.mGuardianSelectUI;
+            ui.mTabs = Cells(ui.mTabs, 9);
+            ui.mGuardianTabs = Cells(ui.mGuardianTabs, 2);
+            ui.mSortLabels = Cells(ui.mSortLabels, 4);
+            ui.mGuardianEquipUI.mGears = Cells(ui.mGuardianEquipUI.mGears, 8);
+            foreach (var slot in ui.mGuardianEquipUI.mGears.Concat(new[] { ui.mGuardianHeroGearUI.mHeroNecklace, ui.mGuardianHeroGearUI.mHeroRing }))
+                slot.mStars = Cells(slot.mStars, 5);
+            ui.mGuardianHeroGearUI.mOptionSlots = Cells(ui.mGuardianHeroGearUI.mOptionSlots, 4);
+            ui.mGuardianHeroGearUI.mNames = Cells(ui.mGuardianHeroGearUI.mNames, 2);
+            ui.mGuardianHeroGearUI.mDescs = Cells(ui.mGuardianHeroGearUI.mDescs, 2);
+            ui.mGuardianEquipUI.mSuperiorEquipInfoUI.mOptionSlots = Cells(ui.mGuardianEquipUI.mSuperiorEquipInfoUI.mOptionSlots, 4);
+            // the guardian window opens on its information: a star for each grade (1-6), one line (root, value, plus) per stat
+            for (int i = 1; i <= 6; i++) Child(ui.mGuardianInfoUI.mStarGrid, "star" + i);
+
+            Torvaria.ItemStatUI status = ui.mGuardianInfoUI.mGuardianStatusUI.mStatus;
+            foreach (var info in status.elements)
+            {
+                info.root = Child(status.gameObject, info.type.ToString());
+                info.stat = Child(info.root, "stat").AddComponent<UILabel>();
+                info.plus = Child(info.root, "plus").AddComponent<UILabel>();
+            }
+            // the hero's rings and necklaces: a list (three tabs) of item cells whose tap opens the item's window, its two buttons
+            Torvaria.HeroGearListUI list = ui.mGuardianHeroGearUI.mHeroGearListUI;
+            list.ToggleArr = Cells(list.ToggleArr, 3);
+            list.Tabs = Cells(list.Tabs, 3);
+            list.NoSelectTabs = Cells(list.NoSelectTabs, 3);
+            GameObject cell = list.mItemList.m_CellPrefab;
+            cell.AddComponent<Torvaria.HeroItemSlot>().mHeroItemInfoUI = list.mHeroItemInfoUI;
+            UnityEngine.Object.DestroyImmediate(cell.transform.Find("mHeroItemInfoUI").gameObject);
+            foreach (GameObject button in new[] { list.mHeroItemInfoUI.mBottomBtn1, list.mHeroItemInfoUI.mBottomBtn2 })
+                button.GetComponent<Torvaria.UIClickEvent>().signalOnClick.functions = new[] { new Torvaria.FCHelperEX.HelperEX() };
+            var random = ui.mRandomOptionInfoUI.mRandomOptionUI;
+            random.mOptionSlots = Cells(random.mOptionSlots, 4);
+            random.mNextOptionSlots = Cells(random.mNextOptionSlots, 4);
+        }
+
+        /// The bag as its prefab laid it out: four tabs, item cells that answer a tap (their click event's one function).
+        static void SetupInventory(Torvaria.LobbySceneLogic _logic)
+        {
+            Torvaria.InventoryUI bag = _logic.invenUpperObject.mInventoryUI;
+            bag.mTabs = Cells(bag.mTabs, 4);
+            GameObject cell = bag.mItemGrid.m_CellPrefab;
+            cell.AddComponent<Torvaria.ItemSlot>();
+            cell.GetComponent<Torvaria.UIClickEvent>().signalOnClick.functions = new[] { new Torvaria.FCHelperEX.HelperEX() };
+        }
+
+        /// An array the scene filled with one placeholder, as long as the prefab had it: copies of the first, named NAME0, NAME1...
+        static T[] Cells<T>(T[] _have, int _count) where T : UnityEngine.Object
+        {
+            var cells = new T[_count];
+            GameObject first = _have[0] is GameObject ? _have[0] as GameObject : (_have[0] as Component).gameObject;
+            string name = first.name;
+            for (int i = 0; i < _count; i++)
+            {
+                cells[i] = i < _have.Length ? _have[i] : UnityEngine.Object.Instantiate(_have[0], first.transform.parent);
+                (cells[i] is GameObject ? cells[i] as GameObject : (cells[i] as Component).gameObject).name = name + i;
+            }
+            return cells;
         }
 
         static GameObject Child(GameObject _parent, string _name)
