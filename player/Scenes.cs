@@ -42,7 +42,7 @@ namespace Player
         /// Prefabs loaded from Resources whose components the code uses.
         static readonly (string path, Type[] components)[] prefabs =
         {
-            ("Management/App", new[] { typeof(Torvaria.App), typeof(Fensanix.MonoBehaviourFunctions) }),
+            ("Management/App", new[] { typeof(Torvaria.App), typeof(Fensanix.MonoBehaviourFunctions), typeof(Torvaria.ReferencesSound) }),
         };
 
         public static void Register()
@@ -50,11 +50,15 @@ namespace Player
             foreach (var (path, comps) in prefabs)
                 Resources.RegisterPrefab(path, comps);
             Resources.RegisterPrefab("Management/StringTable", go => SetupStringTable(go));
+            // 월드 (모험): 스테이지 선택과 스테이지 정보창 (WorldUpperObject.LoadUI), 창은 프리팹 자신
+            Resources.RegisterPrefab("UIPrefabs/World/01_Stage", go => SetupStageSelect(go.AddComponent<Torvaria.StageSelectUI>()));
+            Resources.RegisterPrefab("UIPrefabs/World/02_StageInfo", go => Window(go.AddComponent<Torvaria.StageInfoPanelUI>()));
 
             foreach (var (scene, roots) in table)
                 SceneTable.Register(scene, () =>
                 {
                     if (scene == First) SetupStringTable(SceneTable.CreateRoot("StringTable"));
+                    if (scene == "Lobby") SetupWorldUpper();
                     foreach (var (name, comps) in roots)
                         SceneTable.CreateRoot(name, comps);
                     if (scene == First) SetupLauncher();
@@ -94,6 +98,34 @@ namespace Player
             Child(panel, "Back");
             Child(panel, "Title").AddComponent<TweenAlpha>();
             logic.mTutorial = tutorial;
+        }
+
+        /// The lobby's world object as the scene held it: its screens not set, WorldUpperObject.LoadUI loads them from
+        /// their prefabs when the lobby wakes.
+        static void SetupWorldUpper()
+        {
+            new GameObject("worldUpperObject").AddComponent<Torvaria.WorldUpperObject>();
+        }
+
+        /// The world map: a tab for each world (World01..), the stage list beside it.
+        static void SetupStageSelect(Torvaria.StageSelectUI _ui)
+        {
+            Window(_ui);
+            Torvaria.WorldMapUI map = _ui.mWorldMapUI;
+            UnityEngine.Object.DestroyImmediate(map.mWorldMapSlot[0].gameObject);
+            map.mWorldMapSlot = Enumerable.Range(1, Torvaria.Define.Value.WorldCount).Select(i =>
+            {
+                GameObject tab = Placeholders.Template("World" + i.ToString("00"));
+                tab.transform.parent = map.transform;
+                return tab.AddComponent<Torvaria.WorldMapSlot>();
+            }).ToArray();
+        }
+
+        /// A screen whose window is the prefab itself (shown and hidden as a whole).
+        static void Window(Torvaria.BaseSceneUI _ui)
+        {
+            if (_ui.window != _ui.gameObject) UnityEngine.Object.DestroyImmediate(_ui.window);
+            _ui.window = _ui.gameObject;
         }
 
         static GameObject Child(GameObject _parent, string _name)

@@ -147,14 +147,9 @@ namespace Torvaria
 			}
 		}
 
-		//월드맵을 보여준다 (스테이지 목록은 닫는다).
+		//월드맵 (월드 탭들) 과 고른 월드의 스테이지 목록을 보여준다.
 		public void StageViewWorldMap()
 		{
-			if (mStageUI != null && mStageUI.window != null && mStageUI.window.activeSelf)
-			{
-				mStageUI.InGameUIClose();
-			}
-
 			if (mStageType != StageType.General || mWorldMapUI == null)
 			{
 				return;
@@ -168,6 +163,7 @@ namespace Torvaria
 			int openWorld = GetOpenWorld();
 			mWorldNum = Mathf.Clamp(mWorldNum, 1, openWorld);
 			mWorldMapUI.SetWrold(openWorld, mWorldNum, StarRewards);
+			StageView(mWorldNum);
 		}
 
 		//_WorldNum 월드의 스테이지 목록을 보여준다.
