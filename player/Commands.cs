@@ -9,7 +9,8 @@ namespace Player
     /// Typed commands, one a line, as a person would give them to the running game:
     ///   tap PATH | fire PATH METHOD [ARG...] | type PATH TEXT | submit PATH TEXT
     ///   key KEY | hold KEY SECONDS | frames N | seconds S | dump [PATH] | quit
-    /// PATH is a GameObject path from a root ("UIRoot/Login/Guest"), or a name found anywhere.
+    /// PATH is a GameObject path from a root ("UIRoot/Login/Guest"), or a name found anywhere; a last part NAME#N is the
+    /// N-th (from 1) child of that name (list cells copied from one prefab share its name).
     /// </summary>
     public static class Commands
     {
@@ -75,6 +76,15 @@ namespace Player
 
         static GameObject Find(string _path)
         {
+            int hash = _path.LastIndexOf('#'), slash = _path.LastIndexOf('/');
+            if (hash > slash && slash > 0)
+            {
+                string name = _path.Substring(slash + 1, hash - slash - 1);
+                GameObject cell = Find(_path.Substring(0, slash)).transform.Cast<Transform>().Select(t => t.gameObject)
+                    .Where(g => g.name == name && g.activeInHierarchy).Skip(int.Parse(_path.Substring(hash + 1)) - 1).FirstOrDefault();
+                if (cell == null) throw new ArgumentException("no object " + _path);
+                return cell;
+            }
             GameObject go = GameObject.Find(_path);
             if (go == null) throw new ArgumentException("no object " + _path);
             return go;

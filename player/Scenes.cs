@@ -52,7 +52,7 @@ namespace Player
             Resources.RegisterPrefab("Management/StringTable", go => SetupStringTable(go));
             // 월드 (모험): 스테이지 선택과 스테이지 정보창 (WorldUpperObject.LoadUI), 창은 프리팹 자신
             Resources.RegisterPrefab("UIPrefabs/World/01_Stage", go => SetupStageSelect(go.AddComponent<Torvaria.StageSelectUI>()));
-            Resources.RegisterPrefab("UIPrefabs/World/02_StageInfo", go => Window(go.AddComponent<Torvaria.StageInfoPanelUI>()));
+            Resources.RegisterPrefab("UIPrefabs/World/02_StageInfo", go => SetupStageInfo(go.AddComponent<Torvaria.StageInfoPanelUI>()));
 
             foreach (var (scene, roots) in table)
                 SceneTable.Register(scene, () =>
@@ -119,6 +119,17 @@ namespace Player
                 tab.transform.parent = map.transform;
                 return tab.AddComponent<Torvaria.WorldMapSlot>();
             }).ToArray();
+        }
+
+        /// The stage info: its three stars and the labels of its six buttons (sweep x1, x3, start, reset, consecutive, open).
+        static void SetupStageInfo(Torvaria.StageInfoPanelUI _ui)
+        {
+            Window(_ui);
+            UnityEngine.Object.DestroyImmediate(_ui.mStars[0]);
+            UnityEngine.Object.DestroyImmediate(_ui.mBtnLabels[0].gameObject);
+            _ui.mStars = new[] { "Star1", "Star2", "Star3" }.Select(n => Child(_ui.gameObject, n)).ToArray();
+            _ui.mBtnLabels = new[] { _ui.SotangBtn1, _ui.SotangBtn2, _ui.mGameStartBtn, _ui.mResetBtn, _ui.mConsecutivelyBtn, _ui.mActiveBtn }
+                .Select(b => Child(b, "Label").AddComponent<UILabel>()).ToArray();
         }
 
         /// A screen whose window is the prefab itself (shown and hidden as a whole).

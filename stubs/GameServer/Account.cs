@@ -61,6 +61,9 @@ namespace Torvaria.GameServer
         public readonly Dictionary<int, DailyState> Dailys = new Dictionary<int, DailyState>();
         public readonly Dictionary<int, int> StageStars = new Dictionary<int, int>();      // stage -> stars
         public readonly Dictionary<int, int> PartyEnter = new Dictionary<int, int>();      // daily_ticket/daily_item/daily_gold entries
+        public readonly Dictionary<int, int> StageEntries = new Dictionary<int, int>();    // hard stage -> entries today
+        public readonly Dictionary<int, int> StageResets = new Dictionary<int, int>();     // hard stage -> entry resets bought today
+        public readonly Dictionary<string, BegunStage> BegunStages = new Dictionary<string, BegunStage>();  // uuid -> stage begun, not ended
 
         public bool IsBanned(int now) { return BanEnd > now && BanBegin <= now; }
 

@@ -125,7 +125,7 @@ namespace Torvaria.GameServer
                 ["leagueup"] = new JsonObject { ["count"] = 0, ["n_time"] = r.Now, ["e_time"] = a.DailyStart + 86400, ["t_rank"] = 0 },
                 ["free_shop"] = new JsonObject { ["g_count"] = 0, ["g_time"] = r.Now, ["c_count"] = 0, ["c_time"] = r.Now, ["e_time"] = 0 },
                 ["chat"] = new JsonObject { ["count"] = 0, ["e_time"] = a.DailyStart + 86400 },
-                ["contents"] = new JsonObject(), ["stage_count"] = new JsonObject(), ["gacha"] = new JsonObject(),
+                ["contents"] = new JsonObject(), ["stage_count"] = StageHandlers.StageCountJson(a), ["gacha"] = new JsonObject(),
                 ["package"] = new JsonObject(), ["refresh"] = new JsonObject(),
             };
             return new JsonObject
@@ -155,6 +155,8 @@ namespace Torvaria.GameServer
             a.DailyStart = now - now % 86400;
             foreach (var d in a.Dailys.Values) { d.Count = 0; d.Reward = false; }
             a.PartyEnter.Clear();
+            a.StageEntries.Clear();
+            a.StageResets.Clear();
         }
     }
 }
