@@ -98,6 +98,40 @@ namespace Player
             Child(panel, "Back");
             Child(panel, "Title").AddComponent<TweenAlpha>();
             logic.mTutorial = tutorial;
+            new GameObject("LobbySetup").AddComponent<AfterLoad>().run = () => SetupParty(logic.partyInfoUI);
+        }
+
+        /// A setup that needs the scene's objects filled and awake: run when the level has loaded.
+        class AfterLoad : MonoBehaviour
+        {
+            public Action run;
+            void OnLevelWasLoaded(int _level) { run(); Destroy(gameObject); }
+        }
+
+        /// The party screen (04_Party_list): a slot for each party place (the hero, then the guardians), the team buttons of
+        /// superior PvP and the endless dungeon, the class tabs (all, tanker, dealer, supporter) and its start button, which
+        /// sends its method to the screen (the screen sets the method for the content).
+        static void SetupParty(Torvaria.PartyInfoUI _ui)
+        {
+            GameObject go = _ui.gameObject;
+            foreach (var old in new Component[] { _ui.partyMembers[0], _ui.SuperiorPvPBtnLabel[0], _ui.InfiniteBtnLabel[0], _ui.tabLabels[0] })
+                UnityEngine.Object.DestroyImmediate(old.gameObject);
+            _ui.partyMembers = Enumerable.Range(1, Torvaria.ContentsInfoTableKey.slot_id_type_count).Select(i => Cell<Torvaria.ServantSlotUI>(_ui.gameObject, "Member" + i)).ToArray();
+            _ui.SuperiorPvPBtnLabel = Enumerable.Range(1, Torvaria.ContentsInfoTableKey.superpvp_party_count).Select(i => Cell<UIButtonLabel>(_ui.superiorPvPBtn, "Team" + i)).ToArray();
+            _ui.InfiniteBtnLabel = Enumerable.Range(1, Torvaria.ContentsInfoTableKey.infinite_party_count).Select(i => Cell<UIButtonLabel>(_ui.infiniteBtn, "Team" + i)).ToArray();
+            _ui.tabLabels = new[] { "All", "Tanker", "Dealer", "Supporter" }.Select(n => Child(Child(go, "Tab" + n), "Label").AddComponent<UILabel>()).ToArray();
+            var click = _ui.playButton.AddComponent<Torvaria.UIClickEvent>();
+            click.signalOnClick.functions = new[] { new Torvaria.FCHelperEX.HelperEX { function = "SendMessage", param1 = new UnityEngine.Object[] { go }, param2 = "OnClickStartGame" } };
+        }
+
+        /// A list cell under _parent: a placeholder object with its component (and the objects that one refers to).
+        static T Cell<T>(GameObject _parent, string _name) where T : Component
+        {
+            GameObject cell = Placeholders.Template(_name);
+            cell.AddComponent<T>();
+            GameObject copy = UnityEngine.Object.Instantiate(cell, _parent.transform);
+            copy.name = _name;
+            return copy.GetComponent<T>();
         }
 
         /// The lobby's world object as the scene held it: its screens not set, WorldUpperObject.LoadUI loads them from
@@ -119,6 +153,12 @@ namespace Player
                 tab.transform.parent = map.transform;
                 return tab.AddComponent<Torvaria.WorldMapSlot>();
             }).ToArray();
+            // a stage node with its three stars
+            UnityEngine.Object.DestroyImmediate(_ui.mStageUI.mStageSlot);
+            _ui.mStageUI.mStageSlot = Placeholders.Template("mStageSlot");
+            var node = _ui.mStageUI.mStageSlot.AddComponent<Torvaria.StageSlot>();
+            UnityEngine.Object.DestroyImmediate(node.mStars[0]);
+            node.mStars = new[] { "Star1", "Star2", "Star3" }.Select(n => Child(node.gameObject, n)).ToArray();
         }
 
         /// The stage info: its three stars and the labels of its six buttons (sweep x1, x3, start, reset, consecutive, open).
@@ -130,6 +170,10 @@ namespace Player
             _ui.mStars = new[] { "Star1", "Star2", "Star3" }.Select(n => Child(_ui.gameObject, n)).ToArray();
             _ui.mBtnLabels = new[] { _ui.SotangBtn1, _ui.SotangBtn2, _ui.mGameStartBtn, _ui.mResetBtn, _ui.mConsecutivelyBtn, _ui.mActiveBtn }
                 .Select(b => Child(b, "Label").AddComponent<UILabel>()).ToArray();
+            // the sweep's run card is a prefab of its own (its item icons hold material slots)
+            UnityEngine.Object.DestroyImmediate(_ui.mRaidEndUI.portraitPrefab);
+            _ui.mRaidEndUI.portraitPrefab = Placeholders.Template("RaidEndInfo");
+            _ui.mRaidEndUI.portraitPrefab.AddComponent<Torvaria.RaidEndInfoUI>();
         }
 
         /// A screen whose window is the prefab itself (shown and hidden as a whole).

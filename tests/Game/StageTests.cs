@@ -16,6 +16,105 @@ namespace Tests.Game
             return screen;
         }
 
+        /// No exception from the screens of these jobs.
+        static void NoErrors()
+        {
+            foreach (string ui in new[] { "StageSelectUI", "WorldMapUI", "WorldMapSlot", "StageUI", "StageSlot", "StageInfoPanelUI", "RaidEndUI", "RaidEndInfoUI",
+                                          "CleanUpInfoMsgUI", "PartyInfoUI", "PartySettingInfoUI", "PartyGuardianSlot", "Torvaria.Party" })
+                Assert.DoesNotContain("at Torvaria." + ui.Replace("Torvaria.", "") + ".", Play.Errors);
+        }
+
+        [Fact]
+        public void APartyIsEditedWithHeroAndGuardiansFilteredByClassAndStartsTheStage()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                var a = Play.Account(server);
+                foreach (int g in new[] { 201, 203, 205 }) a.Guardians[g] = new Guardian { No = g };
+                string screen = Run(server, "party-edit");
+                NoErrors();
+                Assert.Contains("Member2\n  Icon sprite=Icon_Guardian_IronGolem", screen);
+                Assert.Contains("Member3\n  Icon sprite=Icon_Guardian_FlameWitch", screen);
+                Assert.Contains("mPower label=\"2568\"", screen);                    // hero and two guardians
+                Assert.Contains("mSortLabel label=\"탱커\"", screen);
+                Assert.DoesNotContain("m_CellPrefab_2\n    mIcon", screen.Substring(screen.IndexOf("mSortLabel label=\"탱커\""), 1200)); // tankers: Leon, Iron Golem
+                Assert.Contains("mPower label=\"2002\"", screen);                    // Flame Witch off
+                Assert.Contains("label label=\"영웅이 없습니다.\"", screen);
+                Assert.Contains("Member1\n  Icon sprite=Icon_Hero_Kaia", screen);
+                Assert.Equal(new[] { 102, 201 }, a.BegunStages.Values.Single().Guardians);
+            }
+            finally { server.Stop(); }
+        }
+
+        [Fact]
+        public void TheWorldMapShowsTheReachedWorldsStagesAndWarnsOfLockedWorldsAndHardMode()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                var a = Play.Account(server);
+                a.StageStars[1] = 3;
+                a.StageStars[2] = 1;
+                string screen = Run(server, "stage-world");
+                NoErrors();
+                Assert.Matches("World01\\n\\s+mName label=\"숲의 땅\"", screen);
+                Assert.Matches("World02\\n\\s+mName label=\"불의 사막\"\\n\\s+mSelectName label=\"불의 사막\"\\n\\s+mLockObject", screen);
+                // 1-1 and 1-2 cleared (three stars, one star), 1-3 the one to play, 1-4 on locked
+                Assert.Matches("mStageNum label=\"1 - 1\"\\n\\s+mBtnObj\\n\\s+mClearObj\\n.*\\n\\s+Star1\\n\\s+Star2\\n\\s+Star3\\n", screen);
+                Assert.Matches("mStageNum label=\"1 - 2\"\\n\\s+mBtnObj\\n\\s+mClearObj\\n.*\\n\\s+Star1\\n\\s+mStageSlot", screen);
+                Assert.Matches("mStageNum label=\"1 - 3\"\\n\\s+mBtnObj\\n", screen);
+                Assert.Matches("mStageNum label=\"1 - 4\"\\n\\s+mLockObj\\n", screen);
+                Assert.Contains("mStarCount label=\"4/30\"", screen);
+                Assert.Contains("label label=\"업데이트가 필요합니다.\"", screen);     // world 2 not reached
+                Assert.Contains("label label=\"팀 15 편성 가능\"", screen);            // hard mode at team level 15
+            }
+            finally { server.Stop(); }
+        }
+
+        [Fact]
+        public void AStageIsInspectedAndStartedWithThePartyItsLeavesPaidAndDropsKept()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                var a = Play.Account(server);
+                a.Ticket = 40;
+                string screen = Run(server, "stage-start");
+                NoErrors();
+                Assert.Contains("label label=\"이전 스테이지를 먼저 클리어하세요.\"", screen);   // 1-2 before 1-1
+                Assert.Contains("mStageName label=\"숲의 관문\"", screen);
+                Assert.Contains("mTicketCount label=\"6\"", screen);
+                Assert.Contains("_ItemImg sprite=Icon_Item_3000001", screen);                   // a drop
+                Assert.Contains("Icon sprite=Icon_Mob_OrcArcher", screen);                      // a monster
+                Assert.Contains("label label=\"수호자가 없습니다.\"", screen);                   // free guardian slots: asked
+                Assert.Contains("ticket label=\"34[626262]/[409FFF]61\"", screen);
+                Assert.Equal(34, a.Ticket);
+                BegunStage begun = a.BegunStages.Values.Single();
+                Assert.Equal(1, begun.StageNo);
+                Assert.Equal(new[] { 101 }, begun.Guardians);
+                Assert.Contains("Level 'Stage_01_01'", Play.Errors);                             // the stage's scene (the battle's) asked for
+            }
+            finally { server.Stop(); }
+        }
+
+        [Fact]
+        public void ARepeatBattleStartsTheStageAgainUntilStopped()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                var a = Play.Account(server);
+                string screen = Run(server, "stage-repeat");
+                NoErrors();
+                Assert.Contains("label label=\"자동 진행\"", screen);
+                Assert.Contains("label label=\"돌아가기\"", screen);
+                Assert.Equal(2, a.BegunStages.Count);       // the first start and one repeat; the third was stopped
+                Assert.Equal(61 - 2 * 6, a.Ticket);
+            }
+            finally { server.Stop(); }
+        }
+
         [Fact]
         public void SweepingAClearedStageOnceAndThreeTimesShowsEachRunAndRefusesWithoutTickets()
         {
@@ -27,6 +126,7 @@ namespace Tests.Game
                 a.Items[StageHandlers.CleanTicket] = 5;
                 int gold = a.Gold, leaves = a.Ticket;
                 string screen = Run(server, "stage-sweep");
+                NoErrors();
                 Assert.Contains("mRaidTicketCount label=\"x5\"", screen);
                 Assert.Contains("indexLabel label=\"3 개\"", screen);        // three run cards, then the potions
                 Assert.Contains("indexLabel label=\"경험치 물약\"", screen);
@@ -60,7 +160,7 @@ namespace Tests.Game
                 Assert.Contains("mEnterCount label=\"3/3\"", screen);
                 Assert.Contains("cash label=\"90\"", screen);
                 Assert.Contains("VIP가 되어 혜택을 받으세요!", screen);
-                Assert.DoesNotContain("[Exception] System.NullReferenceException: Object reference not set to an instance of an object.\n   at Torvaria.StageInfoPanelUI", Play.Errors);
+                NoErrors();
                 Assert.Equal(0, a.StageEntries[10001]);
                 Assert.Equal(1, a.StageResets[10001]);
                 Assert.Equal(100 - 10, a.Jewel);
