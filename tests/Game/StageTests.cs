@@ -167,5 +167,85 @@ namespace Tests.Game
             }
             finally { server.Stop(); }
         }
+    
+
+        // ---- the server's rules (requests answered in-process) ----
+
+        static string Ask(Server _server, Account _a, string _path, params (string, string)[] _form)
+        {
+            var req = new Request { Server = _server, Path = "/" + _path, Now = _server.Now, Session = _server.NewSession(_a) };
+            foreach (var (k, v) in _form) req.Form[k] = v;
+            return (string)_server.Answer(req)["result"];
+        }
+
+        [Fact]
+        public void BeginRefusesAStageWhosePreviousOneIsNotClearedTooFewLeavesOrAnotherPlayersGuardian()
+        {
+            var server = new Server(Path.Combine(System.AppContext.BaseDirectory, "Datas"));
+            var a = Play.Account(server);
+            Assert.Equal(Results.FAILED, Ask(server, a, "Stage/Begin", ("stage_no", "2"), ("guardians", "[101]")));     // 1 not cleared
+            Assert.Equal(Results.FAILED, Ask(server, a, "Stage/Begin", ("stage_no", "1"), ("guardians", "[101,201]"))); // 201 not had
+            Assert.Equal(Results.FAILED, Ask(server, a, "Stage/Begin", ("stage_no", "10001"), ("guardians", "[101]"))); // normal 1 not cleared
+            a.Ticket = 5;
+            Assert.Equal(Results.FAILED, Ask(server, a, "Stage/Begin", ("stage_no", "1"), ("guardians", "[101]")));     // needs 6 leaves
+            a.Ticket = 6;
+            Assert.Equal(Results.SUCCEED, Ask(server, a, "Stage/Begin", ("stage_no", "1"), ("guardians", "[101]")));
+            Assert.Equal(0, a.Ticket);
+            Assert.Subset(new System.Collections.Generic.HashSet<int> { 101001, 3000001, 2000201 }, a.BegunStages.Values.Single().Drops.ToHashSet());
+        }
+
+        [Fact]
+        public void AHardStageTakesItsEntriesOfTheDayAndSweepsCountAgainstThem()
+        {
+            var server = new Server(Path.Combine(System.AppContext.BaseDirectory, "Datas"));
+            var a = Play.Account(server);
+            a.StageStars[1] = 3;
+            a.StageStars[10001] = 3;
+            a.Items[StageHandlers.CleanTicket] = 10;
+            Assert.Equal(Results.SUCCEED, Ask(server, a, "Stage/CleanUp", ("stage_no", "10001"), ("count", "3")));
+            Assert.Equal(3, a.StageEntries[10001]);
+            Assert.Equal(Results.FAILED, Ask(server, a, "Stage/CleanUp", ("stage_no", "10001"), ("count", "1")));     // three a day
+            Assert.Equal(Results.FAILED, Ask(server, a, "Stage/Begin", ("stage_no", "10001"), ("guardians", "[101]")));
+            server.ClockOffset = 86400;                                                                                 // the next day
+            Assert.Equal(Results.SUCCEED, Ask(server, a, "Stage/Begin", ("stage_no", "10001"), ("guardians", "[101]")));
+        }
+
+        [Fact]
+        public void SweepsNeedThreeStarsATicketEachAndTheLeaves()
+        {
+            var server = new Server(Path.Combine(System.AppContext.BaseDirectory, "Datas"));
+            var a = Play.Account(server);
+            a.StageStars[1] = 2;
+            a.Items[StageHandlers.CleanTicket] = 2;
+            Assert.Equal(Results.FAILED, Ask(server, a, "Stage/CleanUp", ("stage_no", "1"), ("count", "1")));        // two stars
+            a.StageStars[1] = 3;
+            Assert.Equal(Results.FAILED, Ask(server, a, "Stage/CleanUp", ("stage_no", "1"), ("count", "3")));        // two tickets
+            a.Ticket = 11;
+            Assert.Equal(Results.FAILED, Ask(server, a, "Stage/CleanUp", ("stage_no", "1"), ("count", "2")));        // 12 leaves
+            Assert.Equal(Results.SUCCEED, Ask(server, a, "Stage/CleanUp", ("stage_no", "1"), ("count", "1")));
+            Assert.Equal(1, a.Items[StageHandlers.CleanTicket]);
+            Assert.Equal(5, a.Ticket);
+            Assert.Equal(35, a.TeamExp);
+        }
+
+        [Fact]
+        public void AnEntryResetCostsTheCrystalsOfItsRefillRowAndStopsAtTheVipLimit()
+        {
+            var server = new Server(Path.Combine(System.AppContext.BaseDirectory, "Datas"));
+            var a = Play.Account(server);
+            a.StageStars[1] = 3;
+            Assert.Equal(Results.FAILED, Ask(server, a, "Stage/New", ("stage_no", "10001")));                       // not cleared
+            Assert.Equal(Results.FAILED, Ask(server, a, "Stage/New", ("stage_no", "1")));                           // not a hard stage
+            a.StageStars[10001] = 1;
+            a.StageEntries[10001] = 2;
+            a.Jewel = 9;
+            Assert.Equal(Results.FAILED, Ask(server, a, "Stage/New", ("stage_no", "10001")));                       // costs 10
+            a.Jewel = 25;
+            Assert.Equal(Results.SUCCEED, Ask(server, a, "Stage/New", ("stage_no", "10001")));
+            Assert.Equal(15, a.Jewel);
+            Assert.Equal(0, a.StageEntries[10001]);
+            Assert.Equal(Results.FAILED, Ask(server, a, "Stage/New", ("stage_no", "10001")));                       // VIP 0: one a day
+            Assert.Equal(15, a.Jewel);
+        }
     }
 }
