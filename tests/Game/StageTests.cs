@@ -48,7 +48,7 @@ namespace Tests.Game
         }
 
         [Fact]
-        public void TheWorldMapShowsTheReachedWorldsStagesAndWarnsOfLockedWorldsAndHardMode()
+        public void TheWorldMapShowsTheReachedWorldsStagesWarnsOfLockedWorldsAndSwitchesMode()
         {
             var server = Play.StartServer();
             try
@@ -56,6 +56,7 @@ namespace Tests.Game
                 var a = Play.Account(server);
                 a.StageStars[1] = 3;
                 a.StageStars[2] = 1;
+                a.TeamLevel = 10;
                 string screen = Run(server, "stage-world");
                 NoErrors();
                 Assert.Matches("World01\\n\\s+mName label=\"숲의 땅\"", screen);
@@ -68,6 +69,8 @@ namespace Tests.Game
                 Assert.Contains("mStarCount label=\"4/30\"", screen);
                 Assert.Contains("label label=\"업데이트가 필요합니다.\"", screen);     // world 2 not reached
                 Assert.Contains("label label=\"팀 15 편성 가능\"", screen);            // hard mode at team level 15
+                Assert.Matches("mName label=\"심연 6\"", screen);                        // hell mode's six stages, the last the boss's
+                Assert.Matches("mImage sprite=Icon_Boss_OgreChief", screen);
             }
             finally { server.Stop(); }
         }
