@@ -127,6 +127,7 @@ namespace Tests.Game
                 var a = Play.Account(server);
                 a.StageStars[1] = 3;
                 a.Items[StageHandlers.CleanTicket] = 5;
+                a.Ticket = 26;
                 int gold = a.Gold, leaves = a.Ticket;
                 string screen = Run(server, "stage-sweep");
                 NoErrors();
@@ -136,6 +137,7 @@ namespace Tests.Game
                 Assert.Contains("goldLabel label=\"120\"", screen);
                 Assert.Contains("mRaidTicketCount label=\"x1\"", screen);
                 Assert.Contains("label label=\"소탕권이 없습니다.\"", screen); // x3 again with one ticket
+                Assert.Contains("label label=\"행동력이 부족합니다.\"", screen); // x1 with 2 leaves
                 Assert.Contains("gold label=\"10,480\"", screen);
                 Assert.Equal(1, a.Items[StageHandlers.CleanTicket]);
                 Assert.Equal(leaves - 4 * 6, a.Ticket);
