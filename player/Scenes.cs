@@ -58,7 +58,6 @@ namespace Player
                 SceneTable.Register(scene, () =>
                 {
                     if (scene == First) SetupStringTable(SceneTable.CreateRoot("StringTable"));
-                    if (scene == "Lobby") SetupWorldUpper();
                     foreach (var (name, comps) in roots)
                         SceneTable.CreateRoot(name, comps);
                     if (scene == First) SetupLauncher();
@@ -93,6 +92,10 @@ namespace Player
         static void SetupLobby()
         {
             var logic = UnityEngine.Object.FindObjectOfType<Torvaria.LobbySceneLogic>();
+            // the world object as the scene held it: its screens not set, WorldUpperObject.LoadUI loads them from their prefabs
+            var world = new GameObject("worldUpperObject");
+            world.transform.parent = logic.transform;
+            world.AddComponent<Torvaria.WorldUpperObject>();
             GameObject tutorial = Placeholders.Template("Tutorial");
             GameObject panel = Child(tutorial, "Opening");
             Child(panel, "Back");
@@ -132,13 +135,6 @@ namespace Player
             GameObject copy = UnityEngine.Object.Instantiate(cell, _parent.transform);
             copy.name = _name;
             return copy.GetComponent<T>();
-        }
-
-        /// The lobby's world object as the scene held it: its screens not set, WorldUpperObject.LoadUI loads them from
-        /// their prefabs when the lobby wakes.
-        static void SetupWorldUpper()
-        {
-            new GameObject("worldUpperObject").AddComponent<Torvaria.WorldUpperObject>();
         }
 
         /// The world map: a tab for each world (World01..), the stage list beside it.
