@@ -101,7 +101,13 @@ namespace Player
             Child(panel, "Back");
             Child(panel, "Title").AddComponent<TweenAlpha>();
             logic.mTutorial = tutorial;
-            new GameObject("LobbySetup").AddComponent<AfterLoad>().run = () => SetupParty(logic.partyInfoUI);
+            new GameObject("LobbySetup").AddComponent<AfterLoad>().run = () =>
+            {
+                SetupParty(logic.partyInfoUI);
+                // the content's party panel is the content's own: a content screen sets it when it shows (WorldBossUI)
+                UnityEngine.Object.Destroy(logic.mPartySettingInfoUI.gameObject);
+                logic.mPartySettingInfoUI = null;
+            };
         }
 
         /// A setup that needs the scene's objects filled and awake: run when the level has loaded.

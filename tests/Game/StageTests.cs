@@ -25,7 +25,7 @@ namespace Tests.Game
         }
 
         [Fact]
-        public void APartyIsEditedWithHeroAndGuardiansFilteredByClassAndStartsTheStage()
+        public void APartyIsEditedFilteredByClassSavedAsATeamAndAnotherTeamStartsTheStage()
         {
             var server = Play.StartServer();
             try
@@ -42,7 +42,12 @@ namespace Tests.Game
                 Assert.Contains("mPower label=\"2002\"", screen);                    // Flame Witch off
                 Assert.Contains("label label=\"영웅이 없습니다.\"", screen);
                 Assert.Contains("Member1\n  Icon sprite=Icon_Hero_Kaia", screen);
-                Assert.Equal(new[] { 102, 201 }, a.BegunStages.Values.Single().Guardians);
+                Assert.Contains("BtnEnterLabel label=\"팀 설정 완료\"", screen);          // the stage party is a team setting
+                Assert.Contains("label label=\"팀 저장\"", screen);                      // saving the team asked
+                Assert.Contains("Member1\n  Rarity", screen);                            // team 2 empty at first
+                Assert.Contains("mPower label=\"1718\"", screen);                      // Leon and Blade Wolf
+                Assert.Equal(new[] { 101, 203 }, a.BegunStages.Values.Single().Guardians); // team 2 chosen
+
             }
             finally { server.Stop(); }
         }
