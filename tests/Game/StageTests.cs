@@ -87,7 +87,7 @@ namespace Tests.Game
             try
             {
                 var a = Play.Account(server);
-                a.Ticket = 40;
+                a.Ticket = 10;
                 string screen = Run(server, "stage-start");
                 NoErrors();
                 Assert.Contains("label label=\"이전 스테이지를 먼저 클리어하세요.\"", screen);   // 1-2 before 1-1
@@ -96,8 +96,9 @@ namespace Tests.Game
                 Assert.Contains("_ItemImg sprite=Icon_Item_3000001", screen);                   // a drop
                 Assert.Contains("Icon sprite=Icon_Mob_OrcArcher", screen);                      // a monster
                 Assert.Contains("label label=\"수호자가 없습니다.\"", screen);                   // free guardian slots: asked
-                Assert.Contains("ticket label=\"34[626262]/[409FFF]61\"", screen);
-                Assert.Equal(34, a.Ticket);
+                Assert.Contains("ticket label=\"4[626262]/[409FFF]61\"", screen);
+                Assert.Contains("label label=\"행동력이 부족합니다.\"", screen);                 // 4 leaves, the stage takes 6
+                Assert.Equal(4, a.Ticket);
                 BegunStage begun = a.BegunStages.Values.Single();
                 Assert.Equal(1, begun.StageNo);
                 Assert.Equal(new[] { 101 }, begun.Guardians);
