@@ -80,7 +80,11 @@ namespace Torvaria.GameServer
             string[] parts = (path ?? "").Trim('/').Split('/');
             int gid;
             if (parts.Length == 3 && parts[0] == "table" && int.TryParse(parts[1], out gid))
-                return EventFiles.Contains(WebUtility.UrlDecode(parts[2])) ? EventXml() : null;
+            {
+                Func<byte[]> make;
+                string name = WebUtility.UrlDecode(parts[2]);
+                return !EventFiles.Contains(name) ? null : Events.TryGetValue(name, out make) ? make() : EventXml();
+            }
             if (parts.Length != 3 || !Channels.Contains(parts[1], StringComparer.OrdinalIgnoreCase)) return null;
             string file = WebUtility.UrlDecode(parts[2]);
             if (parts[0] == "table")
@@ -120,6 +124,9 @@ namespace Torvaria.GameServer
         /// The event files of a server group (EventXmls.FileName / UpdateFileName): GET /table/<gid>/<file>.
         static readonly string[] EventFiles = { "open_package_data.xml", "chapter_reward_star.xml", "month_pay.xml",
             "crystal_double_event.xml", "server_open_rollbook.xml", "open_event_data.xml" };
+
+        /// Event files a handler file makes (by file name); the others have no event running.
+        public readonly Dictionary<string, Func<byte[]>> Events = new Dictionary<string, Func<byte[]>>();
 
         /// An event file with no event running: DATA/ACTIVE, empty (no EVENT, CHAPTER... under it).
         public static byte[] EventXml()

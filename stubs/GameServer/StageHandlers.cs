@@ -31,6 +31,17 @@ namespace Torvaria.GameServer
             s.On("Stage/Begin", Begin);
             s.On("Stage/CleanUp", CleanUp);
             s.On("Stage/New", New);
+            s.Patch.Events["chapter_reward_star.xml"] = () => ChapterXml(s.Tables);
+        }
+
+        /// chapter_reward_star.xml (EventXmls.GetStarRewards): DATA/ACTIVE/CHAPTER ID=first stage of a world, OPEN 1 for each
+        /// world whose stages the stage table holds (the worlds not there yet stay closed on the world map).
+        static byte[] ChapterXml(Tables tables)
+        {
+            var xml = new System.Text.StringBuilder("<?xml version=\"1.0\" encoding=\"utf-8\"?><DATA><ACTIVE>");
+            for (int chapter = 1; chapter < HardModeIndex / 100; chapter += 10)
+                if (tables["StageStatus"].Row(chapter) != null) xml.Append("<CHAPTER ID=\"" + chapter + "\"><OPEN>1</OPEN></CHAPTER>");
+            return System.Text.Encoding.UTF8.GetBytes(xml.Append("</ACTIVE></DATA>").ToString());
         }
 
         static Dictionary<string, string> StageRow(Request r, int stageNo)

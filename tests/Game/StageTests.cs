@@ -59,20 +59,22 @@ namespace Tests.Game
             try
             {
                 var a = Play.Account(server);
+                for (int st = 1; st <= 10; st++) a.StageStars[st] = 2;
                 a.StageStars[1] = 3;
                 a.StageStars[2] = 1;
                 a.TeamLevel = 10;
                 string screen = Run(server, "stage-world");
                 NoErrors();
                 Assert.Matches("World01\\n\\s+mName label=\"숲의 땅\"", screen);
-                Assert.Matches("World02\\n\\s+mName label=\"불의 사막\"\\n\\s+mSelectName label=\"불의 사막\"\\n\\s+mLockObject", screen);
-                // 1-1 and 1-2 cleared (three stars, one star), 1-3 the one to play, 1-4 on locked
+                Assert.Matches("World02\\n\\s+mName label=\"불의 사막\"\\n\\s+mSelectName label=\"불의 사막\"\\n\\s+mWorldMap", screen);
+                Assert.Matches("World03\\n\\s+mName label=\"얼음 산맥\"\\n\\s+mSelectName label=\"얼음 산맥\"\\n\\s+mLockObject", screen);
+                // world 2 picked (the reached one): 2-1 to play, 2-2 on locked
+                Assert.Matches("mName label=\"바위 언덕\"\\n\\s+mStageNum label=\"2 - 1\"\\n\\s+mBtnObj\\n", screen);
+                Assert.Matches("mStageNum label=\"2 - 2\"\\n\\s+mLockObj\\n", screen);
+                // world 1 (shown first): 1-1 three stars, 1-2 one star
                 Assert.Matches("mStageNum label=\"1 - 1\"\\n\\s+mBtnObj\\n\\s+mClearObj\\n.*\\n\\s+Star1\\n\\s+Star2\\n\\s+Star3\\n", screen);
                 Assert.Matches("mStageNum label=\"1 - 2\"\\n\\s+mBtnObj\\n\\s+mClearObj\\n.*\\n\\s+Star1\\n\\s+mStageSlot", screen);
-                Assert.Matches("mStageNum label=\"1 - 3\"\\n\\s+mBtnObj\\n", screen);
-                Assert.Matches("mStageNum label=\"1 - 4\"\\n\\s+mLockObj\\n", screen);
-                Assert.Contains("mStarCount label=\"4/30\"", screen);
-                Assert.Contains("label label=\"업데이트가 필요합니다.\"", screen);     // world 2 not reached
+                Assert.Contains("label label=\"업데이트가 필요합니다.\"", screen);     // world 3 not reached
                 Assert.Contains("label label=\"팀 15 편성 가능\"", screen);            // hard mode at team level 15
                 Assert.Matches("mName label=\"심연 6\"", screen);                        // hell mode's six stages, the last the boss's
                 Assert.Matches("mImage sprite=Icon_Boss_OgreChief", screen);
