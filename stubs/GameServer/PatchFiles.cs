@@ -1,7 +1,7 @@
 // Stand-in for the game's patch server (the CDN the launcher downloads from): the static files of the first scene's patcher
 // (Torvaria.ResourcesDownloader, ComparePatchTabel, WWWDownloader), generated from a small patch description.
 //   GET /table/<channel>/version.xml                  DATA/ACTIVE: client_version, google, onestore (APK version codes), daily_bonus
-//   GET /table/<gid>/<event file>.xml                 DATA/ACTIVE, empty: no event running (EventXmls)
+//   GET /table/<gid>/<event file>.xml                 DATA/ACTIVE: what a handler file makes (Events), else empty: no event running (EventXmls)
 //   GET /patch/<channel>/PatchTable.xml               PatchTable: Version, PatchTableDatas/PatchTableData (Name, Ver, VersionName, IsText, Size, IsZip)
 //   GET /patch/<channel>/OpeningPatchTable.xml        the same form, the opening's bundles
 //   GET /patch/<channel>/AssetBundleDependencyInfo.xml AssetBundleDependencyInfo: Version, Count, DependencyInfos/DependencyInfo (Name, Path, Version)
