@@ -28,7 +28,7 @@ namespace Player
             while ((line = Console.ReadLine()) != null)
             {
                 try { if (!Commands.Run(line, o)) break; }
-                catch (Exception e) { o.WriteLine("! " + e.Message); Console.Error.WriteLine("[Exception] " + e); }
+                catch (Exception e) { o.WriteLine("! " + e.Message); Console.Error.WriteLine("! " + e); }
                 if (Application.quitRequested) { o.WriteLine("(the game quit)"); break; }
             }
             Application.Quit();

@@ -182,6 +182,9 @@ namespace Player
                 Resources.RegisterPrefab(path, comps);
             RegisterLists();
             Resources.RegisterPrefab("Management/StringTable", go => SetupStringTable(go));
+            // 월드 (모험): 스테이지 선택과 스테이지 정보창 (WorldUpperObject.LoadUI), 창은 프리팹 자신
+            Resources.RegisterPrefab("UIPrefabs/World/01_Stage", go => SetupStageSelect(go.AddComponent<Torvaria.StageSelectUI>()));
+            Resources.RegisterPrefab("UIPrefabs/World/02_StageInfo", go => SetupStageInfo(go.AddComponent<Torvaria.StageInfoPanelUI>()));
 
             foreach (var (scene, roots) in table)
                 SceneTable.Register(scene, () =>
@@ -236,6 +239,10 @@ namespace Player
         {
             var root = new GameObject("LobbySceneLogic");
             var logic = root.AddComponent<Torvaria.LobbySceneLogic>();
+            // the world object as the scene held it: its screens not set, WorldUpperObject.LoadUI loads them from their prefabs
+            var world = new GameObject("worldUpperObject");
+            world.transform.parent = logic.transform;
+            world.AddComponent<Torvaria.WorldUpperObject>();
             GameObject tutorial = Placeholders.Template("Tutorial");
             GameObject panel = Child(tutorial, "Opening");
             Child(panel, "Back");
@@ -256,13 +263,20 @@ namespace Player
                 f.SetValue(logic, have);
             }
             logic.gameObject.AddComponent<GearLayout>();
+            new GameObject("LobbySetup").AddComponent<AfterLoad>().run = () =>
+            {
+                SetupParty(logic.partyInfoUI);
+                // the content's party panel is the content's own: a content screen sets it when it shows (WorldBossUI)
+                UnityEngine.Object.Destroy(logic.mPartySettingInfoUI.gameObject);
+                logic.mPartySettingInfoUI = null;
+            };
         }
 
         /// The lobby's menu objects (scene objects LobbySceneLogic holds): each loads its screens' prefabs (LoadUI) into the
         /// fields the scene left empty; the shop's event effect is a scene object of its own.
         static void SetupLobbyMenus()
         {
-            foreach (Type t in new[] { typeof(Torvaria.WorldUpperObject), typeof(Torvaria.ServantUpperObject), typeof(Torvaria.InvenUpperObject),
+            foreach (Type t in new[] { typeof(Torvaria.ServantUpperObject), typeof(Torvaria.InvenUpperObject),
                 typeof(Torvaria.AchievementUpperObject), typeof(Torvaria.ShopUpperObject), typeof(Torvaria.ContentUpperObject),
                 typeof(Torvaria.FriendUpperObject), typeof(Torvaria.ChatUpperObject), typeof(Torvaria.MailUpperObject), typeof(Torvaria.GuildUpperObject) })
                 new GameObject(char.ToLower(t.Name[0]) + t.Name.Substring(1), t);
@@ -384,6 +398,81 @@ namespace Player
                 (cells[i] is GameObject ? cells[i] as GameObject : (cells[i] as Component).gameObject).name = name + i;
             }
             return cells;
+        }
+
+        /// A setup that needs the scene's objects filled and awake: run when the level has loaded.
+        class AfterLoad : MonoBehaviour
+        {
+            public Action run;
+            void OnLevelWasLoaded(int _level) { run(); Destroy(gameObject); }
+        }
+
+        /// The party screen (04_Party_list): a slot for each party place (the hero, then the guardians), the team buttons of
+        /// superior PvP and the endless dungeon, the class tabs (all, tanker, dealer, supporter) and its start button, which
+        /// sends its method to the screen (the screen sets the method for the content).
+        static void SetupParty(Torvaria.PartyInfoUI _ui)
+        {
+            GameObject go = _ui.gameObject;
+            foreach (var old in new Component[] { _ui.partyMembers[0], _ui.SuperiorPvPBtnLabel[0], _ui.InfiniteBtnLabel[0], _ui.tabLabels[0] })
+                UnityEngine.Object.DestroyImmediate(old.gameObject);
+            _ui.partyMembers = Enumerable.Range(1, Torvaria.ContentsInfoTableKey.slot_id_type_count).Select(i => Cell<Torvaria.ServantSlotUI>(_ui.gameObject, "Member" + i)).ToArray();
+            _ui.SuperiorPvPBtnLabel = Enumerable.Range(1, Torvaria.ContentsInfoTableKey.superpvp_party_count).Select(i => Cell<UIButtonLabel>(_ui.superiorPvPBtn, "Team" + i)).ToArray();
+            _ui.InfiniteBtnLabel = Enumerable.Range(1, Torvaria.ContentsInfoTableKey.infinite_party_count).Select(i => Cell<UIButtonLabel>(_ui.infiniteBtn, "Team" + i)).ToArray();
+            _ui.tabLabels = new[] { "All", "Tanker", "Dealer", "Supporter" }.Select(n => Child(Child(go, "Tab" + n), "Label").AddComponent<UILabel>()).ToArray();
+            var click = _ui.playButton.AddComponent<Torvaria.UIClickEvent>();
+            click.signalOnClick.functions = new[] { new Torvaria.FCHelperEX.HelperEX { function = "SendMessage", param1 = new UnityEngine.Object[] { go }, param2 = "OnClickStartGame" } };
+        }
+
+        /// A list cell under _parent: a placeholder object with its component (and the objects that one refers to).
+        static T Cell<T>(GameObject _parent, string _name) where T : Component
+        {
+            GameObject cell = Placeholders.Template(_name);
+            cell.AddComponent<T>();
+            GameObject copy = UnityEngine.Object.Instantiate(cell, _parent.transform);
+            copy.name = _name;
+            return copy.GetComponent<T>();
+        }
+
+        /// The world map: a tab for each world (World01..), the stage list beside it.
+        static void SetupStageSelect(Torvaria.StageSelectUI _ui)
+        {
+            Window(_ui);
+            Torvaria.WorldMapUI map = _ui.mWorldMapUI;
+            UnityEngine.Object.DestroyImmediate(map.mWorldMapSlot[0].gameObject);
+            map.mWorldMapSlot = Enumerable.Range(1, Torvaria.Define.Value.WorldCount).Select(i =>
+            {
+                GameObject tab = Placeholders.Template("World" + i.ToString("00"));
+                tab.transform.parent = map.transform;
+                return tab.AddComponent<Torvaria.WorldMapSlot>();
+            }).ToArray();
+            // a stage node with its three stars
+            UnityEngine.Object.DestroyImmediate(_ui.mStageUI.mStageSlot);
+            _ui.mStageUI.mStageSlot = Placeholders.Template("mStageSlot");
+            var node = _ui.mStageUI.mStageSlot.AddComponent<Torvaria.StageSlot>();
+            UnityEngine.Object.DestroyImmediate(node.mStars[0]);
+            node.mStars = new[] { "Star1", "Star2", "Star3" }.Select(n => Child(node.gameObject, n)).ToArray();
+        }
+
+        /// The stage info: its three stars and the labels of its six buttons (sweep x1, x3, start, reset, consecutive, open).
+        static void SetupStageInfo(Torvaria.StageInfoPanelUI _ui)
+        {
+            Window(_ui);
+            UnityEngine.Object.DestroyImmediate(_ui.mStars[0]);
+            UnityEngine.Object.DestroyImmediate(_ui.mBtnLabels[0].gameObject);
+            _ui.mStars = new[] { "Star1", "Star2", "Star3" }.Select(n => Child(_ui.gameObject, n)).ToArray();
+            _ui.mBtnLabels = new[] { _ui.SotangBtn1, _ui.SotangBtn2, _ui.mGameStartBtn, _ui.mResetBtn, _ui.mConsecutivelyBtn, _ui.mActiveBtn }
+                .Select(b => Child(b, "Label").AddComponent<UILabel>()).ToArray();
+            // the sweep's run card is a prefab of its own (its item icons hold material slots)
+            UnityEngine.Object.DestroyImmediate(_ui.mRaidEndUI.portraitPrefab);
+            _ui.mRaidEndUI.portraitPrefab = Placeholders.Template("RaidEndInfo");
+            _ui.mRaidEndUI.portraitPrefab.AddComponent<Torvaria.RaidEndInfoUI>();
+        }
+
+        /// A screen whose window is the prefab itself (shown and hidden as a whole).
+        static void Window(Torvaria.BaseSceneUI _ui)
+        {
+            if (_ui.window != _ui.gameObject) UnityEngine.Object.DestroyImmediate(_ui.window);
+            _ui.window = _ui.gameObject;
         }
 
         static GameObject Child(GameObject _parent, string _name)

@@ -94,6 +94,9 @@ namespace Torvaria.GameServer
         public readonly Dictionary<string, int> Gifts = new Dictionary<string, int>();       // tickets from friends: gift id -> sender
         public readonly Dictionary<int, int> TicketSent = new Dictionary<int, int>();        // friend -> day a ticket went to them
         public int Kicks, KickDay;                                                           // friends removed on that day
+        public readonly Dictionary<int, int> StageEntries = new Dictionary<int, int>();    // hard stage -> entries today
+        public readonly Dictionary<int, int> StageResets = new Dictionary<int, int>();     // hard stage -> entry resets bought today
+        public readonly Dictionary<string, BegunStage> BegunStages = new Dictionary<string, BegunStage>();  // uuid -> stage begun, not ended
 
         public bool IsBanned(int now) { return BanEnd > now && BanBegin <= now; }
 

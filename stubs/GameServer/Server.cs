@@ -107,6 +107,7 @@ namespace Torvaria.GameServer
             LoginHandlers.Register(this);
             LobbyHandlers.Register(this);
             GearHandlers.Register(this);
+            StageHandlers.Register(this);
         }
 
         public int Now { get { return (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds() + ClockOffset; } }
