@@ -36,6 +36,7 @@ namespace Player
             ("Lobby", new[] {
                 R("LobbySceneLauncher", typeof(Torvaria.LobbySceneLauncher)),
                 R("LobbySceneLogic", typeof(Torvaria.LobbySceneLogic)),
+                R("LobbyPrefabs", typeof(LobbyPrefabs)),
             }),
         };
 
@@ -43,6 +44,7 @@ namespace Player
         static readonly (string path, Type[] components)[] prefabs =
         {
             ("Management/App", new[] { typeof(Torvaria.App), typeof(Fensanix.MonoBehaviourFunctions) }),
+            ("Management/References", new[] { typeof(Torvaria.References), typeof(Torvaria.ReferencesSound) }),
         };
 
         public static void Register()
@@ -96,6 +98,35 @@ namespace Player
             logic.mTutorial = tutorial;
         }
 
+        /// The shop prefabs (UIPrefabs/Shop/...): the main shop's four tabs (toggle, selected and unselected label each)
+        /// and the cells its lists instantiate (gacha box, rotating shop goods).
+        public static void SetupShop(Torvaria.ShopUpperObject _shop)
+        {
+            Torvaria.ShopMainUI main = _shop.mShopMainUI;
+            main.ToggleArr = Enumerable.Range(0, 4).Select(i => { var t = Child(main.gameObject, "Tab" + i).AddComponent<UIToggle>(); t.gameObject.AddComponent<BoxCollider>(); return t; }).ToArray();
+            main.Tabs = Enumerable.Range(0, 4).Select(i => Child(main.ToggleArr[i].gameObject, "On").AddComponent<UILabel>()).ToArray();
+            main.NoSelectTabs = Enumerable.Range(0, 4).Select(i => Child(main.ToggleArr[i].gameObject, "Off").AddComponent<UILabel>()).ToArray();
+            main.mShopGachaUI.mGachaPrefab = Cell<Torvaria.ShopGachaSlot>("ShopGachaSlot");
+            main.mShopRandomUI.mShopSlot = Cell<Torvaria.ShopRandomSlot>("ShopRandomSlot");
+            _shop.mPointShopUI.mShopRandomUI.mShopSlot = Cell<Torvaria.ShopRandomSlot>("ShopRandomSlot");
+            foreach (var slot in new[] { main.mShopRandomUI.mShopSlot, _shop.mPointShopUI.mShopRandomUI.mShopSlot })
+                Stars(slot.GetComponent<Torvaria.ShopRandomSlot>().mItemSlot.mMaterialSlot);
+        }
+
+        /// An evolution material's icon: its five stars under its star grid.
+        static void Stars(Torvaria.EvolutionMaterialSlot _slot)
+        {
+            _slot.mStars = Enumerable.Range(1, 5).Select(i => Child(_slot.mStarGrid.gameObject, "Star" + i)).ToArray();
+        }
+
+        /// A list cell's prefab: a placeholder carrying the cell's script (its widgets made under it).
+        static GameObject Cell<T>(string _name) where T : Component
+        {
+            GameObject go = Placeholders.Template(_name);
+            go.AddComponent<T>();
+            return go;
+        }
+
         static GameObject Child(GameObject _parent, string _name)
         {
             var go = new GameObject(_name);
@@ -116,6 +147,19 @@ namespace Player
         {
             var dl = UnityEngine.Object.FindObjectOfType<Torvaria.ResourcesDownloader>();
             if (dl != null) dl.DownLoad();
+        }
+    }
+
+    /// <summary>
+    /// The lobby's prefabs as they were built: the scene's objects are made (and their references filled) before any
+    /// Awake, so this root, waking after LobbySceneLogic, sets up what the UI prefabs held in the order they list.
+    /// </summary>
+    public class LobbyPrefabs : MonoBehaviour
+    {
+        void Awake()
+        {
+            var logic = FindObjectOfType<Torvaria.LobbySceneLogic>();
+            Scenes.SetupShop(logic.shopUpperObject);
         }
     }
 }

@@ -54,6 +54,8 @@ namespace Torvaria.GameServer
         public int LeagueNo, LeagueUpNo;
         public int BanBegin, BanEnd;     // black user between these times
         public int DailyStart;           // start of the day of the daily achievements
+        public int VipLevel, VipPoint;   // VIP level (Vip table) and the crystals bought toward it
+        public readonly Dictionary<string, ShopState> Shops = new Dictionary<string, ShopState>();   // rotating and point shops by reply key
         public readonly Dictionary<int, Guardian> Guardians = new Dictionary<int, Guardian>();
         public readonly Dictionary<int, int> Items = new Dictionary<int, int>();
         public readonly List<MailItem> Mails = new List<MailItem>();

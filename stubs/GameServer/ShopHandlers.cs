@@ -1,0 +1,241 @@
+// Stand-in for the game's server: shops, gacha and currencies (not the game's server code).
+// Each reply holds what the client's response code reads: ShopRandomUI / ShopRandomSlot (rotating and point shops),
+// ShopMainUI (Inventory.Sell), ShopGachaUI (Box.*), TopMenuGoldUI (Charge.AddGold, Charge.AddTicket).
+// Prices and goods come from the tables: Item (buy / cash / pvp / pvp2 / Guild_Shop_Point and the none_* columns),
+// Shop (how long a list lasts), RefillCost (refresh prices), Vip (refresh counts), CostTotal (gacha prices, free draws).
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.Json.Nodes;
+
+namespace Torvaria.GameServer
+{
+    /// <summary>One rotating or point shop of an account: its goods by slot, when the list ends, refreshes bought today.</summary>
+    public class ShopState
+    {
+        public readonly SortedDictionary<int, (int item, int count)> Slots = new SortedDictionary<int, (int item, int count)>();
+        public int EndTime;
+        public int Refreshes;
+        public int RefreshEnd;
+        public int Serial;
+    }
+
+    public static class ShopHandlers
+    {
+        /// A shop: its reply key, Shop table row, the Item column of its price, the Item column that keeps goods out,
+        /// the currency it takes (gold, jewel, g_coin, l_coin, u_coin, soul: soul stones by CostTotal soulstone_exchange),
+        /// its RefillCost row and the Vip column of its refresh count.
+        class Kind
+        {
+            public string Key, Price, Out, Pay, VipCol; public int ShopRow, Refill;
+        }
+
+        static readonly Dictionary<string, Kind> kinds = new Dictionary<string, Kind>
+        {
+            ["Normal"] = new Kind { Key = "p_shop", ShopRow = 1, Price = "buy", Out = "none_random_shop_01", Pay = "gold", Refill = 7, VipCol = "store_reset_count" },
+            ["Vip"] = new Kind { Key = "v_shop", ShopRow = 2, Price = "cash", Out = "none_random_shop_02", Pay = "jewel", Refill = 7, VipCol = "store_reset_count" },
+            ["SoulStone"] = new Kind { Key = "shop_s", ShopRow = 1, Price = "buy", Out = "none_random_shop_03", Pay = "soul", Refill = 7, VipCol = "store_reset_count" },
+            ["PvP"] = new Kind { Key = "l_shop", ShopRow = 3, Price = "pvp", Out = "none_pvp_01", Pay = "l_coin", Refill = 8, VipCol = "arena_store_reset_count" },
+            ["SPvP"] = new Kind { Key = "u_shop", ShopRow = 4, Price = "pvp2", Out = "none_pvp_02", Pay = "u_coin", Refill = 6, VipCol = "arena2_store_reset_count" },
+            ["Guild"] = new Kind { Key = "g_shop", ShopRow = 5, Price = "Guild_Shop_Point", Out = "none_guild_shop", Pay = "g_coin", Refill = 9, VipCol = "guild_store_reset_count" },
+        };
+
+        const int SlotCount = 6;
+
+        public static void Register(Server s)
+        {
+            s.On("Shop/ItemList", r => List(r, kinds["Normal"]));
+            s.On("Shop/Vip/Info", r => List(r, kinds["Vip"]));
+            s.On("Shop/SoulStone/Info", r => List(r, kinds["SoulStone"]));
+            s.On("Shop/PvPItemList", r => List(r, kinds["PvP"]));
+            s.On("Shop/SPvPItemList", r => List(r, kinds["SPvP"]));
+            s.On("Shop/GuildItemList", r => Guild(r, () => List(r, kinds["Guild"])));
+            s.On("Shop/RefreshItemList", r => Refresh(r, kinds["Normal"]));
+            s.On("Shop/Vip/RefreshItemList", r => Refresh(r, kinds["Vip"]));
+            s.On("Shop/SoulStone/RefreshItemList", r => Refresh(r, kinds["SoulStone"]));
+            s.On("Shop/RefreshPvPItemList", r => Refresh(r, kinds["PvP"]));
+            s.On("Shop/RefreshSPvPItemList", r => Refresh(r, kinds["SPvP"]));
+            s.On("Shop/RefreshGuildItemList", r => Guild(r, () => Refresh(r, kinds["Guild"])));
+            s.On("Shop/BuyItem", r => Buy(r, kinds["Normal"], "shop"));
+            s.On("Shop/Vip/Buy", r => Buy(r, kinds["Vip"], "v_shop"));
+            s.On("Shop/PvPBuyItem", r => Buy(r, kinds["PvP"], "l_shop"));
+            s.On("Shop/SPvPBuyItem", r => Buy(r, kinds["SPvP"], "u_shop"));
+            s.On("Shop/GuildBuyItem", r => Guild(r, () => Buy(r, kinds["Guild"], "g_shop")));
+            s.On("Inventory/Sell", Sell);
+        }
+
+        static JsonObject Guild(Request r, Func<JsonObject> f)
+        {
+            if (r.Account.GuildNo == 0) throw new ResultException("ERR_FAILED_GUILD_NOT_JOIN");
+            return f();
+        }
+
+        static Dictionary<string, string> Row(Request r, string table, int id) { return r.Server.Tables[table].Row(id); }
+
+        /// The account's shop of that kind, its list made anew when the old one has ended.
+        static ShopState Shop(Request r, Kind k)
+        {
+            Account a = r.Account;
+            ShopState st;
+            if (!a.Shops.TryGetValue(k.Key, out st)) a.Shops[k.Key] = st = new ShopState();
+            if (st.RefreshEnd <= r.Now) { st.Refreshes = 0; st.RefreshEnd = a.DailyStart + 86400; }
+            if (st.EndTime <= r.Now) Fill(r, k, st);
+            return st;
+        }
+
+        /// New goods: the items the shop sells (a price in its column, not kept out; gear only as the evolution material of a
+        /// guardian's slot 1-4, ServantSlot, as the client's item cell reads it), picked by the list's serial number.
+        static void Fill(Request r, Kind k, ShopState st)
+        {
+            var slotGear = new HashSet<int>(r.Server.Tables["ServantSlot"].Rows.SelectMany(row => Enumerable.Range(1, 4).Select(i => Table.Int(row, "item" + i + "_id"))));
+            var goods = r.Server.Tables["Item"].Rows.Where(row => (k.Pay == "soul" ? Table.Int(row, "type") == 1 : Table.Int(row, k.Price) > 0)
+                && Table.Int(row, k.Out) == 0 && (Table.Int(row, "type") != 0 || slotGear.Contains(Table.Int(row, "id")))).Select(row => Table.Int(row, "id")).ToList();
+            int life = Math.Max(60, Table.Int(Row(r, "Shop", k.ShopRow), "Retention_time01_09"));
+            st.Serial++;
+            st.EndTime = r.Now - r.Now % life + life;
+            st.Slots.Clear();
+            var rnd = new Random(r.Account.UserNo * 31 + st.Serial * 7 + k.Key.Length);
+            for (int i = 1; i <= SlotCount && goods.Count > 0; i++)
+            {
+                int item = goods[rnd.Next(goods.Count)];
+                st.Slots[i] = (item, k.Pay == "soul" ? 5 : 1 + rnd.Next(3));
+            }
+        }
+
+        static JsonObject ItemsOf(ShopState st)
+        {
+            var o = new JsonObject();
+            foreach (var s in st.Slots) o[s.Key.ToString()] = new JsonObject { ["item_no"] = s.Value.item, ["count"] = s.Value.count };
+            return o;
+        }
+
+        static JsonObject ShopJson(Request r, Kind k, ShopState st)
+        {
+            return new JsonObject
+            {
+                ["items"] = ItemsOf(st), ["e_time"] = st.EndTime,
+                ["vip"] = new JsonObject { ["v_count"] = st.Refreshes, ["e_time"] = st.RefreshEnd },
+            };
+        }
+
+        /// The user's currencies as GamerData.SetPayment reads them.
+        public static JsonObject Wallet(Account a)
+        {
+            return new JsonObject
+            {
+                ["gold"] = a.Gold, ["jewel"] = a.Jewel, ["ticket"] = a.Ticket,
+                ["g_coin"] = a.GCoin, ["l_coin"] = a.LCoin, ["u_coin"] = a.UCoin,
+            };
+        }
+
+        static JsonObject List(Request r, Kind k)
+        {
+            ShopState st = Shop(r, k);
+            JsonObject user = Wallet(r.Account);
+            user[k.Key] = ShopJson(r, k, st);
+            return new JsonObject { ["user"] = user };
+        }
+
+        /// How much of a currency the account has; Take takes it (false, nothing taken, when short).
+        static int Have(Account a, string pay)
+        {
+            switch (pay)
+            {
+                case "gold": return a.Gold;
+                case "jewel": return a.Jewel;
+                case "g_coin": return a.GCoin;
+                case "l_coin": return a.LCoin;
+                case "u_coin": return a.UCoin;
+            }
+            return 0;
+        }
+
+        public static bool Take(Account a, string pay, int amount)
+        {
+            if (amount < 0 || Have(a, pay) < amount) return false;
+            switch (pay)
+            {
+                case "gold": a.Gold -= amount; break;
+                case "jewel": a.Jewel -= amount; break;
+                case "g_coin": a.GCoin -= amount; break;
+                case "l_coin": a.LCoin -= amount; break;
+                case "u_coin": a.UCoin -= amount; break;
+            }
+            return true;
+        }
+
+        /// A paid refresh: the price of the next refresh (RefillCost), no more than the VIP level allows a day.
+        static JsonObject Refresh(Request r, Kind k)
+        {
+            Account a = r.Account;
+            ShopState st = Shop(r, k);
+            int max = Table.Int(Row(r, "Vip", a.VipLevel), k.VipCol);
+            if (st.Refreshes >= max) throw new ResultException(Results.FAILED);
+            int n = Math.Min(st.Refreshes + 1, 16);
+            int cost = Table.Int(Row(r, "RefillCost", k.Refill), "cost_" + n);
+            string pay = k.Pay == "gold" || k.Pay == "soul" ? "jewel" : k.Pay;
+            if (!Take(a, pay, cost)) throw new ResultException(Results.FAILED);
+            st.Refreshes++;
+            Fill(r, k, st);
+            return List(r, k);
+        }
+
+        /// Buys what one slot holds: its price per piece (Item table) times its count, then the slot is sold out.
+        static JsonObject Buy(Request r, Kind k, string replyKey)
+        {
+            Account a = r.Account;
+            ShopState st = Shop(r, k);
+            int slot = r.Int("slot");
+            (int item, int count) g;
+            if (!st.Slots.TryGetValue(slot, out g) || g.item != r.Int("item_no") || g.count <= 0) throw new ResultException(Results.FAILED);
+            int price = Table.Int(Row(r, "Item", g.item), k.Price) * g.count;
+            if (!Take(a, k.Pay, price)) throw new ResultException(Results.FAILED);
+            st.Slots[slot] = (g.item, 0);
+            AddItem(a, g.item, g.count);
+            JsonObject user = Wallet(a);
+            user[replyKey] = ShopJson(r, k, st);
+            return new JsonObject { ["user"] = user, ["items"] = ItemsJson(a, g.item) };
+        }
+
+        public static void AddItem(Account a, int item, int count)
+        {
+            int have;
+            a.Items.TryGetValue(item, out have);
+            if (have + count > 0) a.Items[item] = have + count; else a.Items.Remove(item);
+        }
+
+        /// "items" of a reply: the counts the account now has of these items (0 when none are left).
+        public static JsonObject ItemsJson(Account a, params int[] items)
+        {
+            var o = new JsonObject();
+            foreach (int i in items.Distinct())
+            {
+                int have;
+                a.Items.TryGetValue(i, out have);
+                o[i.ToString()] = new JsonObject { ["item_no"] = i, ["count"] = have };
+            }
+            return o;
+        }
+
+        /// Sells items for gold: the Item table's sell price each; none beyond what the account has.
+        static JsonObject Sell(Request r)
+        {
+            Account a = r.Account;
+            var list = JsonNode.Parse(r.Str("items") == "" ? "[]" : r.Str("items")) as JsonArray ?? new JsonArray();
+            var sold = new List<int>();
+            int gold = 0;
+            foreach (JsonNode n in list)
+            {
+                int item = (int)n["item_no"], count = (int)n["count"], have;
+                a.Items.TryGetValue(item, out have);
+                int price = Table.Int(Row(r, "Item", item), "sell");
+                if (count <= 0 || count > have || price <= 0) throw new ResultException(Results.FAILED);
+                gold += price * count;
+                sold.Add(item);
+            }
+            foreach (JsonNode n in list) AddItem(a, (int)n["item_no"], -(int)n["count"]);
+            a.Gold += gold;
+            return new JsonObject { ["user"] = Wallet(a), ["items"] = ItemsJson(a, sold.ToArray()) };
+        }
+    }
+}
