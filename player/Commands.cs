@@ -9,7 +9,8 @@ namespace Player
     /// Typed commands, one a line, as a person would give them to the running game:
     ///   tap PATH | fire PATH METHOD [ARG...] | type PATH TEXT | submit PATH TEXT
     ///   key KEY | hold KEY SECONDS | frames N | seconds S | dump [PATH] | quit
-    /// PATH is a GameObject path from a root ("UIRoot/Login/Guest"), or a name found anywhere.
+    /// PATH is a GameObject path from a root ("UIRoot/Login/Guest"), or a name found anywhere; "PARENT/NAME#2" is the second
+    /// active child of PARENT named NAME.
     /// </summary>
     public static class Commands
     {
@@ -75,6 +76,17 @@ namespace Player
 
         static GameObject Find(string _path)
         {
+            // "PARENT/NAME#N": the N-th active child named NAME (list cells made from one prefab share a name)
+            int hash = _path.LastIndexOf('#'), slash = _path.LastIndexOf('/');
+            if (hash > slash && slash > 0)
+            {
+                Transform parent = Find(_path.Substring(0, slash)).transform;
+                string name = _path.Substring(slash + 1, hash - slash - 1);
+                GameObject nth = parent.Cast<Transform>().Select(t => t.gameObject).Where(g => g.name == name && g.activeSelf)
+                    .Skip(int.Parse(_path.Substring(hash + 1)) - 1).FirstOrDefault();
+                if (nth == null) throw new ArgumentException("no object " + _path);
+                return nth;
+            }
             GameObject go = GameObject.Find(_path);
             if (go == null) throw new ArgumentException("no object " + _path);
             return go;
