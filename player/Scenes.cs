@@ -111,6 +111,8 @@ namespace Player
             _shop.mPointShopUI.mShopRandomUI.mShopSlot = Cell<Torvaria.ShopRandomSlot>("ShopRandomSlot");
             foreach (var slot in new[] { main.mShopRandomUI.mShopSlot, _shop.mPointShopUI.mShopRandomUI.mShopSlot })
                 Stars(slot.GetComponent<Torvaria.ShopRandomSlot>().mItemSlot.mMaterialSlot);
+            _shop.mShopItemSellUI.mItem = Cell<Torvaria.ShopItemSlot>("ShopItemSlot");
+            Stars(_shop.mShopItemSellUI.mItem.GetComponent<Torvaria.ShopItemSlot>().mMaterialSlot);
         }
 
         /// An evolution material's icon: its five stars under its star grid.

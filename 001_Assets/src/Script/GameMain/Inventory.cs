@@ -240,7 +240,7 @@ namespace Torvaria
                 if (item.stackCount <= 0) continue;
                 ANewGDR.AData td = item.GetTableData();
                 if (td == null) continue;
-                if (ItemTable.GetItemType(td) == ItemTable.ItemType.SellItem || td.GetValueInt(ItemTableKey.sell) > 0)
+                if (ItemTable.GetItemType(td) == ItemTable.ItemType.SellItem)
                 {
                     list.Add(item);
                 }
