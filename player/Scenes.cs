@@ -113,6 +113,18 @@ namespace Player
                 Stars(slot.GetComponent<Torvaria.ShopRandomSlot>().mItemSlot.mMaterialSlot);
             _shop.mShopItemSellUI.mItem = Cell<Torvaria.ShopItemSlot>("ShopItemSlot");
             Stars(_shop.mShopItemSellUI.mItem.GetComponent<Torvaria.ShopItemSlot>().mMaterialSlot);
+            // the gacha's result cards: one item card, or eleven cards each with its own animation
+            foreach (var fx in new[] { _shop.mShopEffectUI, _shop.mShopEventEffect.mShopEffectUI })
+            {
+                var one = Cell<Torvaria.ServantUpgadeEffectUI>("GachOneEffect").GetComponent<Torvaria.ServantUpgadeEffectUI>();
+                Stars(one.mGachOne.mMaterialSlot);
+                one.mGachOne.gameObject.AddComponent<BoxCollider>();
+                fx.mGachOneEffect = one.gameObject;
+                var ten = Cell<Torvaria.ServantUpgadeEffectUI>("GachTenEffect").GetComponent<Torvaria.ServantUpgadeEffectUI>();
+                ten.mGachTenAnis = Enumerable.Range(1, 11).Select(i => { var c = Placeholders.Template("Card" + i); c.transform.parent = ten.transform; return c; }).ToArray();
+                ten.mGachTen = ten.mGachTenAnis.Select(c => { var slot = c.AddComponent<Torvaria.ShopItemSlot>(); Stars(slot.mMaterialSlot); return slot; }).ToArray();
+                fx.mGachTenEffect = ten.gameObject;
+            }
         }
 
         /// An evolution material's icon: its five stars under its star grid.
@@ -161,6 +173,8 @@ namespace Player
         void Awake()
         {
             var logic = FindObjectOfType<Torvaria.LobbySceneLogic>();
+            // windows the prefabs held hidden: shown (and on the top menu's back list) only when the game opens them
+            logic.topMenuUpperObject.AllHideUI();
             Scenes.SetupShop(logic.shopUpperObject);
         }
     }

@@ -110,6 +110,7 @@ namespace Torvaria.GameServer
         {
             Account a = r.Account;
             ResetDay(a, r.Now);
+            ShopHandlers.FreeDay(r, a);
             var user = new JsonObject
             {
                 ["user_no"] = a.UserNo, ["user_id"] = a.Id, ["uuid"] = a.Uuid, ["nick"] = a.Nick ?? "", ["icon"] = a.Icon,
@@ -123,7 +124,7 @@ namespace Torvaria.GameServer
                 ["spoint"] = new JsonObject { ["count"] = a.SkillPoint, ["u_time"] = r.Now },
                 ["league"] = new JsonObject { ["count"] = 0, ["n_time"] = r.Now, ["e_time"] = a.DailyStart + 86400, ["t_rank"] = 0 },
                 ["leagueup"] = new JsonObject { ["count"] = 0, ["n_time"] = r.Now, ["e_time"] = a.DailyStart + 86400, ["t_rank"] = 0 },
-                ["free_shop"] = new JsonObject { ["g_count"] = 0, ["g_time"] = r.Now, ["c_count"] = 0, ["c_time"] = r.Now, ["e_time"] = 0 },
+                ["free_shop"] = new JsonObject { ["g_count"] = a.GBoxCount, ["g_time"] = a.GBoxNext, ["c_count"] = a.JBoxNext <= r.Now ? 1 : 0, ["c_time"] = a.JBoxNext, ["e_time"] = 0 },
                 ["chat"] = new JsonObject { ["count"] = 0, ["e_time"] = a.DailyStart + 86400 },
                 ["contents"] = new JsonObject(), ["stage_count"] = new JsonObject(), ["gacha"] = new JsonObject(),
                 ["package"] = new JsonObject(), ["refresh"] = new JsonObject(),

@@ -62,6 +62,11 @@ namespace Torvaria.GameServer
             s.On("Shop/SPvPBuyItem", r => Buy(r, kinds["SPvP"], "u_shop"));
             s.On("Shop/GuildBuyItem", r => Guild(r, () => Buy(r, kinds["Guild"], "g_shop")));
             s.On("Inventory/Sell", Sell);
+            s.On("Box/GoldOne", r => Box(r, false, 1));
+            s.On("Box/GoldTen", r => Box(r, false, 10));
+            s.On("Box/JewelOne", r => Box(r, true, 1));
+            s.On("Box/JewelTen", r => Box(r, true, 10));
+            s.On("Box/TicketOne", TicketOne);
         }
 
         static JsonObject Guild(Request r, Func<JsonObject> f)
@@ -236,6 +241,109 @@ namespace Torvaria.GameServer
             foreach (JsonNode n in list) AddItem(a, (int)n["item_no"], -(int)n["count"]);
             a.Gold += gold;
             return new JsonObject { ["user"] = Wallet(a), ["items"] = ItemsJson(a, sold.ToArray()) };
+        }
+    
+        // ---- gacha (ShopGachaUI.OnGachaGoldResponse / OnGachaCrystalResponse, GachaSubstanceUI) ----
+
+        static readonly Random dice = new Random();
+
+        static int Cost(Request r, string name, string col)
+        {
+            var row = r.Server.Tables["CostTotal"].Rows.FirstOrDefault(x => Table.Str(x, "name") == name);
+            return Table.Int(row, col);
+        }
+
+        /// A new day gives back the free gold draws (CostTotal random_gold_free_max).
+        public static void FreeDay(Request r, Account a)
+        {
+            if (a.GBoxEnd > r.Now) return;
+            a.GBoxCount = Cost(r, "random_gold_free_max", "value");
+            a.GBoxEnd = a.DailyStart + 86400 > r.Now ? a.DailyStart + 86400 : r.Now - r.Now % 86400 + 86400;
+        }
+
+        /// What a box holds: the gold box the plainer goods (rarity 1-2 with a gold price), the crystal box the finer
+        /// (rarity 2 and up with a crystal price) with the soul stones; gear only as ShopItemSlot shows it (slot 1-4 material).
+        static List<int> Pool(Request r, bool jewel)
+        {
+            var slotGear = new HashSet<int>(r.Server.Tables["ServantSlot"].Rows.SelectMany(row => Enumerable.Range(1, 4).Select(i => Table.Int(row, "item" + i + "_id"))));
+            return r.Server.Tables["Item"].Rows.Where(row =>
+                (jewel ? Table.Int(row, "cash") > 0 && Table.Int(row, "rarity_type") >= 2 : Table.Int(row, "buy") > 0 && Table.Int(row, "rarity_type") <= 2)
+                && (Table.Int(row, "type") != 0 || slotGear.Contains(Table.Int(row, "id")))).Select(row => Table.Int(row, "id")).ToList();
+        }
+
+        /// Draws n goods: a soul stone of a guardian the account lacks brings the guardian, else five stones join the items.
+        static JsonObject Draw(Request r, Account a, List<int> pool, int n, JsonObject reply)
+        {
+            var dices = new JsonArray();
+            var guardians = new JsonObject();
+            var changed = new List<int>();
+            for (int i = 0; i < n; i++)
+            {
+                int item = pool[dice.Next(pool.Count)];
+                var row = Row(r, "Item", item);
+                int count = Table.Int(row, "type") == 1 ? 5 : 1;
+                int servant = Table.Int(row, "servant_id");
+                if (Table.Int(row, "type") == 1 && servant > 0 && !a.Guardians.ContainsKey(servant))
+                {
+                    var g = new Guardian { No = servant, Grade = Math.Max(1, Table.Int(r.Server.Tables["Character"].Row(servant), "grade")) };
+                    a.Guardians[servant] = g;
+                    guardians[servant.ToString()] = a.GuardianJson(g);
+                }
+                else { AddItem(a, item, count); changed.Add(item); }
+                dices.Add(new JsonArray(item, count));
+            }
+            reply["dice"] = dices;
+            reply["items"] = ItemsJson(a, changed.ToArray());
+            reply["guardians"] = guardians;
+            return reply;
+        }
+
+        static JsonObject BoxUser(Request r, Account a)
+        {
+            JsonObject user = Wallet(a);
+            user["gbox"] = new JsonObject { ["count"] = a.GBoxCount, ["n_time"] = a.GBoxNext, ["e_time"] = a.GBoxEnd };
+            user["jbox"] = new JsonObject
+            {
+                ["free"] = new JsonObject { ["count"] = a.JBoxNext <= r.Now ? 1 : 0, ["e_time"] = a.JBoxNext },
+                ["b_count"] = a.JBoxBonus, ["chance"] = new JsonObject { ["e_time"] = 0 },
+            };
+            return user;
+        }
+
+        /// One draw: free when a free draw is due (gold: free draws left and its cool time over; crystal: its cool time
+        /// over), else the price of CostTotal random_gold_1 / random_cash_1; ten draws cost random_*_10 (the crystal box
+        /// gives eleven). Ten crystal draws bring a guardian's soul stone on the next.
+        static JsonObject Box(Request r, bool jewel, int n)
+        {
+            Account a = r.Account;
+            FreeDay(r, a);
+            string pay = jewel ? "jewel" : "gold";
+            bool free = n == 1 && (jewel ? a.JBoxNext <= r.Now : a.GBoxCount > 0 && a.GBoxNext <= r.Now);
+            if (!free && !Take(a, pay, Cost(r, (jewel ? "random_cash_" : "random_gold_") + n, jewel ? "cash" : "gold")))
+                throw new ResultException(Results.FAILED);
+            if (free && jewel) a.JBoxNext = r.Now + Cost(r, "random_cash_free_cool_time", "time");
+            if (free && !jewel) { a.GBoxCount--; a.GBoxNext = r.Now + Cost(r, "random_gold_free_cool_time", "time"); }
+            List<int> pool = Pool(r, jewel);
+            if (jewel && n == 1)
+            {
+                if (a.JBoxBonus >= 10) { pool = pool.Where(i => Table.Int(Row(r, "Item", i), "type") == 1).ToList(); a.JBoxBonus = 0; }
+                else a.JBoxBonus++;
+            }
+            var reply = Draw(r, a, pool, jewel && n == 10 ? 11 : n, new JsonObject());
+            reply["user"] = BoxUser(r, a);
+            return reply;
+        }
+
+        /// A gacha ticket sent by mail: one crystal-box draw, the mail taken away.
+        static JsonObject TicketOne(Request r)
+        {
+            Account a = r.Account;
+            MailItem m = a.Mails.FirstOrDefault(x => x.Id == r.Str("mail_id"));
+            if (m == null || m.Gacha <= 0) throw new ResultException(Results.FAILED);
+            a.Mails.Remove(m);
+            var reply = Draw(r, a, Pool(r, true), 1, new JsonObject());
+            reply["user"] = BoxUser(r, a);
+            return reply;
         }
     }
 }

@@ -1,4 +1,6 @@
 using System.Linq;
+using System.Text.Json.Nodes;
+using Torvaria.GameServer;
 using Xunit;
 
 namespace Tests.Game
@@ -93,6 +95,125 @@ namespace Tests.Game
                 Assert.DoesNotContain("[Exception]", Play.Errors.Substring(Play.Errors.IndexOf("/Shop/")));
             }
             finally { server.Stop(); }
+        }
+    
+        [Fact]
+        public void FreeDrawsThenAPaidDrawShowTheirCardsAndACrystalDrawBeyondTheBalanceIsRefused()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                var a = Play.Account(server);
+                int heroes = a.Guardians.Count;
+                string screen = Play.InLobby(server, Play.Script("gacha-one"));
+                Assert.Equal(3, Part(screen, "mGachOne").Split("\nmGachOne").Length);     // three cards shown
+                Assert.Contains("크리스탈이 부족합니다.", screen);
+                Assert.Contains("_FreeLabel label=\"무료 횟수 : 4/5\"", screen);
+                Assert.Contains("gold label=\"0\"", screen);
+                Assert.Equal(0, a.Gold);
+                Assert.Equal(100, a.Jewel);
+                Assert.Equal(4, a.GBoxCount);
+                Assert.True(a.JBoxNext > server.Now);
+                Assert.True(a.Items.Count + a.Guardians.Count - heroes >= 1);   // goods or guardians drawn
+                Assert.DoesNotContain("[Exception]", Play.Errors.Substring(Play.Errors.IndexOf("/Box/")));
+            }
+            finally { server.Stop(); }
+        }
+
+        [Fact]
+        public void TenDrawsForGoldAndElevenForCrystalsAreShownAndAdded()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                var a = Play.Account(server);
+                a.Gold = 200000;
+                a.Jewel = 3000;
+                string screen = Play.InLobby(server, Play.Script("gacha-ten"));
+                Assert.Contains("gold label=\"110,000\"", screen);
+                Assert.Contains("cash label=\"500\"", screen);
+                Assert.Contains("  Card11", screen);
+                Assert.DoesNotContain("[Exception]", Play.Errors.Substring(Play.Errors.IndexOf("/Box/")));
+            }
+            finally { server.Stop(); }
+        }
+
+        // ---- the rules the jobs rest on, asked of the server stand-in as the client asks ----
+
+        static JsonObject Ask(Server _server, Account _a, string _path, params (string, string)[] _form)
+        {
+            var r = new Request { Server = _server, Path = "/" + _path, Now = _server.Now, Session = _server.NewSession(_a) };
+            foreach (var (k, v) in _form) r.Form[k] = v;
+            return _server.Answer(r);
+        }
+
+        [Fact]
+        public void FiveFreeGoldDrawsADayEachAfterItsCoolTimeThenTheBoxIsPaid()
+        {
+            var server = new Server(System.IO.Path.Combine(System.AppContext.BaseDirectory, "Datas"));
+            var a = Play.Account(server);
+            a.Gold = 10000;
+            for (int i = 0; i < 5; i++)
+            {
+                Assert.Equal("ERR_SUCCEED", (string)Ask(server, a, "Box/GoldOne")["result"]);
+                Assert.Equal(10000, a.Gold);
+                server.ClockOffset += 601;
+            }
+            Assert.Equal(0, a.GBoxCount);
+            Assert.Equal("ERR_SUCCEED", (string)Ask(server, a, "Box/GoldOne")["result"]);
+            Assert.Equal(0, a.Gold);
+            Assert.Equal("ERR_FAILED", (string)Ask(server, a, "Box/GoldOne")["result"]);
+            Assert.Equal(0, a.Gold);
+        }
+
+        [Fact]
+        public void AGachaTicketMailDrawsOnceAndIsTakenAway()
+        {
+            var server = new Server(System.IO.Path.Combine(System.AppContext.BaseDirectory, "Datas"));
+            var a = Play.Account(server);
+            a.Mails.Add(new MailItem { Id = "m1", Gacha = 1 });
+            a.Mails.Add(new MailItem { Id = "m2", Gold = 100 });
+            var reply = Ask(server, a, "Box/TicketOne", ("mail_id", "m1"));
+            Assert.Equal("ERR_SUCCEED", (string)reply["result"]);
+            Assert.Single(reply["dice"].AsArray());
+            Assert.Equal(new[] { "m2" }, a.Mails.Select(m => m.Id));
+            Assert.Equal("ERR_FAILED", (string)Ask(server, a, "Box/TicketOne", ("mail_id", "m2"))["result"]);
+        }
+
+        [Fact]
+        public void ShopRefreshesStopAtTheVipLevelsCountAndASoldOutSlotIsNotSoldAgain()
+        {
+            var server = new Server(System.IO.Path.Combine(System.AppContext.BaseDirectory, "Datas"));
+            var a = Play.Account(server);
+            a.Jewel = 1000;
+            for (int i = 0; i < 3; i++) Assert.Equal("ERR_SUCCEED", (string)Ask(server, a, "Shop/RefreshItemList")["result"]);
+            Assert.Equal(1000 - 10 - 10 - 20, a.Jewel);                                        // RefillCost shopReset 1..3
+            Assert.Equal("ERR_FAILED", (string)Ask(server, a, "Shop/RefreshItemList")["result"]);   // VIP 0: 3 a day
+            a.VipLevel = 1;
+            Assert.Equal("ERR_SUCCEED", (string)Ask(server, a, "Shop/RefreshItemList")["result"]);
+
+            a.Gold = 100000;
+            var slot = a.Shops["p_shop"].Slots[1];
+            Assert.Equal("ERR_SUCCEED", (string)Ask(server, a, "Shop/BuyItem", ("slot", "1"), ("item_no", slot.item.ToString()))["result"]);
+            int gold = a.Gold;
+            Assert.Equal("ERR_FAILED", (string)Ask(server, a, "Shop/BuyItem", ("slot", "1"), ("item_no", slot.item.ToString()))["result"]);
+            Assert.Equal(gold, a.Gold);
+        }
+
+        [Fact]
+        public void PointShopsTakeTheirOwnPointsAndTheGuildShopNeedsAGuild()
+        {
+            var server = new Server(System.IO.Path.Combine(System.AppContext.BaseDirectory, "Datas"));
+            var a = Play.Account(server);
+            a.LCoin = 5000;
+            Ask(server, a, "Shop/PvPItemList");
+            var slot = a.Shops["l_shop"].Slots[2];
+            var reply = Ask(server, a, "Shop/PvPBuyItem", ("slot", "2"), ("item_no", slot.item.ToString()));
+            int price = int.Parse(server.Tables["Item"].Row(slot.item)["pvp"]) * slot.count;
+            Assert.Equal(5000 - price, (int)reply["user"]["l_coin"]);
+            Assert.Equal(0, (int)reply["user"]["l_shop"]["items"]["2"]["count"]);
+            Assert.Equal(10000, a.Gold);
+            Assert.Equal("ERR_FAILED_GUILD_NOT_JOIN", (string)Ask(server, a, "Shop/GuildItemList")["result"]);
         }
     }
 }
