@@ -113,6 +113,7 @@ namespace Player
                 Stars(slot.GetComponent<Torvaria.ShopRandomSlot>().mItemSlot.mMaterialSlot);
             _shop.mShopItemSellUI.mItem = Cell<Torvaria.ShopItemSlot>("ShopItemSlot");
             Stars(_shop.mShopItemSellUI.mItem.GetComponent<Torvaria.ShopItemSlot>().mMaterialSlot);
+            _shop.mShopCrystalUI.mCrystalPrefab = Cell<Torvaria.ShopCrystalSlot>("ShopCrystalSlot");
             // the gacha's result cards: one item card, or eleven cards each with its own animation
             foreach (var fx in new[] { _shop.mShopEffectUI, _shop.mShopEventEffect.mShopEffectUI })
             {

@@ -67,6 +67,7 @@ namespace Torvaria.GameServer
             s.On("Box/JewelOne", r => Box(r, true, 1));
             s.On("Box/JewelTen", r => Box(r, true, 10));
             s.On("Box/TicketOne", TicketOne);
+            s.On("Cheat/AddCash", AddCash);
         }
 
         static JsonObject Guild(Request r, Func<JsonObject> f)
@@ -344,6 +345,28 @@ namespace Torvaria.GameServer
             var reply = Draw(r, a, Pool(r, true), 1, new JsonObject());
             reply["user"] = BoxUser(r, a);
             return reply;
+        }
+    
+        // ---- crystals for money (ShopCrystalSlot.OnResponseAddCash) ----
+
+        /// Crystals a store has paid for: granted only up to what the store stand-in confirmed paid for the account
+        /// (Account.StorePaid; the stand-in never confirms a purchase, only a test may). Bought crystals count toward
+        /// the VIP level (Vip table buy_crystal).
+        static JsonObject AddCash(Request r)
+        {
+            Account a = r.Account;
+            int cash = r.Int("cash");
+            if (cash <= 0 || cash > a.StorePaid) throw new ResultException(Results.FAILED);
+            a.StorePaid -= cash;
+            a.Jewel += cash;
+            a.JewelBought += cash;
+            a.VipPoint += cash;
+            foreach (var row in r.Server.Tables["Vip"].Rows)
+                if (Table.Int(row, "buy_crystal") <= a.VipPoint) a.VipLevel = Math.Max(a.VipLevel, Table.Int(row, "rank_id"));
+            JsonObject user = Wallet(a);
+            user["jewel"] = new JsonObject { ["count"] = a.Jewel, ["n_buy"] = new JsonObject { ["count"] = a.JewelBought, ["event_no"] = 0 } };
+            user["vip"] = new JsonObject { ["level"] = a.VipLevel, ["point"] = a.VipPoint };
+            return new JsonObject { ["user"] = user };
         }
     }
 }

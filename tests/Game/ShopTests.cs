@@ -215,5 +215,39 @@ namespace Tests.Game
             Assert.Equal(10000, a.Gold);
             Assert.Equal("ERR_FAILED_GUILD_NOT_JOIN", (string)Ask(server, a, "Shop/GuildItemList")["result"]);
         }
+    
+        [Fact]
+        public void CrystalPacksAreListedFromTheCoinShopTableAndBuyingOneGrantsNothing()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                var a = Play.Account(server);
+                string screen = Play.InLobby(server, Play.Script("shop-crystal"));
+                Assert.Equal(6, Part(screen, "mShopGrid").Split('\n').Count(l => l.StartsWith("  ShopCrystalSlot(Clone)")));
+                Assert.Contains("mPay label=\"5900원\"", screen);
+                Assert.Contains("mCrystal label=\"300 크리스탈 보상\"", screen);
+                Assert.Contains("상품 구매가 불가능 합니다.", screen);
+                Assert.Contains("cash label=\"100\"", screen);
+                Assert.Equal(100, a.Jewel);
+                Assert.DoesNotContain("[Exception]", Play.Errors.Substring(Play.Errors.IndexOf("구매불가") - 300));
+            }
+            finally { server.Stop(); }
+        }
+
+        [Fact]
+        public void StoreCrystalsAreGrantedOnlyAsFarAsTheStoreConfirmedPaidAndRaiseTheVipLevel()
+        {
+            var server = new Server(System.IO.Path.Combine(System.AppContext.BaseDirectory, "Datas"));
+            var a = Play.Account(server);
+            Assert.Equal("ERR_FAILED", (string)Ask(server, a, "Cheat/AddCash", ("cash", "300"))["result"]);
+            Assert.Equal(100, a.Jewel);
+            a.StorePaid = 300;        // as a store would confirm a 300-crystal purchase
+            var reply = Ask(server, a, "Cheat/AddCash", ("cash", "300"));
+            Assert.Equal(400, (int)reply["user"]["jewel"]["count"]);
+            Assert.Equal(2, (int)reply["user"]["vip"]["level"]);           // Vip table: 300 crystals bought is level 2
+            Assert.Equal("ERR_FAILED", (string)Ask(server, a, "Cheat/AddCash", ("cash", "300"))["result"]);
+            Assert.Equal(400, a.Jewel);
+        }
     }
 }
