@@ -57,6 +57,7 @@ namespace Torvaria.GameServer
         public int DailyStart;           // start of the day of the daily achievements
         public int VipLevel, VipPoint;   // VIP level (Vip table) and the crystals bought toward it
         public readonly Dictionary<string, ShopState> Shops = new Dictionary<string, ShopState>();   // rotating and point shops by reply key
+        public int GoldBuys, TicketBuys, BuyEnd;   // gold (Midas) and leaves bought with crystals today, and the day's end
         public int StorePaid, JewelBought;   // crystals a store confirmed paid and not yet granted (only a test sets it); crystals bought
         public int GBoxCount, GBoxNext, GBoxEnd, JBoxNext, JBoxBonus;   // gacha: free gold draws left, next free gold draw, their day's end, next free crystal draw, crystal draws toward the bonus
         public readonly Dictionary<int, Guardian> Guardians = new Dictionary<int, Guardian>();

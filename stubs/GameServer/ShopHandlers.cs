@@ -68,6 +68,8 @@ namespace Torvaria.GameServer
             s.On("Box/JewelTen", r => Box(r, true, 10));
             s.On("Box/TicketOne", TicketOne);
             s.On("Cheat/AddCash", AddCash);
+            s.On("Charge/AddGold", AddGold);
+            s.On("Cheat/AddTicket", AddTicket);
         }
 
         static JsonObject Guild(Request r, Func<JsonObject> f)
@@ -366,6 +368,56 @@ namespace Torvaria.GameServer
             JsonObject user = Wallet(a);
             user["jewel"] = new JsonObject { ["count"] = a.Jewel, ["n_buy"] = new JsonObject { ["count"] = a.JewelBought, ["event_no"] = 0 } };
             user["vip"] = new JsonObject { ["level"] = a.VipLevel, ["point"] = a.VipPoint };
+            return new JsonObject { ["user"] = user };
+        }
+    
+        // ---- gold and leaves for crystals (TopMenuGoldUI, TopMenuUpperObject.BuyTicket) ----
+
+        /// A new day gives back the day's gold and leaf purchases.
+        static void BuyDay(Request r, Account a)
+        {
+            if (a.BuyEnd > r.Now) return;
+            a.GoldBuys = a.TicketBuys = 0;
+            a.BuyEnd = r.Now - r.Now % 86400 + 86400;
+        }
+
+        /// The n-th purchase of a RefillCost row today: { crystals, what it gives } (the 16th price repeats after).
+        static int[] Refill(Request r, int row, int n)
+        {
+            n = Math.Min(n + 1, 16);
+            var t = Row(r, "RefillCost", row);
+            return new[] { Table.Int(t, "cost_" + n), Table.Int(t, "value_" + n) };
+        }
+
+        /// Midas: count purchases of gold for crystals at once, each at today's next price, no more than the VIP level's count.
+        static JsonObject AddGold(Request r)
+        {
+            Account a = r.Account;
+            BuyDay(r, a);
+            int count = r.Int("count");
+            if (count <= 0 || a.GoldBuys + count > Table.Int(Row(r, "Vip", a.VipLevel), "gold_reset_count")) throw new ResultException(Results.FAILED);
+            int jewel = 0, gold = 0;
+            for (int i = 0; i < count; i++) { var c = Refill(r, 1, a.GoldBuys + i); jewel += c[0]; gold += c[1]; }
+            if (!Take(a, "jewel", jewel)) throw new ResultException(Results.FAILED);
+            a.Gold += gold;
+            a.GoldBuys += count;
+            JsonObject user = Wallet(a);
+            user["gold"] = new JsonObject { ["count"] = a.Gold, ["vip"] = new JsonObject { ["v_count"] = a.GoldBuys, ["e_time"] = a.BuyEnd } };
+            return new JsonObject { ["user"] = user };
+        }
+
+        /// Leaves for crystals: today's next price (RefillCost ticket), no more than the VIP level's count.
+        static JsonObject AddTicket(Request r)
+        {
+            Account a = r.Account;
+            BuyDay(r, a);
+            if (a.TicketBuys >= Table.Int(Row(r, "Vip", a.VipLevel), "ticket_reset_count")) throw new ResultException(Results.FAILED);
+            var c = Refill(r, 2, a.TicketBuys);
+            if (!Take(a, "jewel", c[0])) throw new ResultException(Results.FAILED);
+            a.Ticket += c[1];
+            a.TicketBuys++;
+            JsonObject user = Wallet(a);
+            user["ticket"] = new JsonObject { ["count"] = a.Ticket, ["u_time"] = r.Now, ["vip"] = new JsonObject { ["v_count"] = a.TicketBuys, ["e_time"] = a.BuyEnd } };
             return new JsonObject { ["user"] = user };
         }
     }

@@ -249,5 +249,60 @@ namespace Tests.Game
             Assert.Equal("ERR_FAILED", (string)Ask(server, a, "Cheat/AddCash", ("cash", "300"))["result"]);
             Assert.Equal(400, a.Jewel);
         }
+    
+        [Fact]
+        public void MidasIsLockedBelowItsTeamLevelAndLeavesAreBoughtWithCrystals()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                var a = Play.Account(server);
+                string screen = Play.InLobby(server, Play.Script("charge"));
+                Assert.Contains("label label=\"팀 7 편성 가능\"", screen);
+                Assert.Contains("(2/2)", screen);
+                Assert.Contains("ticket label=\"121[626262]/[409FFF]61\"", screen);
+                Assert.Equal(90, a.Jewel);
+                Assert.Equal(10000, a.Gold);
+                Assert.DoesNotContain("[Exception]", Play.Errors.Substring(Play.Errors.IndexOf("편성") > 0 ? Play.Errors.IndexOf("편성") : Play.Errors.Length - 1));
+            }
+            finally { server.Stop(); }
+        }
+
+        [Fact]
+        public void MidasSellsGoldForCrystalsAsManyTimesAsTheVipLevelAllows()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                var a = Play.Account(server);
+                a.TeamLevel = 7;
+                string screen = Play.InLobby(server, Play.Script("charge-gold"));
+                Assert.Contains("mCashLabel label=\"30\"", screen);
+                Assert.Contains("mGoldLabel label=\"21,000\"", screen);
+                Assert.Contains("mPlusCount label=\"0/0\"", screen);
+                Assert.Contains("gold label=\"31,000\"", screen);
+                Assert.Equal(31000, a.Gold);
+                Assert.Equal(70, a.Jewel);
+                Assert.DoesNotContain("[Exception]", Play.Errors.Substring(Play.Errors.IndexOf("Charge/AddGold")));
+            }
+            finally { server.Stop(); }
+        }
+
+        [Fact]
+        public void GoldAndLeafPurchasesStopAtTheVipCountAndComeBackTheNextDay()
+        {
+            var server = new Server(System.IO.Path.Combine(System.AppContext.BaseDirectory, "Datas"));
+            var a = Play.Account(server);
+            a.Jewel = 1000;
+            Assert.Equal("ERR_FAILED", (string)Ask(server, a, "Charge/AddGold", ("count", "3"))["result"]);   // VIP 0: 2
+            Assert.Equal("ERR_SUCCEED", (string)Ask(server, a, "Charge/AddGold", ("count", "2"))["result"]);
+            Assert.Equal("ERR_FAILED", (string)Ask(server, a, "Charge/AddGold", ("count", "1"))["result"]);
+            for (int i = 0; i < 2; i++) Assert.Equal("ERR_SUCCEED", (string)Ask(server, a, "Cheat/AddTicket")["result"]);
+            Assert.Equal("ERR_FAILED", (string)Ask(server, a, "Cheat/AddTicket")["result"]);
+            Assert.Equal(1000 - 30 - 20, a.Jewel);
+            server.ClockOffset += 86400;
+            Assert.Equal("ERR_SUCCEED", (string)Ask(server, a, "Charge/AddGold", ("count", "1"))["result"]);
+            Assert.Equal(10000 + 21000 + 10000, a.Gold);
+        }
     }
 }
