@@ -10,7 +10,7 @@ namespace Player
     ///   tap PATH | fire PATH METHOD [ARG...] | type PATH TEXT | submit PATH TEXT
     ///   key KEY | hold KEY SECONDS | frames N | seconds S | dump [PATH] | quit
     /// PATH is a GameObject path from a root ("UIRoot/Login/Guest"), or a name found anywhere; "PARENT/NAME#2" is the second
-    /// active child of PARENT named NAME.
+    /// active child of PARENT named NAME, "PARENT/NAME~TEXT" the one showing a label that reads TEXT.
     /// </summary>
     public static class Commands
     {
@@ -76,8 +76,19 @@ namespace Player
 
         static GameObject Find(string _path)
         {
+            // "PARENT/NAME~TEXT": the active child named NAME that shows a label reading TEXT (cells in a table's order)
+            int tilde = _path.LastIndexOf('~'), slash = _path.LastIndexOf('/');
+            if (tilde > slash && slash > 0)
+            {
+                Transform parent = Find(_path.Substring(0, slash)).transform;
+                string name = _path.Substring(slash + 1, tilde - slash - 1), text = _path.Substring(tilde + 1);
+                GameObject cell = parent.Cast<Transform>().Select(t => t.gameObject).FirstOrDefault(g => g.name == name && g.activeSelf
+                    && g.GetComponentsInChildren<UILabel>().Any(l => l.text == text));
+                if (cell == null) throw new ArgumentException("no object " + _path);
+                return cell;
+            }
             // "PARENT/NAME#N": the N-th active child named NAME (list cells made from one prefab share a name)
-            int hash = _path.LastIndexOf('#'), slash = _path.LastIndexOf('/');
+            int hash = _path.LastIndexOf('#');
             if (hash > slash && slash > 0)
             {
                 Transform parent = Find(_path.Substring(0, slash)).transform;
