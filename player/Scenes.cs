@@ -114,6 +114,9 @@ namespace Player
             _shop.mShopItemSellUI.mItem = Cell<Torvaria.ShopItemSlot>("ShopItemSlot");
             Stars(_shop.mShopItemSellUI.mItem.GetComponent<Torvaria.ShopItemSlot>().mMaterialSlot);
             _shop.mShopCrystalUI.mCrystalPrefab = Cell<Torvaria.ShopCrystalSlot>("ShopCrystalSlot");
+            // the VIP package pages: a package (its rewards as attendance reward cells) and a level tab each
+            VipPages(ref _shop.mSpecialEvent.mVipOnceEvent.mPackageObj, ref _shop.mSpecialEvent.mVipOnceEvent.mTab);
+            VipPages(ref _shop.mSpecialEvent.mVipWeekEvent.mPackageObj, ref _shop.mSpecialEvent.mVipWeekEvent.mTab);
             // the gacha's result cards: one item card, or eleven cards each with its own animation
             foreach (var fx in new[] { _shop.mShopEffectUI, _shop.mShopEventEffect.mShopEffectUI })
             {
@@ -126,6 +129,13 @@ namespace Player
                 ten.mGachTen = ten.mGachTenAnis.Select(c => { var slot = c.AddComponent<Torvaria.ShopItemSlot>(); Stars(slot.mMaterialSlot); return slot; }).ToArray();
                 fx.mGachTenEffect = ten.gameObject;
             }
+        }
+
+        static void VipPages(ref GameObject _package, ref GameObject _tab)
+        {
+            _package = Cell<Torvaria.VipPackageSlot>("VipPackageSlot");
+            _package.GetComponent<Torvaria.VipPackageSlot>().mReward = Cell<Torvaria.AttendRewardSlot>("AttendRewardSlot");
+            _tab = Cell<UITabSlot>("UITabSlot");
         }
 
         /// An evolution material's icon: its five stars under its star grid.

@@ -128,7 +128,7 @@ namespace Torvaria.GameServer
                 ["chat"] = new JsonObject { ["count"] = 0, ["e_time"] = a.DailyStart + 86400 },
                 ["contents"] = new JsonObject(), ["stage_count"] = new JsonObject(), ["gacha"] = new JsonObject(),
                 ["package"] = new JsonObject(), ["refresh"] = new JsonObject(),
-                ["vip"] = new JsonObject { ["level"] = a.VipLevel, ["point"] = a.VipPoint },
+                ["vip"] = ShopHandlers.VipJson(a, r.Now),
             };
             return new JsonObject
             {

@@ -70,6 +70,8 @@ namespace Torvaria.GameServer
             s.On("Cheat/AddCash", AddCash);
             s.On("Charge/AddGold", AddGold);
             s.On("Cheat/AddTicket", AddTicket);
+            s.On("VipEvent/Once", r => VipPackage(r, false));
+            s.On("VipEvent/Week", r => VipPackage(r, true));
         }
 
         static JsonObject Guild(Request r, Func<JsonObject> f)
@@ -367,7 +369,7 @@ namespace Torvaria.GameServer
                 if (Table.Int(row, "buy_crystal") <= a.VipPoint) a.VipLevel = Math.Max(a.VipLevel, Table.Int(row, "rank_id"));
             JsonObject user = Wallet(a);
             user["jewel"] = new JsonObject { ["count"] = a.Jewel, ["n_buy"] = new JsonObject { ["count"] = a.JewelBought, ["event_no"] = 0 } };
-            user["vip"] = new JsonObject { ["level"] = a.VipLevel, ["point"] = a.VipPoint };
+            user["vip"] = VipJson(a, r.Now);
             return new JsonObject { ["user"] = user };
         }
     
@@ -419,6 +421,44 @@ namespace Torvaria.GameServer
             JsonObject user = Wallet(a);
             user["ticket"] = new JsonObject { ["count"] = a.Ticket, ["u_time"] = r.Now, ["vip"] = new JsonObject { ["v_count"] = a.TicketBuys, ["e_time"] = a.BuyEnd } };
             return new JsonObject { ["user"] = user };
+        }
+    
+        // ---- VIP packages (VipPackageSlot, VipInfo.SetInfo) ----
+
+        /// user.vip: level, points, the one-time packages bought, this week's packages bought and the week's end.
+        public static JsonObject VipJson(Account a, int now)
+        {
+            if (a.VipWeekEnd <= now) { a.VipWeek.Clear(); a.VipWeekEnd = now - (now + 3 * 86400) % (7 * 86400) + 7 * 86400; }
+            return new JsonObject
+            {
+                ["level"] = a.VipLevel, ["point"] = a.VipPoint, ["once"] = new JsonArray(a.VipOnce.Select(x => (JsonNode)x).ToArray()),
+                ["week"] = new JsonObject { ["e_time"] = a.VipWeekEnd, ["no"] = new JsonArray(a.VipWeek.Select(x => (JsonNode)x).ToArray()) },
+            };
+        }
+
+        /// A VIP level's package (VipPackage table: the level's row, the week's at 100 + level) for its sale price in crystals:
+        /// open from that VIP level, the one-time package once, the weekly one once a week. Gives its gold and items.
+        static JsonObject VipPackage(Request r, bool week)
+        {
+            Account a = r.Account;
+            VipJson(a, r.Now);
+            int level = r.Int("vip_level");
+            var row = Row(r, "VipPackage", (week ? 100 : 0) + level);
+            List<int> bought = week ? a.VipWeek : a.VipOnce;
+            if (row == null || level <= 0 || level > a.VipLevel || bought.Contains(level)) throw new ResultException(Results.FAILED);
+            if (!Take(a, "jewel", Table.Int(row, "crystal_sale"))) throw new ResultException(Results.FAILED);
+            bought.Add(level);
+            a.Gold += Table.Int(row, "gold");
+            var items = new List<int>();
+            for (int i = 1; i <= 3; i++)
+                if (Table.Int(row, "item" + i) > 0 && Table.Int(row, "item" + i + "_count") > 0)
+                {
+                    AddItem(a, Table.Int(row, "item" + i), Table.Int(row, "item" + i + "_count"));
+                    items.Add(Table.Int(row, "item" + i));
+                }
+            JsonObject user = Wallet(a);
+            user["vip"] = VipJson(a, r.Now);
+            return new JsonObject { ["user"] = user, ["items"] = ItemsJson(a, items.ToArray()) };
         }
     }
 }

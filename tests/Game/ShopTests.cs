@@ -304,5 +304,48 @@ namespace Tests.Game
             Assert.Equal("ERR_SUCCEED", (string)Ask(server, a, "Charge/AddGold", ("count", "1"))["result"]);
             Assert.Equal(10000 + 21000 + 10000, a.Gold);
         }
+    
+        [Fact]
+        public void VipBenefitsArePagedAndTheLevelsPackagesBoughtOnceAndForTheWeek()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                var a = Play.Account(server);
+                a.VipLevel = 1;
+                a.VipPoint = 100;
+                a.Jewel = 500;
+                string screen = Play.InLobby(server, Play.Script("vip"));
+                Assert.Contains("mMyVipLv label=\"VIP 1\"", screen);
+                Assert.Contains("mPageLv label=\"VIP 2\"", screen);
+                Assert.Contains("골드 구매 횟수 4", screen);
+                Assert.Equal(2, screen.Split("mBuyCompleteLabel label=\"구매가 완료되었습니다.\"").Length - 1);   // after each purchase
+                Assert.Equal(500 - 50 - 30, a.Jewel);                  // VIP 1: once 50, weekly 30 crystals
+                Assert.Equal(10000 + 10000 + 5000, a.Gold);
+                Assert.Equal(new[] { 1 }, a.VipOnce);
+                Assert.Equal(new[] { 1 }, a.VipWeek);
+                Assert.Equal(5 + 2, a.Items[5000001]);
+                Assert.DoesNotContain("[Exception]", Play.Errors.Substring(Play.Errors.IndexOf("VipEvent")));
+            }
+            finally { server.Stop(); }
+        }
+
+        [Fact]
+        public void AVipPackageNeedsItsLevelTheOneTimeOneSellsOnceTheWeeklyOneAgainNextWeek()
+        {
+            var server = new Server(System.IO.Path.Combine(System.AppContext.BaseDirectory, "Datas"));
+            var a = Play.Account(server);
+            a.Jewel = 1000;
+            Assert.Equal("ERR_FAILED", (string)Ask(server, a, "VipEvent/Once", ("vip_level", "1"))["result"]);
+            a.VipLevel = 2;
+            Assert.Equal("ERR_SUCCEED", (string)Ask(server, a, "VipEvent/Once", ("vip_level", "2"))["result"]);
+            Assert.Equal("ERR_FAILED", (string)Ask(server, a, "VipEvent/Once", ("vip_level", "2"))["result"]);
+            Assert.Equal("ERR_FAILED", (string)Ask(server, a, "VipEvent/Week", ("vip_level", "3"))["result"]);
+            Assert.Equal("ERR_SUCCEED", (string)Ask(server, a, "VipEvent/Week", ("vip_level", "2"))["result"]);
+            Assert.Equal("ERR_FAILED", (string)Ask(server, a, "VipEvent/Week", ("vip_level", "2"))["result"]);
+            server.ClockOffset += 7 * 86400;
+            Assert.Equal("ERR_SUCCEED", (string)Ask(server, a, "VipEvent/Week", ("vip_level", "2"))["result"]);
+            Assert.Equal(1000 - 100 - 60 - 60, a.Jewel);
+        }
     }
 }
