@@ -145,7 +145,7 @@ namespace Player
         }
 
         /// A list cell's prefab: a placeholder carrying the cell's script (its widgets made under it).
-        static GameObject Cell<T>(string _name) where T : Component
+        public static GameObject Cell<T>(string _name) where T : Component
         {
             GameObject go = Placeholders.Template(_name);
             go.AddComponent<T>();
@@ -187,6 +187,7 @@ namespace Player
             // windows the prefabs held hidden: shown (and on the top menu's back list) only when the game opens them
             logic.topMenuUpperObject.AllHideUI();
             Scenes.SetupShop(logic.shopUpperObject);
+            logic.attendUI.mAttendSlot = Scenes.Cell<Torvaria.AttendRewardSlot>("AttendRewardSlot");   // a day's cell
         }
     }
 }

@@ -58,6 +58,8 @@ namespace Torvaria.GameServer
         public int VipLevel, VipPoint;   // VIP level (Vip table) and the crystals bought toward it
         public readonly List<int> VipOnce = new List<int>(), VipWeek = new List<int>();   // VIP packages bought (by level): once ever, this week
         public int VipWeekEnd;
+        public int AttendMonth, AttendDays, AttendNext;   // attendance: the month's start, days reached, next day's start
+        public bool AttendOpen;                            // the day reached is not claimed yet
         public readonly Dictionary<string, ShopState> Shops = new Dictionary<string, ShopState>();   // rotating and point shops by reply key
         public int GoldBuys, TicketBuys, BuyEnd;   // gold (Midas) and leaves bought with crystals today, and the day's end
         public int StorePaid, JewelBought;   // crystals a store confirmed paid and not yet granted (only a test sets it); crystals bought

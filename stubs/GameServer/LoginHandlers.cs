@@ -129,6 +129,7 @@ namespace Torvaria.GameServer
                 ["contents"] = new JsonObject(), ["stage_count"] = new JsonObject(), ["gacha"] = new JsonObject(),
                 ["package"] = new JsonObject(), ["refresh"] = new JsonObject(),
                 ["vip"] = ShopHandlers.VipJson(a, r.Now),
+                ["attend"] = ShopHandlers.AttendJson(r, a),
             };
             return new JsonObject
             {

@@ -72,6 +72,7 @@ namespace Torvaria.GameServer
             s.On("Cheat/AddTicket", AddTicket);
             s.On("VipEvent/Once", r => VipPackage(r, false));
             s.On("VipEvent/Week", r => VipPackage(r, true));
+            s.On("Event/Attend", Attend);
         }
 
         static JsonObject Guild(Request r, Func<JsonObject> f)
@@ -458,6 +459,45 @@ namespace Torvaria.GameServer
                 }
             JsonObject user = Wallet(a);
             user["vip"] = VipJson(a, r.Now);
+            return new JsonObject { ["user"] = user, ["items"] = ItemsJson(a, items.ToArray()) };
+        }
+    
+        // ---- attendance (AttendUI, AttendRewardSlot, GamerData.SetAttendInfo) ----
+
+        /// user.attend: this month's roll book (RollBook_MM), the days reached (a new day reaches the next day's reward,
+        /// to claim until the day is over) and when the next reward can be claimed (n_time; now or before: claimable).
+        public static JsonObject AttendJson(Request r, Account a)
+        {
+            var now = DateTimeOffset.FromUnixTimeSeconds(r.Now).ToLocalTime();
+            var month = new DateTimeOffset(now.Year, now.Month, 1, 0, 0, 0, now.Offset);
+            int start = (int)month.ToUnixTimeSeconds(), end = (int)month.AddMonths(1).ToUnixTimeSeconds();
+            if (a.AttendMonth != start) { a.AttendMonth = start; a.AttendDays = 0; a.AttendNext = 0; }
+            int days = r.Server.Tables["RollBook_" + now.Month.ToString("00")].Rows.Count;
+            if (a.AttendNext <= r.Now && a.AttendDays < days && !a.AttendOpen) { a.AttendDays++; a.AttendOpen = true; }
+            return new JsonObject
+            {
+                ["event_id"] = 1, ["version"] = 1, ["s_time"] = start, ["e_time"] = end,
+                ["days"] = new JsonArray(Enumerable.Range(1, a.AttendDays).Select(x => (JsonNode)x).ToArray()),
+                ["n_time"] = a.AttendOpen ? a.AttendNext : r.Now - r.Now % 86400 + 86400,
+            };
+        }
+
+        /// Claims the day reached: its reward (item, crystals or gold of the roll book's row); once a day.
+        static JsonObject Attend(Request r)
+        {
+            Account a = r.Account;
+            AttendJson(r, a);
+            if (!a.AttendOpen) throw new ResultException("ERR_FAILED_ALREADY_REWARD");
+            var now = DateTimeOffset.FromUnixTimeSeconds(r.Now).ToLocalTime();
+            var row = r.Server.Tables["RollBook_" + now.Month.ToString("00")].Row(a.AttendDays);
+            var items = new List<int>();
+            if (Table.Int(row, "item") > 0) { AddItem(a, Table.Int(row, "item"), Table.Int(row, "item_count")); items.Add(Table.Int(row, "item")); }
+            a.Jewel += Table.Int(row, "cash");
+            a.Gold += Table.Int(row, "gold");
+            a.AttendOpen = false;
+            a.AttendNext = r.Now - r.Now % 86400 + 86400;
+            JsonObject user = Wallet(a);
+            user["attend"] = AttendJson(r, a);
             return new JsonObject { ["user"] = user, ["items"] = ItemsJson(a, items.ToArray()) };
         }
     }

@@ -347,5 +347,43 @@ namespace Tests.Game
             Assert.Equal("ERR_SUCCEED", (string)Ask(server, a, "VipEvent/Week", ("vip_level", "2"))["result"]);
             Assert.Equal(1000 - 100 - 60 - 60, a.Jewel);
         }
+    
+        [Fact]
+        public void TodaysAttendanceRewardIsClaimedOnceAndOtherDaysAreNot()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                var a = Play.Account(server);
+                string screen = Play.InLobby(server, Play.Script("attend"));
+                Assert.Contains("mDesc label=\"보상을 받았습니다.\"", screen);
+                Assert.Contains("label label=\"이미 출석했습니다.\"", screen);
+                Assert.Contains("  mCheck\n  mDay label=\"1\"", screen);
+                Assert.Contains("gold label=\"15,000\"", screen);
+                Assert.Equal(15000, a.Gold);
+                Assert.Equal(1, a.AttendDays);
+                Assert.False(a.AttendOpen);
+                Assert.DoesNotContain("[Exception]", Play.Errors.Substring(Play.Errors.IndexOf("Event/Attend")));
+            }
+            finally { server.Stop(); }
+        }
+
+        [Fact]
+        public void ANewDayReachesTheNextAttendanceRewardAndADayIsClaimedOnce()
+        {
+            var server = new Server(System.IO.Path.Combine(System.AppContext.BaseDirectory, "Datas"));
+            var a = Play.Account(server);
+            server.ClockOffset = -(server.Now % 86400) + 3600;           // one in the morning: the month goes on today
+            var now = System.DateTimeOffset.FromUnixTimeSeconds(server.Now).ToLocalTime();
+            if (now.Day > 25) server.ClockOffset -= 10 * 86400;
+            Assert.Equal("ERR_SUCCEED", (string)Ask(server, a, "Event/Attend")["result"]);
+            Assert.Equal("ERR_FAILED_ALREADY_REWARD", (string)Ask(server, a, "Event/Attend")["result"]);
+            server.ClockOffset += 86400;
+            var user = Ask(server, a, "User")["user"];
+            Assert.Equal(2, user["attend"]["days"].AsArray().Count);
+            Assert.True((int)user["attend"]["n_time"] <= server.Now);
+            Assert.Equal("ERR_SUCCEED", (string)Ask(server, a, "Event/Attend")["result"]);
+            Assert.Equal(2, a.AttendDays);
+        }
     }
 }
