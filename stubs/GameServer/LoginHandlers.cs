@@ -98,12 +98,7 @@ namespace Torvaria.GameServer
             return new JsonObject { ["user"] = new JsonObject { ["nick"] = nick } };
         }
 
-        static JsonObject EnterTime(Account a, int kind)
-        {
-            int t;
-            a.PartyEnter.TryGetValue(kind, out t);
-            return new JsonObject { ["first"] = t, ["second"] = 0, ["third"] = 0 };
-        }
+        static JsonObject EnterTime(Account a, int kind) { return ShopHandlers.EnterTime(a, kind); }
 
         /// Everything the client loads when it enters the game (ServerSelectUI.OnResponseUserInfo and the GamerData setters).
         public static JsonObject User(Request r)

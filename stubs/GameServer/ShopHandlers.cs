@@ -73,6 +73,9 @@ namespace Torvaria.GameServer
             s.On("VipEvent/Once", r => VipPackage(r, false));
             s.On("VipEvent/Week", r => VipPackage(r, true));
             s.On("Event/Attend", Attend);
+            s.On("Daily/Ticket", r => Daily(r, 0));
+            s.On("Daily/Item", r => Daily(r, 1));
+            s.On("Daily/Gold", r => Daily(r, 2));
         }
 
         static JsonObject Guild(Request r, Func<JsonObject> f)
@@ -499,6 +502,48 @@ namespace Torvaria.GameServer
             JsonObject user = Wallet(a);
             user["attend"] = AttendJson(r, a);
             return new JsonObject { ["user"] = user, ["items"] = ItemsJson(a, items.ToArray()) };
+        }
+    
+        // ---- daily free claims of the special events window (LeafEvent, RaidTicketEvent, GoldEvent) ----
+
+        /// The claim hours (9-11, 12-14, 18-20 o'clock) as the client's event pages show them: 1, 2, 3, else 0.
+        static int DailyWindow(int now)
+        {
+            int h = DateTimeOffset.FromUnixTimeSeconds(now).ToLocalTime().Hour;
+            return h >= 9 && h < 11 ? 1 : h >= 12 && h < 14 ? 2 : h >= 18 && h < 20 ? 3 : 0;
+        }
+
+        /// daily_ticket / daily_item / daily_gold: when each of the day's three claims was made (0: not yet).
+        public static JsonObject EnterTime(Account a, int kind)
+        {
+            int t1, t2, t3;
+            a.PartyEnter.TryGetValue(kind * 10 + 1, out t1);
+            a.PartyEnter.TryGetValue(kind * 10 + 2, out t2);
+            a.PartyEnter.TryGetValue(kind * 10 + 3, out t3);
+            return new JsonObject { ["first"] = t1, ["second"] = t2, ["third"] = t3 };
+        }
+
+        /// A free claim in its hours, once each: 30 leaves, two raid tickets (item 5000001) or 5,000 gold, the amounts
+        /// the event pages show (LeafEvent, RaidTicketEvent, GoldEvent).
+        static JsonObject Daily(Request r, int kind)
+        {
+            Account a = r.Account;
+            LoginHandlers.ResetDay(a, r.Now);
+            int w = DailyWindow(r.Now);
+            if (w == 0) throw new ResultException("ERR_FAILED_ALREADY_TIMEOUT");
+            if (a.PartyEnter.ContainsKey(kind * 10 + w)) throw new ResultException("ERR_FAILED_ALREADY_REWARD");
+            a.PartyEnter[kind * 10 + w] = r.Now;
+            var reply = new JsonObject();
+            if (kind == 0) a.Ticket += 30;
+            if (kind == 1) { AddItem(a, 5000001, 2); reply["items"] = ItemsJson(a, 5000001); }
+            if (kind == 2) a.Gold += 5000;
+            JsonObject user = Wallet(a);
+            user["ticket"] = new JsonObject { ["count"] = a.Ticket, ["u_time"] = r.Now };
+            user["daily_ticket"] = EnterTime(a, 0);
+            user["daily_item"] = EnterTime(a, 1);
+            user["daily_gold"] = EnterTime(a, 2);
+            reply["user"] = user;
+            return reply;
         }
     }
 }

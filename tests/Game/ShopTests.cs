@@ -385,5 +385,41 @@ namespace Tests.Game
             Assert.Equal("ERR_SUCCEED", (string)Ask(server, a, "Event/Attend")["result"]);
             Assert.Equal(2, a.AttendDays);
         }
+    
+        [Fact]
+        public void TheDailyFreeClaimsAreGivenInTheirHoursOnceEach()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                server.ClockOffset = 9 * 3600 + 1800 - server.Now % 86400;    // half past nine: the first claim hours
+                var a = Play.Account(server);
+                string screen = Play.InLobby(server, Play.Script("special-daily"));
+                Assert.Contains("mCountLabel label=\"행동력+30\"", screen);
+                Assert.Contains("ticket label=\"91[626262]/[409FFF]61\"", screen);
+                Assert.Contains("gold label=\"15,000\"", screen);
+                Assert.Equal(2, a.Items[5000001]);
+                Assert.Equal(15000, a.Gold);
+                Assert.Contains("보상을 받았습니다.", screen);
+                Assert.DoesNotContain("[Exception]", Play.Errors.Substring(Play.Errors.IndexOf("Daily/Ticket")));
+            }
+            finally { server.Stop(); }
+        }
+
+        [Fact]
+        public void ADailyClaimOutsideItsHoursIsRefusedAndEachHoursClaimIsOnce()
+        {
+            var server = new Server(System.IO.Path.Combine(System.AppContext.BaseDirectory, "Datas"));
+            var a = Play.Account(server);
+            server.ClockOffset = 11 * 3600 - server.Now % 86400;
+            Assert.Equal("ERR_FAILED_ALREADY_TIMEOUT", (string)Ask(server, a, "Daily/Gold")["result"]);
+            server.ClockOffset += 2 * 3600;
+            Assert.Equal("ERR_SUCCEED", (string)Ask(server, a, "Daily/Gold")["result"]);
+            Assert.Equal("ERR_FAILED_ALREADY_REWARD", (string)Ask(server, a, "Daily/Gold")["result"]);
+            server.ClockOffset += 6 * 3600;
+            var reply = Ask(server, a, "Daily/Gold");
+            Assert.True((int)reply["user"]["daily_gold"]["second"] > 0 && (int)reply["user"]["daily_gold"]["third"] > 0);
+            Assert.Equal(20000, a.Gold);
+        }
     }
 }
