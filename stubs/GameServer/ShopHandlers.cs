@@ -103,7 +103,8 @@ namespace Torvaria.GameServer
         {
             var slotGear = new HashSet<int>(r.Server.Tables["ServantSlot"].Rows.SelectMany(row => Enumerable.Range(1, 4).Select(i => Table.Int(row, "item" + i + "_id"))));
             var goods = r.Server.Tables["Item"].Rows.Where(row => (k.Pay == "soul" ? Table.Int(row, "type") == 1 : Table.Int(row, k.Price) > 0)
-                && Table.Int(row, k.Out) == 0 && (Table.Int(row, "type") != 0 || slotGear.Contains(Table.Int(row, "id")))).Select(row => Table.Int(row, "id")).ToList();
+                && Table.Int(row, k.Out) == 0 && (Table.Int(row, "type") != 0 || slotGear.Contains(Table.Int(row, "id")))
+                && (Table.Int(row, "type") != 12 || Table.Int(row, "servant_id") > 0)).Select(row => Table.Int(row, "id")).ToList();
             int life = Math.Max(60, Table.Int(Row(r, "Shop", k.ShopRow), "Retention_time01_09"));
             st.Serial++;
             st.EndTime = r.Now - r.Now % life + life;
@@ -271,13 +272,15 @@ namespace Torvaria.GameServer
         }
 
         /// What a box holds: the gold box the plainer goods (rarity 1-2 with a gold price), the crystal box the finer
-        /// (rarity 2 and up with a crystal price) with the soul stones; gear only as ShopItemSlot shows it (slot 1-4 material).
+        /// (rarity 2 and up with a crystal price) with the soul stones; gear only as ShopItemSlot shows it (slot 1-4 material),
+        /// a soul card only when it names its guardian (servant_id).
         static List<int> Pool(Request r, bool jewel)
         {
             var slotGear = new HashSet<int>(r.Server.Tables["ServantSlot"].Rows.SelectMany(row => Enumerable.Range(1, 4).Select(i => Table.Int(row, "item" + i + "_id"))));
             return r.Server.Tables["Item"].Rows.Where(row =>
                 (jewel ? Table.Int(row, "cash") > 0 && Table.Int(row, "rarity_type") >= 2 : Table.Int(row, "buy") > 0 && Table.Int(row, "rarity_type") <= 2)
-                && (Table.Int(row, "type") != 0 || slotGear.Contains(Table.Int(row, "id")))).Select(row => Table.Int(row, "id")).ToList();
+                && (Table.Int(row, "type") != 0 || slotGear.Contains(Table.Int(row, "id")))
+                && (Table.Int(row, "type") != 12 || Table.Int(row, "servant_id") > 0)).Select(row => Table.Int(row, "id")).ToList();
         }
 
         /// Draws n goods: a soul stone of a guardian the account lacks brings the guardian, else five stones join the items.
