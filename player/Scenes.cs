@@ -270,6 +270,7 @@ namespace Player
                 UnityEngine.Object.Destroy(logic.mPartySettingInfoUI.gameObject);
                 logic.mPartySettingInfoUI = null;
             };
+            new GameObject("LobbyPrefabs").AddComponent<LobbyPrefabs>();   // wakes after LobbySceneLogic
         }
 
         /// The lobby's menu objects (scene objects LobbySceneLogic holds): each loads its screens' prefabs (LoadUI) into the
@@ -475,6 +476,60 @@ namespace Player
             _ui.window = _ui.gameObject;
         }
 
+        /// The shop prefabs (UIPrefabs/Shop/...): the main shop's four tabs (toggle, selected and unselected label each)
+        /// and the cells its lists instantiate (gacha box, rotating shop goods).
+        public static void SetupShop(Torvaria.ShopUpperObject _shop)
+        {
+            Torvaria.ShopMainUI main = _shop.mShopMainUI;
+            main.ToggleArr = Enumerable.Range(0, 4).Select(i => { var t = Child(main.gameObject, "Tab" + i).AddComponent<UIToggle>(); t.gameObject.AddComponent<BoxCollider>(); return t; }).ToArray();
+            main.Tabs = Enumerable.Range(0, 4).Select(i => Child(main.ToggleArr[i].gameObject, "On").AddComponent<UILabel>()).ToArray();
+            main.NoSelectTabs = Enumerable.Range(0, 4).Select(i => Child(main.ToggleArr[i].gameObject, "Off").AddComponent<UILabel>()).ToArray();
+            main.mShopGachaUI.mGachaPrefab = Cell<Torvaria.ShopGachaSlot>("ShopGachaSlot");
+            main.mShopRandomUI.mShopSlot = Cell<Torvaria.ShopRandomSlot>("ShopRandomSlot");
+            _shop.mPointShopUI.mShopRandomUI.mShopSlot = Cell<Torvaria.ShopRandomSlot>("ShopRandomSlot");
+            foreach (var slot in new[] { main.mShopRandomUI.mShopSlot, _shop.mPointShopUI.mShopRandomUI.mShopSlot })
+                Stars(slot.GetComponent<Torvaria.ShopRandomSlot>().mItemSlot.mMaterialSlot);
+            _shop.mShopItemSellUI.mItem = Cell<Torvaria.ShopItemSlot>("ShopItemSlot");
+            Stars(_shop.mShopItemSellUI.mItem.GetComponent<Torvaria.ShopItemSlot>().mMaterialSlot);
+            _shop.mShopCrystalUI.mCrystalPrefab = Cell<Torvaria.ShopCrystalSlot>("ShopCrystalSlot");
+            // the VIP package pages: a package (its rewards as attendance reward cells) and a level tab each
+            VipPages(ref _shop.mSpecialEvent.mVipOnceEvent.mPackageObj, ref _shop.mSpecialEvent.mVipOnceEvent.mTab);
+            VipPages(ref _shop.mSpecialEvent.mVipWeekEvent.mPackageObj, ref _shop.mSpecialEvent.mVipWeekEvent.mTab);
+            // the gacha's result cards: one item card, or eleven cards each with its own animation
+            foreach (var fx in new[] { _shop.mShopEffectUI, _shop.mShopEventEffect.mShopEffectUI })
+            {
+                var one = Cell<Torvaria.ServantUpgadeEffectUI>("GachOneEffect").GetComponent<Torvaria.ServantUpgadeEffectUI>();
+                Stars(one.mGachOne.mMaterialSlot);
+                one.mGachOne.gameObject.AddComponent<BoxCollider>();
+                fx.mGachOneEffect = one.gameObject;
+                var ten = Cell<Torvaria.ServantUpgadeEffectUI>("GachTenEffect").GetComponent<Torvaria.ServantUpgadeEffectUI>();
+                ten.mGachTenAnis = Enumerable.Range(1, 11).Select(i => { var c = Placeholders.Template("Card" + i); c.transform.parent = ten.transform; return c; }).ToArray();
+                ten.mGachTen = ten.mGachTenAnis.Select(c => { var slot = c.AddComponent<Torvaria.ShopItemSlot>(); Stars(slot.mMaterialSlot); return slot; }).ToArray();
+                fx.mGachTenEffect = ten.gameObject;
+            }
+        }
+
+        static void VipPages(ref GameObject _package, ref GameObject _tab)
+        {
+            _package = Cell<Torvaria.VipPackageSlot>("VipPackageSlot");
+            _package.GetComponent<Torvaria.VipPackageSlot>().mReward = Cell<Torvaria.AttendRewardSlot>("AttendRewardSlot");
+            _tab = Cell<UITabSlot>("UITabSlot");
+        }
+
+        /// An evolution material's icon: its five stars under its star grid.
+        static void Stars(Torvaria.EvolutionMaterialSlot _slot)
+        {
+            _slot.mStars = Enumerable.Range(1, 5).Select(i => Child(_slot.mStarGrid.gameObject, "Star" + i)).ToArray();
+        }
+
+        /// A list cell's prefab: a placeholder carrying the cell's script (its widgets made under it).
+        public static GameObject Cell<T>(string _name) where T : Component
+        {
+            GameObject go = Placeholders.Template(_name);
+            go.AddComponent<T>();
+            return go;
+        }
+
         static GameObject Child(GameObject _parent, string _name)
         {
             var go = new GameObject(_name);
@@ -488,6 +543,22 @@ namespace Player
             st.PatchString = Resources.Load<TextAsset>("StringTable/PatchString");
             st.BanChattingString = Resources.Load<TextAsset>("StringTable/BanChattingString");
             _go.AddComponent<Torvaria.GameDataRepository>();
+        }
+    }
+
+    /// <summary>
+    /// The lobby's prefabs as they were built: the scene's objects are made (and their references filled) before any
+    /// Awake, so this root, waking after LobbySceneLogic, sets up what the UI prefabs held in the order they list.
+    /// </summary>
+    public class LobbyPrefabs : MonoBehaviour
+    {
+        void Awake()
+        {
+            var logic = FindObjectOfType<Torvaria.LobbySceneLogic>();
+            // windows the prefabs held hidden: shown (and on the top menu's back list) only when the game opens them
+            logic.topMenuUpperObject.AllHideUI();
+            Scenes.SetupShop(logic.shopUpperObject);
+            logic.attendUI.mAttendSlot = Scenes.Cell<Torvaria.AttendRewardSlot>("AttendRewardSlot");   // a day's cell
         }
     }
 }

@@ -108,6 +108,7 @@ namespace Torvaria.GameServer
             LobbyHandlers.Register(this);
             GearHandlers.Register(this);
             StageHandlers.Register(this);
+            ShopHandlers.Register(this);
         }
 
         public int Now { get { return (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds() + ClockOffset; } }
