@@ -106,7 +106,13 @@ namespace Player
             {
                 var refs = go.AddComponent<Torvaria.References>();
                 go.AddComponent<Torvaria.ReferencesSound>();   // the interface sounds
-                Window(refs.uiRoot.GetComponent<Torvaria.ReferencesUIRoot>().chatUI, true);
+                var chat = refs.uiRoot.GetComponent<Torvaria.ReferencesUIRoot>().chatUI;
+                Window(chat, true);
+                Many(chat, "mTabs", 2, chat.gameObject);      // world, guild
+                Cell(chat.mChats, typeof(Torvaria.ChattingSlot));
+                var announce = Placeholders.Template("chatAnnounceUI");  // the announcements' ticker over every scene
+                announce.transform.parent = refs.uiRoot.transform;
+                announce.AddComponent<Torvaria.ChatAnnounceUI>().mAnnounce.SetActive(false);
                 Window(refs.gameQuitMsgUI, true);   // the dialogs are their own windows, off until asked
                 Window(refs.sysMsgUI, true);
                 // the story screen is its own root: off until a story shows

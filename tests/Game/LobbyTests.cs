@@ -192,5 +192,34 @@ namespace Tests.Game
             }
             finally { server.Stop(); }
         }
+
+        [Fact]
+        public void ChatSendsFiltersAndReceivesChangesChannelAndScrollsAnnouncements()
+        {
+            var server = Play.StartServer();
+            var log = new System.Collections.Concurrent.ConcurrentQueue<string>();
+            // another player on the channel answers the player's message, and the server announces a rare guardian
+            server.Log = s =>
+            {
+                log.Enqueue(s);
+                if (!s.Contains(" broadcast ")) return;
+                var me = server.Chat.Clients.First(c => s.Contains(c.Sid));
+                server.Chat.Emit(me, "receive", new System.Text.Json.Nodes.JsonObject { ["data"] = "welcome!", ["nick"] = "Mira" }).Wait();
+                server.Chat.Emit(me, "receiveAnnounce", new System.Text.Json.Nodes.JsonObject { ["announce"] = "Mira found a 5-star Seren" }).Wait();
+            };
+            try
+            {
+                string screen = Play.InLobby(server, Play.Script("lobby-chat"));
+                Assert.DoesNotContain("[Exception]", Play.Errors);
+                Assert.Contains("label label=\"사용할 수 없는 단어가 포함되어 있습니다.\"", screen);
+                Assert.Single(log, l => l.Contains(" broadcast "));                       // the banned word never left
+                Assert.Contains("mMsg label=\"Newbie: hello (everyone)\"", screen);
+                Assert.Contains("mMsg label=\"Mira: welcome!\"", screen);
+                Assert.Contains("mChannelInput input=\"3\"", screen);
+                Assert.Contains(log, l => l.Contains(" joinChannel {\"gid\":1,\"channel\":3}"));
+                Assert.Contains("mAnnounceText label=\"Mira found a 5-star Seren\"", screen);
+            }
+            finally { server.Stop(); }
+        }
     }
 }
