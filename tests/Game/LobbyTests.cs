@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Text.RegularExpressions;
+using Torvaria.GameServer;
 using Xunit;
 
 namespace Tests.Game
@@ -180,8 +181,8 @@ namespace Tests.Game
             try
             {
                 var a = Play.Account(server);
-                a.Mails.Add(new Torvaria.GameServer.MailItem { Id = "m1", Title = "Welcome", Body = "Gold to start with.", Time = server.Now - 7200, Gold = 3000 });
-                a.Mails.Add(new Torvaria.GameServer.MailItem { Id = "m2", Title = "Event", Body = "Crystals for the event.", Time = server.Now - 60, Jewel = 20 });
+                a.Mails.Add(new MailItem { Id = "m1", Title = "Welcome", Body = "Gold to start with.", Time = server.Now - 7200, Gold = 3000 });
+                a.Mails.Add(new MailItem { Id = "m2", Title = "Event", Body = "Crystals for the event.", Time = server.Now - 60, Jewel = 20 });
                 string screen = Play.InLobby(server, Play.Script("lobby-mail"));
                 Assert.DoesNotContain("[Exception]", Play.Errors);
                 int ev = screen.IndexOf("mTitle label=\"Event\""), wel = screen.IndexOf("mTitle label=\"Welcome\"");
@@ -220,6 +221,71 @@ namespace Tests.Game
                 Assert.Contains("mAnnounceText label=\"Mira found a 5-star Seren\"", screen);
             }
             finally { server.Stop(); }
+        }
+
+        // ---- the server's rules, asked in-process ----
+
+        static string Ask(Server _server, Account _a, string _path, params (string key, string value)[] _form)
+        {
+            var r = new Request { Server = _server, Path = _path, Now = _server.Now, Session = _server.NewSession(_a) };
+            foreach (var (k, v) in _form) r.Form[k] = v;
+            return (string)_server.Answer(r)["result"];
+        }
+
+        [Fact]
+        public void ACouponIsTakenOnceBeforeItsEndAndOnlyByItsOwnRequest()
+        {
+            var server = new Server(Tables.FindFolder());
+            var a = server.Accounts.Create("coupons", "pw", server.Tables, server.Now);
+            Assert.Equal("ERR_FAILED_NOT_FOUND_COUPON", Ask(server, a, "/Event/CouponWord", ("coupon", "A7K2M9Q4X8B3N6P1")));   // a serial
+            Assert.Equal("ERR_FAILED_NOT_FOUND_COUPON", Ask(server, a, "/Event/CouponWord", ("coupon", "NOSUCHCODE")));
+            Assert.Equal("ERR_FAILED_COUPON_TIME_OUT", Ask(server, a, "/Event/CouponWord", ("coupon", "SPRING2020")));
+            Assert.Equal("ERR_SUCCEED", Ask(server, a, "/Event/CouponWord", ("coupon", "welcomegift")));
+            Assert.Equal("ERR_FAILED_COUPON_ALREADY_REWARD", Ask(server, a, "/Event/CouponWord", ("coupon", "WELCOMEGIFT")));
+            Assert.Equal(50, a.Mails.Single().Jewel);
+            Assert.Equal(100, a.Jewel);                       // the crystals wait in the mail
+        }
+
+        [Fact]
+        public void FriendsTicketsGoOnceADayAndDeletesStopAtTheLimitUntilTomorrow()
+        {
+            var server = new Server(Tables.FindFolder());
+            var a = server.Accounts.Create("me", "pw", server.Tables, server.Now);
+            var pals = Enumerable.Range(0, 7).Select(i => server.Accounts.Create("pal" + i, "pw", server.Tables, server.Now)).ToList();
+            foreach (var p in pals) { a.Friends.Add(p.UserNo); p.Friends.Add(a.UserNo); }
+            string no0 = pals[0].UserNo.ToString();
+            Assert.Equal("ERR_SUCCEED", Ask(server, a, "/Friend/SendTicket", ("friend_no", no0)));
+            Assert.Equal("ERR_FAILED_ALREADY_REWARD", Ask(server, a, "/Friend/SendTicket", ("friend_no", no0)));
+            string gift = pals[0].Gifts.Keys.Single();
+            int before = pals[0].Ticket;
+            Assert.Equal("ERR_SUCCEED", Ask(server, pals[0], "/Friend/ReceiveTicket", ("gift", gift)));
+            Assert.Equal("ERR_FAILED_ALREADY_REWARD", Ask(server, pals[0], "/Friend/ReceiveTicket", ("gift", gift)));
+            Assert.Equal(before + 1, pals[0].Ticket);
+            Assert.Equal("ERR_FAILED_NOT_FOUND_USER", Ask(server, a, "/Friend/SendTicket", ("friend_no", a.UserNo.ToString())));   // not a friend
+
+            for (int i = 1; i <= 5; i++) Assert.Equal("ERR_SUCCEED", Ask(server, a, "/Friend/Kickout", ("friend_no", pals[i].UserNo.ToString())));
+            Assert.Equal("ERR_FAILED", Ask(server, a, "/Friend/Kickout", ("friend_no", pals[6].UserNo.ToString())));   // Cost friend_delete: 5
+            Assert.DoesNotContain(a.UserNo, pals[1].Friends);
+            server.ClockOffset = 86400;
+            Assert.Equal("ERR_SUCCEED", Ask(server, a, "/Friend/Kickout", ("friend_no", pals[6].UserNo.ToString())));
+            Assert.Equal("ERR_SUCCEED", Ask(server, a, "/Friend/SendTicket", ("friend_no", no0)));                    // a new day
+        }
+
+        [Fact]
+        public void TheIconIsTheDefaultOrAnOwnedGuardiansAndTicketsComeBackUpToTheMax()
+        {
+            var server = new Server(Tables.FindFolder());
+            var a = server.Accounts.Create("icons", "pw", server.Tables, server.Now);
+            Assert.Equal("ERR_FAILED", Ask(server, a, "/Icon/Change", ("icon", "Icon_Guardian_IronGolem")));   // not summoned
+            Assert.Equal("ERR_SUCCEED", Ask(server, a, "/Icon/Change", ("icon", "Anaki")));
+            Assert.Equal("Anaki", a.Icon);
+
+            a.Ticket = 58;
+            a.TicketTime = server.Now - 650;                                            // two cycles of 300 s and 50 s
+            Assert.Equal(60, (int)LobbyHandlers.Ticket(a, server.Tables, server.Now)["count"]);
+            Assert.Equal(server.Now - 50, a.TicketTime);
+            a.TicketTime = server.Now - 3000;
+            Assert.Equal(61, (int)LobbyHandlers.Ticket(a, server.Tables, server.Now)["count"]);    // TeamLevel 1: max_ticket 61
         }
     }
 }
