@@ -48,7 +48,10 @@ namespace Tests.Game
                 Assert.Contains("mEmptyLabel label=\"친구가 없습니다.\"", screen);
                 Assert.Contains("mBGMLabel label=\"배경음\"", screen);                // the settings tab over the friends
                 Assert.Equal(2, Count(screen, "friendUpperObject\n  01_Friend(Clone)"));   // open, open under the settings
-                Assert.EndsWith("friendUpperObject\n\n", screen.Replace("\r", ""));          // then closed by the back key
+                Assert.Contains("friendUpperObject\n\n", screen.Replace("\r", ""));          // then closed by the back key
+                string[] world = screen.Split("worldUpperObject");
+                Assert.Contains("mTitle label=\"월드 맵\"", world[1]);                // the bottom menu's world map
+                Assert.DoesNotContain("01_Stage(Clone)", world[2]);
             }
             finally { server.Stop(); }
         }
