@@ -44,6 +44,7 @@ namespace Player
         /// Prefabs loaded from Resources whose components the code uses.
         static readonly (string path, Type[] components)[] prefabs =
         {
+            ("Management/App", new[] { typeof(Torvaria.App), typeof(Fensanix.MonoBehaviourFunctions) }),
         };
 
         /// The lobby's screens (LoadUI loads each from its path into a menu object, off until shown): the screen's own
@@ -93,7 +94,7 @@ namespace Player
         static void RegisterLists()
         {
             foreach (var (path, type) in screens) Resources.RegisterPrefab(path, go => Screen(go, type));
-            // the app object also names the layers of allies (the player's side) and of enemies
+            // the app object (the table's entry, and the identifier naming the layers of allies - the player's side - and enemies)
             Resources.RegisterPrefab("Management/App", go =>
             {
                 go.AddComponent<Torvaria.App>();
@@ -116,6 +117,7 @@ namespace Player
                 Window(refs.gameQuitMsgUI, true);   // the dialogs are their own windows, off until asked
                 Window(refs.sysMsgUI, true);
                 // the story screen is its own root: off until a story shows
+                UnityEngine.Object.DestroyImmediate(refs.scenarioSceneSystem.root);
                 refs.scenarioSceneSystem.root = refs.scenarioSceneSystem.gameObject;
                 refs.scenarioSceneSystem.gameObject.SetActive(false);
                 Many(refs.scenarioSceneSystem, "scriptLabels", 5, refs.scenarioSceneSystem.gameObject);   // three lines, or two
