@@ -25,6 +25,7 @@ namespace Tests.Game
                 a.TicketTime = server.Now - 100;     // the next ticket in 200 s (Cost "ticket": 300 s)
                 string screen = Play.InLobby(server, Play.Script("lobby-enter"));
                 Assert.DoesNotContain("[Exception]", Play.Errors);
+                Assert.DoesNotContain("\n! ", screen);                                      // every command found its object
                 Assert.Contains("gold label=\"23,456\"", screen);
                 Assert.Contains("cash label=\"321\"", screen);
                 Assert.Contains("ticket label=\"40[626262]/[409FFF]61\"", screen);    // TeamLevel 1: max_ticket 61
@@ -42,6 +43,7 @@ namespace Tests.Game
             {
                 string screen = Play.InLobby(server, Play.Script("lobby-menus"));
                 Assert.DoesNotContain("[Exception]", Play.Errors);
+                Assert.DoesNotContain("\n! ", screen);                                      // every command found its object
                 string[] parts = screen.Split("mailUpperObject");
                 Assert.Contains("mTitle label=\"우편함\"", parts[1]);                  // opened
                 Assert.DoesNotContain("01_Mail(Clone)", parts[2]);                    // closed by the back button
@@ -78,6 +80,7 @@ namespace Tests.Game
             {
                 string screen = Play.InLobby(server, Play.Script("lobby-profile"));
                 Assert.DoesNotContain("[Exception]", Play.Errors);
+                Assert.DoesNotContain("\n! ", screen);                                      // every command found its object
                 Assert.Contains("mPlayerExp label=\"(0/60)\"", screen);                 // TeamLevel 1: team_exp 60
                 Assert.Contains("mGuildName label=\"가입한 길드가 없습니다.\"", screen);
                 Assert.Contains("mIcon sprite=Icon_Hero_Kaia", screen);                 // a guardian's icon in the box
@@ -95,6 +98,7 @@ namespace Tests.Game
             {
                 string screen = Play.InLobby(server, Play.Script("lobby-coupon"));
                 Assert.DoesNotContain("[Exception]", Play.Errors);
+                Assert.DoesNotContain("\n! ", screen);                                      // every command found its object
                 Assert.Contains("mAccountId label=\"계정: [FFC843]newbie01\"", screen);
                 Assert.Contains("label label=\"존재하지 않는 쿠폰입니다.\"", screen);      // Hangul: refused before sending
                 Assert.Contains("label label=\"이미 사용한 쿠폰입니다.\"", screen);        // the server's answer
@@ -126,6 +130,7 @@ namespace Tests.Game
                 a.Gifts["gift_from_pal2"] = friends[1].UserNo;
                 string screen = Play.InLobby(server, Play.Script("lobby-friends"));
                 Assert.DoesNotContain("[Exception]", Play.Errors);
+                Assert.DoesNotContain("\n! ", screen);                                      // every command found its object
                 Assert.Contains("mName label=\"Pal1\"", screen);
                 Assert.Contains("mLv label=\"Lv.2\"", screen);
                 Assert.Single(friends[0].Gifts);                                   // one ticket sent, not two
@@ -148,10 +153,11 @@ namespace Tests.Game
                 a.Jewel = 40;
                 string screen = Play.InLobby(server, Play.Script("lobby-nogold"));
                 Assert.DoesNotContain("[Exception]", Play.Errors);
+                Assert.DoesNotContain("\n! ", screen);                                      // every command found its object
                 Assert.Equal(1, Count(screen, "label label=\"골드가 부족합니다.\""));     // 50000 only, not 5000
                 Assert.Contains("label label=\"팀 7 편성 가능\"", screen);          // Midas: Table_SystemOpen
                 Assert.Contains("label label=\"크리스탈이 부족합니다.\"", screen);
-                Assert.Contains("06_CrystalShop(Clone)", screen);
+                Assert.Contains("mCrystal label=\"300 크리스탈 보상\"", screen);            // the crystal shop's goods
             }
             finally { server.Stop(); }
         }
@@ -170,6 +176,7 @@ namespace Tests.Game
                 a.TicketTime = server.Now - 290;     // a ticket back in 10 s, the next 300 s later
                 string screen = Play.InLobby(server, Play.Script("lobby-timers"));
                 Assert.DoesNotContain("[Exception]", Play.Errors);
+                Assert.DoesNotContain("\n! ", screen);                                      // every command found its object
                 Assert.Contains("ticket label=\"41[626262]/[409FFF]61\"", screen);
                 Assert.Equal(2, log.Count(l => l.StartsWith("/Event/Info")));               // at the login and at the day's turn
                 Assert.Equal(2, log.Count(l => l.StartsWith("/Achievement/DailyList")));
@@ -188,6 +195,7 @@ namespace Tests.Game
                 a.Mails.Add(new MailItem { Id = "m2", Title = "Event", Body = "Crystals for the event.", Time = server.Now - 60, Jewel = 20 });
                 string screen = Play.InLobby(server, Play.Script("lobby-mail"));
                 Assert.DoesNotContain("[Exception]", Play.Errors);
+                Assert.DoesNotContain("\n! ", screen);                                      // every command found its object
                 int ev = screen.IndexOf("mTitle label=\"Event\""), wel = screen.IndexOf("mTitle label=\"Welcome\"");
                 Assert.True(ev >= 0 && wel > ev);                                         // newest first
                 Assert.Contains("mRewardCount label=\"x3000\"", screen);
@@ -215,6 +223,7 @@ namespace Tests.Game
             {
                 string screen = Play.InLobby(server, Play.Script("lobby-chat"));
                 Assert.DoesNotContain("[Exception]", Play.Errors);
+                Assert.DoesNotContain("\n! ", screen);                                      // every command found its object
                 Assert.Contains("label label=\"사용할 수 없는 단어가 포함되어 있습니다.\"", screen);
                 Assert.Single(log, l => l.Contains(" broadcast "));                       // the banned word never left
                 Assert.Contains("mMsg label=\"Newbie: hello (everyone)\"", screen);
