@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Text.RegularExpressions;
+using Torvaria.GameServer;
 using Xunit;
 
 namespace Tests.Game
@@ -24,6 +25,7 @@ namespace Tests.Game
                 a.TicketTime = server.Now - 100;     // the next ticket in 200 s (Cost "ticket": 300 s)
                 string screen = Play.InLobby(server, Play.Script("lobby-enter"));
                 Assert.DoesNotContain("[Exception]", Play.Errors);
+                Assert.DoesNotContain("\n! ", screen);                                      // every command found its object
                 Assert.Contains("gold label=\"23,456\"", screen);
                 Assert.Contains("cash label=\"321\"", screen);
                 Assert.Contains("ticket label=\"40[626262]/[409FFF]61\"", screen);    // TeamLevel 1: max_ticket 61
@@ -41,13 +43,17 @@ namespace Tests.Game
             {
                 string screen = Play.InLobby(server, Play.Script("lobby-menus"));
                 Assert.DoesNotContain("[Exception]", Play.Errors);
+                Assert.DoesNotContain("\n! ", screen);                                      // every command found its object
                 string[] parts = screen.Split("mailUpperObject");
                 Assert.Contains("mTitle label=\"우편함\"", parts[1]);                  // opened
                 Assert.DoesNotContain("01_Mail(Clone)", parts[2]);                    // closed by the back button
                 Assert.Contains("mEmptyLabel label=\"친구가 없습니다.\"", screen);
                 Assert.Contains("mBGMLabel label=\"배경음\"", screen);                // the settings tab over the friends
                 Assert.Equal(2, Count(screen, "friendUpperObject\n  01_Friend(Clone)"));   // open, open under the settings
-                Assert.EndsWith("friendUpperObject\n\n", screen.Replace("\r", ""));          // then closed by the back key
+                Assert.Contains("friendUpperObject\n\n", screen.Replace("\r", ""));          // then closed by the back key
+                string[] world = screen.Split("worldUpperObject");
+                Assert.Contains("mTitle label=\"월드 맵\"", world[1]);                // the bottom menu's world map
+                Assert.DoesNotContain("01_Stage(Clone)", world[2]);
             }
             finally { server.Stop(); }
         }
@@ -74,6 +80,7 @@ namespace Tests.Game
             {
                 string screen = Play.InLobby(server, Play.Script("lobby-profile"));
                 Assert.DoesNotContain("[Exception]", Play.Errors);
+                Assert.DoesNotContain("\n! ", screen);                                      // every command found its object
                 Assert.Contains("mPlayerExp label=\"(0/60)\"", screen);                 // TeamLevel 1: team_exp 60
                 Assert.Contains("mGuildName label=\"가입한 길드가 없습니다.\"", screen);
                 Assert.Contains("mIcon sprite=Icon_Hero_Kaia", screen);                 // a guardian's icon in the box
@@ -91,6 +98,7 @@ namespace Tests.Game
             {
                 string screen = Play.InLobby(server, Play.Script("lobby-coupon"));
                 Assert.DoesNotContain("[Exception]", Play.Errors);
+                Assert.DoesNotContain("\n! ", screen);                                      // every command found its object
                 Assert.Contains("mAccountId label=\"계정: [FFC843]newbie01\"", screen);
                 Assert.Contains("label label=\"존재하지 않는 쿠폰입니다.\"", screen);      // Hangul: refused before sending
                 Assert.Contains("label label=\"이미 사용한 쿠폰입니다.\"", screen);        // the server's answer
@@ -122,6 +130,7 @@ namespace Tests.Game
                 a.Gifts["gift_from_pal2"] = friends[1].UserNo;
                 string screen = Play.InLobby(server, Play.Script("lobby-friends"));
                 Assert.DoesNotContain("[Exception]", Play.Errors);
+                Assert.DoesNotContain("\n! ", screen);                                      // every command found its object
                 Assert.Contains("mName label=\"Pal1\"", screen);
                 Assert.Contains("mLv label=\"Lv.2\"", screen);
                 Assert.Single(friends[0].Gifts);                                   // one ticket sent, not two
@@ -144,10 +153,11 @@ namespace Tests.Game
                 a.Jewel = 40;
                 string screen = Play.InLobby(server, Play.Script("lobby-nogold"));
                 Assert.DoesNotContain("[Exception]", Play.Errors);
+                Assert.DoesNotContain("\n! ", screen);                                      // every command found its object
                 Assert.Equal(1, Count(screen, "label label=\"골드가 부족합니다.\""));     // 50000 only, not 5000
                 Assert.Contains("label label=\"팀 7 편성 가능\"", screen);          // Midas: Table_SystemOpen
                 Assert.Contains("label label=\"크리스탈이 부족합니다.\"", screen);
-                Assert.Contains("06_CrystalShop(Clone)", screen);
+                Assert.Contains("mCrystal label=\"300 크리스탈 보상\"", screen);            // the crystal shop's goods
             }
             finally { server.Stop(); }
         }
@@ -166,6 +176,7 @@ namespace Tests.Game
                 a.TicketTime = server.Now - 290;     // a ticket back in 10 s, the next 300 s later
                 string screen = Play.InLobby(server, Play.Script("lobby-timers"));
                 Assert.DoesNotContain("[Exception]", Play.Errors);
+                Assert.DoesNotContain("\n! ", screen);                                      // every command found its object
                 Assert.Contains("ticket label=\"41[626262]/[409FFF]61\"", screen);
                 Assert.Equal(2, log.Count(l => l.StartsWith("/Event/Info")));               // at the login and at the day's turn
                 Assert.Equal(2, log.Count(l => l.StartsWith("/Achievement/DailyList")));
@@ -180,10 +191,11 @@ namespace Tests.Game
             try
             {
                 var a = Play.Account(server);
-                a.Mails.Add(new Torvaria.GameServer.MailItem { Id = "m1", Title = "Welcome", Body = "Gold to start with.", Time = server.Now - 7200, Gold = 3000 });
-                a.Mails.Add(new Torvaria.GameServer.MailItem { Id = "m2", Title = "Event", Body = "Crystals for the event.", Time = server.Now - 60, Jewel = 20 });
+                a.Mails.Add(new MailItem { Id = "m1", Title = "Welcome", Body = "Gold to start with.", Time = server.Now - 7200, Gold = 3000 });
+                a.Mails.Add(new MailItem { Id = "m2", Title = "Event", Body = "Crystals for the event.", Time = server.Now - 60, Jewel = 20 });
                 string screen = Play.InLobby(server, Play.Script("lobby-mail"));
                 Assert.DoesNotContain("[Exception]", Play.Errors);
+                Assert.DoesNotContain("\n! ", screen);                                      // every command found its object
                 int ev = screen.IndexOf("mTitle label=\"Event\""), wel = screen.IndexOf("mTitle label=\"Welcome\"");
                 Assert.True(ev >= 0 && wel > ev);                                         // newest first
                 Assert.Contains("mRewardCount label=\"x3000\"", screen);
@@ -191,6 +203,101 @@ namespace Tests.Game
                 Assert.Contains("mEmptyLabel label=\"받은 우편이 없습니다.\"", screen);     // no notices
             }
             finally { server.Stop(); }
+        }
+
+        [Fact]
+        public void ChatSendsFiltersAndReceivesChangesChannelAndScrollsAnnouncements()
+        {
+            var server = Play.StartServer();
+            var log = new System.Collections.Concurrent.ConcurrentQueue<string>();
+            // another player on the channel answers the player's message, and the server announces a rare guardian
+            server.Log = s =>
+            {
+                log.Enqueue(s);
+                if (!s.Contains(" broadcast ")) return;
+                var me = server.Chat.Clients.First(c => s.Contains(c.Sid));
+                server.Chat.Emit(me, "receive", new System.Text.Json.Nodes.JsonObject { ["data"] = "welcome!", ["nick"] = "Mira" }).Wait();
+                server.Chat.Emit(me, "receiveAnnounce", new System.Text.Json.Nodes.JsonObject { ["announce"] = "Mira found a 5-star Seren" }).Wait();
+            };
+            try
+            {
+                string screen = Play.InLobby(server, Play.Script("lobby-chat"));
+                Assert.DoesNotContain("[Exception]", Play.Errors);
+                Assert.DoesNotContain("\n! ", screen);                                      // every command found its object
+                Assert.Contains("label label=\"사용할 수 없는 단어가 포함되어 있습니다.\"", screen);
+                Assert.Single(log, l => l.Contains(" broadcast "));                       // the banned word never left
+                Assert.Contains("mMsg label=\"Newbie: hello (everyone)\"", screen);
+                Assert.Contains("mMsg label=\"Mira: welcome!\"", screen);
+                Assert.Contains("mChannelInput input=\"3\"", screen);
+                Assert.Contains(log, l => l.Contains(" joinChannel {\"gid\":1,\"channel\":3}"));
+                Assert.Contains("mAnnounceText label=\"Mira found a 5-star Seren\"", screen);
+            }
+            finally { server.Stop(); }
+        }
+
+        // ---- the server's rules, asked in-process ----
+
+        static string Ask(Server _server, Account _a, string _path, params (string key, string value)[] _form)
+        {
+            var r = new Request { Server = _server, Path = _path, Now = _server.Now, Session = _server.NewSession(_a) };
+            foreach (var (k, v) in _form) r.Form[k] = v;
+            return (string)_server.Answer(r)["result"];
+        }
+
+        [Fact]
+        public void ACouponIsTakenOnceBeforeItsEndAndOnlyByItsOwnRequest()
+        {
+            var server = new Server(Tables.FindFolder());
+            var a = server.Accounts.Create("coupons", "pw", server.Tables, server.Now);
+            Assert.Equal("ERR_FAILED_NOT_FOUND_COUPON", Ask(server, a, "/Event/CouponWord", ("coupon", "A7K2M9Q4X8B3N6P1")));   // a serial
+            Assert.Equal("ERR_FAILED_NOT_FOUND_COUPON", Ask(server, a, "/Event/CouponWord", ("coupon", "NOSUCHCODE")));
+            Assert.Equal("ERR_FAILED_COUPON_TIME_OUT", Ask(server, a, "/Event/CouponWord", ("coupon", "SPRING2020")));
+            Assert.Equal("ERR_SUCCEED", Ask(server, a, "/Event/CouponWord", ("coupon", "welcomegift")));
+            Assert.Equal("ERR_FAILED_COUPON_ALREADY_REWARD", Ask(server, a, "/Event/CouponWord", ("coupon", "WELCOMEGIFT")));
+            Assert.Equal(50, a.Mails.Single().Jewel);
+            Assert.Equal(100, a.Jewel);                       // the crystals wait in the mail
+        }
+
+        [Fact]
+        public void FriendsTicketsGoOnceADayAndDeletesStopAtTheLimitUntilTomorrow()
+        {
+            var server = new Server(Tables.FindFolder());
+            var a = server.Accounts.Create("me", "pw", server.Tables, server.Now);
+            var pals = Enumerable.Range(0, 7).Select(i => server.Accounts.Create("pal" + i, "pw", server.Tables, server.Now)).ToList();
+            foreach (var p in pals) { a.Friends.Add(p.UserNo); p.Friends.Add(a.UserNo); }
+            string no0 = pals[0].UserNo.ToString();
+            Assert.Equal("ERR_SUCCEED", Ask(server, a, "/Friend/SendTicket", ("friend_no", no0)));
+            Assert.Equal("ERR_FAILED_ALREADY_REWARD", Ask(server, a, "/Friend/SendTicket", ("friend_no", no0)));
+            string gift = pals[0].Gifts.Keys.Single();
+            int before = pals[0].Ticket;
+            Assert.Equal("ERR_SUCCEED", Ask(server, pals[0], "/Friend/ReceiveTicket", ("gift", gift)));
+            Assert.Equal("ERR_FAILED_ALREADY_REWARD", Ask(server, pals[0], "/Friend/ReceiveTicket", ("gift", gift)));
+            Assert.Equal(before + 1, pals[0].Ticket);
+            Assert.Equal("ERR_FAILED_NOT_FOUND_USER", Ask(server, a, "/Friend/SendTicket", ("friend_no", a.UserNo.ToString())));   // not a friend
+
+            for (int i = 1; i <= 5; i++) Assert.Equal("ERR_SUCCEED", Ask(server, a, "/Friend/Kickout", ("friend_no", pals[i].UserNo.ToString())));
+            Assert.Equal("ERR_FAILED", Ask(server, a, "/Friend/Kickout", ("friend_no", pals[6].UserNo.ToString())));   // Cost friend_delete: 5
+            Assert.DoesNotContain(a.UserNo, pals[1].Friends);
+            server.ClockOffset = 86400;
+            Assert.Equal("ERR_SUCCEED", Ask(server, a, "/Friend/Kickout", ("friend_no", pals[6].UserNo.ToString())));
+            Assert.Equal("ERR_SUCCEED", Ask(server, a, "/Friend/SendTicket", ("friend_no", no0)));                    // a new day
+        }
+
+        [Fact]
+        public void TheIconIsTheDefaultOrAnOwnedGuardiansAndTicketsComeBackUpToTheMax()
+        {
+            var server = new Server(Tables.FindFolder());
+            var a = server.Accounts.Create("icons", "pw", server.Tables, server.Now);
+            Assert.Equal("ERR_FAILED", Ask(server, a, "/Icon/Change", ("icon", "Icon_Guardian_IronGolem")));   // not summoned
+            Assert.Equal("ERR_SUCCEED", Ask(server, a, "/Icon/Change", ("icon", "Anaki")));
+            Assert.Equal("Anaki", a.Icon);
+
+            a.Ticket = 58;
+            a.TicketTime = server.Now - 650;                                            // two cycles of 300 s and 50 s
+            Assert.Equal(60, (int)LobbyHandlers.Ticket(a, server.Tables, server.Now)["count"]);
+            Assert.Equal(server.Now - 50, a.TicketTime);
+            a.TicketTime = server.Now - 3000;
+            Assert.Equal(61, (int)LobbyHandlers.Ticket(a, server.Tables, server.Now)["count"]);    // TeamLevel 1: max_ticket 61
         }
     }
 }
