@@ -42,7 +42,7 @@ namespace Player
         /// Prefabs loaded from Resources whose components the code uses.
         static readonly (string path, Type[] components)[] prefabs =
         {
-            ("Management/App", new[] { typeof(Torvaria.App), typeof(Fensanix.MonoBehaviourFunctions) }),
+            ("Management/App", new[] { typeof(Torvaria.App), typeof(Fensanix.MonoBehaviourFunctions), typeof(Torvaria.ReferencesSound) }),
         };
 
         public static void Register()
@@ -94,6 +94,55 @@ namespace Player
             Child(panel, "Back");
             Child(panel, "Title").AddComponent<TweenAlpha>();
             logic.mTutorial = tutorial;
+            logic.gameObject.AddComponent<LobbyParts>();
+        }
+
+        /// The lobby's parts that were prefabs of their own, set up once the scene's objects are made and filled (its Awake).
+        class LobbyParts : MonoBehaviour
+        {
+            void Awake() { SetupPvP(GetComponent<Torvaria.LobbySceneLogic>()); }
+        }
+
+        /// The PvP screens as their prefabs had them: the league screen a prefab of its own (its parts filled from its own
+        /// root), its lists at their lengths: three opponents (mMatchNum 1..3), three tabs, five button labels, a team of five.
+        public static void SetupPvP(Torvaria.LobbySceneLogic _logic)
+        {
+            var up = _logic.contentUpperObject.mPvPUpperUI;
+            var pvp = up.mNomralPvP = Prefab<Torvaria.PvPUI>(up, "mNomralPvP");
+            pvp.mMatchSlots = Many<Torvaria.MatchSlot>(pvp, "mMatchSlots", 3);
+            for (int i = 0; i < 3; i++) pvp.mMatchSlots[i].mMatchNum = i + 1;
+            pvp.mTabs = Many<UITabSlot>(pvp, "mTabs", 3);
+            pvp.mBtnLabels = Many<UILabel>(pvp, "mBtnLabels", 5);
+            Team(pvp.mPartySettingInfoUI = Prefab<Torvaria.PartySettingInfoUI>(pvp, "mPartySettingInfoUI"));
+        }
+
+        /// A team panel: five guardian icons.
+        static void Team(Torvaria.PartySettingInfoUI _team)
+        {
+            _team.mGuardianIcons = Many<Torvaria.ServantSlotUI>(_team, "mGuardianIcons", 5);
+        }
+
+        /// A part of a screen that was a prefab of its own: made from a placeholder (in place of the one filled in), under _parent.
+        static T Prefab<T>(Component _parent, string _name) where T : Component
+        {
+            Transform old = _parent.transform.Find(_name);
+            if (old != null) UnityEngine.Object.DestroyImmediate(old.gameObject);
+            GameObject template = Placeholders.Template(_name);
+            template.AddComponent<T>();
+            var go = (GameObject)UnityEngine.Object.Instantiate(template);
+            go.name = _name;
+            go.transform.parent = _parent.transform;
+            return go.GetComponent<T>();
+        }
+
+        /// A list the scene held _count of (the engine's fill makes one): _name0.. under _parent, each made as a prefab.
+        static T[] Many<T>(Component _parent, string _name, int _count) where T : Component
+        {
+            Transform old = _parent.transform.Find(_name);
+            if (old != null) UnityEngine.Object.DestroyImmediate(old.gameObject);
+            var list = new T[_count];
+            for (int i = 0; i < _count; i++) list[i] = Prefab<T>(_parent, _name + i);
+            return list;
         }
 
         static GameObject Child(GameObject _parent, string _name)

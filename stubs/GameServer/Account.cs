@@ -46,7 +46,7 @@ namespace Torvaria.GameServer
         public int Gold = 10000;
         public int Jewel = 100;
         public int Ticket;               // leaf (stamina)
-        public int TeamLevel = 1;
+        public int TeamLevel = Setting.Int("TORVARIA_TEAM_LEVEL", 1);   // a new account's team level: 1 unless the setting gives one (to reach level-locked contents by hand)
         public int TeamExp;
         public int SkillPoint = 10;
         public int GuildNo;
@@ -61,6 +61,11 @@ namespace Torvaria.GameServer
         public readonly Dictionary<int, DailyState> Dailys = new Dictionary<int, DailyState>();
         public readonly Dictionary<int, int> StageStars = new Dictionary<int, int>();      // stage -> stars
         public readonly Dictionary<int, int> PartyEnter = new Dictionary<int, int>();      // daily_ticket/daily_item/daily_gold entries
+        public List<int> LeagueTeam;     // league defence team (null: not registered)
+        public int LeagueCount, LeagueNext, LeagueBest, LeagueResets;   // league fights today, next fight time, best rank, count resets today
+        public int LeagueDay;            // the day (start time) those counts are of
+        public Dictionary<string, List<int>> LeagueUpTeams;   // superior league defence teams A/B/C (null: not registered)
+        public int LeagueUpCount, LeagueUpNext, LeagueUpBest, LeagueUpResets;
 
         public bool IsBanned(int now) { return BanEnd > now && BanBegin <= now; }
 

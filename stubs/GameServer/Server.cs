@@ -93,6 +93,8 @@ namespace Torvaria.GameServer
         public Action<string> Log = s => Console.WriteLine(s);
         /// The patch files the launcher downloads (GET /patch/..., /table/...): see PatchFiles.
         public readonly PatchFiles Patch = new PatchFiles();
+        /// Plain files computed when asked (GET, not encrypted): path prefix -> (path -> the file's text, or null for 404).
+        public readonly Dictionary<string, Func<string, string>> Downloads = new Dictionary<string, Func<string, string>>();
 
         readonly Dictionary<string, Handler> handlers = new Dictionary<string, Handler>(StringComparer.OrdinalIgnoreCase);
         readonly Dictionary<string, Session> sessions = new Dictionary<string, Session>();
@@ -105,6 +107,7 @@ namespace Torvaria.GameServer
         {
             Tables = new Tables(dataFolder);
             LoginHandlers.Register(this);
+            LeagueHandlers.Register(this);
         }
 
         public int Now { get { return (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds() + ClockOffset; } }
@@ -165,7 +168,7 @@ namespace Torvaria.GameServer
         {
             try
             {
-                if (Patch.TryServe(ctx, Log)) return;
+                if (Patch.TryServe(ctx, Log) || ServeDownload(ctx)) return;
                 string body = "";
                 if (ctx.Request.HasEntityBody)
                     using (var r = new StreamReader(ctx.Request.InputStream, Encoding.UTF8)) body = r.ReadToEnd();
@@ -190,6 +193,22 @@ namespace Torvaria.GameServer
                 Log("error: " + e);
                 try { ctx.Response.StatusCode = 500; ctx.Response.Close(); } catch (Exception) { }
             }
+        }
+
+        bool ServeDownload(HttpListenerContext ctx)
+        {
+            string path = ctx.Request.Url.AbsolutePath;
+            var d = Downloads.FirstOrDefault(x => path.StartsWith(x.Key));
+            if (d.Value == null) return false;
+            string text = d.Value(path);
+            Log("GET " + path + " -> " + (text != null ? text.Length + " chars" : "404"));
+            byte[] bytes = Encoding.UTF8.GetBytes(text ?? "");
+            if (text == null) ctx.Response.StatusCode = 404;
+            ctx.Response.ContentType = "application/json; charset=utf-8";
+            ctx.Response.ContentLength64 = bytes.Length;
+            ctx.Response.OutputStream.Write(bytes, 0, bytes.Length);
+            ctx.Response.Close();
+            return true;
         }
 
         /// The reply to one request: the handler's data with "result".
