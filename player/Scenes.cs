@@ -37,6 +37,10 @@ namespace Player
                 R("LobbySceneLauncher", typeof(Torvaria.LobbySceneLauncher)),
                 R("LobbySceneLogic", typeof(Torvaria.LobbySceneLogic)),
             }),
+            // 결투장 씬: 아레나 시작 객체 (양 팀 자리, 자동 전투 규칙)
+            ("Area_03_01", new[] {
+                R("ArenaLauncher", typeof(ArenaPositions), typeof(Torvaria.ArenaLauncher), typeof(Torvaria.ArenaAIRule)),
+            }),
         };
 
         /// Prefabs loaded from Resources whose components the code uses.
@@ -100,7 +104,11 @@ namespace Player
         /// The lobby's parts that were prefabs of their own, set up once the scene's objects are made and filled (its Awake).
         class LobbyParts : MonoBehaviour
         {
-            void Awake() { SetupPvP(GetComponent<Torvaria.LobbySceneLogic>()); }
+            void Awake()
+            {
+                SetupPvP(GetComponent<Torvaria.LobbySceneLogic>());
+                SetupPartyInfo(GetComponent<Torvaria.LobbySceneLogic>().partyInfoUI);
+            }
         }
 
         /// The PvP screens as their prefabs had them: the league screen a prefab of its own (its parts filled from its own
@@ -114,6 +122,17 @@ namespace Player
             pvp.mTabs = Many<UITabSlot>(pvp, "mTabs", 3);
             pvp.mBtnLabels = Many<UILabel>(pvp, "mBtnLabels", 5);
             Team(pvp.mPartySettingInfoUI = Prefab<Torvaria.PartySettingInfoUI>(pvp, "mPartySettingInfoUI"));
+        }
+
+        /// The party screen (team selection before a fight): five party members, three superior-league team buttons and two
+        /// dimension-door ones; its enter button calls (UIClickEvent) the enter method that SetEnterCount names.
+        static void SetupPartyInfo(Torvaria.PartyInfoUI _party)
+        {
+            _party.partyMembers = Many<Torvaria.ServantSlotUI>(_party, "partyMembers", 5);
+            _party.SuperiorPvPBtnLabel = Many<UIButtonLabel>(_party, "SuperiorPvPBtnLabel", 3);
+            _party.InfiniteBtnLabel = Many<UIButtonLabel>(_party, "InfiniteBtnLabel", 2);
+            var click = _party.playButton.AddComponent<Torvaria.UIClickEvent>();
+            click.signalOnClick.functions = new[] { new Torvaria.FCHelperEX.HelperEX { function = "SendMessage", param1 = new UnityEngine.Object[] { _party.gameObject }, param2 = "OnClickPvPGame" } };
         }
 
         /// A team panel: five guardian icons.

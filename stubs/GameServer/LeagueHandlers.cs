@@ -259,7 +259,7 @@ namespace Torvaria.GameServer
         }
 
         /// A new day gives the fights and the count resets back.
-        static void NewDay(Account a, int now)
+        public static void NewDay(Account a, int now)
         {
             int day = now - now % 86400;
             if (a.LeagueDay == day) return;

@@ -110,6 +110,7 @@ namespace Torvaria.GameServer
         {
             Account a = r.Account;
             ResetDay(a, r.Now);
+            LeagueHandlers.NewDay(a, r.Now);
             var user = new JsonObject
             {
                 ["user_no"] = a.UserNo, ["user_id"] = a.Id, ["uuid"] = a.Uuid, ["nick"] = a.Nick ?? "", ["icon"] = a.Icon,
@@ -121,8 +122,8 @@ namespace Torvaria.GameServer
                 ["gbox"] = new JsonObject { ["count"] = 0, ["n_time"] = r.Now, ["e_time"] = r.Now },
                 ["jbox"] = new JsonObject { ["count"] = 0, ["e_time"] = r.Now },
                 ["spoint"] = new JsonObject { ["count"] = a.SkillPoint, ["u_time"] = r.Now },
-                ["league"] = new JsonObject { ["count"] = 0, ["n_time"] = r.Now, ["e_time"] = a.DailyStart + 86400, ["t_rank"] = 0 },
-                ["leagueup"] = new JsonObject { ["count"] = 0, ["n_time"] = r.Now, ["e_time"] = a.DailyStart + 86400, ["t_rank"] = 0 },
+                ["league"] = new JsonObject { ["count"] = a.LeagueCount, ["n_time"] = a.LeagueNext, ["e_time"] = a.DailyStart + 86400, ["t_rank"] = a.LeagueBest },
+                ["leagueup"] = new JsonObject { ["count"] = a.LeagueUpCount, ["n_time"] = a.LeagueUpNext, ["e_time"] = a.DailyStart + 86400, ["t_rank"] = a.LeagueUpBest },
                 ["free_shop"] = new JsonObject { ["g_count"] = 0, ["g_time"] = r.Now, ["c_count"] = 0, ["c_time"] = r.Now, ["e_time"] = 0 },
                 ["chat"] = new JsonObject { ["count"] = 0, ["e_time"] = a.DailyStart + 86400 },
                 ["contents"] = new JsonObject(), ["stage_count"] = new JsonObject(), ["gacha"] = new JsonObject(),

@@ -54,5 +54,57 @@ namespace Tests.Game
             }
             finally { server.Stop(); }
         }
+
+        [Fact]
+        public void OpponentsRefreshOnceInTenSecondsAndTheDaysFightsAreResetForCrystalsAfterARefusal()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                var a = Play.Account(server);
+                a.TeamLevel = 12;
+                a.LeagueTeam = new List<int> { 101 };
+                LeagueHandlers.Of(server, false).Ranks.Add(new LeagueHandlers.Entry { UserNo = a.UserNo, Account = a });
+                a.LeagueDay = server.Now - server.Now % 86400;
+                a.LeagueCount = LeagueHandlers.MaxFights(server.Tables, false);     // the day's fights are used
+                string screen = Play.InLobby(server, Play.Script("league-reset"));
+
+                Assert.Contains("mBtnLabels1 label=\"10초\"", screen);                  // the second refresh waits
+                Assert.Contains("mChanceCount label=\"[FFBB00]0[FFFFFF]/5\"", screen);
+                Assert.Contains("label label=\"도전 횟수가 없습니다.\"", screen);        // an opponent refused
+                Assert.Contains("label label=\"도전 횟수 초기화 \\n(10 크리스탈 사용) (1/1)\"", screen);
+                Assert.Contains("mChanceCount label=\"5[FFFFFF]/5\"", screen);          // the fights are back
+                Assert.Contains("cash label=\"90\"", screen);
+                Assert.Equal(90, a.Jewel);
+                Assert.Equal(0, a.LeagueCount);
+                Assert.Equal(1, a.LeagueResets);
+                Assert.DoesNotContain("[Exception]", Play.Errors.Substring(Play.Errors.IndexOf("League/Information")));
+            }
+            finally { server.Stop(); }
+        }
+    
+        [Fact]
+        public void TheDefenceTeamIsSetAndAChallengeIsRefusedWithoutAHeroThenFoughtAndTheArenaLoads()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                var a = Play.Account(server);
+                a.TeamLevel = 12;
+                a.Guardians[101].Level = 15;                                       // strong enough for the low opponent
+                string screen = Play.InLobby(server, Play.Script("league-fight"));
+
+                Assert.Equal(new List<int> { 102 }, a.LeagueTeam);                 // the defence team set
+                Assert.Contains("Icon sprite=Icon_Hero_Kaia", screen);
+                Assert.Contains("label label=\"영웅이 없습니다.\"", screen);      // no hero: refused
+                var league = LeagueHandlers.Of(server, false);
+                int low = int.Parse(System.Text.RegularExpressions.Regex.Match(screen, "mMatchSlots2\\n(?:.*\\n)*?  mRank label=\"(\\d+)위\"").Groups[1].Value);
+                Assert.Equal(low, league.Rank(a.UserNo));                         // won: took the opponent's rank
+                Assert.Equal(1, a.LeagueCount);
+                Assert.True(a.LeagueNext > server.Now + 500);                     // the cool time (ContentsInfo 4: 600 s)
+                Assert.Contains("ArenaLauncher\n  allyPos", screen);              // the arena scene loaded
+            }
+            finally { server.Stop(); }
+        }
     }
 }
