@@ -112,7 +112,8 @@ namespace Player
         }
 
         /// The PvP screens as their prefabs had them: the league screen a prefab of its own (its parts filled from its own
-        /// root), its lists at their lengths: three opponents (mMatchNum 1..3), three tabs, five button labels, a team of five.
+        /// root), its lists at their lengths: three opponents (mMatchNum 1..3), three tabs, five button labels, a team of five;
+        /// its reward list and the opponent's team screen (three teams of five) prefabs of their own too.
         public static void SetupPvP(Torvaria.LobbySceneLogic _logic)
         {
             var up = _logic.contentUpperObject.mPvPUpperUI;
@@ -122,6 +123,28 @@ namespace Player
             pvp.mTabs = Many<UITabSlot>(pvp, "mTabs", 3);
             pvp.mBtnLabels = Many<UILabel>(pvp, "mBtnLabels", 5);
             Team(pvp.mPartySettingInfoUI = Prefab<Torvaria.PartySettingInfoUI>(pvp, "mPartySettingInfoUI"));
+            var rewards = pvp.mPvPRewardUI = Prefab<Torvaria.PvPRewardUI>(pvp, "mPvPRewardUI");
+            rewards.mRewardSlot = RewardRow();
+            var info = up.mMatchPlayerInfoUI = Prefab<Torvaria.MatchPlayerInfoUI>(up, "mMatchPlayerInfoUI");
+            info.mGuardianIcons = Many<Torvaria.ServantSlotUI>(info, "mGuardianIcons", 5);
+            info.mTeamBtns = Many<UIButtonLabel>(info, "mTeamBtns", 3);
+        }
+
+        /// A rank's reward row, the prefab PvPRewardUI copies for each rank: point, crystal and gold rewards and an item
+        /// reward for each item column of the reward table.
+        static GameObject RewardRow()
+        {
+            GameObject row = Placeholders.Template("mRewardSlot");
+            var slot = row.AddComponent<Torvaria.PvPRewardSlot>();
+            UnityEngine.Object.DestroyImmediate(row.transform.Find("mItemReward").gameObject);
+            slot.mItemReward = new Torvaria.AttendRewardSlot[Torvaria.PvPRewardKey.item_count];
+            for (int i = 0; i < slot.mItemReward.Length; i++)
+            {
+                GameObject item = Placeholders.Template("mItemReward" + i);
+                item.transform.parent = row.transform;
+                slot.mItemReward[i] = item.AddComponent<Torvaria.AttendRewardSlot>();
+            }
+            return row;
         }
 
         /// The party screen (team selection before a fight): five party members, three superior-league team buttons and two

@@ -60,7 +60,7 @@ namespace Torvaria.GameServer
             s.On("LeagueUp/New", r => New(r, true));
             s.On("LeagueUp/Fight", r => Fight(r, true));
             s.On("Friend/Attack", FriendAttack);
-            s.Downloads["/league-data/"] = path => Ranking(s, path);
+            s.Downloads["/league-data/"] = s.Downloads["/rank-bucket/"] = path => Ranking(s, path);
         }
 
         /// The league (A) or superior league (B) of a server, seated with its computer players on first use.
@@ -364,7 +364,7 @@ namespace Torvaria.GameServer
             return new JsonObject { ["guardian_set"] = new JsonArray(friend.LeagueTeam.Select(no => (JsonNode)PvPGuardian(e, no)).ToArray()) };
         }
 
-        /// GET /league-data/league/<server name><gid>/league_a_rank_set-<yyyyMMdd>.json (league_b_... for the superior
+        /// GET /league-data/league/<server name><gid>/league_a_rank_set-<yyyyMMdd>.json (/rank-bucket/.../league_b_... for the superior
         /// league): the ranking's top as PvPRanking / SuperiorPvPRanking by rank.
         static string Ranking(Server s, string path)
         {

@@ -106,5 +106,35 @@ namespace Tests.Game
             }
             finally { server.Stop(); }
         }
+    
+        [Fact]
+        public void TheRankingIsDownloadedFromTheServerWithARankersTeamAndTheRewardTableByRank()
+        {
+            var server = Play.StartServer();
+            var log = new List<string>();
+            server.Log = x => { lock (log) log.Add(x); };
+            try
+            {
+                var a = Play.Account(server);
+                a.TeamLevel = 12;
+                a.Guardians[205] = new Guardian { No = 205, Level = 9 };
+                string screen = Play.InLobby(server, Play.Script("league-ranking"));
+
+                Assert.Contains(log, x => x.StartsWith("GET /league-data/league/") && x.Contains("/league_a_rank_set-"));
+                var league = LeagueHandlers.Of(server, false);
+                Assert.Contains("mName label=\"Robot1\"", screen);
+                Assert.Contains("mName label=\"Newbie\"\n      mPower label=\"수호자 전투력: ", screen);
+                Assert.Contains("mRanking label=\"" + league.Rank(a.UserNo) + "\"", screen);
+                // the second ranker's team (its information button)
+                var second = league.Ranks[1];
+                Assert.Contains("Icon sprite=Icon_Hero_Mireu\n    Rarity sprite=Icon_back_CaseC\n    Lv label=\"Lv." + second.Level + "\"", screen);
+                // the reward table (Table_Arena): rank 1 and ranks 2-10
+                Assert.Contains("mRanking label=\"1 위\"", screen);
+                Assert.Contains("mRanking label=\"2 ~ 10 위\"", screen);
+                Assert.Contains("mAnotherCount label=\"50,000\"", screen);
+                Assert.DoesNotContain("[Exception]", Play.Errors.Substring(Play.Errors.IndexOf("League/Information")));
+            }
+            finally { server.Stop(); }
+        }
     }
 }

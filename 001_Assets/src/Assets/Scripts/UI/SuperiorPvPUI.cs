@@ -693,7 +693,7 @@ namespace Torvaria
                 {
                     References._GamerData.mSuperiorPvPRankers = new List<Match>();
                     string _name = string.Concat("league/", References.serverName, References.serverGUID.ToString(), "/league_b_rank_set-", References._GamerData.GetStrTime(), ".json");
-                    string _path = "https://s3.ap-northeast-2.amazonaws.com/rank-bucket/" + _name;
+                    string _path = Net.Config.localServer + "/rank-bucket/" + _name;
                     DebugLog.instance.DebugLogPlus(_name);
                     Debug.Log(_name);
                     StartCoroutine(WaitForRequest(_path, OnResponseFailRanking, OnResponseRanking));
@@ -702,7 +702,7 @@ namespace Torvaria
                 {
                     References._GamerData.mSuperiorPvPRankers = new List<Match>();
                     string _name = string.Concat("league/", References.serverName, References.serverGUID.ToString(), "/league_b_rank_set-", References._GamerData.GetStrTime(), ".json");
-                    string _path = "https://s3.ap-northeast-2.amazonaws.com/rank-bucket/" + _name;
+                    string _path = Net.Config.localServer + "/rank-bucket/" + _name;
                     DebugLog.instance.DebugLogPlus(_name);
                     Debug.Log(_name);
                     StartCoroutine(WaitForRequest(_path, OnResponseFailRanking, OnResponseRanking));

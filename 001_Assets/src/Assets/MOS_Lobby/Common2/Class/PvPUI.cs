@@ -476,7 +476,7 @@ namespace Torvaria
 
                     string _Url = "league/" + References.serverName + References.serverGUID.ToString() + "/league_a_rank_set-" + References._GamerData.GetStrTime()+".json";
 
-                    string url = "https://cdn.example/league-data/" + _Url;
+                    string url = Net.Config.localServer + "/league-data/" + _Url;
 
                     SingletonBase<DebugLog>.instance.DebugLogPlus(_Url);
 
@@ -493,7 +493,7 @@ namespace Torvaria
 
                         string _Url = "league/" + References.serverName + References.serverGUID.ToString() + "/league_a_rank_set-" + References._GamerData.GetStrTime() + ".json";
 
-                        string url = "https://cdn.example/league-data/" + _Url;
+                        string url = Net.Config.localServer + "/league-data/" + _Url;
 
                         SingletonBase<DebugLog>.instance.DebugLogPlus(_Url);
 
