@@ -113,7 +113,8 @@ namespace Player
 
         /// The PvP screens as their prefabs had them: the league screen a prefab of its own (its parts filled from its own
         /// root), its lists at their lengths: three opponents (mMatchNum 1..3), three tabs, five button labels, a team of five;
-        /// its reward list and the opponent's team screen (three teams of five) prefabs of their own too.
+        /// its reward list and the opponent's team screen (three teams of five) prefabs of their own too; the superior league's
+        /// screen likewise (four button labels).
         public static void SetupPvP(Torvaria.LobbySceneLogic _logic)
         {
             var up = _logic.contentUpperObject.mPvPUpperUI;
@@ -125,6 +126,13 @@ namespace Player
             Team(pvp.mPartySettingInfoUI = Prefab<Torvaria.PartySettingInfoUI>(pvp, "mPartySettingInfoUI"));
             var rewards = pvp.mPvPRewardUI = Prefab<Torvaria.PvPRewardUI>(pvp, "mPvPRewardUI");
             rewards.mRewardSlot = RewardRow();
+            var sup = up.mSuperiorPvPUI = Prefab<Torvaria.SuperiorPvPUI>(up, "mSuperiorPvPUI");
+            sup.mMatchSlots = Many<Torvaria.MatchSlot>(sup, "mMatchSlots", 3);
+            for (int i = 0; i < 3; i++) sup.mMatchSlots[i].mMatchNum = i + 1;
+            sup.mTabs = Many<UITabSlot>(sup, "mTabs", 3);
+            sup.mBtnLabels = Many<UILabel>(sup, "mBtnLabels", 4);
+            Team(sup.mPartySettingInfoUI = Prefab<Torvaria.PartySettingInfoUI>(sup, "mPartySettingInfoUI"));
+            (sup.mPvPRewardUI = Prefab<Torvaria.PvPRewardUI>(sup, "mPvPRewardUI")).mRewardSlot = RewardRow();
             var info = up.mMatchPlayerInfoUI = Prefab<Torvaria.MatchPlayerInfoUI>(up, "mMatchPlayerInfoUI");
             info.mGuardianIcons = Many<Torvaria.ServantSlotUI>(info, "mGuardianIcons", 5);
             info.mTeamBtns = Many<UIButtonLabel>(info, "mTeamBtns", 3);

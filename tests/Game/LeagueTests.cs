@@ -9,7 +9,12 @@ namespace Tests.Game
     // they rest on (LeagueHandlers).
     public class LeagueTests
     {
-        const string PvP = "LobbySceneLogic/contentUpperObject/mPvPUpperUI";
+        /// The part of a run's stderr from one request to another (the lobby's part of a job, before the arena loads).
+        static string Between(string _text, string _from, string _to)
+        {
+            int from = _text.IndexOf(_from);
+            return _text.Substring(from, _text.IndexOf(_to, from) - from);
+        }
 
         [Fact]
         public void ThePvPMenuShowsEachModeWithItsLevelAndOpensTheLeagueButNotALockedMode()
@@ -103,6 +108,7 @@ namespace Tests.Game
                 Assert.Equal(1, a.LeagueCount);
                 Assert.True(a.LeagueNext > server.Now + 500);                     // the cool time (ContentsInfo 4: 600 s)
                 Assert.Contains("ArenaLauncher\n  allyPos", screen);              // the arena scene loaded
+                Assert.DoesNotContain("[Exception]", Between(Play.Errors, "League/Information", "League/Fight"));
             }
             finally { server.Stop(); }
         }
@@ -133,6 +139,37 @@ namespace Tests.Game
                 Assert.Contains("mRanking label=\"2 ~ 10 위\"", screen);
                 Assert.Contains("mAnotherCount label=\"50,000\"", screen);
                 Assert.DoesNotContain("[Exception]", Play.Errors.Substring(Play.Errors.IndexOf("League/Information")));
+            }
+            finally { server.Stop(); }
+        }
+    
+        [Fact]
+        public void TheSuperiorLeagueRegistersThreeTeamsSetsItsDefenceResetsItsCountAndFightsThreeRounds()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                var a = Play.Account(server);
+                a.TeamLevel = 40;
+                foreach (int hero in new[] { 101, 102, 103 }) a.Guardians[hero].Level = 15;
+                a.LeagueDay = server.Now - server.Now % 86400;
+                a.LeagueUpCount = LeagueHandlers.MaxFights(server.Tables, true);    // the day's fights are used
+                string screen = Play.InLobby(server, Play.Script("league-superior"));
+
+                var league = LeagueHandlers.Of(server, true);
+                Assert.Contains("mMyRanking label=\"21 위\"", screen);
+                Assert.Equal(new List<int> { 104 }, a.LeagueUpTeams["A"]);              // the defence teams set
+                Assert.Equal(new List<int> { 103 }, a.LeagueUpTeams["B"]);
+                Assert.Equal(new List<int> { 102 }, a.LeagueUpTeams["C"]);
+                Assert.Contains("Icon sprite=Icon_Hero_Seren", screen);
+                Assert.Contains("label label=\"도전 횟수가 없습니다.\"", screen);       // refused: no fights left
+                Assert.Contains("mChanceCount label=\"5[FFFFFF]/5\"", screen);          // reset for crystals
+                Assert.Equal(90, a.Jewel);
+                Assert.Contains("label label=\"영웅이 없습니다.\"", screen);             // team C without a hero
+                Assert.Equal(1, a.LeagueUpCount);                                       // then three rounds fought
+                Assert.True(league.Rank(a.UserNo) < 21);                                // and won
+                Assert.Contains("ArenaLauncher\n  allyPos", screen);
+                Assert.DoesNotContain("[Exception]", Between(Play.Errors, "LeagueUp/Information", "LeagueUp/Fight"));
             }
             finally { server.Stop(); }
         }
