@@ -21,16 +21,16 @@ namespace Player
             ("Launcher", new[] {
                 R("ResourcesDownloader", typeof(Torvaria.ResourcesDownloader)),
             }),
-            // 로그인 씬: 시작 객체와 로그인 UI 들
+            // 로그인 씬: 시작 객체와 로그인 UI 들 (LoginSelectUI 는 다른 화면들이 준비된 다음에 그것들로 로그인을 시작한다)
             ("Login", new[] {
                 R("LoginLauncher", typeof(Torvaria.LoginLauncher)),
-                R("LoginSelectUI", typeof(Torvaria.LoginSelectUI)),
                 R("LoginGuestUI", typeof(Torvaria.LoginGuestUI)),
                 R("CreatePlayerUI", typeof(Torvaria.CreatePlayerUI)),
                 R("ServerSelectUI", typeof(Torvaria.ServerSelectUI)),
                 R("NickNameUI", typeof(Torvaria.NickNameUI)),
                 R("LoginSetUI", typeof(Torvaria.LoginSetUI)),
                 R("SelectLanguageUI", typeof(Torvaria.SelectLanguageUI)),
+                R("LoginSelectUI", typeof(Torvaria.LoginSelectUI)),
             }),
             // 로비 씬
             ("Lobby", new[] {
@@ -54,11 +54,12 @@ namespace Player
             foreach (var (path, comps) in prefabs)
                 Resources.RegisterPrefab(path, comps);
             Resources.RegisterPrefab("Management/StringTable", go => SetupStringTable(go));
+            Resources.RegisterPrefab(Torvaria.References.PrefabPathReferences, go => SetupReferences(go));
 
             foreach (var (scene, roots) in table)
                 SceneTable.Register(scene, () =>
                 {
-                    if (scene == First) SetupStringTable(SceneTable.CreateRoot("StringTable"));
+                    if (scene == First && Torvaria.StringTable.Inst == null) SetupStringTable(SceneTable.CreateRoot("StringTable"));   // kept across scenes
                     foreach (var (name, comps) in roots)
                         SceneTable.CreateRoot(name, comps);
                     if (scene == First) SetupLauncher();
@@ -74,6 +75,14 @@ namespace Player
             var dl = UnityEngine.Object.FindObjectOfType<Torvaria.ResourcesDownloader>();
             dl.mVersionData = Resources.Load<TextAsset>("Version/VersionData");
             dl.level = "Login";
+            dl.StartCoroutine(DownLoadAfterStart(dl));
+        }
+
+        /// The scene calls the downloader's DownLoad once it has started (each time the first scene loads).
+        static System.Collections.IEnumerator DownLoadAfterStart(Torvaria.ResourcesDownloader _dl)
+        {
+            yield return null;
+            _dl.DownLoad();
         }
 
         /// The login scene's objects that a scene lists by hand: the three login buttons (guest, Google, Mobi).
@@ -202,19 +211,24 @@ namespace Player
             return go;
         }
 
+        /// The References prefab: the references, the UI sounds; its summoner holds a portrait per summoned guardian, and
+        /// the scenario window waits inactive until ScenarioSceneSystem.Show activates its root.
+        static void SetupReferences(GameObject _go)
+        {
+            var refs = _go.AddComponent<Torvaria.References>();
+            _go.AddComponent<Torvaria.ReferencesSound>();
+            refs.summoner.info.portraits = Enumerable.Range(0, Torvaria.Define.Value.SummonCreatureCount)
+                .Select(i => Child(refs.summoner.gameObject, "portrait" + i).AddComponent<UISprite>()).ToArray();
+            refs.scenarioSceneSystem.root = refs.scenarioSceneSystem.gameObject;
+            refs.scenarioSceneSystem.gameObject.SetActive(false);
+        }
+
         static void SetupStringTable(GameObject _go)
         {
             var st = _go.AddComponent<Torvaria.StringTable>();
             st.PatchString = Resources.Load<TextAsset>("StringTable/PatchString");
             st.BanChattingString = Resources.Load<TextAsset>("StringTable/BanChattingString");
             _go.AddComponent<Torvaria.GameDataRepository>();
-        }
-
-        /// After the first scene's Start: the downloader's DownLoad, as the scene called it.
-        public static void AfterFirstFrame()
-        {
-            var dl = UnityEngine.Object.FindObjectOfType<Torvaria.ResourcesDownloader>();
-            if (dl != null) dl.DownLoad();
         }
     }
 }
