@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 
 namespace Player
@@ -20,6 +21,7 @@ namespace Player
             // 첫 씬: 패치 확인 후 로그인 씬으로 (UseAssetbundle 0 이면 바로)
             ("Launcher", new[] {
                 R("ResourcesDownloader", typeof(Torvaria.ResourcesDownloader)),
+                R("ExitClass", typeof(Torvaria.ExitClass)),
             }),
             // 로그인 씬: 시작 객체와 로그인 UI 들 (LoginSelectUI 는 다른 화면들이 준비된 다음에 그것들로 로그인을 시작한다)
             ("Login", new[] {
@@ -35,7 +37,7 @@ namespace Player
             // 로비 씬
             ("Lobby", new[] {
                 R("LobbySceneLauncher", typeof(Torvaria.LobbySceneLauncher)),
-                R("LobbySceneLogic", typeof(Torvaria.LobbySceneLogic)),
+                R("LobbyClock", typeof(Torvaria.LobbyClock)),
             }),
             // 결투장 씬: 아레나 시작 객체 (양 팀 자리, 자동 전투 규칙)
             ("Area_03_01", new[] {
@@ -46,20 +48,152 @@ namespace Player
         /// Prefabs loaded from Resources whose components the code uses.
         static readonly (string path, Type[] components)[] prefabs =
         {
-            ("Management/App", new[] { typeof(Torvaria.App), typeof(Fensanix.MonoBehaviourFunctions) }),
         };
+
+        /// The lobby's screens (LoadUI loads each from its path into a menu object, off until shown): the screen's own
+        /// object is its window, and the screens inside it are off until shown.
+        static readonly (string path, Type type)[] screens =
+        {
+            ("UIPrefabs/Achievement/01_AchievementList", typeof(Torvaria.AchievementListUI)), ("UIPrefabs/Achievement/02_AchieveShow", typeof(Torvaria.AchieveShowUI)),
+            ("UIPrefabs/Inven/01_Inventory", typeof(Torvaria.InventoryUI)), ("UIPrefabs/Friend/01_Friend", typeof(Torvaria.FriendUI)),
+            ("UIPrefabs/Content/01_PvP", typeof(Torvaria.PvPUpperUI)), ("UIPrefabs/Content/02_GuildContent", typeof(Torvaria.GuildContentUI)),
+            ("UIPrefabs/Content/03_Mission", typeof(Torvaria.MissionUI)), ("UIPrefabs/Content/04_BonusEvent", typeof(Torvaria.BonusEventUI)),
+            ("UIPrefabs/Content/05_BonusEventLevel", typeof(Torvaria.BonusEventLevelUI)), ("UIPrefabs/Content/06_Expedition", typeof(Torvaria.ExpeditionUI)),
+            ("UIPrefabs/Content/07_InfiniteDungeon", typeof(Torvaria.InfiniteDungeonUI)), ("UIPrefabs/Content/00_Exploration", typeof(Torvaria.ExplorationUI)),
+            ("UIPrefabs/Guild/01_MyGuild", typeof(Torvaria.MyGuildInfoUI)), ("UIPrefabs/Guild/02_GuildSearch", typeof(Torvaria.GuildSearchUI)),
+            ("UIPrefabs/Shop/00_ShopEffect", typeof(Torvaria.ShopEffectUI)), ("UIPrefabs/Shop/01_ShopMain", typeof(Torvaria.ShopMainUI)),
+            ("UIPrefabs/Shop/02_SavantCard", typeof(Torvaria.ShopSevantCard)), ("UIPrefabs/Shop/03_Shop", typeof(Torvaria.GuildShopUI)),
+            ("UIPrefabs/Shop/04_ShopSpecial", typeof(Torvaria.SpecialEvent)), ("UIPrefabs/Shop/05_ShopItemSell", typeof(Torvaria.ShopItemSellUI)),
+            ("UIPrefabs/Shop/06_CrystalShop", typeof(Torvaria.ShopCrystalUI)), ("UIPrefabs/Shop/08_ShopSoulStone", typeof(Torvaria.ShopSoulStoneUI)),
+            ("UIPrefabs/Chat/01_Chat", typeof(Torvaria.ChatUI)), ("UIPrefabs/Mail/01_Mail", typeof(Torvaria.MailUI)),
+            ("UIPrefabs/World/01_Stage", typeof(Torvaria.StageSelectUI)), ("UIPrefabs/World/02_StageInfo", typeof(Torvaria.StageInfoPanelUI)),
+            ("UIPrefabs/MainUI/00_SysMsgUI", typeof(Torvaria.SystemMsgUI)), ("UIPrefabs/MainUI/02_CharacterInfo", typeof(Torvaria.CharacterInfosUI)),
+            ("UIPrefabs/MainUI/04_Party_list", typeof(Torvaria.PartyInfoUI)), ("UIPrefabs/MainUI/08_SystemMsgUI", typeof(Torvaria.GuardianSystemMsgUI)),
+            ("UIPrefabs/MainUI/05_Attend", typeof(Torvaria.AttendUI)), ("UIPrefabs/MainUI/06_RewardInfo", typeof(Torvaria.RewardInfoUI)),
+            ("UIPrefabs/MainUI/07_VipInfo", typeof(Torvaria.VipInfoUI)),
+        };
+
+        static Component Screen(GameObject _go, Type _type)
+        {
+            Component top = _go.AddComponent(_type);
+            Window(top, false);
+            foreach (var ui in _go.GetComponentsInChildren<Torvaria.BaseSceneUI>(true)) if (ui != top) Window(ui, true);
+            return top;
+        }
+
+        /// A screen or dialog whose window is its own object (the placeholder gave it a child of that name).
+        static void Window(Component _ui, bool _off)
+        {
+            var f = _ui.GetType().GetField("window");
+            if (f == null || f.FieldType != typeof(GameObject)) return;
+            var window = (GameObject)f.GetValue(_ui);
+            if (window != null && window.transform.parent == _ui.transform) UnityEngine.Object.DestroyImmediate(window);
+            f.SetValue(_ui, _ui.gameObject);
+            if (_off) _ui.gameObject.SetActive(false);
+        }
+
+        /// Prefabs set up as they were built: parts the placeholder lacks, parts off until shown, and lists of objects (the
+        /// placeholder gives one of each) as long as the prefab held them.
+        static void RegisterLists()
+        {
+            foreach (var (path, type) in screens) Resources.RegisterPrefab(path, go => Screen(go, type));
+            // the app object also names the layers of allies (the player's side) and of enemies
+            Resources.RegisterPrefab("Management/App", go =>
+            {
+                go.AddComponent<Torvaria.App>();
+                go.AddComponent<Fensanix.MonoBehaviourFunctions>();
+                var id = go.AddComponent<Torvaria.TorvariaIdentifier>();
+                id.allyLayerMask = 1 << LayerMask.NameToLayer(Torvaria.Define.LayerName.Player);
+                id.enemyLayerMask = 1 << LayerMask.NameToLayer(Torvaria.Define.LayerName.Enemy);
+            });
+            Resources.RegisterPrefab("Management/References", go =>
+            {
+                var refs = go.AddComponent<Torvaria.References>();
+                go.AddComponent<Torvaria.ReferencesSound>();   // the interface sounds
+                Window(refs.uiRoot.GetComponent<Torvaria.ReferencesUIRoot>().chatUI, true);
+                Window(refs.gameQuitMsgUI, true);   // the dialogs are their own windows, off until asked
+                Window(refs.sysMsgUI, true);
+                // the story screen is its own root: off until a story shows
+                refs.scenarioSceneSystem.root = refs.scenarioSceneSystem.gameObject;
+                refs.scenarioSceneSystem.gameObject.SetActive(false);
+                Many(refs.scenarioSceneSystem, "scriptLabels", 5, refs.scenarioSceneSystem.gameObject);   // three lines, or two
+                refs.prefab2D = null;   // loaded from its own path (Check2D)
+                var summoner = refs.summoner;
+                foreach (var f in typeof(Torvaria.BaseSummoner.Info).GetFields().Where(f => f.FieldType.IsArray))
+                    Many(summoner.info, f.Name, Torvaria.Define.Value.SummonCreatureCount, summoner.gameObject);
+            });
+            Resources.RegisterPrefab("Management/References2D", go =>
+            {
+                var skills = go.AddComponent<Torvaria.References2D>().refInGameUI.skillInfoView;
+                Many(skills, "items", 3, skills.gameObject);
+            });
+            Resources.RegisterPrefab("UIPrefabs/MainUI/01_LobbyUI", go =>
+            {
+                var top = go.AddComponent<Torvaria.TopMenuUpperObject>();
+                foreach (var ui in go.GetComponentsInChildren<Torvaria.BaseSceneUI>(true)) Window(ui, true);
+                Many(top.mLeftArrow, "BtnLabels", 5, top.mLeftArrow.mMenu);
+                Many(top.mRightArrow, "BtnLabels", 5, top.mRightArrow.mMenu);
+                Many(top.mTopArrow, "BtnLabels", 4, top.mTopArrow.mMenu);
+                Many(top.mPlayerUI, "mTabs", 4, top.mPlayerUI.gameObject);   // info, settings, account, etc.
+                Cell(top.mPlayerUI.mPlayerInfoUI.mIconGrid, typeof(Torvaria.GuildIconSlot));
+                var clock = Placeholders.Template("mTicketClock");             // the ticket count's regeneration clock
+                clock.transform.parent = go.transform;
+                var ticketClock = clock.AddComponent<Torvaria.LobbyTicketClockUI>();
+                UnityEngine.Object.DestroyImmediate(ticketClock.ticketCount.gameObject);
+                ticketClock.ticketCount = top.mPlayerInfo.ticket;
+            });
+            Resources.RegisterPrefab("UIPrefabs/Servant/01_GuardianSelect", go =>
+            {
+                var gear = ((Torvaria.GuardianSelectUI)Screen(go, typeof(Torvaria.GuardianSelectUI))).mGuardianHeroGearUI;
+                Many(gear, "mNames", 2, gear.gameObject);
+                Many(gear, "mDescs", 2, gear.gameObject);
+            });
+            Resources.RegisterPrefab("UIPrefabs/Content/01_PvP", go => SetupPvP((Torvaria.PvPUpperUI)Screen(go, typeof(Torvaria.PvPUpperUI))));
+            Resources.RegisterPrefab("UIPrefabs/MainUI/04_Party_list", go => SetupPartyInfo((Torvaria.PartyInfoUI)Screen(go, typeof(Torvaria.PartyInfoUI))));
+        }
+
+        /// A list's cell prefab as the prefab held it: a cell (a child of the grid) with its slot component.
+        static void Cell(UIReuseGrid _grid, Type _slot)
+        {
+            if (_grid.m_CellPrefab != null) UnityEngine.Object.DestroyImmediate(_grid.m_CellPrefab);
+            _grid.m_CellPrefab = Placeholders.Template("m_CellPrefab");
+            _grid.m_CellPrefab.transform.parent = _grid.transform;
+            _grid.m_CellPrefab.AddComponent(_slot);
+        }
+
+        /// An array field of a prefab's part as the prefab held it: _count objects (children named after the field) with
+        /// the element's component.
+        static void Many(object _holder, string _field, int _count, GameObject _parent)
+        {
+            var f = _holder.GetType().GetField(_field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+            Type e = f.FieldType.GetElementType();
+            foreach (object old in (Array)f.GetValue(_holder) ?? new object[0])   // the one the placeholder gave
+            {
+                GameObject o = old as GameObject ?? (old as Component)?.gameObject;
+                if (o != null && o.name == _field) UnityEngine.Object.DestroyImmediate(o);
+            }
+            Array a = Array.CreateInstance(e, _count);
+            for (int i = 0; i < _count; i++)
+            {
+                GameObject go = Placeholders.Template(_field + i);
+                go.transform.parent = _parent.transform;
+                a.SetValue(e == typeof(GameObject) ? (object)go : go.AddComponent(e), i);
+            }
+            f.SetValue(_holder, a);
+        }
 
         public static void Register()
         {
             foreach (var (path, comps) in prefabs)
                 Resources.RegisterPrefab(path, comps);
+            RegisterLists();
             Resources.RegisterPrefab("Management/StringTable", go => SetupStringTable(go));
-            Resources.RegisterPrefab(Torvaria.References.PrefabPathReferences, go => SetupReferences(go));
 
             foreach (var (scene, roots) in table)
                 SceneTable.Register(scene, () =>
                 {
                     if (scene == First && Torvaria.StringTable.Inst == null) SetupStringTable(SceneTable.CreateRoot("StringTable"));   // kept across scenes
+                    if (scene == "Lobby") SetupLobbyMenus();
                     foreach (var (name, comps) in roots)
                         SceneTable.CreateRoot(name, comps);
                     if (scene == First) SetupLauncher();
@@ -97,54 +231,75 @@ namespace Player
             }).ToArray();
         }
 
-        /// The lobby's opening (a new player's first visit): the prefab LobbySceneLogic.mTutorial holds a panel whose
-        /// second child fades in (a tween) and, when done, starts the opening story.
+        /// The screens LobbySceneLogic loads itself (LoadUI) are empty in the scene.
+        static readonly string[] lobbyLoads = { "sysMsgUI", "topMenuUpperObject", "bottomMenuUpperObject", "characterInfosUI", "partyInfoUI",
+            "mNeedItemMsgUI", "attendUI", "rewardInfoUI", "vipInfoUI" };
+
+        /// LobbySceneLogic as the scene held it: the menu objects of the scene, its own parts, and the lobby's opening (a new
+        /// player's first visit): the prefab mTutorial holds a panel whose second child fades in (a tween) and, when done,
+        /// starts the opening story.
         static void SetupLobby()
         {
-            var logic = UnityEngine.Object.FindObjectOfType<Torvaria.LobbySceneLogic>();
+            var root = new GameObject("LobbySceneLogic");
+            var logic = root.AddComponent<Torvaria.LobbySceneLogic>();
             GameObject tutorial = Placeholders.Template("Tutorial");
             GameObject panel = Child(tutorial, "Opening");
             Child(panel, "Back");
             Child(panel, "Title").AddComponent<TweenAlpha>();
             logic.mTutorial = tutorial;
-            logic.gameObject.AddComponent<LobbyParts>();
-        }
-
-        /// The lobby's parts that were prefabs of their own, set up once the scene's objects are made and filled (its Awake).
-        class LobbyParts : MonoBehaviour
-        {
-            void Awake()
+            foreach (var f in typeof(Torvaria.LobbySceneLogic).GetFields())
             {
-                SetupPvP(GetComponent<Torvaria.LobbySceneLogic>());
-                SetupPartyInfo(GetComponent<Torvaria.LobbySceneLogic>().partyInfoUI);
+                if (lobbyLoads.Contains(f.Name) || f.IsStatic || f.GetValue(logic) != null) continue;
+                bool go = f.FieldType == typeof(GameObject);
+                if (!go && !typeof(Component).IsAssignableFrom(f.FieldType)) continue;
+                UnityEngine.Object have = go ? null : UnityEngine.Object.FindObjectOfType(f.FieldType);
+                if (have == null)
+                {
+                    GameObject part = SceneTable.CreateRoot(f.Name);
+                    part.transform.parent = root.transform;
+                    have = go ? part : part.GetComponent(f.FieldType) ?? part.AddComponent(f.FieldType);
+                }
+                f.SetValue(logic, have);
             }
         }
 
-        /// The PvP screens as their prefabs had them: the league screen a prefab of its own (its parts filled from its own
-        /// root), its lists at their lengths: three opponents (mMatchNum 1..3), three tabs, five button labels, a team of five;
-        /// its reward list and the opponent's team screen (three teams of five) prefabs of their own too; the superior league's
-        /// screen likewise (four button labels).
-        public static void SetupPvP(Torvaria.LobbySceneLogic _logic)
+        /// The lobby's menu objects (scene objects LobbySceneLogic holds): each loads its screens' prefabs (LoadUI) into the
+        /// fields the scene left empty; the shop's event effect is a scene object of its own.
+        static void SetupLobbyMenus()
         {
-            var up = _logic.contentUpperObject.mPvPUpperUI;
-            var pvp = up.mNomralPvP = Prefab<Torvaria.PvPUI>(up, "mNomralPvP");
-            pvp.mMatchSlots = Many<Torvaria.MatchSlot>(pvp, "mMatchSlots", 3);
+            foreach (Type t in new[] { typeof(Torvaria.WorldUpperObject), typeof(Torvaria.ServantUpperObject), typeof(Torvaria.InvenUpperObject),
+                typeof(Torvaria.AchievementUpperObject), typeof(Torvaria.ShopUpperObject), typeof(Torvaria.ContentUpperObject),
+                typeof(Torvaria.FriendUpperObject), typeof(Torvaria.ChatUpperObject), typeof(Torvaria.MailUpperObject), typeof(Torvaria.GuildUpperObject) })
+                new GameObject(char.ToLower(t.Name[0]) + t.Name.Substring(1), t);
+            var shop = UnityEngine.Object.FindObjectOfType<Torvaria.ShopUpperObject>();
+            GameObject effect = SceneTable.CreateRoot("mShopEventEffect");
+            effect.SetActive(false);
+            effect.transform.parent = shop.transform;
+            shop.mShopEventEffect = effect.AddComponent<Torvaria.ShopEvent>();
+        }
+
+        /// The league screens (PvPUpperUI's prefab) as the prefab held them: the league screen (PvPUI) with its lists at their
+        /// lengths - three opponents (mMatchNum 1..3), three tabs, five button labels, a team of five - its reward list's row and ranking cell;
+        /// the superior league's screen likewise (four button labels); the opponent's team screen (three teams of five).
+        static void SetupPvP(Torvaria.PvPUpperUI _up)
+        {
+            var pvp = _up.mNomralPvP;
+            Many(pvp, "mMatchSlots", 3, pvp.gameObject);
             for (int i = 0; i < 3; i++) pvp.mMatchSlots[i].mMatchNum = i + 1;
-            pvp.mTabs = Many<UITabSlot>(pvp, "mTabs", 3);
-            pvp.mBtnLabels = Many<UILabel>(pvp, "mBtnLabels", 5);
-            Team(pvp.mPartySettingInfoUI = Prefab<Torvaria.PartySettingInfoUI>(pvp, "mPartySettingInfoUI"));
-            var rewards = pvp.mPvPRewardUI = Prefab<Torvaria.PvPRewardUI>(pvp, "mPvPRewardUI");
-            rewards.mRewardSlot = RewardRow();
-            var sup = up.mSuperiorPvPUI = Prefab<Torvaria.SuperiorPvPUI>(up, "mSuperiorPvPUI");
-            sup.mMatchSlots = Many<Torvaria.MatchSlot>(sup, "mMatchSlots", 3);
+            Many(pvp, "mTabs", 3, pvp.gameObject);
+            Many(pvp, "mBtnLabels", 5, pvp.gameObject);
+            Team(pvp.mPartySettingInfoUI);
+            pvp.mPvPRewardUI.mRewardSlot = RewardRow();
+            Cell(pvp.mPvPRankingUI.mRankGrid, typeof(Torvaria.PvPRankingSlot));
+            var sup = _up.mSuperiorPvPUI;
+            Many(sup, "mMatchSlots", 3, sup.gameObject);
             for (int i = 0; i < 3; i++) sup.mMatchSlots[i].mMatchNum = i + 1;
-            sup.mTabs = Many<UITabSlot>(sup, "mTabs", 3);
-            sup.mBtnLabels = Many<UILabel>(sup, "mBtnLabels", 4);
-            Team(sup.mPartySettingInfoUI = Prefab<Torvaria.PartySettingInfoUI>(sup, "mPartySettingInfoUI"));
-            (sup.mPvPRewardUI = Prefab<Torvaria.PvPRewardUI>(sup, "mPvPRewardUI")).mRewardSlot = RewardRow();
-            var info = up.mMatchPlayerInfoUI = Prefab<Torvaria.MatchPlayerInfoUI>(up, "mMatchPlayerInfoUI");
-            info.mGuardianIcons = Many<Torvaria.ServantSlotUI>(info, "mGuardianIcons", 5);
-            info.mTeamBtns = Many<UIButtonLabel>(info, "mTeamBtns", 3);
+            Many(sup, "mTabs", 3, sup.gameObject);
+            Many(sup, "mBtnLabels", 4, sup.gameObject);
+            Team(sup.mPartySettingInfoUI);
+            sup.mPvPRewardUI.mRewardSlot = RewardRow();
+            Many(_up.mMatchPlayerInfoUI, "mGuardianIcons", 5, _up.mMatchPlayerInfoUI.gameObject);
+            Many(_up.mMatchPlayerInfoUI, "mTeamBtns", 3, _up.mMatchPlayerInfoUI.gameObject);
         }
 
         /// A rank's reward row, the prefab PvPRewardUI copies for each rank: point, crystal and gold rewards and an item
@@ -153,24 +308,18 @@ namespace Player
         {
             GameObject row = Placeholders.Template("mRewardSlot");
             var slot = row.AddComponent<Torvaria.PvPRewardSlot>();
-            UnityEngine.Object.DestroyImmediate(row.transform.Find("mItemReward").gameObject);
-            slot.mItemReward = new Torvaria.AttendRewardSlot[Torvaria.PvPRewardKey.item_count];
-            for (int i = 0; i < slot.mItemReward.Length; i++)
-            {
-                GameObject item = Placeholders.Template("mItemReward" + i);
-                item.transform.parent = row.transform;
-                slot.mItemReward[i] = item.AddComponent<Torvaria.AttendRewardSlot>();
-            }
+            Many(slot, "mItemReward", Torvaria.PvPRewardKey.item_count, row);
             return row;
         }
 
-        /// The party screen (team selection before a fight): five party members, three superior-league team buttons and two
-        /// dimension-door ones; its enter button calls (UIClickEvent) the enter method that SetEnterCount names.
+        /// The party screen (team selection before a fight): five party members, three superior-league team buttons, two
+        /// dimension-door ones and four class tabs; its enter button calls (UIClickEvent) the enter method SetEnterCount names.
         static void SetupPartyInfo(Torvaria.PartyInfoUI _party)
         {
-            _party.partyMembers = Many<Torvaria.ServantSlotUI>(_party, "partyMembers", 5);
-            _party.SuperiorPvPBtnLabel = Many<UIButtonLabel>(_party, "SuperiorPvPBtnLabel", 3);
-            _party.InfiniteBtnLabel = Many<UIButtonLabel>(_party, "InfiniteBtnLabel", 2);
+            Many(_party, "partyMembers", 5, _party.gameObject);
+            Many(_party, "SuperiorPvPBtnLabel", 3, _party.gameObject);
+            Many(_party, "InfiniteBtnLabel", 2, _party.gameObject);
+            Many(_party, "tabLabels", 4, _party.gameObject);   // all, tankers, dealers, supporters
             var click = _party.playButton.AddComponent<Torvaria.UIClickEvent>();
             click.signalOnClick.functions = new[] { new Torvaria.FCHelperEX.HelperEX { function = "SendMessage", param1 = new UnityEngine.Object[] { _party.gameObject }, param2 = "OnClickPvPGame" } };
         }
@@ -178,30 +327,7 @@ namespace Player
         /// A team panel: five guardian icons.
         static void Team(Torvaria.PartySettingInfoUI _team)
         {
-            _team.mGuardianIcons = Many<Torvaria.ServantSlotUI>(_team, "mGuardianIcons", 5);
-        }
-
-        /// A part of a screen that was a prefab of its own: made from a placeholder (in place of the one filled in), under _parent.
-        static T Prefab<T>(Component _parent, string _name) where T : Component
-        {
-            Transform old = _parent.transform.Find(_name);
-            if (old != null) UnityEngine.Object.DestroyImmediate(old.gameObject);
-            GameObject template = Placeholders.Template(_name);
-            template.AddComponent<T>();
-            var go = (GameObject)UnityEngine.Object.Instantiate(template);
-            go.name = _name;
-            go.transform.parent = _parent.transform;
-            return go.GetComponent<T>();
-        }
-
-        /// A list the scene held _count of (the engine's fill makes one): _name0.. under _parent, each made as a prefab.
-        static T[] Many<T>(Component _parent, string _name, int _count) where T : Component
-        {
-            Transform old = _parent.transform.Find(_name);
-            if (old != null) UnityEngine.Object.DestroyImmediate(old.gameObject);
-            var list = new T[_count];
-            for (int i = 0; i < _count; i++) list[i] = Prefab<T>(_parent, _name + i);
-            return list;
+            Many(_team, "mGuardianIcons", 5, _team.gameObject);
         }
 
         static GameObject Child(GameObject _parent, string _name)
@@ -209,18 +335,6 @@ namespace Player
             var go = new GameObject(_name);
             go.transform.parent = _parent.transform;
             return go;
-        }
-
-        /// The References prefab: the references, the UI sounds; its summoner holds a portrait per summoned guardian, and
-        /// the scenario window waits inactive until ScenarioSceneSystem.Show activates its root.
-        static void SetupReferences(GameObject _go)
-        {
-            var refs = _go.AddComponent<Torvaria.References>();
-            _go.AddComponent<Torvaria.ReferencesSound>();
-            refs.summoner.info.portraits = Enumerable.Range(0, Torvaria.Define.Value.SummonCreatureCount)
-                .Select(i => Child(refs.summoner.gameObject, "portrait" + i).AddComponent<UISprite>()).ToArray();
-            refs.scenarioSceneSystem.root = refs.scenarioSceneSystem.gameObject;
-            refs.scenarioSceneSystem.gameObject.SetActive(false);
         }
 
         static void SetupStringTable(GameObject _go)

@@ -107,6 +107,7 @@ namespace Torvaria.GameServer
         {
             Tables = new Tables(dataFolder);
             LoginHandlers.Register(this);
+            LobbyHandlers.Register(this);
             LeagueHandlers.Register(this);
         }
 
