@@ -73,9 +73,22 @@ namespace Player
 
         static KeyCode Key(string _name) { return (KeyCode)Enum.Parse(typeof(KeyCode), _name, true); }
 
+        /// An object that is off (a scene's button still calls its scripts): by path from a root, or by name.
+        static GameObject FindOff(string _path)
+        {
+            string[] p = _path.TrimStart('/').Split(new[] { '/' }, 2);
+            foreach (Transform t in Resources.FindObjectsOfTypeAll<Transform>())
+            {
+                if (t.name != p[0] || (p.Length > 1 && t.parent != null)) continue;
+                Transform found = p.Length > 1 ? t.Find(p[1]) : t;
+                if (found != null) return found.gameObject;
+            }
+            return null;
+        }
+
         static GameObject Find(string _path)
         {
-            GameObject go = GameObject.Find(_path);
+            GameObject go = GameObject.Find(_path) ?? FindOff(_path);
             if (go == null) throw new ArgumentException("no object " + _path);
             return go;
         }
