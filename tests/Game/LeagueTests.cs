@@ -173,5 +173,32 @@ namespace Tests.Game
             }
             finally { server.Stop(); }
         }
+    
+        [Fact]
+        public void AFriendBattleIsRefusedForAFriendOutOfTheLeagueAndTakesTheOtherFriendsTeamToTheArena()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                var a = Play.Account(server);
+                foreach (string id in new[] { "pal01", "pal02" })
+                {
+                    var f = server.Accounts.Create(id, "pw", server.Tables, server.Now);
+                    f.Nick = id;
+                    a.Friends.Add(f.UserNo);
+                    f.Friends.Add(a.UserNo);
+                }
+                var pal = server.Accounts.Find("pal02");
+                pal.Guardians[202] = new Guardian { No = 202, Level = 7 };
+                pal.LeagueTeam = new List<int> { 103, 202 };                      // only the second friend is in the league
+                string screen = Play.InLobby(server, Play.Script("friend-battle"));
+
+                Assert.Contains("label label=\"친선전 팀이 등록되지 않았습니다.\"", screen);
+                Assert.Contains("ArenaLauncher\n  allyPos", screen);             // the friendly match's arena
+                Assert.DoesNotContain("at Torvaria.FriendInfoSlot", Play.Errors);    // (the arena's battle is issue 15's)
+                Assert.DoesNotContain("at Torvaria.PartyInfoUI", Play.Errors);
+            }
+            finally { server.Stop(); }
+        }
     }
 }

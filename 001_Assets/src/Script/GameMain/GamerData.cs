@@ -341,7 +341,7 @@ namespace Torvaria
         #endregion
 
         #region PvP
-        public PvPUI.Match matchPlayer;
+        public PvPUI.Match matchPlayer = new PvPUI.Match();   // a friend battle fills its party (FriendInfoSlot) before any league match is picked
         public SuperiorPvPUI.Match SuperiorMatchPlayer;
         /// 상위 리그에 올린 내 팀
         public SuperiorPvPUI.Match PvPUserData = new SuperiorPvPUI.Match();
