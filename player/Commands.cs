@@ -9,7 +9,8 @@ namespace Player
     /// Typed commands, one a line, as a person would give them to the running game:
     ///   tap PATH | fire PATH METHOD [ARG...] | type PATH TEXT | submit PATH TEXT
     ///   key KEY | hold KEY SECONDS | frames N | seconds S | dump [PATH] | quit
-    /// PATH is a GameObject path from a root ("UIRoot/Login/Guest"), or a name found anywhere.
+    /// PATH is a GameObject path from a root ("UIRoot/Login/Guest"), or a name found anywhere; a last part NAME#N is the
+    /// N-th (from 1) child of that name (list cells copied from one prefab share its name).
     /// </summary>
     public static class Commands
     {
@@ -32,7 +33,7 @@ namespace Player
                     Engine.Frames(1);
                     break;
                 case "fire":
-                    if (!EventDelegate.Fire(Find(w[1]), w[2], w.Skip(3).Cast<object>().ToArray())) _out.WriteLine("! no method " + w[2] + " on " + w[1]);
+                    if (!EventDelegate.Fire(Find(w[1]), w[2], w.Skip(3).Select(Arg).ToArray())) _out.WriteLine("! no method " + w[2] + " on " + w[1]);
                     Engine.Frames(1);
                     break;
                 case "type":
@@ -71,6 +72,9 @@ namespace Player
             }
         }
 
+        /// A typed argument: a whole number is a number (as a scene's int parameter), else text.
+        static object Arg(string _word) { int n; return int.TryParse(_word, out n) ? (object)n : _word; }
+
         static KeyCode Key(string _name) { return (KeyCode)Enum.Parse(typeof(KeyCode), _name, true); }
 
         /// An object that is off (a scene's button still calls its scripts): by path from a root, or by name.
@@ -88,6 +92,15 @@ namespace Player
 
         static GameObject Find(string _path)
         {
+            int hash = _path.LastIndexOf('#'), slash = _path.LastIndexOf('/');
+            if (hash > slash && slash > 0)
+            {
+                string name = _path.Substring(slash + 1, hash - slash - 1);
+                GameObject cell = Find(_path.Substring(0, slash)).transform.Cast<Transform>().Select(t => t.gameObject)
+                    .Where(g => g.name == name && g.activeInHierarchy).Skip(int.Parse(_path.Substring(hash + 1)) - 1).FirstOrDefault();
+                if (cell == null) throw new ArgumentException("no object " + _path);
+                return cell;
+            }
             GameObject go = GameObject.Find(_path) ?? FindOff(_path);
             if (go == null) throw new ArgumentException("no object " + _path);
             return go;

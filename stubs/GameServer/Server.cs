@@ -108,6 +108,8 @@ namespace Torvaria.GameServer
             Tables = new Tables(dataFolder);
             LoginHandlers.Register(this);
             LobbyHandlers.Register(this);
+            GearHandlers.Register(this);
+            StageHandlers.Register(this);
             LeagueHandlers.Register(this);
         }
 

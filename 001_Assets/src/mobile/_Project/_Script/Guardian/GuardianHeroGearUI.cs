@@ -23,6 +23,7 @@ namespace Torvaria
         public UILabel[] mDescs;
         public Collider mItemBtnCol;
         public Collider mCrystalBtnCol;
+        public HeroGearListUI mHeroGearListUI;
         private EquipItemSlot mSelectGear;
         private GearMaterial[] mGearMaterials;
         private Servant mGuardian;
@@ -70,6 +71,7 @@ namespace Torvaria
         protected override void OnShow(object _param)
         {
             mGuardian = (Servant)_param;
+            mHeroGearListUI.SetGuardian(mGuardian);
             SetHeroGear(mGuardian);
         }
 
@@ -256,7 +258,7 @@ namespace Torvaria
             References._GamerData.NowTimePass(double.Parse(_msg.data["now"].ToJson()));
             References._GamerData.SetPayment(_msg);
 
-            Dictionary<string, Servant> guardians = LitJson.JsonMapper.ToObject<Dictionary<string, Servant>>(_msg.data["guardians"].ToJson());
+            Dictionary<string, ServerDataScheme.Servant> guardians = LitJson.JsonMapper.ToObject<Dictionary<string, ServerDataScheme.Servant>>(_msg.data["guardians"].ToJson());
             References._GamerData.guardians.SetGuardianGearGrade(guardians);
 
             Dictionary<string, NItem> items = LitJson.JsonMapper.ToObject<Dictionary<string, NItem>>(_msg.data["items"].ToJson());
@@ -326,7 +328,7 @@ namespace Torvaria
             Dictionary<string, NItem> items = LitJson.JsonMapper.ToObject<Dictionary<string, NItem>>(_msg.data["items"].ToJson());
             References._GamerData.Inven.AddItem(items);
 
-            Dictionary<string, Servant> guardians = LitJson.JsonMapper.ToObject<Dictionary<string, Servant>>(_msg.data["guardians"].ToJson());
+            Dictionary<string, ServerDataScheme.Servant> guardians = LitJson.JsonMapper.ToObject<Dictionary<string, ServerDataScheme.Servant>>(_msg.data["guardians"].ToJson());
             References._GamerData.guardians.SetGuardianGearOption(guardians);
 
             LobbySceneLogic.Inst.UpdatePlayerInfo();
