@@ -33,7 +33,7 @@ namespace Player
                     Engine.Frames(1);
                     break;
                 case "fire":
-                    if (!EventDelegate.Fire(Find(w[1]), w[2], w.Skip(3).Cast<object>().ToArray())) _out.WriteLine("! no method " + w[2] + " on " + w[1]);
+                    if (!EventDelegate.Fire(Find(w[1]), w[2], w.Skip(3).Select(Arg).ToArray())) _out.WriteLine("! no method " + w[2] + " on " + w[1]);
                     Engine.Frames(1);
                     break;
                 case "type":
@@ -72,7 +72,23 @@ namespace Player
             }
         }
 
+        /// A typed argument: a whole number is a number (as a scene's int parameter), else text.
+        static object Arg(string _word) { int n; return int.TryParse(_word, out n) ? (object)n : _word; }
+
         static KeyCode Key(string _name) { return (KeyCode)Enum.Parse(typeof(KeyCode), _name, true); }
+
+        /// An object that is off (a scene's button still calls its scripts): by path from a root, or by name.
+        static GameObject FindOff(string _path)
+        {
+            string[] p = _path.TrimStart('/').Split(new[] { '/' }, 2);
+            foreach (Transform t in Resources.FindObjectsOfTypeAll<Transform>())
+            {
+                if (t.name != p[0] || (p.Length > 1 && t.parent != null)) continue;
+                Transform found = p.Length > 1 ? t.Find(p[1]) : t;
+                if (found != null) return found.gameObject;
+            }
+            return null;
+        }
 
         static GameObject Find(string _path)
         {
@@ -98,7 +114,7 @@ namespace Player
                 if (nth == null) throw new ArgumentException("no object " + _path);
                 return nth;
             }
-            GameObject go = GameObject.Find(_path);
+            GameObject go = GameObject.Find(_path) ?? FindOff(_path);
             if (go == null) throw new ArgumentException("no object " + _path);
             return go;
         }

@@ -39,6 +39,10 @@ namespace Player
                 R("LobbySceneLauncher", typeof(Torvaria.LobbySceneLauncher)),
                 R("LobbyClock", typeof(Torvaria.LobbyClock)),
             }),
+            // 결투장 씬: 아레나 시작 객체 (양 팀 자리, 자동 전투 규칙)
+            ("Area_03_01", new[] {
+                R("ArenaLauncher", typeof(ArenaPositions), typeof(Torvaria.ArenaLauncher), typeof(Torvaria.ArenaAIRule)),
+            }),
         };
 
         /// Prefabs loaded from Resources whose components the code uses.
@@ -152,6 +156,7 @@ namespace Player
                 Many(gear, "mNames", 2, gear.gameObject);
                 Many(gear, "mDescs", 2, gear.gameObject);
             });
+            Resources.RegisterPrefab("UIPrefabs/Content/01_PvP", go => SetupPvP((Torvaria.PvPUpperUI)Screen(go, typeof(Torvaria.PvPUpperUI))));
         }
 
         /// A list's cell prefab as the prefab held it: a cell (a child of the grid) with its slot component.
@@ -294,6 +299,46 @@ namespace Player
             effect.SetActive(false);
             effect.transform.parent = shop.transform;
             shop.mShopEventEffect = effect.AddComponent<Torvaria.ShopEvent>();
+        }
+
+        /// The league screens (PvPUpperUI's prefab) as the prefab held them: the league screen (PvPUI) with its lists at their
+        /// lengths - three opponents (mMatchNum 1..3), three tabs, five button labels, a team of five - its reward list's row and ranking cell;
+        /// the superior league's screen likewise (four button labels); the opponent's team screen (three teams of five).
+        static void SetupPvP(Torvaria.PvPUpperUI _up)
+        {
+            var pvp = _up.mNomralPvP;
+            Many(pvp, "mMatchSlots", 3, pvp.gameObject);
+            for (int i = 0; i < 3; i++) pvp.mMatchSlots[i].mMatchNum = i + 1;
+            Many(pvp, "mTabs", 3, pvp.gameObject);
+            Many(pvp, "mBtnLabels", 5, pvp.gameObject);
+            Team(pvp.mPartySettingInfoUI);
+            pvp.mPvPRewardUI.mRewardSlot = RewardRow();
+            Cell(pvp.mPvPRankingUI.mRankGrid, typeof(Torvaria.PvPRankingSlot));
+            var sup = _up.mSuperiorPvPUI;
+            Many(sup, "mMatchSlots", 3, sup.gameObject);
+            for (int i = 0; i < 3; i++) sup.mMatchSlots[i].mMatchNum = i + 1;
+            Many(sup, "mTabs", 3, sup.gameObject);
+            Many(sup, "mBtnLabels", 4, sup.gameObject);
+            Team(sup.mPartySettingInfoUI);
+            sup.mPvPRewardUI.mRewardSlot = RewardRow();
+            Many(_up.mMatchPlayerInfoUI, "mGuardianIcons", 5, _up.mMatchPlayerInfoUI.gameObject);
+            Many(_up.mMatchPlayerInfoUI, "mTeamBtns", 3, _up.mMatchPlayerInfoUI.gameObject);
+        }
+
+        /// A rank's reward row, the prefab PvPRewardUI copies for each rank: point, crystal and gold rewards and an item
+        /// reward for each item column of the reward table.
+        static GameObject RewardRow()
+        {
+            GameObject row = Placeholders.Template("mRewardSlot");
+            var slot = row.AddComponent<Torvaria.PvPRewardSlot>();
+            Many(slot, "mItemReward", Torvaria.PvPRewardKey.item_count, row);
+            return row;
+        }
+
+        /// A team panel: five guardian icons.
+        static void Team(Torvaria.PartySettingInfoUI _team)
+        {
+            Many(_team, "mGuardianIcons", 5, _team.gameObject);
         }
 
         /// The older lobby windows beside LobbySceneLogic (LobbyUITriggerManager requires it and finds them on its object), each

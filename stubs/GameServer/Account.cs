@@ -74,7 +74,7 @@ namespace Torvaria.GameServer
         public int Gold = 10000;
         public int Jewel = 100;
         public int Ticket;               // leaf (stamina)
-        public int TeamLevel = 1;
+        public int TeamLevel = Setting.Int("TORVARIA_TEAM_LEVEL", 1);   // a new account's team level: 1 unless the setting gives one (to reach level-locked contents by hand)
         public int TeamExp;
         public int SkillPoint = 10;
         public int GuildNo;
@@ -107,6 +107,11 @@ namespace Torvaria.GameServer
         public readonly Dictionary<int, int> StageEntries = new Dictionary<int, int>();    // hard stage -> entries today
         public readonly Dictionary<int, int> StageResets = new Dictionary<int, int>();     // hard stage -> entry resets bought today
         public readonly Dictionary<string, BegunStage> BegunStages = new Dictionary<string, BegunStage>();  // uuid -> stage begun, not ended
+        public List<int> LeagueTeam;     // league defence team (null: not registered)
+        public int LeagueCount, LeagueNext, LeagueBest, LeagueResets;   // league fights today, next fight time, best rank, count resets today
+        public int LeagueDay;            // the day (start time) those counts are of
+        public Dictionary<string, List<int>> LeagueUpTeams;   // superior league defence teams A/B/C (null: not registered)
+        public int LeagueUpCount, LeagueUpNext, LeagueUpBest, LeagueUpResets;
 
         public bool IsBanned(int now) { return BanEnd > now && BanBegin <= now; }
 

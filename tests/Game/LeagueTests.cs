@@ -1,0 +1,204 @@
+using System.Collections.Generic;
+using System.Linq;
+using Torvaria.GameServer;
+using Xunit;
+
+namespace Tests.Game
+{
+    // The league jobs through the start program (player/pvp-menu.txt, league-*.txt after login.txt), then the server's rules
+    // they rest on (LeagueHandlers).
+    public class LeagueTests
+    {
+        /// The part of a run's stderr from one request to another (the lobby's part of a job, before the arena loads).
+        static string Between(string _text, string _from, string _to)
+        {
+            int from = _text.IndexOf(_from);
+            return _text.Substring(from, _text.IndexOf(_to, from) - from);
+        }
+
+        [Fact]
+        public void ThePvPMenuShowsEachModeWithItsLevelAndOpensTheLeagueButNotALockedMode()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                Play.Account(server).TeamLevel = 12;
+                string screen = Play.InLobby(server, Play.Script("pvp-menu"));
+                Assert.Contains("mPvPName label=\"리그\"", screen);
+                Assert.Contains("mLockLevel label=\"35\"", screen);            // the superior league's open level
+                Assert.Contains("label label=\"팀 35 편성 가능\"", screen);     // ... refused at team level 12
+                Assert.Contains("mTitle label=\"리그 방어\"", screen);          // the league opened
+                Assert.DoesNotContain("[Exception]", Play.Errors.Substring(Play.Errors.IndexOf("League/Information")));
+            }
+            finally { server.Stop(); }
+        }
+
+        [Fact]
+        public void OpeningTheLeagueRegistersTheTeamAndShowsThreeOpponentsAboveTheRankAndTheFightsLeft()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                var a = Play.Account(server);
+                a.TeamLevel = 12;
+                a.Guardians[203] = new Guardian { No = 203, Level = 6, Rare = 2 };
+                string screen = Play.InLobby(server, Play.Script("league-open"));
+
+                Assert.Equal(new List<int> { 101, 203 }, a.LeagueTeam);        // the first hero and the guardian
+                var league = LeagueHandlers.Of(server, false);
+                Assert.Equal(LeagueHandlers.Robots + 1, league.Rank(a.UserNo));
+                Assert.Contains("mMyRanking label=\"21 위\"", screen);
+                Assert.Contains("mBestRanking label=\"21 위\"", screen);
+                Assert.Contains("mChanceCount label=\"5[FFFFFF]/5\"", screen);
+                int[] shown = league.Shown[a.UserNo];
+                Assert.Equal(3, shown.Length);
+                foreach (int no in shown)
+                    Assert.Contains("mRank label=\"" + league.Rank(no) + "위\"", screen);
+                Assert.True(shown.All(no => league.Rank(no) < 21));
+                Assert.DoesNotContain("[Exception]", Play.Errors.Substring(Play.Errors.IndexOf("League/Information")));
+            }
+            finally { server.Stop(); }
+        }
+
+        [Fact]
+        public void OpponentsRefreshOnceInTenSecondsAndTheDaysFightsAreResetForCrystalsAfterARefusal()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                var a = Play.Account(server);
+                a.TeamLevel = 12;
+                a.LeagueTeam = new List<int> { 101 };
+                LeagueHandlers.Of(server, false).Ranks.Add(new LeagueHandlers.Entry { UserNo = a.UserNo, Account = a });
+                a.LeagueDay = server.Now - server.Now % 86400;
+                a.LeagueCount = LeagueHandlers.MaxFights(server.Tables, false);     // the day's fights are used
+                string screen = Play.InLobby(server, Play.Script("league-reset"));
+
+                Assert.Contains("mBtnLabels1 label=\"10초\"", screen);                  // the second refresh waits
+                Assert.Contains("mChanceCount label=\"[FFBB00]0[FFFFFF]/5\"", screen);
+                Assert.Contains("label label=\"도전 횟수가 없습니다.\"", screen);        // an opponent refused
+                Assert.Contains("label label=\"도전 횟수 초기화 \\n(10 크리스탈 사용) (1/1)\"", screen);
+                Assert.Contains("mChanceCount label=\"5[FFFFFF]/5\"", screen);          // the fights are back
+                Assert.Contains("cash label=\"90\"", screen);
+                Assert.Equal(90, a.Jewel);
+                Assert.Equal(0, a.LeagueCount);
+                Assert.Equal(1, a.LeagueResets);
+                Assert.DoesNotContain("[Exception]", Play.Errors.Substring(Play.Errors.IndexOf("League/Information")));
+            }
+            finally { server.Stop(); }
+        }
+    
+        [Fact]
+        public void TheDefenceTeamIsSetAndAChallengeIsRefusedWithoutAHeroThenFoughtAndTheArenaLoads()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                var a = Play.Account(server);
+                a.TeamLevel = 12;
+                a.Guardians[101].Level = 15;                                       // strong enough for the low opponent
+                string screen = Play.InLobby(server, Play.Script("league-fight"));
+
+                Assert.Equal(new List<int> { 102 }, a.LeagueTeam);                 // the defence team set
+                Assert.Contains("Icon sprite=Icon_Hero_Kaia", screen);
+                Assert.Contains("label label=\"영웅이 없습니다.\"", screen);      // no hero: refused
+                var league = LeagueHandlers.Of(server, false);
+                int low = int.Parse(System.Text.RegularExpressions.Regex.Match(screen, "mMatchSlots2\\n(?:.*\\n)*?  mRank label=\"(\\d+)위\"").Groups[1].Value);
+                Assert.Equal(low, league.Rank(a.UserNo));                         // won: took the opponent's rank
+                Assert.Equal(1, a.LeagueCount);
+                Assert.True(a.LeagueNext > server.Now + 500);                     // the cool time (ContentsInfo 4: 600 s)
+                Assert.Contains("ArenaLauncher\n  allyPos", screen);              // the arena scene loaded
+                Assert.DoesNotContain("[Exception]", Between(Play.Errors, "League/Information", "League/Fight"));
+            }
+            finally { server.Stop(); }
+        }
+    
+        [Fact]
+        public void TheRankingIsDownloadedFromTheServerWithARankersTeamAndTheRewardTableByRank()
+        {
+            var server = Play.StartServer();
+            var log = new List<string>();
+            server.Log = x => { lock (log) log.Add(x); };
+            try
+            {
+                var a = Play.Account(server);
+                a.TeamLevel = 12;
+                a.Guardians[205] = new Guardian { No = 205, Level = 9 };
+                string screen = Play.InLobby(server, Play.Script("league-ranking"));
+
+                Assert.Contains(log, x => x.StartsWith("GET /league-data/league/") && x.Contains("/league_a_rank_set-"));
+                var league = LeagueHandlers.Of(server, false);
+                Assert.Contains("mName label=\"Robot1\"", screen);
+                Assert.Contains("mName label=\"Newbie\"\n      mPower label=\"수호자 전투력: ", screen);
+                Assert.Contains("mRanking label=\"" + league.Rank(a.UserNo) + "\"", screen);
+                // the second ranker's team (its information button)
+                var second = league.Ranks[1];
+                Assert.Contains("Icon sprite=Icon_Hero_Mireu\n    Rarity sprite=Icon_back_CaseC\n    Lv label=\"Lv." + second.Level + "\"", screen);
+                // the reward table (Table_Arena): rank 1 and ranks 2-10
+                Assert.Contains("mRanking label=\"1 위\"", screen);
+                Assert.Contains("mRanking label=\"2 ~ 10 위\"", screen);
+                Assert.Contains("mAnotherCount label=\"50,000\"", screen);
+                Assert.DoesNotContain("[Exception]", Play.Errors.Substring(Play.Errors.IndexOf("League/Information")));
+            }
+            finally { server.Stop(); }
+        }
+    
+        [Fact]
+        public void TheSuperiorLeagueRegistersThreeTeamsSetsItsDefenceResetsItsCountAndFightsThreeRounds()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                var a = Play.Account(server);
+                a.TeamLevel = 40;
+                foreach (int hero in new[] { 101, 102, 103 }) a.Guardians[hero].Level = 15;
+                a.LeagueDay = server.Now - server.Now % 86400;
+                a.LeagueUpCount = LeagueHandlers.MaxFights(server.Tables, true);    // the day's fights are used
+                string screen = Play.InLobby(server, Play.Script("league-superior"));
+
+                var league = LeagueHandlers.Of(server, true);
+                Assert.Contains("mMyRanking label=\"21 위\"", screen);
+                Assert.Equal(new List<int> { 104 }, a.LeagueUpTeams["A"]);              // the defence teams set
+                Assert.Equal(new List<int> { 103 }, a.LeagueUpTeams["B"]);
+                Assert.Equal(new List<int> { 102 }, a.LeagueUpTeams["C"]);
+                Assert.Contains("Icon sprite=Icon_Hero_Seren", screen);
+                Assert.Contains("label label=\"도전 횟수가 없습니다.\"", screen);       // refused: no fights left
+                Assert.Contains("mChanceCount label=\"5[FFFFFF]/5\"", screen);          // reset for crystals
+                Assert.Equal(90, a.Jewel);
+                Assert.Contains("label label=\"영웅이 없습니다.\"", screen);             // team C without a hero
+                Assert.Equal(1, a.LeagueUpCount);                                       // then three rounds fought
+                Assert.True(league.Rank(a.UserNo) < 21);                                // and won
+                Assert.Contains("ArenaLauncher\n  allyPos", screen);
+                Assert.DoesNotContain("[Exception]", Between(Play.Errors, "LeagueUp/Information", "LeagueUp/Fight"));
+            }
+            finally { server.Stop(); }
+        }
+    
+        [Fact]
+        public void AFriendBattleIsRefusedForAFriendOutOfTheLeagueAndTakesTheOtherFriendsTeamToTheArena()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                var a = Play.Account(server);
+                foreach (string id in new[] { "pal01", "pal02" })
+                {
+                    var f = server.Accounts.Create(id, "pw", server.Tables, server.Now);
+                    f.Nick = id;
+                    a.Friends.Add(f.UserNo);
+                    f.Friends.Add(a.UserNo);
+                }
+                var pal = server.Accounts.Find("pal02");
+                pal.Guardians[202] = new Guardian { No = 202, Level = 7 };
+                pal.LeagueTeam = new List<int> { 103, 202 };                      // only the second friend is in the league
+                string screen = Play.InLobby(server, Play.Script("friend-battle"));
+
+                Assert.Contains("label label=\"친선전 팀이 등록되지 않았습니다.\"", screen);
+                Assert.Contains("ArenaLauncher\n  allyPos", screen);             // the friendly match's arena
+                Assert.DoesNotContain("at Torvaria.FriendInfoSlot", Play.Errors);    // (the arena's battle is issue 15's)
+                Assert.DoesNotContain("at Torvaria.PartyInfoUI", Play.Errors);
+            }
+            finally { server.Stop(); }
+        }
+    }
+}
