@@ -36,13 +36,14 @@ namespace Player
             ("Lobby", new[] {
                 R("LobbySceneLauncher", typeof(Torvaria.LobbySceneLauncher)),
                 R("LobbySceneLogic", typeof(Torvaria.LobbySceneLogic)),
+                R("LobbyCells", typeof(LobbyCells)),
             }),
         };
 
         /// Prefabs loaded from Resources whose components the code uses.
         static readonly (string path, Type[] components)[] prefabs =
         {
-            ("Management/App", new[] { typeof(Torvaria.App), typeof(Fensanix.MonoBehaviourFunctions) }),
+            ("Management/App", new[] { typeof(Torvaria.App), typeof(Fensanix.MonoBehaviourFunctions), typeof(Torvaria.ReferencesSound) }),
         };
 
         public static void Register()
@@ -96,6 +97,38 @@ namespace Player
             logic.mTutorial = tutorial;
         }
 
+        /// The lists of the achievement and content screens: each grid's cell prefab (the slot the list shows), as the prefabs
+        /// held it; where the slot lists its parts by hand, they are made here, else the slot's script is the one whose data
+        /// the list holds.
+        public static void SetupCells(Torvaria.AchievementUpperObject _achievement, Torvaria.ContentUpperObject _content)
+        {
+            GameObject achieve = Cell<Torvaria.AchievementInfoBoxUI>("AchievementInfoBox", c => c.mItemReward = Parts<Torvaria.AttendRewardSlot>(c, "mItemReward", 3));
+            var list = _achievement.mAchievementListUI;
+            list.mNormalAchievementUI.creatureSlot.m_CellPrefab = achieve;
+            foreach (Component screen in new Component[] { _achievement, _content })
+                foreach (UIReuseGrid grid in screen.GetComponentsInChildren<UIReuseGrid>(true))
+                    if (grid.m_CellPrefab == null) grid.m_CellPrefab = Placeholders.Template(grid.name + "Cell");
+        }
+
+        /// A cell prefab: a placeholder carrying the slot T (its references filled), then what setup gives it.
+        static GameObject Cell<T>(string _name, Action<T> _setup) where T : Component
+        {
+            GameObject go = Placeholders.Template(_name);
+            _setup(go.AddComponent<T>());
+            return go;
+        }
+
+        /// N parts of a prefab that its script lists by hand: children NAME_i, each carrying T.
+        static T[] Parts<T>(Component _owner, string _name, int _n) where T : Component
+        {
+            return Enumerable.Range(0, _n).Select(i =>
+            {
+                GameObject go = Placeholders.Template(_name + "_" + i);
+                go.transform.parent = _owner.transform;
+                return go.AddComponent<T>();
+            }).ToArray();
+        }
+
         static GameObject Child(GameObject _parent, string _name)
         {
             var go = new GameObject(_name);
@@ -116,6 +149,16 @@ namespace Player
         {
             var dl = UnityEngine.Object.FindObjectOfType<Torvaria.ResourcesDownloader>();
             if (dl != null) dl.DownLoad();
+        }
+    }
+
+    /// The lobby's list cells, set once the scene's objects hold their references (a scene object wakes after they are filled).
+    public class LobbyCells : MonoBehaviour
+    {
+        void Awake()
+        {
+            var logic = FindObjectOfType<Torvaria.LobbySceneLogic>();
+            Scenes.SetupCells(logic.achievementUpperObject, logic.contentUpperObject);
         }
     }
 }

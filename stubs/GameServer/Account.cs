@@ -59,6 +59,7 @@ namespace Torvaria.GameServer
         public readonly List<MailItem> Mails = new List<MailItem>();
         public readonly Dictionary<int, int> Quests = new Dictionary<int, int>();          // normal achievement -> count
         public readonly Dictionary<int, DailyState> Dailys = new Dictionary<int, DailyState>();
+        public readonly HashSet<int> QuestRewards = new HashSet<int>();                     // normal achievements rewarded
         public readonly Dictionary<int, int> StageStars = new Dictionary<int, int>();      // stage -> stars
         public readonly Dictionary<int, int> PartyEnter = new Dictionary<int, int>();      // daily_ticket/daily_item/daily_gold entries
 
@@ -163,6 +164,8 @@ namespace Torvaria.GameServer
                 a.Ticket = Table.Int(tables["TeamLevel"].Row(1), "max_ticket");
                 foreach (var row in tables["Daily_Achievement"].Rows)
                     a.Dailys[Table.Int(row, "ID")] = new DailyState();
+                foreach (var row in tables["Normal_Achievement"].Rows)
+                    if (Table.Int(row, "REQUISITE_ACHIEVE") == 0) a.Quests[Table.Int(row, "ID")] = 0;
                 byId[id] = a;
                 byNo[a.UserNo] = a;
                 return a;

@@ -1,0 +1,64 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.Json.Nodes;
+using Torvaria.GameServer;
+using Xunit;
+
+namespace Tests.Game
+{
+    // Issue 16's jobs through the start program: achievements, missions, bonus/daily stages, the endless dungeon, expeditions,
+    // the lobby's tutorial and cutscenes; then the server rules they rest on.
+    public class ContentTests
+    {
+        /// One request to the server as the signed-in account sends it.
+        static JsonObject Ask(Server _server, Account _a, string _path, params (string, string)[] _form)
+        {
+            var r = new Request { Server = _server, Path = "/" + _path, Now = _server.Now, Session = _server.NewSession(_a) };
+            foreach (var (k, v) in _form) r.Form[k] = v;
+            return _server.Answer(r);
+        }
+
+        [Fact]
+        public void AchievementsDailyAndNormalTabsClaimFinishedOnes()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                var a = Play.Account(server);
+                a.Dailys[2001].Count = 3;      // three stages cleared today: 3000 gold and 20 team exp
+                a.Quests[1001] = 1;            // stage 1-1 cleared: 1000 gold and 20 crystals
+                string screen = Play.InLobby(server, Play.Script("achievement-claim"));
+                Assert.Contains("스테이지를 3회 클리어하세요.(3/3)", screen);
+                Assert.Contains("1-1 스테이지를 클리어하세요.(1/1)", screen);
+                Assert.Equal(14000, a.Gold);
+                Assert.Equal(120, a.Jewel);
+                Assert.Equal(20, a.TeamExp);
+                Assert.True(a.Dailys[2001].Reward);
+                Assert.Contains(1002, a.Quests.Keys);            // the next of the chain opens
+                Assert.Contains("gold label=\"14,000\"", screen);
+                Assert.DoesNotContain("AchievementInfoBox", Play.Errors);
+            }
+            finally { server.Stop(); }
+        }
+
+        [Fact]
+        public void AnAchievementIsRefusedUntilFinishedAndRewardedOnce()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                var a = Play.Account(server);
+                Assert.Equal("ERR_FAILED", (string)Ask(server, a, "Achievement/Daily", ("quest_no", "2005"))["result"]);
+                a.Dailys[2005].Count = 3;
+                Assert.Equal("ERR_SUCCEED", (string)Ask(server, a, "Achievement/Daily", ("quest_no", "2005"))["result"]);
+                Assert.Equal("ERR_FAILED_DAILY_ALREADY_REWARD", (string)Ask(server, a, "Achievement/Daily", ("quest_no", "2005"))["result"]);
+                Assert.Equal(61 + 10, a.Ticket);
+                // team level 5 (type 18) is read from the account
+                Assert.Equal("ERR_FAILED", (string)Ask(server, a, "Achievement/Normal", ("quest_no", "1003"))["result"]);
+                a.TeamLevel = 5;
+                Assert.Equal("ERR_SUCCEED", (string)Ask(server, a, "Achievement/Normal", ("quest_no", "1003"))["result"]);
+            }
+            finally { server.Stop(); }
+        }
+    }
+}
