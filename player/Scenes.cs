@@ -105,6 +105,11 @@ namespace Player
             GameObject achieve = Cell<Torvaria.AchievementInfoBoxUI>("AchievementInfoBox", c => c.mItemReward = Parts<Torvaria.AttendRewardSlot>(c, "mItemReward", 3));
             var list = _achievement.mAchievementListUI;
             list.mNormalAchievementUI.creatureSlot.m_CellPrefab = achieve;
+            // the mission screen: three missions, each with its gold and three rewards; the reward window's three items
+            var mission = _content.mMissionUI;
+            mission.mMissionSlots = Parts<Torvaria.MissionSlot>(mission, "mMissionSlots", 3, true);
+            foreach (var slot in mission.mMissionSlots) slot.mRewardSlots = Parts<Torvaria.AttendRewardSlot>(slot, "mRewardSlots", 4, true);
+            mission.mRewardItems = Parts<Torvaria.ShopItemSlot>(mission, "mRewardItems", 3, true);
             foreach (Component screen in new Component[] { _achievement, _content })
                 foreach (UIReuseGrid grid in screen.GetComponentsInChildren<UIReuseGrid>(true))
                     if (grid.m_CellPrefab == null) grid.m_CellPrefab = Placeholders.Template(grid.name + "Cell");
@@ -118,12 +123,13 @@ namespace Player
             return go;
         }
 
-        /// N parts of a prefab that its script lists by hand: children NAME_i, each carrying T.
-        static T[] Parts<T>(Component _owner, string _name, int _n) where T : Component
+        /// N parts of a prefab (or of a scene's object: _inScene) that its script lists by hand: children NAME_i, each carrying T.
+        static T[] Parts<T>(Component _owner, string _name, int _n, bool _inScene = false) where T : Component
         {
             return Enumerable.Range(0, _n).Select(i =>
             {
                 GameObject go = Placeholders.Template(_name + "_" + i);
+                if (_inScene) { go = UnityEngine.Object.Instantiate(go); go.name = _name + "_" + i; }
                 go.transform.parent = _owner.transform;
                 return go.AddComponent<T>();
             }).ToArray();

@@ -60,6 +60,8 @@ namespace Torvaria.GameServer
         public readonly Dictionary<int, int> Quests = new Dictionary<int, int>();          // normal achievement -> count
         public readonly Dictionary<int, DailyState> Dailys = new Dictionary<int, DailyState>();
         public readonly HashSet<int> QuestRewards = new HashSet<int>();                     // normal achievements rewarded
+        public readonly List<MissionState> Missions = new List<MissionState>();              // the day's missions (tobol)
+        public int MissionCount, MissionDay;                                                 // missions done that day
         public readonly Dictionary<int, int> StageStars = new Dictionary<int, int>();      // stage -> stars
         public readonly Dictionary<int, int> PartyEnter = new Dictionary<int, int>();      // daily_ticket/daily_item/daily_gold entries
 

@@ -14,6 +14,91 @@ namespace Torvaria.GameServer
             s.On("Achievement/NormalList", r => new JsonObject { ["user"] = new JsonObject { ["quest"] = NormalQuests(r), ["level"] = r.Account.TeamLevel } });
             s.On("Achievement/Daily", AchievementDaily);
             s.On("Achievement/Normal", AchievementNormal);
+            s.On("Mission/Info", r => new JsonObject { ["user"] = new JsonObject { ["tobol"] = Tobol(r) } });
+            s.On("Mission/Clear", MissionClear);
+            s.On("Mission/New", MissionNew);
+        }
+
+        // ---- missions (user.tobol): three missions of the RandomTask table, a day's count of the VIP's task_max ----
+
+        /// The day's missions, drawn when the player has none: each a RandomTask row, one of its stages, all its rewards.
+        static JsonObject Tobol(Request r)
+        {
+            Account a = r.Account;
+            LoginHandlers.ResetDay(a, r.Now);
+            if (a.MissionDay != a.DailyStart) { a.MissionDay = a.DailyStart; a.MissionCount = 0; a.Missions.Clear(); }
+            if (a.Missions.Count == 0) DrawMissions(r);
+            var slots = new JsonObject();
+            for (int i = 0; i < a.Missions.Count; i++)
+            {
+                MissionState m = a.Missions[i];
+                slots[(i + 1).ToString()] = new JsonObject { ["no"] = m.No, ["stage_no"] = m.Stage, ["clear"] = m.Clear ? 1 : 0, ["reward"] = new JsonArray(m.Reward.Select(x => (JsonNode)x).ToArray()) };
+            }
+            return new JsonObject { ["count"] = a.MissionCount, ["slots"] = slots };
+        }
+
+        static void DrawMissions(Request r)
+        {
+            var rows = r.Server.Tables["RandomTask"].Rows.OrderBy(x => Random.Shared.Next()).Take(3);
+            r.Account.Missions.Clear();
+            foreach (var row in rows)
+            {
+                var stages = Enumerable.Range(1, 4).Select(i => Table.Int(row, "contents_" + i)).Where(x => x > 0).ToList();
+                // rewards: item_0N (N) and item_1N (10 + N) that the row gives
+                var reward = Enumerable.Range(0, 10).Where(i => Table.Int(row, "item_0" + i) > 0)
+                    .Concat(Enumerable.Range(0, 10).Where(i => Table.Int(row, "item_1" + i) > 0).Select(i => 10 + i)).ToList();
+                r.Account.Missions.Add(new MissionState { No = Table.Int(row, "id"), Stage = stages[Random.Shared.Next(stages.Count)], Reward = reward });
+            }
+        }
+
+        /// Today's mission limit: task_max of the player's VIP rank (a player here has rank 0).
+        static int MissionMax(Request r) { return Table.Int(r.Server.Tables["Vip"].Row(0), "task_max"); }
+
+        /// A sweep: type 2 pays the row's clean_cash crystals, type 1 its item_value sweep tickets (clean_Item); then the gold
+        /// and reward items of the mission, which counts as done.
+        static JsonObject MissionClear(Request r)
+        {
+            Account a = r.Account;
+            Tobol(r);
+            MissionState m = a.Missions.FirstOrDefault(x => x.No == r.Int("mission_no") && !x.Clear);
+            if (m == null || a.MissionCount >= MissionMax(r)) throw new ResultException(Results.FAILED);
+            var row = r.Server.Tables["RandomTask"].Row(m.No);
+            var items = new JsonObject();
+            if (r.Int("type") == 2)
+            {
+                if (a.Jewel < Table.Int(row, "clean_cash")) throw new ResultException(Results.FAILED);
+                a.Jewel -= Table.Int(row, "clean_cash");
+            }
+            else
+            {
+                int ticket = Table.Int(row, "clean_Item"), need = Table.Int(row, "item_value"), have;
+                a.Items.TryGetValue(ticket, out have);
+                if (have < need) throw new ResultException(Results.FAILED);
+                a.Items[ticket] = have - need;
+                items[ticket.ToString()] = new JsonObject { ["item_no"] = ticket, ["count"] = have - need };
+            }
+            m.Clear = true;
+            a.MissionCount++;
+            a.Gold += Table.Int(row, "gold");
+            foreach (int k in m.Reward)
+                GiveItem(a, Table.Int(row, (k < 10 ? "item_0" : "item_1") + k % 10), Table.Int(row, (k < 10 ? "item_count_0" : "item_count_1") + k % 10), items);
+            JsonObject user = Wallet(r);
+            user["tobol"] = Tobol(r);
+            return new JsonObject { ["user"] = user, ["items"] = items };
+        }
+
+        /// New missions for the task_reget price in crystals.
+        static JsonObject MissionNew(Request r)
+        {
+            Account a = r.Account;
+            Tobol(r);
+            int cash = Table.Int(r.Server.Tables["CostTotal"].Row(39), "cash");   // CostTable.ID.task_reget
+            if (a.Jewel < cash) throw new ResultException(Results.FAILED);
+            a.Jewel -= cash;
+            DrawMissions(r);
+            JsonObject user = Wallet(r);
+            user["tobol"] = Tobol(r);
+            return new JsonObject { ["user"] = user };
         }
 
         /// The normal achievements the player has open (a new account opens those that need none; a reward opens the next).
@@ -123,5 +208,13 @@ namespace Torvaria.GameServer
                 ["level"] = a.TeamLevel, ["exp"] = a.TeamExp,
             };
         }
+    }
+
+    /// One of the day's missions (RandomTask row, stage, reward indexes as MissionUI.MissionData.SetReward reads them).
+    public class MissionState
+    {
+        public int No, Stage;
+        public bool Clear;
+        public List<int> Reward = new List<int>();
     }
 }

@@ -60,5 +60,27 @@ namespace Tests.Game
             }
             finally { server.Stop(); }
         }
+
+        [Fact]
+        public void MissionsOpenSweepWithCrystalsAndReshuffle()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                var a = Play.Account(server);
+                a.TeamLevel = 15;               // the mission door opens at 12
+                a.Jewel = 500;
+                string screen = Play.InLobby(server, Play.Script("mission-sweep"));
+                System.IO.File.WriteAllText(System.IO.Path.Combine(System.IO.Path.GetTempPath(), "i16-mission.txt"), screen + Play.Errors);
+                Assert.Equal(3, a.Missions.Count);
+                Assert.Equal(1, a.MissionCount);                              // one sweep done of the day's five
+                Assert.Contains("mMissionCount label=\"4/5\"", screen);
+                Assert.Contains("소탕권이", screen);                             // no sweep tickets: refused on the client
+                Assert.True(a.Gold > 10000);                                  // the swept mission's gold
+                Assert.Contains("cash label=\"" + a.Jewel + "\"", screen);    // sweep and reshuffle paid in crystals
+                Assert.True(a.Jewel <= 500 - 20 - 10);
+            }
+            finally { server.Stop(); }
+        }
     }
 }

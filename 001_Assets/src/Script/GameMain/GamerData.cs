@@ -104,21 +104,21 @@ namespace Torvaria
             }
         }
 
-        /// 서버에 들어온 뒤 처음 들어간 콘텐츠 (처음 한 번만 알림을 띄운다)
+        /// 서버에 들어온 뒤 처음 들어간 콘텐츠 (false: 아직 안 들어가 처음 열 때 서버에서 받는다)
         public class ServerEnter
         {
-            public bool EnterEndless = true;
-            public bool OpenEndless = true;
-            public bool EnterAchievement = true;
-            public bool EnterMission = true;
+            public bool EnterEndless = false;
+            public bool OpenEndless = false;
+            public bool EnterAchievement = false;
+            public bool EnterMission = false;
             public bool SpecialGoodsEvent = true;
 
             public void Init()
             {
-                EnterEndless = true;
-                OpenEndless = true;
-                EnterAchievement = true;
-                EnterMission = true;
+                EnterEndless = false;
+                OpenEndless = false;
+                EnterAchievement = false;
+                EnterMission = false;
                 SpecialGoodsEvent = true;
             }
         }
@@ -1133,8 +1133,8 @@ namespace Torvaria
                 MissionUI.MissionData data = new MissionUI.MissionData();
                 data.mId = slot.no;
                 data.mStageId = slot.stage_no;
-                data.mReward = new List<Inventory.Item>();
                 data.SetTableData();
+                data.SetReward(slot.reward ?? new List<int>());
                 mMissionDatas.Add(data);
             }
         }

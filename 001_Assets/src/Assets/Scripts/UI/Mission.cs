@@ -7,12 +7,13 @@ namespace Torvaria
     /// </summary>
     public class Mission
     {
-        /// 임무 한 칸: 임무(RandomTask 테이블) 번호, 스테이지 번호, 끝냈는지
+        /// 임무 한 칸: 임무(RandomTask 테이블) 번호, 스테이지 번호, 끝냈는지, 보상 (MissionData.SetReward 의 번호들)
         public class Slot
         {
             public int no;
             public int stage_no;
             public int clear;
+            public List<int> reward = new List<int>();
         }
 
         /// 오늘 임무를 새로 받은 횟수
