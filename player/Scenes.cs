@@ -110,6 +110,9 @@ namespace Player
             mission.mMissionSlots = Parts<Torvaria.MissionSlot>(mission, "mMissionSlots", 3, true);
             foreach (var slot in mission.mMissionSlots) slot.mRewardSlots = Parts<Torvaria.AttendRewardSlot>(slot, "mRewardSlots", 4, true);
             mission.mRewardItems = Parts<Torvaria.ShopItemSlot>(mission, "mRewardItems", 3, true);
+            // the scenario window's five script lines (one line; two lines at 3 and 4; three lines at 0, 1, 2)
+            var scenario = Torvaria.References.Inst.scenarioSceneSystem;
+            if (scenario.scriptLabels.Length < 5) scenario.scriptLabels = Parts<UILabel>(scenario, "scriptLabels", 5, true);
             foreach (Component screen in new Component[] { _achievement, _content })
                 foreach (UIReuseGrid grid in screen.GetComponentsInChildren<UIReuseGrid>(true))
                     if (grid.m_CellPrefab == null) grid.m_CellPrefab = Placeholders.Template(grid.name + "Cell");

@@ -82,5 +82,24 @@ namespace Tests.Game
             }
             finally { server.Stop(); }
         }
+
+        [Fact]
+        public void TheOpeningStoryPlaysToItsEndThenTheFirstLobbyTutorialFires()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                Play.Account(server);
+                string screen = Play.InLobby(server, Play.Script("lobby-opening"));
+                Assert.Contains("charName label=\"마을 장로\"", screen);        // scenario 19031
+                Assert.Contains("charName label=\"레온\"", screen);            // 19032
+                Assert.Contains("열어 주세요.", screen);                         // 19033, the last line
+                Assert.Contains("joystickFloat", screen);                         // the story has ended
+                Assert.Contains("tutorialPrefab(Clone)", screen);                 // tutorial step 1: no stage cleared yet
+                Assert.DoesNotContain("Invalid group ID", Play.Errors);
+                Assert.DoesNotContain("CheckOpening", Play.Errors);
+            }
+            finally { server.Stop(); }
+        }
     }
 }

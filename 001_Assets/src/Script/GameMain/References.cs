@@ -671,10 +671,10 @@ namespace Torvaria
         #endregion
 
         #region Battle UI
-        /// 2D 전투 UI 를 (없으면 만들고) 켜거나 끈다
+        /// 2D 전투 UI 를 (없으면 만들고) 켜거나 끈다 (로비도 그 검은 막을 쓴다)
         public void Check2D(bool _active)
         {
-            if (References2D.Inst == null && _active)
+            if (References2D.Inst == null)
             {
                 GameObject prefab = prefab2D;
                 if (prefab == null) prefab = Resources.Load<GameObject>(PrefabPathReferences2D);

@@ -1343,6 +1343,7 @@ namespace Torvaria
             }
 
             ResourcesLoader.UnloadAssets();
+            LobbyTutorialChecker.Init();
 
             if (CheckOpening() == false && CheckLobbyTutorial() == false)
             {
