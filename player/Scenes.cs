@@ -110,6 +110,16 @@ namespace Player
             mission.mMissionSlots = Parts<Torvaria.MissionSlot>(mission, "mMissionSlots", 3, true);
             foreach (var slot in mission.mMissionSlots) slot.mRewardSlots = Parts<Torvaria.AttendRewardSlot>(slot, "mRewardSlots", 4, true);
             mission.mRewardItems = Parts<Torvaria.ShopItemSlot>(mission, "mRewardItems", 3, true);
+            // the endless dungeon's rewards (every fifth floor: gold and three items)
+            _content.mInfiniteDungeonUI.mRewardGrid.m_CellPrefab = Cell<Torvaria.InfiniteRewardSlot>("InfiniteRewardSlot", c => c.mItemRewards = Parts<Torvaria.ShopItemSlot>(c, "mItemRewards", 3));
+            _content.mInfiniteDungeonUI.mBtnLabels = Parts<UILabel>(_content.mInfiniteDungeonUI, "mBtnLabels", 2, true);
+            var raid = _content.mInfiniteDungeonUI.mInfiniteRaidUI;
+            raid.mRaidFiftySlot = Parts<Torvaria.InfiniteRaidSlot>(raid, "mRaidFiftySlot", 1, true)[0];
+            raid.mRaidNinetySlot = Parts<Torvaria.InfiniteRaidSlot>(raid, "mRaidNinetySlot", 1, true)[0];
+            // the party screen's start button: the prefab's click sends the party screen OnClickPvPGame (SetEnterCount may rename it)
+            var party = Torvaria.LobbySceneLogic.Inst.partyInfoUI;
+            party.playButton.GetComponent<Torvaria.UIClickEvent>().signalOnClick.functions = new[] {
+                new Torvaria.FCHelperEX.HelperEX { function = "SendMessage", param1 = new UnityEngine.Object[] { party.gameObject }, param2 = "OnClickPvPGame" } };
             // the scenario window's five script lines (one line; two lines at 3 and 4; three lines at 0, 1, 2)
             var scenario = Torvaria.References.Inst.scenarioSceneSystem;
             if (scenario.scriptLabels.Length < 5) scenario.scriptLabels = Parts<UILabel>(scenario, "scriptLabels", 5, true);

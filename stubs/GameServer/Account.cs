@@ -62,6 +62,8 @@ namespace Torvaria.GameServer
         public readonly HashSet<int> QuestRewards = new HashSet<int>();                     // normal achievements rewarded
         public readonly List<MissionState> Missions = new List<MissionState>();              // the day's missions (tobol)
         public int MissionCount, MissionDay;                                                 // missions done that day
+        public int EndlessCount, EndlessDay, EndlessFloor, EndlessMax, EndlessPlaying;      // endless dungeon: entries today, floors
+        public readonly List<int> EndlessSteps = new List<int>();                            // floors cleared in this climb
         public readonly Dictionary<int, int> StageStars = new Dictionary<int, int>();      // stage -> stars
         public readonly Dictionary<int, int> PartyEnter = new Dictionary<int, int>();      // daily_ticket/daily_item/daily_gold entries
 

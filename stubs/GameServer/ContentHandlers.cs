@@ -17,6 +17,89 @@ namespace Torvaria.GameServer
             s.On("Mission/Info", r => new JsonObject { ["user"] = new JsonObject { ["tobol"] = Tobol(r) } });
             s.On("Mission/Clear", MissionClear);
             s.On("Mission/New", MissionNew);
+            s.On("Endless/Info", r => new JsonObject { ["endless"] = Endless(r) });
+            s.On("Endless/Open", EndlessOpen);
+            s.On("Endless/Clean", EndlessClean);
+            s.On("Endless/Begin", EndlessBegin);
+            s.On("Endless/End", EndlessEnd);
+        }
+
+        // ---- the endless dungeon (dimension tower): floors of the UnlimitedDungeon table, ContentsInfo 16's entries a day ----
+
+        static JsonObject Endless(Request r)
+        {
+            Account a = r.Account;
+            LoginHandlers.ResetDay(a, r.Now);
+            if (a.EndlessDay != a.DailyStart) { a.EndlessDay = a.DailyStart; a.EndlessCount = 0; }
+            return new JsonObject
+            {
+                ["count"] = a.EndlessCount, ["step_no"] = a.EndlessFloor, ["step_max"] = a.EndlessMax,
+                ["steps"] = new JsonArray(a.EndlessSteps.Select(x => (JsonNode)x).ToArray()), ["e_time"] = a.DailyStart + 86400,
+            };
+        }
+
+        /// An entry of the day (ContentsInfo 16 enter_limit): the climb starts again from the ground.
+        static JsonObject EndlessOpen(Request r)
+        {
+            Account a = r.Account;
+            Endless(r);
+            if (a.EndlessCount >= Table.Int(r.Server.Tables["ContentsInfo"].Row(16), "enter_limit")) throw new ResultException(Results.FAILED);
+            a.EndlessCount++;
+            a.EndlessFloor = 0;
+            a.EndlessSteps.Clear();
+            return new JsonObject { ["endless"] = Endless(r) };
+        }
+
+        /// A floor pass: 50 or 90 percent of the best floor (CostTotal clean_up_50_per / clean_up_90_per: its value and
+        /// crystals), the floors passed counted cleared with the rewards of each fifth one.
+        static JsonObject EndlessClean(Request r)
+        {
+            Account a = r.Account;
+            var cost = r.Server.Tables["CostTotal"].Rows.FirstOrDefault(x => Table.Str(x, "name") == "clean_up_" + r.Int("percent") + "_per");
+            if (cost == null || a.EndlessFloor > 0) throw new ResultException(Results.FAILED);
+            if (a.Jewel < Table.Int(cost, "cash")) throw new ResultException(Results.FAILED);
+            a.Jewel -= Table.Int(cost, "cash");
+            var items = new JsonObject();
+            int to = a.EndlessMax * Table.Int(cost, "value") / 100;
+            for (int f = 1; f <= to; f++) ClearFloor(r, f, items);
+            JsonObject user = Wallet(r);
+            return new JsonObject { ["endless"] = Endless(r), ["items"] = items, ["user"] = user };
+        }
+
+        /// The next floor only, and only one the table has.
+        static JsonObject EndlessBegin(Request r)
+        {
+            Account a = r.Account;
+            int floor = r.Int("floor");
+            if (floor != a.EndlessFloor + 1 || r.Server.Tables["UnlimitedDungeon"].Row(floor) == null) throw new ResultException(Results.FAILED);
+            a.EndlessPlaying = floor;
+            return new JsonObject { ["endless"] = Endless(r) };
+        }
+
+        static JsonObject EndlessEnd(Request r)
+        {
+            Account a = r.Account;
+            int floor = r.Int("floor");
+            if (floor != a.EndlessPlaying) throw new ResultException(Results.FAILED);
+            a.EndlessPlaying = 0;
+            var items = new JsonObject();
+            ClearFloor(r, floor, items);
+            JsonObject user = Wallet(r);
+            user["quest"] = a.QuestJson();
+            return new JsonObject { ["endless"] = Endless(r), ["items"] = items, ["user"] = user };
+        }
+
+        /// A floor cleared: the record moves on; every fifth floor gives its gold and drop items (UnlimitedDungeon table).
+        static void ClearFloor(Request r, int floor, JsonObject items)
+        {
+            Account a = r.Account;
+            a.EndlessFloor = floor;
+            a.EndlessMax = Math.Max(a.EndlessMax, floor);
+            if (!a.EndlessSteps.Contains(floor)) a.EndlessSteps.Add(floor);
+            if (floor % 5 != 0) return;
+            var row = r.Server.Tables["UnlimitedDungeon"].Row(floor);
+            a.Gold += Table.Int(row, "gold");
+            for (int i = 1; i <= 3; i++) GiveItem(a, Table.Int(row, "drop_item_id_" + i), Table.Int(row, "drop_item_count_" + i), items);
         }
 
         // ---- missions (user.tobol): three missions of the RandomTask table, a day's count of the VIP's task_max ----

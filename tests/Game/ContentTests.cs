@@ -101,5 +101,53 @@ namespace Tests.Game
             }
             finally { server.Stop(); }
         }
+
+        [Fact]
+        public void EndlessDungeonScreenShowsTheDaysEntriesAndEveryFifthFloorsRewards()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                var a = Play.Account(server);
+                string screen = Play.InLobby(server, Play.Script("endless-climb"));
+                Assert.Contains("mEnterCount label=\"1/1\"", screen);          // ContentsInfo 16: one entry a day
+                Assert.Contains("mFloor label=\"5층 보상\"", screen);
+                Assert.Contains("mGold label=\"2000\"", screen);               // floor 10's gold
+                Assert.Contains("mCrystal label=\"100\"", screen);             // the 90 percent pass
+                Assert.Contains("label label=\"비활성 스킬\"", screen);          // no best floor yet: no pass
+                Assert.Equal(0, a.EndlessCount);
+            }
+            finally { server.Stop(); }
+        }
+
+        [Fact]
+        public void EndlessClimbsFloorByFloorRewardsEveryFifthAndSellsPasses()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                var a = Play.Account(server);
+                Assert.Equal("ERR_SUCCEED", (string)Ask(server, a, "Endless/Open")["result"]);
+                Assert.Equal("ERR_FAILED", (string)Ask(server, a, "Endless/Begin", ("floor", "2"))["result"]);   // the next floor only
+                for (int f = 1; f <= 5; f++)
+                {
+                    Assert.Equal("ERR_SUCCEED", (string)Ask(server, a, "Endless/Begin", ("floor", f.ToString()))["result"]);
+                    var end = Ask(server, a, "Endless/End", ("floor", f.ToString()));
+                    Assert.Equal(f, (int)end["endless"]["step_no"]);
+                }
+                Assert.Equal(10000 + 1000, a.Gold);              // floor 5: 1000 gold, 5 iron ore, 2 potions, 1 sweep ticket
+                Assert.Equal(5, a.Items[7000001]);
+                Assert.Equal("ERR_FAILED", (string)Ask(server, a, "Endless/Open")["result"]);                     // one entry a day
+                server.ClockOffset = 86400;
+                Assert.Equal("ERR_SUCCEED", (string)Ask(server, a, "Endless/Open")["result"]);
+                a.Jewel = 40;
+                Assert.Equal("ERR_FAILED", (string)Ask(server, a, "Endless/Clean", ("percent", "50"))["result"]);  // 50 crystals
+                a.Jewel = 150;
+                var clean = Ask(server, a, "Endless/Clean", ("percent", "90"));                                  // 90%: floor 4 of 5
+                Assert.Equal(4, (int)clean["endless"]["step_no"]);
+                Assert.Equal(50, a.Jewel);
+            }
+            finally { server.Stop(); }
+        }
     }
 }
