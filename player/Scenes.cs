@@ -120,6 +120,30 @@ namespace Player
             var party = Torvaria.LobbySceneLogic.Inst.partyInfoUI;
             party.playButton.GetComponent<Torvaria.UIClickEvent>().signalOnClick.functions = new[] {
                 new Torvaria.FCHelperEX.HelperEX { function = "SendMessage", param1 = new UnityEngine.Object[] { party.gameObject }, param2 = "OnClickPvPGame" } };
+            // the expedition screens: the party's four members and class tabs, the time tabs (1, 4, 10 hours) and two drops
+            var expedition = _content.mExpeditionUI.mExpeditionPartyUI;
+            expedition.mPartyMembers = Parts<Torvaria.ServantSlotUI>(expedition, "mPartyMembers", 4, true);
+            expedition.mTabLabels = Parts<UILabel>(expedition, "mTabLabels", 4, true);
+            var expeditions = _content.mExpeditionUI;
+            var result = Parts<Torvaria.ExpeditionResultUI>(expeditions, "mExpeditionResultUI", 1, true)[0];
+            var system = Parts<Torvaria.ExpeditionSystemUI>(expeditions, "mExpeditionSystemUI", 1, true)[0];
+            result.mItemSlots = Parts<Torvaria.ShopItemSlot>(result, "mItemSlots", 2, true);
+            expeditions.mExpeditionGrid.m_CellPrefab = Cell<Torvaria.ExpeditionSlot>("ExpeditionSlot", c =>
+            {
+                c.mExpeditionPartyUI = expedition; c.mExpeditionResultUI = result; c.mExpeditionSystemUI = system;
+                c.mItemSlots = Parts<Torvaria.ShopItemSlot>(c, "mItemSlots", 2);
+                c.mPartyMembers = Parts<Torvaria.ServantSlotUI>(c, "mPartyMembers", 4);
+            });
+            expedition.mGuardianGird.m_CellPrefab = Placeholders.Template("PartyGuardianSlot");
+            var time = expedition.mExpeditionSelectUI;
+            time.mTabLabels = Parts<UILabel>(time, "mTabLabels", 3, true);
+            time.mDisTabLabels = Parts<UILabel>(time, "mDisTabLabels", 3, true);
+            time.mItemSlots = Parts<Torvaria.ShopItemSlot>(time, "mItemSlots", 2, true);
+            if (time.window == null) time.window = Child(time.gameObject, "window");
+            if (time.mFristTab == null) time.mFristTab = Parts<UIToggle>(time, "mFristTab", 1, true)[0];
+            if (time.mGold == null) time.mGold = Parts<UILabel>(time, "mGold", 1, true)[0];
+            if (time.mTitle == null) time.mTitle = Parts<UILabel>(time, "mTitle", 1, true)[0];
+            if (time.mBtn == null) time.mBtn = Parts<UILabel>(time, "mBtn", 1, true)[0];
             // the scenario window's five script lines (one line; two lines at 3 and 4; three lines at 0, 1, 2)
             var scenario = Torvaria.References.Inst.scenarioSceneSystem;
             if (scenario.scriptLabels.Length < 5) scenario.scriptLabels = Parts<UILabel>(scenario, "scriptLabels", 5, true);

@@ -64,6 +64,7 @@ namespace Torvaria.GameServer
         public int MissionCount, MissionDay;                                                 // missions done that day
         public int EndlessCount, EndlessDay, EndlessFloor, EndlessMax, EndlessPlaying;      // endless dungeon: entries today, floors
         public readonly List<int> EndlessSteps = new List<int>();                            // floors cleared in this climb
+        public readonly Dictionary<int, HuntState> Hunts = new Dictionary<int, HuntState>();   // expeditions away
         public readonly Dictionary<int, int> StageStars = new Dictionary<int, int>();      // stage -> stars
         public readonly Dictionary<int, int> PartyEnter = new Dictionary<int, int>();      // daily_ticket/daily_item/daily_gold entries
 

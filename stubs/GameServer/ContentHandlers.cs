@@ -22,6 +22,59 @@ namespace Torvaria.GameServer
             s.On("Endless/Clean", EndlessClean);
             s.On("Endless/Begin", EndlessBegin);
             s.On("Endless/End", EndlessEnd);
+            s.On("Hunt/Begin", HuntBegin);
+            s.On("Hunt/End", HuntEnd);
+        }
+
+        // ---- expeditions (user.hunt): TreasureHunt rows; four at once, the third and fourth for 50 and 100 crystals ----
+
+        public static JsonObject HuntJson(Account a)
+        {
+            var o = new JsonObject();
+            foreach (HuntState h in a.Hunts.Values)
+                o[h.No.ToString()] = new JsonObject { ["hunt_no"] = h.No.ToString(), ["time_no"] = h.Hours, ["e_time"] = h.End, ["guardians"] = new JsonArray(h.Guardians.Select(x => (JsonNode)x).ToArray()) };
+            return o;
+        }
+
+        /// Guardians the player owns (not heroes, not already away) for 1, 4 or 10 hours.
+        static JsonObject HuntBegin(Request r)
+        {
+            Account a = r.Account;
+            int no = r.Int("hunt_no"), hours = r.Int("time");
+            var guardians = r.Json<List<int>>("guardians") ?? new List<int>();
+            var heroes = r.Server.Tables["Character"].Rows.Where(x => Table.Int(x, "character_type") == 0).Select(x => Table.Int(x, "id"));
+            if (r.Server.Tables["TreasureHunt"].Row(no) == null || a.Hunts.ContainsKey(no) || a.Hunts.Count >= 4 || !new[] { 1, 4, 10 }.Contains(hours)
+                || guardians.Count == 0 || guardians.Any(g => !a.Guardians.ContainsKey(g) || heroes.Contains(g) || a.Hunts.Values.Any(h => h.Guardians.Contains(g))))
+                throw new ResultException(Results.FAILED);
+            int cash = a.Hunts.Count >= 2 ? 50 * (a.Hunts.Count - 2 + 1) : 0;     // ExpeditionTableKey.cash_count = 2
+            if (a.Jewel < cash) throw new ResultException(Results.FAILED);
+            a.Jewel -= cash;
+            a.Hunts[no] = new HuntState { No = no, Hours = hours, End = r.Now + hours * 3600, Guardians = guardians };
+            JsonObject user = Wallet(r);
+            user["hunt"] = HuntJson(a);
+            return new JsonObject { ["user"] = user };
+        }
+
+        /// The expedition's return, once its time is over: found with a chance of a third per guardian sent; then the row's
+        /// gold and drops times 1, 3 or 7 (the 1, 4 or 10 hours).
+        static JsonObject HuntEnd(Request r)
+        {
+            Account a = r.Account;
+            HuntState h;
+            if (!a.Hunts.TryGetValue(r.Int("hunt_no"), out h) || h.End > r.Now) throw new ResultException(Results.FAILED);
+            a.Hunts.Remove(h.No);
+            var row = r.Server.Tables["TreasureHunt"].Row(h.No);
+            bool find = Random.Shared.NextDouble() < h.Guardians.Count / 3.0;
+            int times = h.Hours == 10 ? 7 : h.Hours == 4 ? 3 : 1;
+            var items = new JsonObject();
+            if (find)
+            {
+                a.Gold += Table.Int(row, "gold") * times;
+                for (int i = 1; i <= 2; i++) GiveItem(a, Table.Int(row, "drop_" + i + "_id"), Table.Int(row, "drop_" + i + "_num") * times, items);
+            }
+            JsonObject user = Wallet(r);
+            user["hunt"] = HuntJson(a);
+            return new JsonObject { ["user"] = user, ["find"] = find, ["items"] = items };
         }
 
         // ---- the endless dungeon (dimension tower): floors of the UnlimitedDungeon table, ContentsInfo 16's entries a day ----
@@ -299,5 +352,12 @@ namespace Torvaria.GameServer
         public int No, Stage;
         public bool Clear;
         public List<int> Reward = new List<int>();
+    }
+
+    /// An expedition on its way: TreasureHunt row, hours (1, 4, 10), when it is back, the guardians sent.
+    public class HuntState
+    {
+        public int No, Hours, End;
+        public List<int> Guardians = new List<int>();
     }
 }

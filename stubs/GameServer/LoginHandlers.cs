@@ -117,7 +117,7 @@ namespace Torvaria.GameServer
                 ["guild_no"] = a.GuildNo, ["g_coin"] = a.GCoin,
                 ["league_no"] = a.LeagueNo, ["l_coin"] = a.LCoin, ["leagueup_no"] = a.LeagueUpNo, ["u_coin"] = a.UCoin,
                 ["daily_ticket"] = EnterTime(a, 0), ["daily_item"] = EnterTime(a, 1), ["daily_gold"] = EnterTime(a, 2),
-                ["hunt"] = new JsonObject(), ["quest"] = a.QuestJson(), ["daily"] = a.DailyJson(), ["chapter"] = a.ChapterJson(),
+                ["hunt"] = ContentHandlers.HuntJson(a), ["quest"] = a.QuestJson(), ["daily"] = a.DailyJson(), ["chapter"] = a.ChapterJson(),
                 ["gbox"] = new JsonObject { ["count"] = 0, ["n_time"] = r.Now, ["e_time"] = r.Now },
                 ["jbox"] = new JsonObject { ["count"] = 0, ["e_time"] = r.Now },
                 ["spoint"] = new JsonObject { ["count"] = a.SkillPoint, ["u_time"] = r.Now },

@@ -149,5 +149,76 @@ namespace Tests.Game
             }
             finally { server.Stop(); }
         }
+
+        /// The account's first guardians (not heroes) of the Character table.
+        static List<int> GiveGuardians(Server _server, Account _a, int _n)
+        {
+            var ids = _server.Tables["Character"].Rows.Where(r => Table.Int(r, "character_type") == 1).Take(_n).Select(r => Table.Int(r, "id")).ToList();
+            foreach (int id in ids) _a.Guardians[id] = new Guardian { No = id };
+            return ids;
+        }
+
+        [Fact]
+        public void ExpeditionSendsTwoGuardiansForFourHours()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                var a = Play.Account(server);
+                var sent = GiveGuardians(server, a, 2);
+                string screen = Play.InLobby(server, Play.Script("expedition-send"));
+                Assert.Contains("label label=\"파티가 없습니다.\"", screen);     // the time screen before any guardian is picked
+                Assert.Contains("mGold_0 label=\"15000\"", screen);            // 4 hours: 5000 gold x3
+                Assert.Contains("mTimeInfo label=\"4시간 0분\"", screen);
+                HuntState h = a.Hunts[1];
+                Assert.Equal(4, h.Hours);
+                Assert.Equal(sent.OrderBy(x => x), h.Guardians.OrderBy(x => x));
+            }
+            finally { server.Stop(); }
+        }
+
+        [Fact]
+        public void ExpeditionReturnsWhenItsTimeIsOver()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                var a = Play.Account(server);
+                var sent = GiveGuardians(server, a, 3);                 // three guardians: always found
+                a.Hunts[2] = new HuntState { No = 2, Hours = 1, End = server.Now - 60, Guardians = sent };
+                string screen = Play.InLobby(server, Play.Script("expedition-return"));
+                Assert.Contains("mTimeInfo label=\"00:00:00\"", screen);
+                Assert.Contains("mGold label=\"12000\"", screen);             // row 2's gold, one hour
+                Assert.Empty(a.Hunts);
+                Assert.Equal(10000 + 12000, a.Gold);
+                Assert.Equal(5, a.Items[7000001]);
+                Assert.Contains("gold label=\"22,000\"", screen);
+            }
+            finally { server.Stop(); }
+        }
+
+        [Fact]
+        public void ExpeditionRulesHeroesAwayGuardiansAndTheExtraSlotsPrice()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                var a = Play.Account(server);
+                var g = GiveGuardians(server, a, 4);
+                int hero = a.Guardians.Keys.First(k => !g.Contains(k));
+                string Begin(int no, params int[] ids) => (string)Ask(server, a, "Hunt/Begin", ("hunt_no", no.ToString()), ("time", "1"), ("guardians", "[" + string.Join(",", ids) + "]"))["result"];
+                Assert.Equal("ERR_FAILED", Begin(1, hero));                  // heroes stay home
+                Assert.Equal("ERR_SUCCEED", Begin(1, g[0]));
+                Assert.Equal("ERR_FAILED", Begin(2, g[0]));                  // already away
+                Assert.Equal("ERR_SUCCEED", Begin(2, g[1]));
+                a.Jewel = 40;
+                Assert.Equal("ERR_FAILED", Begin(3, g[2]));                  // the third costs 50 crystals
+                a.Jewel = 100;
+                Assert.Equal("ERR_SUCCEED", Begin(3, g[2]));
+                Assert.Equal(50, a.Jewel);
+                Assert.Equal("ERR_FAILED", (string)Ask(server, a, "Hunt/End", ("hunt_no", "1"))["result"]);   // not back yet
+            }
+            finally { server.Stop(); }
+        }
     }
 }

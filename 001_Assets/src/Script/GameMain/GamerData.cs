@@ -1198,9 +1198,8 @@ namespace Torvaria
             List<int> ids = new List<int>();
             foreach (DictionaryEntry entry in _table)
             {
-                ANewGDR.AData td = entry.Value as ANewGDR.AData;
-                if (td == null) continue;
-                ids.Add(td.GetValueInt("id"));
+                int id;   // the table holds each row's place in the file by its id
+                if (int.TryParse(entry.Key as string, out id)) ids.Add(id);
             }
             ids.Sort();
             return ids;
