@@ -144,6 +144,14 @@ namespace Player
             if (time.mGold == null) time.mGold = Parts<UILabel>(time, "mGold", 1, true)[0];
             if (time.mTitle == null) time.mTitle = Parts<UILabel>(time, "mTitle", 1, true)[0];
             if (time.mBtn == null) time.mBtn = Parts<UILabel>(time, "mBtn", 1, true)[0];
+            // the bonus-stage hub's three stages, a content's screen: six levels, three backgrounds, the team's five icons
+            var bonus = _content.mBonusEventUI;
+            bonus.mBounsEvents = Parts<UIPanel>(bonus, "mBounsEvents", 3, true);
+            bonus.mBounsEventInfos = Parts<Torvaria.DailyStageIndex>(bonus, "mBounsEventInfos", 3, true);
+            var level = _content.mBonusEventLevelUI;
+            level.mWorldMapSlot = Parts<Torvaria.WorldMapSlot>(level, "mWorldMapSlot", 6, true);
+            level.mBacks = Enumerable.Range(0, 3).Select(i => Child(level.gameObject, "mBacks_" + i)).ToArray();
+            level.mPartySettingInfoUI.mGuardianIcons = Parts<Torvaria.ServantSlotUI>(level.mPartySettingInfoUI, "mGuardianIcons", 5, true);
             // the scenario window's five script lines (one line; two lines at 3 and 4; three lines at 0, 1, 2)
             var scenario = Torvaria.References.Inst.scenarioSceneSystem;
             if (scenario.scriptLabels.Length < 5) scenario.scriptLabels = Parts<UILabel>(scenario, "scriptLabels", 5, true);

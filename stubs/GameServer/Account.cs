@@ -65,6 +65,9 @@ namespace Torvaria.GameServer
         public int EndlessCount, EndlessDay, EndlessFloor, EndlessMax, EndlessPlaying;      // endless dungeon: entries today, floors
         public readonly List<int> EndlessSteps = new List<int>();                            // floors cleared in this climb
         public readonly Dictionary<int, HuntState> Hunts = new Dictionary<int, HuntState>();   // expeditions away
+        public readonly Dictionary<int, int> ContentCount = new Dictionary<int, int>(), ContentResets = new Dictionary<int, int>();   // bonus/training entries and resets today
+        public int ContentDay;
+        public readonly Dictionary<string, int> ContentStages = new Dictionary<string, int>();  // bonus/training entries: uuid -> stage
         public readonly Dictionary<int, int> StageStars = new Dictionary<int, int>();      // stage -> stars
         public readonly Dictionary<int, int> PartyEnter = new Dictionary<int, int>();      // daily_ticket/daily_item/daily_gold entries
 

@@ -24,6 +24,78 @@ namespace Torvaria.GameServer
             s.On("Endless/End", EndlessEnd);
             s.On("Hunt/Begin", HuntBegin);
             s.On("Hunt/End", HuntEnd);
+            s.On("Daily/BounsStageBegin", r => ContentBegin(r, true));
+            s.On("Daily/TrainingStageBegin", r => ContentBegin(r, false));
+            s.On("Daily/BounsStageReset", ContentReset);
+        }
+
+        // ---- bonus stages (ContentsInfo 6-8) in their time windows, weekday training stages (9-15) on their day ----
+
+        /// The bonus windows as the lobby clock shows them: 9:00-11:30 the first, 12:00-17:30 the second, 18:00-8:30 the third.
+        public static int BonusWindow(int now)
+        {
+            var t = DateTimeOffset.FromUnixTimeSeconds(now).UtcDateTime;
+            int m = t.Hour * 60 + t.Minute;
+            if (m >= 540 && m <= 690) return 1;
+            if (m >= 720 && m <= 1050) return 2;
+            if (m >= 1080 || m <= 510) return 3;
+            return 0;
+        }
+
+        static JsonObject ContentsJson(Account a)
+        {
+            var o = new JsonObject();
+            foreach (var c in a.ContentCount) o[c.Key.ToString()] = new JsonObject { ["count"] = c.Value, ["e_time"] = a.DailyStart + 86400, ["v_count"] = a.ContentResets.TryGetValue(c.Key, out int v) ? v : 0 };
+            return o;
+        }
+
+        /// An entry: the content's window (bonus) or weekday (training, open_date from Sunday), its team level, its entries
+        /// a day (enter_limit, given back by resets); the stage's drops (StageStatus drop_item_id/count) kept with the entry's uuid.
+        static JsonObject ContentBegin(Request r, bool bonus)
+        {
+            Account a = r.Account;
+            LoginHandlers.ResetDay(a, r.Now);
+            if (a.ContentDay != a.DailyStart) { a.ContentDay = a.DailyStart; a.ContentCount.Clear(); a.ContentResets.Clear(); }
+            int party = r.Int("party_id"), slot = r.Int("slot");
+            var row = r.Server.Tables["ContentsInfo"].Row(party);
+            if (row == null || (bonus ? party < 6 || party > 8 : party < 9 || party > 15)) throw new ResultException(Results.FAILED);
+            var day = DateTimeOffset.FromUnixTimeSeconds(r.Now).UtcDateTime.DayOfWeek;
+            string days = Table.Str(row, "open_date");
+            if (bonus ? BonusWindow(r.Now) != party - 5 : days.Length < 7 || days[(int)day] != '1') throw new ResultException("ERR_FAILED_ALREADY_TIMEOUT");
+            if (a.TeamLevel < Table.Int(row, "open_level_" + Math.Max(1, slot))) throw new ResultException(Results.FAILED);
+            a.ContentCount.TryGetValue(party, out int count);
+            if (count >= Table.Int(row, "enter_limit")) throw new ResultException(Results.FAILED);
+            a.ContentCount[party] = count + 1;
+            int stage = Table.Int(row, "stage_id_" + Math.Max(1, slot));
+            var drops = new JsonArray();
+            var srow = r.Server.Tables["StageStatus"].Row(stage);
+            for (int i = 1; i <= 10; i++)
+                for (int n = 0; n < Table.Int(srow, "drop_item_count_" + i) && Table.Int(srow, "drop_item_id_" + i) > 0; n++) drops.Add(Table.Int(srow, "drop_item_id_" + i));
+            string uuid = Guid.NewGuid().ToString("N");
+            a.ContentStages[uuid] = stage;
+            JsonObject user = Wallet(r);
+            user["contents"] = ContentsJson(a);
+            user["stage"] = new JsonObject { [Math.Max(1, slot).ToString()] = new JsonObject { ["stage_no"] = stage, ["items"] = drops, ["uuid"] = uuid } };
+            return new JsonObject { ["user"] = user };
+        }
+
+        /// Entries given back for crystals: the Nth reset of the day at RefillCost BonuceStageReset's cost_N, up to the VIP
+        /// rank's bonus_contents_reset (a player here is VIP rank 0).
+        static JsonObject ContentReset(Request r)
+        {
+            Account a = r.Account;
+            int party = r.Int("party_id");
+            a.ContentResets.TryGetValue(party, out int resets);
+            if (resets >= Table.Int(r.Server.Tables["Vip"].Row(0), "bonus_contents_reset")) throw new ResultException(Results.FAILED);
+            var cost = r.Server.Tables["RefillCost"].Row(14);   // RefillCostTable.typeId.BonuceStageReset
+            int cash = Table.Int(cost, "cost_" + (resets + 1));
+            if (cost == null || a.Jewel < cash) throw new ResultException(Results.FAILED);
+            a.Jewel -= cash;
+            a.ContentResets[party] = resets + 1;
+            a.ContentCount[party] = 0;
+            JsonObject user = Wallet(r);
+            user["contents"] = ContentsJson(a);
+            return new JsonObject { ["user"] = user };
         }
 
         // ---- expeditions (user.hunt): TreasureHunt rows; four at once, the third and fourth for 50 and 100 crystals ----

@@ -71,7 +71,6 @@ namespace Tests.Game
                 a.TeamLevel = 15;               // the mission door opens at 12
                 a.Jewel = 500;
                 string screen = Play.InLobby(server, Play.Script("mission-sweep"));
-                System.IO.File.WriteAllText(System.IO.Path.Combine(System.IO.Path.GetTempPath(), "i16-mission.txt"), screen + Play.Errors);
                 Assert.Equal(3, a.Missions.Count);
                 Assert.Equal(1, a.MissionCount);                              // one sweep done of the day's five
                 Assert.Contains("mMissionCount label=\"4/5\"", screen);
@@ -217,6 +216,55 @@ namespace Tests.Game
                 Assert.Equal("ERR_SUCCEED", Begin(3, g[2]));
                 Assert.Equal(50, a.Jewel);
                 Assert.Equal("ERR_FAILED", (string)Ask(server, a, "Hunt/End", ("hunt_no", "1"))["result"]);   // not back yet
+            }
+            finally { server.Stop(); }
+        }
+
+        /// Seconds to add to the server's clock so that it reads the given UTC hour today.
+        static int ToHour(Server _server, int _hour)
+        {
+            int now = _server.Now;
+            return now - now % 86400 + _hour * 3600 - now;
+        }
+
+        [Fact]
+        public void BonusStageEntersInItsTimeWindowWithAHeroInItsTeam()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                var a = Play.Account(server);
+                a.TeamLevel = 10;                        // the first bonus stage opens at 8, the third at 16
+                server.ClockOffset = ToHour(server, 10); // 10:00: the first bonus stage's window (9:00-11:30)
+                string screen = Play.InLobby(server, Play.Script("bonus-stage"));
+                Assert.Contains("label label=\"팀 16 편성 가능\"", screen);     // the third is locked below level 16
+                Assert.Contains("mStageName label=\"함정 피하기\"", screen);
+                Assert.Contains("label label=\"방어 팀에 수호자가 없습니다.\"", screen);   // a team of the hero only: go on
+                Assert.Equal(1, a.ContentCount[6]);
+                Assert.Single(a.ContentStages);
+                Assert.Contains("Level 'Bonus_01'", Play.Errors);   // the stage's scene (StageStatus SceneFile) is what loads next
+            }
+            finally { server.Stop(); }
+        }
+
+        [Fact]
+        public void BonusAndTrainingStagesKeepTheirWindowsDaysEntriesAndResets()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                var a = Play.Account(server);
+                a.TeamLevel = 20;
+                string Begin(string path, int party) => (string)Ask(server, a, "Daily/" + path, ("party_id", party.ToString()), ("slot", "1"), ("guardians", "[101]"))["result"];
+                server.ClockOffset = ToHour(server, 14);                          // 14:00: the second window only
+                Assert.Equal("ERR_FAILED_ALREADY_TIMEOUT", Begin("BounsStageBegin", 6));
+                Assert.Equal("ERR_SUCCEED", Begin("BounsStageBegin", 7));
+                Assert.Equal("ERR_SUCCEED", Begin("BounsStageBegin", 7));
+                Assert.Equal("ERR_FAILED", Begin("BounsStageBegin", 7));          // two entries a day
+                Assert.Equal("ERR_FAILED", (string)Ask(server, a, "Daily/BounsStageReset", ("party_id", "7"))["result"]);   // VIP 0: no resets
+                int today = (int)System.DateTimeOffset.FromUnixTimeSeconds(server.Now).UtcDateTime.DayOfWeek;
+                Assert.Equal("ERR_SUCCEED", Begin("TrainingStageBegin", 9 + today));                         // today's training
+                Assert.Equal("ERR_FAILED_ALREADY_TIMEOUT", Begin("TrainingStageBegin", 9 + (today + 1) % 7));  // tomorrow's
             }
             finally { server.Stop(); }
         }

@@ -1151,7 +1151,7 @@ namespace Torvaria
 
         void PlayContents()
         {
-            
+            RequestBegin();
         }
         void PlayDimensionDoor()
         {
