@@ -259,6 +259,8 @@ namespace Torvaria
         public int teamExp;
         /// 로그인했을 때의 레벨 (레벨업 알림용)
         public int loginTeamLevel = 1;
+        /// 레벨 업 창을 마지막으로 보여 준 레벨
+        public int levelUpTeamLevel;
 
         public PaymentInfo mGold = new PaymentInfo();
         public PaymentInfo mCrystal = new PaymentInfo();
@@ -1371,8 +1373,9 @@ namespace Torvaria
         {
             if (!IsShowLevelUpDescUI(_level, _ticket, _stageTable)) return false;
 
-            int prevLevel = loginTeamLevel;
-            loginTeamLevel = _level;
+            // loginTeamLevel stays until AchieveShowUI has told the contents this level opened (it moves it on)
+            int prevLevel = System.Math.Max(loginTeamLevel, levelUpTeamLevel);
+            levelUpTeamLevel = _level;
 
             if (References2D.Inst != null && References2D.Inst.playerLevelUpDescUI != null)
             {
@@ -1383,7 +1386,7 @@ namespace Torvaria
 
         public bool IsShowLevelUpDescUI(int _level, int _ticket, ANewGDR.AData _stageTable)
         {
-            return _level > loginTeamLevel;
+            return _level > System.Math.Max(loginTeamLevel, levelUpTeamLevel);
         }
 
         /// 튜토리얼에 레벨, 스테이지 변화를 알린다
