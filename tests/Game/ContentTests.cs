@@ -78,6 +78,7 @@ namespace Tests.Game
                 Assert.True(a.Gold > 10000);                                  // the swept mission's gold
                 Assert.Contains("cash label=\"" + a.Jewel + "\"", screen);    // sweep and reshuffle paid in crystals
                 Assert.True(a.Jewel <= 500 - 20 - 10);
+                Assert.Contains("label label=\"방어 팀에 수호자가 없습니다.\"", screen);   // the mission's start on the party screen
             }
             finally { server.Stop(); }
         }
