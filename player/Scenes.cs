@@ -105,6 +105,8 @@ namespace Player
             GameObject achieve = Cell<Torvaria.AchievementInfoBoxUI>("AchievementInfoBox", c => c.mItemReward = Parts<Torvaria.AttendRewardSlot>(c, "mItemReward", 3));
             var list = _achievement.mAchievementListUI;
             list.mNormalAchievementUI.creatureSlot.m_CellPrefab = achieve;
+            list.mServerAchievementUI.mGird.m_CellPrefab = achieve;
+            list.mAccessAchievementUI.mGird.m_CellPrefab = achieve;
             // the mission screen: three missions, each with its gold and three rewards; the reward window's three items
             var mission = _content.mMissionUI;
             mission.mMissionSlots = Parts<Torvaria.MissionSlot>(mission, "mMissionSlots", 3, true);

@@ -67,6 +67,9 @@ namespace Torvaria.GameServer
         public readonly Dictionary<int, HuntState> Hunts = new Dictionary<int, HuntState>();   // expeditions away
         public readonly Dictionary<int, int> ContentCount = new Dictionary<int, int>(), ContentResets = new Dictionary<int, int>();   // bonus/training entries and resets today
         public int ContentDay;
+        public int EventStart, ServerClaim, AccessClaim;                                     // server-open / connection events: first day, last claims
+        public readonly List<int> ServerDays = new List<int>(), AccessDays = new List<int>();   // their days claimed
+        public int LastClaim(bool server) { return server ? ServerClaim : AccessClaim; }
         public readonly Dictionary<string, int> ContentStages = new Dictionary<string, int>();  // bonus/training entries: uuid -> stage
         public readonly Dictionary<int, int> StageStars = new Dictionary<int, int>();      // stage -> stars
         public readonly Dictionary<int, int> PartyEnter = new Dictionary<int, int>();      // daily_ticket/daily_item/daily_gold entries
@@ -173,7 +176,7 @@ namespace Torvaria.GameServer
                 foreach (var row in tables["Daily_Achievement"].Rows)
                     a.Dailys[Table.Int(row, "ID")] = new DailyState();
                 foreach (var row in tables["Normal_Achievement"].Rows)
-                    if (Table.Int(row, "REQUISITE_ACHIEVE") == 0) a.Quests[Table.Int(row, "ID")] = 0;
+                    if (Table.Int(row, "REQUISITE_ACHIEVE") == 0 && Table.Int(row, "achievement_repeat") == 0) a.Quests[Table.Int(row, "ID")] = 0;
                 byId[id] = a;
                 byNo[a.UserNo] = a;
                 return a;

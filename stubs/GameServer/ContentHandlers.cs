@@ -27,6 +27,72 @@ namespace Torvaria.GameServer
             s.On("Daily/BounsStageBegin", r => ContentBegin(r, true));
             s.On("Daily/TrainingStageBegin", r => ContentBegin(r, false));
             s.On("Daily/BounsStageReset", ContentReset);
+            s.On("Event/Server", r => AttendClaim(r, true));
+            s.On("Event/Access", r => AttendClaim(r, false));
+        }
+
+        // ---- the server-open and connection events: a reward a day (ServerOpenEvent / AccessEvent rows, ID = day) from
+        // the player's first day on this server, one claim a day ----
+
+        const int ServerEventNo = 1, AccessEventNo = 2;
+
+        static Table AttendTable(Request r, bool server) { return r.Server.Tables[server ? "ServerOpenEvent" : "AccessEvent"]; }
+
+        static int EventStart(Account a) { if (a.EventStart == 0) a.EventStart = a.DailyStart; return a.EventStart; }
+
+        /// Event.Info's "GID:group|server_open_reward" and "...|serial_open_reward": each day's reward (sub_N) and the window.
+        public static JsonObject AttendEvents(Request r, JsonObject reply)
+        {
+            foreach (bool server in new[] { true, false })
+            {
+                var t = AttendTable(r, server);
+                var ev = new JsonObject { ["event_no"] = server ? ServerEventNo : AccessEventNo, ["begin_time"] = EventStart(r.Account), ["end_time"] = EventStart(r.Account) + t.Rows.Count * 86400 };
+                int n = 0;
+                foreach (var row in t.Rows)
+                {
+                    var items = new JsonObject();
+                    if (Table.Int(row, "item") > 0) items["1"] = new JsonObject { ["item_no"] = Table.Int(row, "item"), ["item_count"] = Table.Int(row, "item_count") };
+                    var sub = new JsonObject { ["no"] = Table.Int(row, "ID"), ["reward"] = new JsonObject { ["gold"] = Table.Int(row, "gold"), ["jewel"] = Table.Int(row, "cash"), ["ticket"] = 0, ["items"] = items } };
+                    ev["sub_" + ++n] = sub.ToJsonString();
+                }
+                ev["sub_count"] = n;
+                reply["GID:" + Math.Max(1, r.Session.Gid) + "|" + (server ? "server_open_reward" : "serial_open_reward")] = ev;
+            }
+            return reply;
+        }
+
+        /// The player's progress: the days claimed, and when the next day's reward can be claimed.
+        public static JsonObject AttendJson(Request r, Account a, bool server)
+        {
+            var days = server ? a.ServerDays : a.AccessDays;
+            int next = days.Count == 0 ? EventStart(a) : a.DailyStart + (a.LastClaim(server) >= a.DailyStart ? 86400 : 0);
+            return new JsonObject
+            {
+                ["event_id"] = server ? ServerEventNo : AccessEventNo, ["version"] = 1, ["s_time"] = EventStart(a),
+                ["e_time"] = EventStart(a) + AttendTable(r, server).Rows.Count * 86400, ["n_time"] = next,
+                ["days"] = new JsonArray(days.Select(x => (JsonNode)x).ToArray()),
+            };
+        }
+
+        /// The next day's reward, once a day while the event runs; claimed again the same day: already rewarded.
+        static JsonObject AttendClaim(Request r, bool server)
+        {
+            Account a = r.Account;
+            LoginHandlers.ResetDay(a, r.Now);
+            var days = server ? a.ServerDays : a.AccessDays;
+            if (r.Int("event_id") != (server ? ServerEventNo : AccessEventNo)) throw new ResultException("ERR_FAILED_EVENT_NOT_OPEN");
+            if (days.Count > 0 && a.LastClaim(server) >= a.DailyStart) throw new ResultException("ERR_FAILED_ALREADY_REWARD");
+            var row = AttendTable(r, server).Row(days.Count + 1);
+            if (row == null || r.Now >= EventStart(a) + AttendTable(r, server).Rows.Count * 86400) throw new ResultException("ERR_FAILED_EVENT_ALREADY_CLOSE");
+            days.Add(days.Count + 1);
+            if (server) a.ServerClaim = r.Now; else a.AccessClaim = r.Now;
+            a.Gold += Table.Int(row, "gold");
+            a.Jewel += Table.Int(row, "cash");
+            var items = new JsonObject();
+            GiveItem(a, Table.Int(row, "item"), Table.Int(row, "item_count"), items);
+            JsonObject user = Wallet(r);
+            user[server ? "event_n_server" : "event_n_serial"] = AttendJson(r, a, server);
+            return new JsonObject { ["user"] = user, ["items"] = items };
         }
 
         // ---- bonus stages (ContentsInfo 6-8) in their time windows, weekday training stages (9-15) on their day ----

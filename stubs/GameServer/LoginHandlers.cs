@@ -117,6 +117,7 @@ namespace Torvaria.GameServer
                 ["guild_no"] = a.GuildNo, ["g_coin"] = a.GCoin,
                 ["league_no"] = a.LeagueNo, ["l_coin"] = a.LCoin, ["leagueup_no"] = a.LeagueUpNo, ["u_coin"] = a.UCoin,
                 ["daily_ticket"] = EnterTime(a, 0), ["daily_item"] = EnterTime(a, 1), ["daily_gold"] = EnterTime(a, 2),
+                ["event_n_server"] = ContentHandlers.AttendJson(r, a, true), ["event_n_serial"] = ContentHandlers.AttendJson(r, a, false),
                 ["hunt"] = ContentHandlers.HuntJson(a), ["quest"] = a.QuestJson(), ["daily"] = a.DailyJson(), ["chapter"] = a.ChapterJson(),
                 ["gbox"] = new JsonObject { ["count"] = 0, ["n_time"] = r.Now, ["e_time"] = r.Now },
                 ["jbox"] = new JsonObject { ["count"] = 0, ["e_time"] = r.Now },
@@ -138,7 +139,7 @@ namespace Torvaria.GameServer
         static JsonObject EventInfo(Request r)
         {
             r.Account.GetType();
-            return new JsonObject { ["events"] = new JsonObject() };
+            return ContentHandlers.AttendEvents(r, new JsonObject { ["events"] = new JsonObject() });
         }
 
         static JsonObject DailyList(Request r)

@@ -269,5 +269,27 @@ namespace Tests.Game
             }
             finally { server.Stop(); }
         }
+
+        [Fact]
+        public void ServerOpenAndConnectionTabsClaimTheDaysRewardOnce()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                var a = Play.Account(server);
+                string screen = Play.InLobby(server, Play.Script("achievement-events"));
+                Assert.Contains("LabelAchieveName label=\"서버 오픈 5일째\"", screen);
+                Assert.Contains("LabelAchieveName label=\"접속 2일째\"", screen);
+                Assert.Equal(new[] { 1 }, a.ServerDays);                 // day 1: 5000 gold and two potions
+                Assert.Equal(new[] { 1 }, a.AccessDays);                 // day 1: 3000 gold, once
+                Assert.Equal(10000 + 5000 + 3000, a.Gold);
+                Assert.Equal(2, a.Items[3000001]);
+                Assert.Contains("gold label=\"18,000\"", screen);
+                server.ClockOffset = 86400;                              // the next day: day 2 of each
+                Assert.Equal("ERR_SUCCEED", (string)Ask(server, a, "Event/Server", ("version", "1"), ("event_id", "1"))["result"]);
+                Assert.Equal(120, a.Jewel);
+            }
+            finally { server.Stop(); }
+        }
     }
 }
