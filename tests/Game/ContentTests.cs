@@ -291,5 +291,24 @@ namespace Tests.Game
             }
             finally { server.Stop(); }
         }
+
+        [Fact]
+        public void EveryScenarioLineLeadsToALineOfTheTableOrEndsTheStory()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                var scene = server.Tables["Scene"];
+                var groups = scene.Rows.Select(r => Table.Int(r, "group_id")).ToHashSet();
+                Assert.Contains(19031, groups);                                     // the lobby's opening
+                foreach (var cut in server.Tables["Cutscene"].Rows) Assert.Contains(Table.Int(cut, "scene"), groups);   // stage cutscenes
+                foreach (var row in scene.Rows)
+                {
+                    int next = Table.Int(row, "next_group_id");
+                    Assert.True(next == 99999 || groups.Contains(next), "group " + Table.Int(row, "group_id") + " -> " + next);
+                }
+            }
+            finally { server.Stop(); }
+        }
     }
 }
