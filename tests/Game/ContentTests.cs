@@ -103,7 +103,7 @@ namespace Tests.Game
         }
 
         [Fact]
-        public void EndlessDungeonScreenShowsTheDaysEntriesAndEveryFifthFloorsRewards()
+        public void EndlessDungeonScreenShowsEntriesAndRewardsAndTheClimbBegins()
         {
             var server = Play.StartServer();
             try
@@ -115,7 +115,9 @@ namespace Tests.Game
                 Assert.Contains("mGold label=\"2000\"", screen);               // floor 10's gold
                 Assert.Contains("mCrystal label=\"100\"", screen);             // the 90 percent pass
                 Assert.Contains("label label=\"비활성 스킬\"", screen);          // no best floor yet: no pass
-                Assert.Equal(0, a.EndlessCount);
+                Assert.Equal(1, a.EndlessCount);                                  // the climb entered (Endless.Open)
+                Assert.Equal(1, a.EndlessPlaying);                                // floor 1 begun
+                Assert.Contains("Level 'UD_01'", Play.Errors);                    // its scene is what loads next
             }
             finally { server.Stop(); }
         }
