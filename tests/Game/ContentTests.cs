@@ -246,6 +246,7 @@ namespace Tests.Game
                 Assert.Equal(1, a.ContentCount[6]);
                 Assert.Single(a.ContentStages);
                 Assert.Contains("Level 'Bonus_01'", Play.Errors);   // the stage's scene (StageStatus SceneFile) is what loads next
+                Assert.Contains("label label=\"VIP가 되어 혜택을 받으세요!\"", screen);   // VIP rank 0 gives no resets
             }
             finally { server.Stop(); }
         }
