@@ -92,10 +92,11 @@ namespace Tests.Game
                 Play.Account(server);
                 string screen = Play.InLobby(server, Play.Script("lobby-opening"));
                 Assert.Contains("charName label=\"마을 장로\"", screen);        // scenario 19031
-                Assert.Contains("charName label=\"레온\"", screen);            // 19032
-                Assert.Contains("열어 주세요.", screen);                         // 19033, the last line
-                Assert.Contains("joystickFloat", screen);                         // the story has ended
-                Assert.Contains("tutorialPrefab(Clone)", screen);                 // tutorial step 1: no stage cleared yet
+                Assert.Contains("charName label=\"레온\"", screen);            // 19032, the last
+                Assert.Contains("되찾겠습니다", screen);                          // its last line
+                string end = screen.Substring(screen.LastIndexOf("References\n"));
+                Assert.Contains("joystickFloat", end);                            // the story has ended (the pad is back)
+                Assert.Contains("tutorialPrefab(Clone)", end);                    // tutorial step 1: no stage cleared yet
                 Assert.DoesNotContain("Invalid group ID", Play.Errors);
                 Assert.DoesNotContain("CheckOpening", Play.Errors);
             }
