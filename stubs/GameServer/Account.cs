@@ -96,6 +96,18 @@ namespace Torvaria.GameServer
         public readonly List<MailItem> Mails = new List<MailItem>();
         public readonly Dictionary<int, int> Quests = new Dictionary<int, int>();          // normal achievement -> count
         public readonly Dictionary<int, DailyState> Dailys = new Dictionary<int, DailyState>();
+        public readonly HashSet<int> QuestRewards = new HashSet<int>();                     // normal achievements rewarded
+        public readonly List<MissionState> Missions = new List<MissionState>();              // the day's missions (tobol)
+        public int MissionCount, MissionDay;                                                 // missions done that day
+        public int EndlessCount, EndlessDay, EndlessFloor, EndlessMax, EndlessPlaying;      // endless dungeon: entries today, floors
+        public readonly List<int> EndlessSteps = new List<int>();                            // floors cleared in this climb
+        public readonly Dictionary<int, HuntState> Hunts = new Dictionary<int, HuntState>();   // expeditions away
+        public readonly Dictionary<int, int> ContentCount = new Dictionary<int, int>(), ContentResets = new Dictionary<int, int>();   // bonus/training entries and resets today
+        public int ContentDay;
+        public int EventStart, ServerClaim, AccessClaim;                                     // server-open / connection events: first day, last claims
+        public readonly List<int> ServerDays = new List<int>(), AccessDays = new List<int>();   // their days claimed
+        public int LastClaim(bool server) { return server ? ServerClaim : AccessClaim; }
+        public readonly Dictionary<string, int> ContentStages = new Dictionary<string, int>();  // bonus/training entries: uuid -> stage
         public readonly Dictionary<int, int> StageStars = new Dictionary<int, int>();      // stage -> stars
         public readonly Dictionary<int, int> PartyEnter = new Dictionary<int, int>();      // daily_ticket/daily_item/daily_gold entries
         public int TicketTime;                                                               // the ticket clock counts from here
@@ -222,6 +234,8 @@ namespace Torvaria.GameServer
                 a.Ticket = Table.Int(tables["TeamLevel"].Row(1), "max_ticket");
                 foreach (var row in tables["Daily_Achievement"].Rows)
                     a.Dailys[Table.Int(row, "ID")] = new DailyState();
+                foreach (var row in tables["Normal_Achievement"].Rows)
+                    if (Table.Int(row, "REQUISITE_ACHIEVE") == 0 && Table.Int(row, "achievement_repeat") == 0) a.Quests[Table.Int(row, "ID")] = 0;
                 byId[id] = a;
                 byNo[a.UserNo] = a;
                 return a;

@@ -112,6 +112,7 @@ namespace Torvaria.GameServer
             StageHandlers.Register(this);
             ShopHandlers.Register(this);
             LeagueHandlers.Register(this);
+            ContentHandlers.Register(this);
         }
 
         public int Now { get { return (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds() + ClockOffset; } }

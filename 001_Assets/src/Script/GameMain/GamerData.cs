@@ -104,21 +104,21 @@ namespace Torvaria
             }
         }
 
-        /// 서버에 들어온 뒤 처음 들어간 콘텐츠 (처음 한 번만 알림을 띄운다)
+        /// 서버에 들어온 뒤 처음 들어간 콘텐츠 (false: 아직 안 들어가 처음 열 때 서버에서 받는다)
         public class ServerEnter
         {
-            public bool EnterEndless = true;
-            public bool OpenEndless = true;
-            public bool EnterAchievement = true;
-            public bool EnterMission = true;
+            public bool EnterEndless = false;
+            public bool OpenEndless = false;
+            public bool EnterAchievement = false;
+            public bool EnterMission = false;
             public bool SpecialGoodsEvent = true;
 
             public void Init()
             {
-                EnterEndless = true;
-                OpenEndless = true;
-                EnterAchievement = true;
-                EnterMission = true;
+                EnterEndless = false;
+                OpenEndless = false;
+                EnterAchievement = false;
+                EnterMission = false;
                 SpecialGoodsEvent = true;
             }
         }
@@ -259,6 +259,8 @@ namespace Torvaria
         public int teamExp;
         /// 로그인했을 때의 레벨 (레벨업 알림용)
         public int loginTeamLevel = 1;
+        /// 레벨 업 창을 마지막으로 보여 준 레벨
+        public int levelUpTeamLevel;
 
         public PaymentInfo mGold = new PaymentInfo();
         public PaymentInfo mCrystal = new PaymentInfo();
@@ -1137,8 +1139,8 @@ namespace Torvaria
                 MissionUI.MissionData data = new MissionUI.MissionData();
                 data.mId = slot.no;
                 data.mStageId = slot.stage_no;
-                data.mReward = new List<Inventory.Item>();
                 data.SetTableData();
+                data.SetReward(slot.reward ?? new List<int>());
                 mMissionDatas.Add(data);
             }
         }
@@ -1202,9 +1204,8 @@ namespace Torvaria
             List<int> ids = new List<int>();
             foreach (DictionaryEntry entry in _table)
             {
-                ANewGDR.AData td = entry.Value as ANewGDR.AData;
-                if (td == null) continue;
-                ids.Add(td.GetValueInt("id"));
+                int id;   // the table holds each row's place in the file by its id
+                if (int.TryParse(entry.Key as string, out id)) ids.Add(id);
             }
             ids.Sort();
             return ids;
@@ -1377,8 +1378,9 @@ namespace Torvaria
         {
             if (!IsShowLevelUpDescUI(_level, _ticket, _stageTable)) return false;
 
-            int prevLevel = loginTeamLevel;
-            loginTeamLevel = _level;
+            // loginTeamLevel stays until AchieveShowUI has told the contents this level opened (it moves it on)
+            int prevLevel = System.Math.Max(loginTeamLevel, levelUpTeamLevel);
+            levelUpTeamLevel = _level;
 
             if (References2D.Inst != null && References2D.Inst.playerLevelUpDescUI != null)
             {
@@ -1389,7 +1391,7 @@ namespace Torvaria
 
         public bool IsShowLevelUpDescUI(int _level, int _ticket, ANewGDR.AData _stageTable)
         {
-            return _level > loginTeamLevel;
+            return _level > System.Math.Max(loginTeamLevel, levelUpTeamLevel);
         }
 
         /// 튜토리얼에 레벨, 스테이지 변화를 알린다

@@ -684,7 +684,7 @@ namespace Torvaria
         #endregion
 
         #region Battle UI
-        /// 2D 전투 UI 를 (없으면 만들고) 켜거나 끈다
+        /// 2D 전투 UI 를 (없으면 만들고) 켜거나 끈다 (로비도 그 검은 막을 쓴다)
         public void Check2D(bool _active)
         {
             if (References2D.Inst == null)

@@ -1,0 +1,318 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.Json.Nodes;
+using Torvaria.GameServer;
+using Xunit;
+
+namespace Tests.Game
+{
+    // Issue 16's jobs through the start program: achievements, missions, bonus/daily stages, the endless dungeon, expeditions,
+    // the lobby's tutorial and cutscenes; then the server rules they rest on.
+    public class ContentTests
+    {
+        /// One request to the server as the signed-in account sends it.
+        static JsonObject Ask(Server _server, Account _a, string _path, params (string, string)[] _form)
+        {
+            var r = new Request { Server = _server, Path = "/" + _path, Now = _server.Now, Session = _server.NewSession(_a) };
+            foreach (var (k, v) in _form) r.Form[k] = v;
+            return _server.Answer(r);
+        }
+
+        [Fact]
+        public void AchievementsDailyAndNormalTabsClaimFinishedOnes()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                var a = Play.Account(server);
+                a.Dailys[2001].Count = 3;      // three stages cleared today: 3000 gold and 20 team exp
+                a.Quests[1001] = 1;            // stage 1-1 cleared: 1000 gold and 20 crystals
+                string screen = Play.InLobby(server, Play.Script("achievement-claim"));
+                Assert.Contains("스테이지를 3회 클리어하세요.(3/3)", screen);
+                Assert.Contains("1-1 스테이지를 클리어하세요.(1/1)", screen);
+                Assert.Equal(14000, a.Gold);
+                Assert.Equal(120, a.Jewel);
+                Assert.Equal(20, a.TeamExp);
+                Assert.True(a.Dailys[2001].Reward);
+                Assert.Contains(1002, a.Quests.Keys);            // the next of the chain opens
+                Assert.Contains("gold label=\"14,000\"", screen);
+                Assert.DoesNotContain("AchievementInfoBox", Play.Errors);
+            }
+            finally { server.Stop(); }
+        }
+
+        [Fact]
+        public void AnAchievementIsRefusedUntilFinishedAndRewardedOnce()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                var a = Play.Account(server);
+                Assert.Equal("ERR_FAILED", (string)Ask(server, a, "Achievement/Daily", ("quest_no", "2005"))["result"]);
+                a.Dailys[2005].Count = 3;
+                Assert.Equal("ERR_SUCCEED", (string)Ask(server, a, "Achievement/Daily", ("quest_no", "2005"))["result"]);
+                Assert.Equal("ERR_FAILED_DAILY_ALREADY_REWARD", (string)Ask(server, a, "Achievement/Daily", ("quest_no", "2005"))["result"]);
+                Assert.Equal(61 + 10, a.Ticket);
+                // team level 5 (type 18) is read from the account
+                Assert.Equal("ERR_FAILED", (string)Ask(server, a, "Achievement/Normal", ("quest_no", "1003"))["result"]);
+                a.TeamLevel = 5;
+                Assert.Equal("ERR_SUCCEED", (string)Ask(server, a, "Achievement/Normal", ("quest_no", "1003"))["result"]);
+            }
+            finally { server.Stop(); }
+        }
+
+        [Fact]
+        public void MissionsOpenSweepWithCrystalsAndReshuffle()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                var a = Play.Account(server);
+                a.TeamLevel = 15;               // the mission door opens at 12
+                a.Jewel = 500;
+                string screen = Play.InLobby(server, Play.Script("mission-sweep"));
+                Assert.Equal(3, a.Missions.Count);
+                Assert.Equal(1, a.MissionCount);                              // one sweep done of the day's five
+                Assert.Contains("mMissionCount label=\"4/5\"", screen);
+                Assert.Contains("소탕권이", screen);                             // no sweep tickets: refused on the client
+                Assert.True(a.Gold > 10000);                                  // the swept mission's gold
+                Assert.Contains("cash label=\"" + a.Jewel + "\"", screen);    // sweep and reshuffle paid in crystals
+                Assert.True(a.Jewel <= 500 - 20 - 10);
+                Assert.Contains("label label=\"방어 팀에 수호자가 없습니다.\"", screen);   // the mission's start on the party screen
+            }
+            finally { server.Stop(); }
+        }
+
+        [Fact]
+        public void TheOpeningStoryPlaysToItsEndThenTheFirstLobbyTutorialFires()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                Play.Account(server);
+                string screen = Play.InLobby(server, Play.Script("lobby-opening"));
+                Assert.Contains("charName label=\"마을 장로\"", screen);        // scenario 19031
+                Assert.Contains("charName label=\"레온\"", screen);            // 19032, the last
+                Assert.Contains("되찾겠습니다", screen);                          // its last line
+                string end = screen.Substring(screen.LastIndexOf("References\n"));
+                Assert.Contains("joystickFloat", end);                            // the story has ended (the pad is back)
+                Assert.Contains("tutorialPrefab(Clone)", end);                    // tutorial step 1: no stage cleared yet
+                Assert.DoesNotContain("Invalid group ID", Play.Errors);
+                Assert.DoesNotContain("CheckOpening", Play.Errors);
+            }
+            finally { server.Stop(); }
+        }
+
+        [Fact]
+        public void EndlessDungeonScreenShowsEntriesAndRewardsAndTheClimbBegins()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                var a = Play.Account(server);
+                string screen = Play.InLobby(server, Play.Script("endless-climb"));
+                Assert.Contains("mEnterCount label=\"1/1\"", screen);          // ContentsInfo 16: one entry a day
+                Assert.Contains("mFloor label=\"5층 보상\"", screen);
+                Assert.Contains("mGold label=\"2000\"", screen);               // floor 10's gold
+                Assert.Contains("mCrystal label=\"100\"", screen);             // the 90 percent pass
+                Assert.Contains("label label=\"비활성 스킬\"", screen);          // no best floor yet: no pass
+                Assert.Equal(1, a.EndlessCount);                                  // the climb entered (Endless.Open)
+                Assert.Equal(1, a.EndlessPlaying);                                // floor 1 begun
+                Assert.Contains("Level 'UD_01'", Play.Errors);                    // its scene is what loads next
+            }
+            finally { server.Stop(); }
+        }
+
+        [Fact]
+        public void EndlessClimbsFloorByFloorRewardsEveryFifthAndSellsPasses()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                var a = Play.Account(server);
+                Assert.Equal("ERR_SUCCEED", (string)Ask(server, a, "Endless/Open")["result"]);
+                Assert.Equal("ERR_FAILED", (string)Ask(server, a, "Endless/Begin", ("floor", "2"))["result"]);   // the next floor only
+                for (int f = 1; f <= 5; f++)
+                {
+                    Assert.Equal("ERR_SUCCEED", (string)Ask(server, a, "Endless/Begin", ("floor", f.ToString()))["result"]);
+                    var end = Ask(server, a, "Endless/End", ("floor", f.ToString()));
+                    Assert.Equal(f, (int)end["endless"]["step_no"]);
+                }
+                Assert.Equal(10000 + 1000, a.Gold);              // floor 5: 1000 gold, 5 iron ore, 2 potions, 1 sweep ticket
+                Assert.Equal(5, a.Items[7000001]);
+                Assert.Equal("ERR_FAILED", (string)Ask(server, a, "Endless/Open")["result"]);                     // one entry a day
+                server.ClockOffset = 86400;
+                Assert.Equal("ERR_SUCCEED", (string)Ask(server, a, "Endless/Open")["result"]);
+                a.Jewel = 40;
+                Assert.Equal("ERR_FAILED", (string)Ask(server, a, "Endless/Clean", ("percent", "50"))["result"]);  // 50 crystals
+                a.Jewel = 150;
+                var clean = Ask(server, a, "Endless/Clean", ("percent", "90"));                                  // 90%: floor 4 of 5
+                Assert.Equal(4, (int)clean["endless"]["step_no"]);
+                Assert.Equal(50, a.Jewel);
+            }
+            finally { server.Stop(); }
+        }
+
+        /// The account's first guardians (not heroes) of the Character table.
+        static List<int> GiveGuardians(Server _server, Account _a, int _n)
+        {
+            var ids = _server.Tables["Character"].Rows.Where(r => Table.Int(r, "character_type") == 1).Take(_n).Select(r => Table.Int(r, "id")).ToList();
+            foreach (int id in ids) _a.Guardians[id] = new Guardian { No = id };
+            return ids;
+        }
+
+        [Fact]
+        public void ExpeditionSendsTwoGuardiansForFourHours()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                var a = Play.Account(server);
+                var sent = GiveGuardians(server, a, 2);
+                string screen = Play.InLobby(server, Play.Script("expedition-send"));
+                Assert.Contains("label label=\"파티가 없습니다.\"", screen);     // the time screen before any guardian is picked
+                Assert.Contains("mGold_0 label=\"15000\"", screen);            // 4 hours: 5000 gold x3
+                Assert.Contains("mTimeInfo label=\"4시간 0분\"", screen);
+                HuntState h = a.Hunts[1];
+                Assert.Equal(4, h.Hours);
+                Assert.Equal(sent.OrderBy(x => x), h.Guardians.OrderBy(x => x));
+            }
+            finally { server.Stop(); }
+        }
+
+        [Fact]
+        public void ExpeditionReturnsWhenItsTimeIsOver()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                var a = Play.Account(server);
+                var sent = GiveGuardians(server, a, 3);                 // three guardians: always found
+                a.Hunts[2] = new HuntState { No = 2, Hours = 1, End = server.Now - 60, Guardians = sent };
+                string screen = Play.InLobby(server, Play.Script("expedition-return"));
+                Assert.Contains("mTimeInfo label=\"00:00:00\"", screen);
+                Assert.Contains("mGold label=\"12000\"", screen);             // row 2's gold, one hour
+                Assert.Empty(a.Hunts);
+                Assert.Equal(10000 + 12000, a.Gold);
+                Assert.Equal(5, a.Items[7000001]);
+                Assert.Contains("gold label=\"22,000\"", screen);
+            }
+            finally { server.Stop(); }
+        }
+
+        [Fact]
+        public void ExpeditionRulesHeroesAwayGuardiansAndTheExtraSlotsPrice()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                var a = Play.Account(server);
+                var g = GiveGuardians(server, a, 4);
+                int hero = a.Guardians.Keys.First(k => !g.Contains(k));
+                string Begin(int no, params int[] ids) => (string)Ask(server, a, "Hunt/Begin", ("hunt_no", no.ToString()), ("time", "1"), ("guardians", "[" + string.Join(",", ids) + "]"))["result"];
+                Assert.Equal("ERR_FAILED", Begin(1, hero));                  // heroes stay home
+                Assert.Equal("ERR_SUCCEED", Begin(1, g[0]));
+                Assert.Equal("ERR_FAILED", Begin(2, g[0]));                  // already away
+                Assert.Equal("ERR_SUCCEED", Begin(2, g[1]));
+                a.Jewel = 40;
+                Assert.Equal("ERR_FAILED", Begin(3, g[2]));                  // the third costs 50 crystals
+                a.Jewel = 100;
+                Assert.Equal("ERR_SUCCEED", Begin(3, g[2]));
+                Assert.Equal(50, a.Jewel);
+                Assert.Equal("ERR_FAILED", (string)Ask(server, a, "Hunt/End", ("hunt_no", "1"))["result"]);   // not back yet
+            }
+            finally { server.Stop(); }
+        }
+
+        /// Seconds to add to the server's clock so that it reads the given UTC hour today.
+        static int ToHour(Server _server, int _hour)
+        {
+            int now = _server.Now;
+            return now - now % 86400 + _hour * 3600 - now;
+        }
+
+        [Fact]
+        public void BonusStageEntersInItsTimeWindowWithAHeroInItsTeam()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                var a = Play.Account(server);
+                a.TeamLevel = 10;                        // the first bonus stage opens at 8, the third at 16
+                server.ClockOffset = ToHour(server, 10); // 10:00: the first bonus stage's window (9:00-11:30)
+                string screen = Play.InLobby(server, Play.Script("bonus-stage"));
+                Assert.Contains("label label=\"팀 16 편성 가능\"", screen);     // the third is locked below level 16
+                Assert.Contains("mStageName label=\"함정 피하기\"", screen);
+                Assert.Contains("label label=\"방어 팀에 수호자가 없습니다.\"", screen);   // a team of the hero only: go on
+                Assert.Equal(1, a.ContentCount[6]);
+                Assert.Single(a.ContentStages);
+                Assert.Contains("Level 'Bonus_01'", Play.Errors);   // the stage's scene (StageStatus SceneFile) is what loads next
+                Assert.Contains("label label=\"VIP가 되어 혜택을 받으세요!\"", screen);   // VIP rank 0 gives no resets
+            }
+            finally { server.Stop(); }
+        }
+
+        [Fact]
+        public void BonusAndTrainingStagesKeepTheirWindowsDaysEntriesAndResets()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                var a = Play.Account(server);
+                a.TeamLevel = 20;
+                string Begin(string path, int party) => (string)Ask(server, a, "Daily/" + path, ("party_id", party.ToString()), ("slot", "1"), ("guardians", "[101]"))["result"];
+                server.ClockOffset = ToHour(server, 14);                          // 14:00: the second window only
+                Assert.Equal("ERR_FAILED_ALREADY_TIMEOUT", Begin("BounsStageBegin", 6));
+                Assert.Equal("ERR_SUCCEED", Begin("BounsStageBegin", 7));
+                Assert.Equal("ERR_SUCCEED", Begin("BounsStageBegin", 7));
+                Assert.Equal("ERR_FAILED", Begin("BounsStageBegin", 7));          // two entries a day
+                Assert.Equal("ERR_FAILED", (string)Ask(server, a, "Daily/BounsStageReset", ("party_id", "7"))["result"]);   // VIP 0: no resets
+                int today = (int)System.DateTimeOffset.FromUnixTimeSeconds(server.Now).UtcDateTime.DayOfWeek;
+                Assert.Equal("ERR_SUCCEED", Begin("TrainingStageBegin", 9 + today));                         // today's training
+                Assert.Equal("ERR_FAILED_ALREADY_TIMEOUT", Begin("TrainingStageBegin", 9 + (today + 1) % 7));  // tomorrow's
+            }
+            finally { server.Stop(); }
+        }
+
+        [Fact]
+        public void ServerOpenAndConnectionTabsClaimTheDaysRewardOnce()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                var a = Play.Account(server);
+                string screen = Play.InLobby(server, Play.Script("achievement-events"));
+                Assert.Contains("LabelAchieveName label=\"서버 오픈 5일째\"", screen);
+                Assert.Contains("LabelAchieveName label=\"접속 2일째\"", screen);
+                Assert.Equal(new[] { 1 }, a.ServerDays);                 // day 1: 5000 gold and two potions
+                Assert.Equal(new[] { 1 }, a.AccessDays);                 // day 1: 3000 gold, once
+                Assert.Equal(10000 + 5000 + 3000, a.Gold);
+                Assert.Equal(2, a.Items[3000001]);
+                Assert.Contains("gold label=\"18,000\"", screen);
+                server.ClockOffset = 86400;                              // the next day: day 2 of each
+                Assert.Equal("ERR_SUCCEED", (string)Ask(server, a, "Event/Server", ("version", "1"), ("event_id", "1"))["result"]);
+                Assert.Equal(120, a.Jewel);
+            }
+            finally { server.Stop(); }
+        }
+
+        [Fact]
+        public void EveryScenarioLineLeadsToALineOfTheTableOrEndsTheStory()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                var scene = server.Tables["Scene"];
+                var groups = scene.Rows.Select(r => Table.Int(r, "group_id")).ToHashSet();
+                Assert.Contains(19031, groups);                                     // the lobby's opening
+                foreach (var cut in server.Tables["Cutscene"].Rows) Assert.Contains(Table.Int(cut, "scene"), groups);   // stage cutscenes
+                foreach (var row in scene.Rows)
+                {
+                    int next = Table.Int(row, "next_group_id");
+                    Assert.True(next == 99999 || groups.Contains(next), "group " + Table.Int(row, "group_id") + " -> " + next);
+                }
+            }
+            finally { server.Stop(); }
+        }
+    }
+}
