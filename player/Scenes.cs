@@ -347,6 +347,16 @@ namespace Player
         /// the scene has woken, so that LobbySceneLogic's own references are the scene's.
         static void SetupTriggerWindows(GameObject _go)
         {
+            // the trigger manager's message box (it requires one on its object): its window, text and buttons' labels
+            var msg = _go.AddComponent<Torvaria.SystemMsgUI>();
+            msg.window = Child(_go, "msgWindow");
+            msg.window.SetActive(false);
+            msg.label = Child(msg.window, "label").AddComponent<UILabel>();
+            msg.yesOrNo = Child(msg.window, "yesOrNo");
+            msg.ok = Child(msg.window, "ok");
+            msg.okBtnLabel = Child(msg.ok, "Label").AddComponent<UILabel>();
+            msg.YesBtnLabel = Child(msg.yesOrNo, "YesLabel").AddComponent<UILabel>();
+            msg.noBtnLabel = Child(msg.yesOrNo, "NoLabel").AddComponent<UILabel>();
             _go.AddComponent<Torvaria.LobbyUITriggerManager>();
             foreach (Type type in new[] { typeof(Torvaria.CharacterStatusUI), typeof(Torvaria.LeaderListUI), typeof(Torvaria.EquipmentUI),
                 typeof(Torvaria.StorageUI), typeof(Torvaria.SkillUI), typeof(Torvaria.ItemInfoUI) })
