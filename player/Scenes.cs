@@ -37,12 +37,16 @@ namespace Player
                 R("LobbySceneLauncher", typeof(Torvaria.LobbySceneLauncher)),
                 R("LobbySceneLogic", typeof(Torvaria.LobbySceneLogic)),
             }),
+            // 전투 씬 (스테이지 테이블의 SceneFile): 시작 객체
+            ("Stage_01_01", new[] {
+                R("WorldSceneLauncher", typeof(Torvaria.WorldSceneLauncher)),
+            }),
         };
 
         /// Prefabs loaded from Resources whose components the code uses.
         static readonly (string path, Type[] components)[] prefabs =
         {
-            ("Management/App", new[] { typeof(Torvaria.App), typeof(Fensanix.MonoBehaviourFunctions) }),
+            ("Management/App", new[] { typeof(Torvaria.App), typeof(Fensanix.MonoBehaviourFunctions), typeof(Torvaria.InfoAgent) }),
         };
 
         public static void Register()
@@ -50,6 +54,7 @@ namespace Player
             foreach (var (path, comps) in prefabs)
                 Resources.RegisterPrefab(path, comps);
             Resources.RegisterPrefab("Management/StringTable", go => SetupStringTable(go));
+            Resources.RegisterPrefab("Management/References", go => SetupReferences(go));
 
             foreach (var (scene, roots) in table)
                 SceneTable.Register(scene, () =>
@@ -60,6 +65,7 @@ namespace Player
                     if (scene == First) SetupLauncher();
                     if (scene == "Login") SetupLogin();
                     if (scene == "Lobby") SetupLobby();
+                    if (scene.StartsWith("Stage_")) SetupWorld();
                 });
         }
 
@@ -94,6 +100,34 @@ namespace Player
             Child(panel, "Back");
             Child(panel, "Title").AddComponent<TweenAlpha>();
             logic.mTutorial = tutorial;
+        }
+
+        /// The References prefab: its in-game UI (prefab2D) holds the battle input with its five class commands (one a party member).
+        static void SetupReferences(GameObject _go)
+        {
+            var refs = _go.AddComponent<Torvaria.References>();
+            refs.prefab2D = Placeholders.Template("prefab2D");     // a prefab of its own, not a child of the References
+            GameObject input = Placeholders.Template("battleInput");
+            input.transform.parent = refs.prefab2D.transform;
+            var bis = input.AddComponent<Torvaria.NewBattleInputSystem>();
+            bis.commands = new UISprite[5];
+            bis.commandBacks = new UISprite[5];
+            for (int i = 0; i < 5; i++)
+            {
+                GameObject cmd = Placeholders.Template("command" + (i + 1));
+                cmd.transform.parent = bis.commandParent.transform;
+                bis.commands[i] = Child(cmd, "icon").AddComponent<UISprite>();
+                bis.commandBacks[i] = Child(cmd, "back").AddComponent<UISprite>();
+            }
+            // the story dialogue plays its voice lines through an AudioSource on its object
+            refs.scenarioSceneSystem.gameObject.AddComponent<AudioSource>();
+        }
+
+        /// A battle scene: the in-game UI's story dialogue (made in the Lobby) has its AudioSource, as the prefab had it.
+        static void SetupWorld()
+        {
+            foreach (var sss in Resources.FindObjectsOfTypeAll<Torvaria.ScenarioSceneSystem>())
+                if (sss.GetComponent<AudioSource>() == null) sss.gameObject.AddComponent<AudioSource>();
         }
 
         static GameObject Child(GameObject _parent, string _name)

@@ -61,6 +61,7 @@ namespace Torvaria.GameServer
         public readonly Dictionary<int, DailyState> Dailys = new Dictionary<int, DailyState>();
         public readonly Dictionary<int, int> StageStars = new Dictionary<int, int>();      // stage -> stars
         public readonly Dictionary<int, int> PartyEnter = new Dictionary<int, int>();      // daily_ticket/daily_item/daily_gold entries
+        public readonly Dictionary<string, StageRun> Runs = new Dictionary<string, StageRun>();   // stages begun: uuid -> run
 
         public bool IsBanned(int now) { return BanEnd > now && BanBegin <= now; }
 
