@@ -37,35 +37,53 @@ namespace Player
                 R("LobbySceneLauncher", typeof(Torvaria.LobbySceneLauncher)),
                 R("LobbySceneLogic", typeof(Torvaria.LobbySceneLogic)),
             }),
-            // 전투 씬 (스테이지 테이블의 SceneFile): 시작 객체
+            // 전투 씬 (스테이지 테이블의 SceneFile): 레벨 로더가 시작 객체를 붙이고 스테이지의 레벨 프리팹(Level_Prefab)을 만든다
             ("Stage_01_01", new[] {
-                R("WorldSceneLauncher", typeof(Torvaria.WorldSceneLauncher)),
+                R("SceneEnvLoader", typeof(Torvaria.SceneEnvLoader)),
+            }),
+            ("Stage_01_02", new[] {
+                R("SceneEnvLoader", typeof(Torvaria.SceneEnvLoader)),
             }),
         };
 
         /// Prefabs loaded from Resources whose components the code uses.
         static readonly (string path, Type[] components)[] prefabs =
         {
-            ("Management/App", new[] { typeof(Torvaria.App), typeof(Fensanix.MonoBehaviourFunctions), typeof(Torvaria.InfoAgent) }),
+            ("Management/App", new[] { typeof(Torvaria.App), typeof(Fensanix.MonoBehaviourFunctions), typeof(Torvaria.InfoAgent), typeof(Torvaria.GameOverProcessor), typeof(Torvaria.TorvariaIdentifier) }),
         };
 
         public static void Register()
         {
             foreach (var (path, comps) in prefabs)
                 Resources.RegisterPrefab(path, comps);
+            // the App's identifier: allies on the layer Player, enemies on Enemy
+            Resources.RegisterPrefab("Management/App", go =>
+            {
+                foreach (Type t in prefabs[0].components) go.AddComponent(t);
+                var id = go.GetComponent<Torvaria.TorvariaIdentifier>();
+                id.allyLayerMask = 1 << LayerMask.NameToLayer(Torvaria.Define.LayerName.Player);
+                id.enemyLayerMask = 1 << LayerMask.NameToLayer(Torvaria.Define.LayerName.Enemy);
+            });
             Resources.RegisterPrefab("Management/StringTable", go => SetupStringTable(go));
             Resources.RegisterPrefab("Management/References", go => SetupReferences(go));
+            // the characters (Character table: reference_path/prefab_name): a model with its setup, navigation and collider
+            foreach (string name in new[] { "Hero_Leon", "Hero_Kaia", "Hero_Mireu", "Hero_Seren", "Guardian_IronGolem", "Guardian_RuneWarden",
+                "Guardian_BladeWolf", "Guardian_StormArcher", "Guardian_FlameWitch", "Guardian_MoonPriest", "Mob_Goblin", "Mob_OrcArcher",
+                "Mob_DarkShaman", "Boss_OgreChief" })
+                Resources.RegisterPrefab("Characters/" + name + "/" + name, typeof(Torvaria.ObjectSetup), typeof(NavMeshAgent), typeof(CapsuleCollider));
+            foreach (int stage in new[] { 1, 2 })
+                Resources.RegisterPrefab("Level_Stage_01_0" + stage, go => SetupLevel(go, stage));
 
             foreach (var (scene, roots) in table)
                 SceneTable.Register(scene, () =>
                 {
                     if (scene == First) SetupStringTable(SceneTable.CreateRoot("StringTable"));
+                    if (scene.StartsWith("Stage_")) SetupWorld();
                     foreach (var (name, comps) in roots)
                         SceneTable.CreateRoot(name, comps);
                     if (scene == First) SetupLauncher();
                     if (scene == "Login") SetupLogin();
                     if (scene == "Lobby") SetupLobby();
-                    if (scene.StartsWith("Stage_")) SetupWorld();
                 });
         }
 
@@ -123,11 +141,50 @@ namespace Player
             refs.scenarioSceneSystem.gameObject.AddComponent<AudioSource>();
         }
 
-        /// A battle scene: the in-game UI's story dialogue (made in the Lobby) has its AudioSource, as the prefab had it.
+        /// A battle scene: its main camera (first, as the level's loader looks for it), and the in-game UI's story
+        /// dialogue (made in the Lobby) has its AudioSource, as the prefab had it.
         static void SetupWorld()
         {
+            SceneTable.CreateRoot("Main Camera", typeof(Camera)).tag = "MainCamera";
             foreach (var sss in Resources.FindObjectsOfTypeAll<Torvaria.ScenarioSceneSystem>())
                 if (sss.GetComponent<AudioSource>() == null) sss.gameObject.AddComponent<AudioSource>();
+        }
+
+        /// A stage's level prefab: the environment (the party's starting point), the spawn groups "1" and "2" of the stage's
+        /// spawn table (a spawn point each row; group 2 comes when group 1 has all died), and the game clear when group 2 has.
+        static void SetupLevel(GameObject _go, int _stage)
+        {
+            _go.AddComponent<Torvaria.SceneEnvInfo>();
+            GameObject clear = Template(_go, "GameClear");
+            var exec = clear.AddComponent<Torvaria.ExecuteYF>();
+            var arg = clear.AddComponent<Torvaria.ArgObject>();
+            arg.targets = new UnityEngine.Object[0];
+            exec.funcs = new[] { new Torvaria.TorvariaFuncData(exec) { function = "GameClear", args = arg } };
+            clear.SetActive(false);
+
+            GameObject next = clear;
+            for (int group = 2; group >= 1; group--)
+            {
+                GameObject g = Template(_go, group.ToString());
+                var info = g.AddComponent<Torvaria.SpawnInfo>();
+                info.customSpawnEffect = null;          // the common spawn effect; the group's children are its spawn points only
+                foreach (Transform t in g.transform.Cast<Transform>().ToArray()) UnityEngine.Object.DestroyImmediate(t.gameObject);
+                for (int i = 0; i < 3; i++) Template(g, "sp" + i).transform.localPosition = new Vector3(i * 2f - 2f, 0f, 8f + group * 2f);
+                info.stageID = _stage;
+                info.groupID = group.ToString();
+                var then = g.AddComponent<Torvaria.TSetActive>();
+                then.targets = new UnityEngine.Object[] { next };
+                info.funcOnAllDied = new Torvaria.ATemplateBaseEvent[] { then };
+                if (group > 1) g.SetActive(false);
+                next = g;
+            }
+        }
+
+        static GameObject Template(GameObject _parent, string _name)
+        {
+            GameObject go = Placeholders.Template(_name);
+            go.transform.parent = _parent.transform;
+            return go;
         }
 
         static GameObject Child(GameObject _parent, string _name)
