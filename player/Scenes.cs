@@ -40,16 +40,18 @@ namespace Player
             // 전투 씬 (스테이지 테이블의 SceneFile): 레벨 로더가 시작 객체를 붙이고 스테이지의 레벨 프리팹(Level_Prefab)을 만든다
             ("Stage_01_01", new[] {
                 R("SceneEnvLoader", typeof(Torvaria.SceneEnvLoader)),
+                R("InGameUILayout", typeof(InGameUILayout)),
             }),
             ("Stage_01_02", new[] {
                 R("SceneEnvLoader", typeof(Torvaria.SceneEnvLoader)),
+                R("InGameUILayout", typeof(InGameUILayout)),
             }),
         };
 
         /// Prefabs loaded from Resources whose components the code uses.
         static readonly (string path, Type[] components)[] prefabs =
         {
-            ("Management/App", new[] { typeof(Torvaria.App), typeof(Fensanix.MonoBehaviourFunctions), typeof(Torvaria.InfoAgent), typeof(Torvaria.GameOverProcessor), typeof(Torvaria.TorvariaIdentifier) }),
+            ("Management/App", new[] { typeof(Torvaria.App), typeof(Fensanix.MonoBehaviourFunctions), typeof(Torvaria.InfoAgent), typeof(Torvaria.GameOverProcessor), typeof(Torvaria.TorvariaIdentifier), typeof(Extension.NCustomFunctions) }),
         };
 
         public static void Register()
@@ -137,17 +139,63 @@ namespace Player
                 bis.commands[i] = Child(cmd, "icon").AddComponent<UISprite>();
                 bis.commandBacks[i] = Child(cmd, "back").AddComponent<UISprite>();
             }
+            // the in-game UI's buff icons (BuffIconSorter)
+            Placeholders.Template("buffIcons").transform.parent = refs.prefab2D.transform;
+            refs.prefab2D.transform.Find("buffIcons").gameObject.AddComponent<Torvaria.BuffIconSorter>();
             // the story dialogue plays its voice lines through an AudioSource on its object
             refs.scenarioSceneSystem.gameObject.AddComponent<AudioSource>();
         }
 
-        /// A battle scene: its main camera (first, as the level's loader looks for it), and the in-game UI's story
-        /// dialogue (made in the Lobby) has its AudioSource, as the prefab had it.
+        /// A battle scene: its main camera (first, as the level's loader looks for it). After its roots, the in-game UI (that
+        /// the launcher has made from the References prefab) as the prefab had it: the result screens beside the battle UI
+        /// (the game over hides the battle UI, then shows its screen), hidden until the game ends; the References' story
+        /// dialogue; the portrait bar's guardian slots.
         static void SetupWorld()
         {
             SceneTable.CreateRoot("Main Camera", typeof(Camera)).tag = "MainCamera";
-            foreach (var sss in Resources.FindObjectsOfTypeAll<Torvaria.ScenarioSceneSystem>())
-                if (sss.GetComponent<AudioSource>() == null) sss.gameObject.AddComponent<AudioSource>();
+        }
+
+        /// Wakes after the level's loader (whose launcher makes the in-game UI) and lays that UI out as its prefab had it.
+        class InGameUILayout : MonoBehaviour
+        {
+            void Awake() { AfterWorldRoots(); }
+        }
+
+        static void AfterWorldRoots()
+        {
+            var r2d = Torvaria.References2D.Inst;
+            var ui = r2d.refInGameUI;
+            foreach (GameObject end in new[] { ui.gameClear, ui.gameOver })
+            {
+                end.transform.parent = r2d.transform;
+                end.SetActive(false);
+            }
+            // its story dialogue is the References' one (not a second one)
+            if (ui.scenarioSceneSystem != Torvaria.References.Inst.scenarioSceneSystem)
+            {
+                UnityEngine.Object.DestroyImmediate(ui.scenarioSceneSystem.gameObject);
+                ui.scenarioSceneSystem = Torvaria.References.Inst.scenarioSceneSystem;
+            }
+            // the portrait bar: one of each for the guardians' slots
+            var si = ui.summonerinfo;
+            foreach (var f in si.GetType().GetFields())
+            {
+                var have = (Array)f.GetValue(si);
+                Type et = f.FieldType.GetElementType();
+                var slots = Array.CreateInstance(et, Torvaria.Define.Value.SummonCreatureCount);
+                for (int i = 0; i < slots.Length; i++)
+                {
+                    object e = i < have.Length ? have.GetValue(i) : null;
+                    if (e == null)
+                    {
+                        var go = new GameObject(f.Name + i);
+                        go.transform.parent = ui.transform;
+                        e = et == typeof(GameObject) ? (object)go : go.AddComponent(et);
+                    }
+                    slots.SetValue(e, i);
+                }
+                f.SetValue(si, slots);
+            }
         }
 
         /// A stage's level prefab: the environment (the party's starting point), the spawn groups "1" and "2" of the stage's
@@ -169,7 +217,7 @@ namespace Player
                 var info = g.AddComponent<Torvaria.SpawnInfo>();
                 info.customSpawnEffect = null;          // the common spawn effect; the group's children are its spawn points only
                 foreach (Transform t in g.transform.Cast<Transform>().ToArray()) UnityEngine.Object.DestroyImmediate(t.gameObject);
-                for (int i = 0; i < 3; i++) Template(g, "sp" + i).transform.localPosition = new Vector3(i * 2f - 2f, 0f, 8f + group * 2f);
+                for (int i = 0; i < 3; i++) Template(g, "sp" + i).transform.localPosition = new Vector3(i * 2f - 2f, 0f, 3f + group);
                 info.stageID = _stage;
                 info.groupID = group.ToString();
                 var then = g.AddComponent<Torvaria.TSetActive>();

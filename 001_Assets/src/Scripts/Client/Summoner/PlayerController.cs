@@ -116,6 +116,9 @@ namespace Torvaria
             {
                 ftc.target = playerGameObject.transform;
             }
+
+            // 전투 입력: 영웅을 고르고 초상화와 클래스 명령을 갱신한다
+            NewBattleInputSystem.Init();
         }
 
         /// <summary>
@@ -174,6 +177,7 @@ namespace Torvaria
 
             playerGameObject = agent.gameObject;
             agent.PC = true;
+            References.Inst.owner = agent;
             agent.SetPassiveSkills();
 
             HeroAIController ai = agent.GetComponent<HeroAIController>();
