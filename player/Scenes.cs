@@ -51,7 +51,7 @@ namespace Player
         /// Prefabs loaded from Resources whose components the code uses.
         static readonly (string path, Type[] components)[] prefabs =
         {
-            ("Management/App", new[] { typeof(Torvaria.App), typeof(Fensanix.MonoBehaviourFunctions), typeof(Torvaria.InfoAgent), typeof(Torvaria.GameOverProcessor), typeof(Torvaria.TorvariaIdentifier), typeof(Extension.NCustomFunctions) }),
+            ("Management/App", new[] { typeof(Torvaria.App), typeof(Fensanix.MonoBehaviourFunctions), typeof(Torvaria.InfoAgent), typeof(Torvaria.GameOverProcessor), typeof(Torvaria.TorvariaIdentifier), typeof(Extension.NCustomFunctions), typeof(Torvaria.ReferencesSound) }),
         };
 
         public static void Register()
@@ -170,6 +170,24 @@ namespace Player
                 end.transform.parent = r2d.transform;
                 end.SetActive(false);
             }
+            var clear = ui.gameClear.GetComponent<Torvaria.GameEndUI>() ?? ui.gameClear.AddComponent<Torvaria.GameEndUI>();
+            clear.Stars = new[] { Child(clear.starRoot, "star1"), Child(clear.starRoot, "star2"), Child(clear.starRoot, "star3") };
+            foreach (GameObject star in clear.Stars) star.AddComponent<TweenScale>();
+            clear.startEffects = new[] { Placeholders.Template("StarEffect1"), Placeholders.Template("StarEffect2"), Placeholders.Template("StarEffect3") };
+            // the result's item icon prefab: an icon (ShopItemSlot) that flies into the list
+            GameObject itemIcon = Placeholders.Template("ItemIcon");
+            itemIcon.AddComponent<Torvaria.ItemAnimtion>();
+            clear.mNormalStageEndUI.mItemIcons = itemIcon;
+            // the party's slots on the result (a slot a party member)
+            var partySlots = new Torvaria.ServantSlotUI[Torvaria.ContentsInfoTableKey.slot_id_type_count];
+            GameObject slotHolder = clear.mNormalStageEndUI.transform.Find("mGuardianSlots").gameObject;
+            for (int i = 0; i < partySlots.Length; i++)
+            {
+                GameObject slot = Placeholders.Template("slot" + (i + 1));
+                slot.AddComponent<Torvaria.ServantSlotUI>().ExpBar.name = "100";     // an EXP bar's object is named after its full width
+                partySlots[i] = ((GameObject)UnityEngine.Object.Instantiate(slot, slotHolder.transform)).GetComponent<Torvaria.ServantSlotUI>();
+            }
+            clear.mNormalStageEndUI.mGuardianSlots = partySlots;
             // its story dialogue is the References' one (not a second one)
             if (ui.scenarioSceneSystem != Torvaria.References.Inst.scenarioSceneSystem)
             {

@@ -1,6 +1,6 @@
 // Stand-in for the game's server: the requests of a stage played in battle (not the game's server code).
 // Stage.Begin spends the stage's leaves and rolls its drops; Stage.End pays the stage's gold and EXP (team and party),
-// gives the drops and the stars (3 less the deaths); Stage.Fail ends the run with nothing. Replies hold what
+// gives the drops and the stars (3 without deaths, 2 for one or two, else 1); Stage.Fail ends the run with nothing. Replies hold what
 // StageInfoPanelUI.OnResponseNormalBegin, GameEndUI/NormalStageEndUI and GameOverUI read.
 using System;
 using System.Collections.Generic;
@@ -90,7 +90,8 @@ namespace Torvaria.GameServer
             Account a = r.Account;
             StageRun run = TakeRun(r);
             var row = r.Server.Tables["StageStatus"].Row(run.Stage);
-            int stars = Math.Max(1, 3 - r.Int("die_count"));
+            int deaths = r.Int("die_count");
+            int stars = deaths == 0 ? 3 : deaths <= 2 ? 2 : 1;
             int old;
             a.StageStars.TryGetValue(run.Stage, out old);
             a.StageStars[run.Stage] = Math.Max(old, stars);
