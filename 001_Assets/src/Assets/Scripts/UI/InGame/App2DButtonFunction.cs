@@ -195,7 +195,7 @@ namespace Torvaria
             Time.timeScale = 0.0f;
             References.Inst.sysMsgUI.SetFuncYes(new Fensanix.Util.BaseDelegateParams(OnGiveUp));
             References.Inst.sysMsgUI.SetFuncNo(new Fensanix.Util.BaseDelegateParams(OnCancel));
-            References.Inst.sysMsgUI.Show(StringTable.Get("$$GameGiveUpConfirm"));
+            References.Inst.sysMsgUI.Show(StringTable.Get("$$GameGiveUpConfirm"), false);
         }
 
         private void OnGiveUpToLobby(params object[] _params)
@@ -232,7 +232,7 @@ namespace Torvaria
             Time.timeScale = 0.0f;
             References.Inst.sysMsgUI.SetFuncYes(new Fensanix.Util.BaseDelegateParams(OnGiveUpToLobby));
             References.Inst.sysMsgUI.SetFuncNo(new Fensanix.Util.BaseDelegateParams(OnCancel));
-            References.Inst.sysMsgUI.Show(StringTable.Get("$$TutorialSkip"));
+            References.Inst.sysMsgUI.Show(StringTable.Get("$$TutorialSkip"), false);
         }
 
         /// <summary>
@@ -248,7 +248,7 @@ namespace Torvaria
             Time.timeScale = 0.0f;
             References.Inst.sysMsgUI.SetFuncYes(new Fensanix.Util.BaseDelegateParams(OnToLobby));
             References.Inst.sysMsgUI.SetFuncNo(new Fensanix.Util.BaseDelegateParams(OnCancel));
-            References.Inst.sysMsgUI.Show(StringTable.Get("$$BackToLobby"));
+            References.Inst.sysMsgUI.Show(StringTable.Get("$$BackToLobby"), false);
         }
 
         /// <summary>
