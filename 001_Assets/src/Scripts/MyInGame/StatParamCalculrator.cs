@@ -17,6 +17,53 @@ namespace Torvaria
             Stat.globalDelegateCalcPierce = CalcPierce;
             Stat.globalDelegateCalcCri = CalcCritical;
             Stat.globalDelegateCalcResistRate = CalcResistRate;
+            Stat.globalEventOnUpdateParam += UpdateTotal;
+        }
+
+        /// <summary>
+        /// (Stat, 바뀐 능력치 또는 AllFlags) -> 합계 능력치를 다시 계산한다 (Stat 의 식: 기본, 아이템, 패시브1/2, 효과1/2).
+        /// </summary>
+        static void UpdateTotal(params object[] _params)
+        {
+            Stat stat = _params[0] as Stat;
+            var index = (Stat.Parameter.ElementIndex)_params[1];
+            for (int i = 0; i < Stat.Parameter.Count; i++)
+            {
+                if (index == Stat.Parameter.ElementIndex.AllFlags || (int)index == i)
+                {
+                    stat.TotalParameter.elements[i] = Total(stat.Parameters, (Stat.Parameter.ElementIndex)i);
+                }
+            }
+        }
+
+        static float Total(Stat.Parameter[] _p, Stat.Parameter.ElementIndex _index)
+        {
+            int i = (int)_index;
+            float b = _p[(int)Stat.Parameter.TypeIndex.Base].elements[i];
+            float item = _p[(int)Stat.Parameter.TypeIndex.Item].elements[i];
+            float p1 = _p[(int)Stat.Parameter.TypeIndex.Passive1].elements[i];
+            float p2 = _p[(int)Stat.Parameter.TypeIndex.Passive2].elements[i];
+            float a1 = _p[(int)Stat.Parameter.TypeIndex.Affect1].elements[i];
+            float a2 = _p[(int)Stat.Parameter.TypeIndex.Affect2].elements[i];
+            switch (_index)
+            {
+                case Stat.Parameter.ElementIndex.DMG_PHYSICAL:
+                case Stat.Parameter.ElementIndex.DMG_MAGIC:
+                    return (b + item) * (1f + p1);
+                case Stat.Parameter.ElementIndex.HP_MAX:
+                    return ((b + item) * (1f + p1) + a1) * (1f + a2);
+                case Stat.Parameter.ElementIndex.RES_PHYSICAL:
+                case Stat.Parameter.ElementIndex.RES_MAGIC:
+                    return ((b + item + p1) * (1f + p2) + a1) * (1f + a2);
+                case Stat.Parameter.ElementIndex.ATK_SPEED:
+                    return 1f + item + p1 + a1;
+                case Stat.Parameter.ElementIndex.MOVE_SPEED:
+                    return b * (1f + item + p1) * (1f + a1);
+                case Stat.Parameter.ElementIndex.GAUGE_UP:
+                    return 1f + b + item + p1 + a1;
+                default:
+                    return b + item + p1 + a1;
+            }
         }
 
         /// <summary>

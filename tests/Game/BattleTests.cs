@@ -1,0 +1,129 @@
+using System.Linq;
+using System.Text.Json.Nodes;
+using Torvaria.GameServer;
+using Xunit;
+
+namespace Tests.Game
+{
+    // A stage played from the Lobby through the start program (player/battle-*.txt), and the server's rules for it.
+    public class BattleTests
+    {
+        [Fact]
+        public void AStageStartsWithItsWaveAndTimeLimitAndAWinPaysItsGoldAndExp()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                Account a = Play.Account(server);
+                a.Gold = 500;
+                string screen = Play.InLobby(server, Play.Script("battle-win"));
+
+                Assert.Contains("startMsg label=\"전투 시작!\"", screen);
+                Assert.Contains("timer label=\"2:59\"", screen);
+                Assert.Contains("Hero_Leon(Clone)", screen);
+                Assert.Contains("Mob_Goblin(Clone)", screen);          // wave 1 (spawn group 1 of stage 1)
+                Assert.Contains("Mob_OrcArcher(Clone)", screen);       // wave 2
+                Assert.Contains("mGold label=\"120\"", screen);         // the stage's gold on the result
+                Assert.Contains("Exp label=\"EXP 35\"", screen);        // the hero's EXP from the stage
+                Assert.Contains("gold label=\"620\"", screen);          // back in the Lobby
+                Assert.Equal(620, a.Gold);
+                Assert.Equal(35, a.TeamExp);
+                Assert.Equal(3, a.StageStars[1]);
+                Assert.Empty(a.Runs);
+            }
+            finally { server.Stop(); }
+        }
+
+        [Fact]
+        public void RunningOutOfTimeShowsTheGameOverAndFailsTheStage()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                Account a = Play.Account(server);
+                string screen = Play.InLobby(server, Play.Script("battle-timeout"));
+
+                Assert.Contains("timer label=\"2:58\"", screen);
+                Assert.Contains("gameOver\n  timeOver sprite=", screen.Replace("\r", ""));
+                Assert.Contains("MoveLobbyLabel label=\"로비로 이동\"", screen);
+                Assert.Contains("ticket label=\"55[626262]/[409FFF]61\"", screen);   // 6 leaves spent, none back
+                Assert.Empty(a.Runs);
+                Assert.False(a.StageStars.ContainsKey(1));
+            }
+            finally { server.Stop(); }
+        }
+
+        [Fact]
+        public void GivingUpFailsTheStageAndTooFewLeavesKeepThePlayerInTheLobby()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                Account a = Play.Account(server);
+                a.Ticket = 8;
+                string screen = Play.InLobby(server, Play.Script("battle-giveup") + "\n" + Play.Script("battle-noleaf"));
+
+                Assert.Contains("label label=\"전투를 포기하시겠습니까?\"\n  yesOrNo", screen.Replace("\r", ""));
+                Assert.Contains("timer label=\"2:57\"", screen);        // "no": the battle went on
+                Assert.Contains("ticket label=\"2[626262]/[409FFF]61\"", screen);
+                Assert.Equal(2, a.Ticket);
+                Assert.Empty(a.Runs);
+                Assert.False(a.StageStars.ContainsKey(1));
+                Assert.Equal(1, Play.Errors.Split('\n').Count(l => l.Contains("/Stage/Begin")));   // no second Stage.Begin
+            }
+            finally { server.Stop(); }
+        }
+
+        static JsonObject Ask(Server _server, Account _a, string _path, params (string, string)[] _form)
+        {
+            var r = new Request { Server = _server, Path = _path, Session = new Session { Account = _a }, Now = _server.Now };
+            foreach (var (k, v) in _form) r.Form[k] = v;
+            return _server.Answer(r);
+        }
+
+        static string Begin(Server _server, Account _a, int _stage)
+        {
+            JsonObject reply = Ask(_server, _a, "/Stage/Begin", ("stage_no", _stage.ToString()), ("guardians", "[101]"));
+            Assert.Equal("ERR_SUCCEED", (string)reply["result"]);
+            return (string)reply["user"]["stage"][_stage.ToString()]["uuid"];
+        }
+
+        [Fact]
+        public void BeginSpendsTheStagesLeavesAndRefusesALockedStageOrTooFewLeaves()
+        {
+            var server = new Server(System.IO.Path.Combine(System.AppContext.BaseDirectory, "Datas"));
+            Account a = server.Accounts.Create("rules", null, server.Tables, server.Now);
+            a.Ticket = 10;
+            Assert.Equal("ERR_FAILED", (string)Ask(server, a, "/Stage/Begin", ("stage_no", "2"), ("guardians", "[101]"))["result"]);   // needs 1-1
+            Begin(server, a, 1);
+            Assert.Equal(4, a.Ticket);
+            Assert.Equal("ERR_FAILED", (string)Ask(server, a, "/Stage/Begin", ("stage_no", "1"), ("guardians", "[101]"))["result"]);   // 4 < 6
+            Assert.Equal(4, a.Ticket);
+        }
+
+        [Fact]
+        public void EndGivesStarsByDeathsRaisesLevelsAndARunEndsOnce()
+        {
+            var server = new Server(System.IO.Path.Combine(System.AppContext.BaseDirectory, "Datas"));
+            Account a = server.Accounts.Create("rules", null, server.Tables, server.Now);
+            a.Ticket = 60;
+            a.TeamExp = 50;                                             // level 1 needs 60: the stage's 35 make level 2
+            string run = Begin(server, a, 1);
+            JsonObject end = Ask(server, a, "/Stage/End", ("uuid", run), ("die_count", "1"));
+            Assert.Equal(2, a.TeamLevel);
+            Assert.Equal(25, a.TeamExp);
+            Assert.Equal(2, a.StageStars[1]);                          // one death: 2 stars
+            Assert.Equal(2, (int)end["user"]["level"]);
+            Assert.Equal(54 + 12, a.Ticket);                            // 60 - 6 + the level-up's leaves (up_ticket of level 2)
+            Assert.Equal("ERR_FAILED", (string)Ask(server, a, "/Stage/End", ("uuid", run), ("die_count", "0"))["result"]);
+
+            string again = Begin(server, a, 1);
+            Ask(server, a, "/Stage/End", ("uuid", again), ("die_count", "3"));
+            Assert.Equal(2, a.StageStars[1]);                          // 3 deaths: 1 star, the best stays
+            string failed = Begin(server, a, 2);
+            Assert.Equal("ERR_SUCCEED", (string)Ask(server, a, "/Stage/Fail", ("uuid", failed))["result"]);
+            Assert.Equal("ERR_FAILED", (string)Ask(server, a, "/Stage/End", ("uuid", failed), ("die_count", "0"))["result"]);
+            Assert.False(a.StageStars.ContainsKey(2));
+        }
+    }
+}
