@@ -58,7 +58,7 @@ namespace Player
         {
             foreach (var (path, comps) in prefabs)
                 Resources.RegisterPrefab(path, comps);
-            // the App's identifier: allies on the layer Player, enemies on Enemy
+            // the App, its identifier with allies on the layer Player, enemies on Enemy
             Resources.RegisterPrefab("Management/App", go =>
             {
                 foreach (Type t in prefabs[0].components) go.AddComponent(t);
@@ -146,10 +146,7 @@ namespace Player
             refs.scenarioSceneSystem.gameObject.AddComponent<AudioSource>();
         }
 
-        /// A battle scene: its main camera (first, as the level's loader looks for it). After its roots, the in-game UI (that
-        /// the launcher has made from the References prefab) as the prefab had it: the result screens beside the battle UI
-        /// (the game over hides the battle UI, then shows its screen), hidden until the game ends; the References' story
-        /// dialogue; the portrait bar's guardian slots.
+        /// A battle scene: its main camera (first, as the level's loader looks for it).
         static void SetupWorld()
         {
             SceneTable.CreateRoot("Main Camera", typeof(Camera)).tag = "MainCamera";
@@ -161,6 +158,9 @@ namespace Player
             void Awake() { AfterWorldRoots(); }
         }
 
+        /// The in-game UI (that the launcher has made from the References prefab) as the prefab had it: the result screens
+        /// beside the battle UI (the game over hides the battle UI, then shows its screen), hidden until the game ends, with
+        /// their stars, item icon and party slots; the References' story dialogue; the portrait bar's guardian slots.
         static void AfterWorldRoots()
         {
             var r2d = Torvaria.References2D.Inst;
