@@ -74,6 +74,23 @@ namespace Tests.Game
             finally { server.Stop(); }
         }
 
+        [Fact]
+        public void TheBattlesSpeedAndAutoButtonsToggle()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                Play.Account(server);
+                string screen = Play.InLobby(server, Play.Script("battle-controls")).Replace("\r", "");
+                int at = screen.IndexOf("icon2X sprite=Battle_Off");
+                Assert.True(at >= 0);
+                string battle = screen.Substring(at);
+                Assert.Matches("icon2X sprite=Battle_Off\\s+icon2X sprite=Battle_On", battle);
+                Assert.Matches("autoBattle sprite=Battle_On\\s+autoBattle sprite=Battle_Off\\s+icon2X sprite=Battle_Off", battle);
+            }
+            finally { server.Stop(); }
+        }
+
         static JsonObject Ask(Server _server, Account _a, string _path, params (string, string)[] _form)
         {
             var r = new Request { Server = _server, Path = _path, Session = new Session { Account = _a }, Now = _server.Now };
