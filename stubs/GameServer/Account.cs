@@ -124,6 +124,7 @@ namespace Torvaria.GameServer
         public int LeagueDay;            // the day (start time) those counts are of
         public Dictionary<string, List<int>> LeagueUpTeams;   // superior league defence teams A/B/C (null: not registered)
         public int LeagueUpCount, LeagueUpNext, LeagueUpBest, LeagueUpResets;
+        public readonly Dictionary<string, StageRun> Runs = new Dictionary<string, StageRun>();   // stages begun: uuid -> run
 
         public bool IsBanned(int now) { return BanEnd > now && BanBegin <= now; }
 

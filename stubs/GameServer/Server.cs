@@ -113,6 +113,7 @@ namespace Torvaria.GameServer
             ShopHandlers.Register(this);
             LeagueHandlers.Register(this);
             ContentHandlers.Register(this);
+            BattleHandlers.Register(this);
         }
 
         public int Now { get { return (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds() + ClockOffset; } }

@@ -98,6 +98,7 @@ namespace Torvaria.GameServer
             a.Ticket -= cost;
             var begun = new BegunStage { Uuid = Guid.NewGuid().ToString("N"), StageNo = stageNo, Guardians = guardians, Drops = RollDrops(row) };
             lock (a.BegunStages) a.BegunStages[begun.Uuid] = begun;
+            a.Runs[begun.Uuid] = new StageRun { Stage = stageNo, Party = guardians, Drops = begun.Drops };   // the battle's end takes it
             var items = new JsonArray();
             foreach (int d in begun.Drops) items.Add(d);
             return new JsonObject
