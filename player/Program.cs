@@ -30,7 +30,7 @@ namespace Player
             while ((line = Console.ReadLine()) != null)
             {
                 try { if (!Commands.Run(line, o)) break; }
-                catch (Exception e) { o.WriteLine("! " + e.Message); Console.Error.WriteLine("[Cmd] " + e); }
+                catch (Exception e) { o.WriteLine("! " + e.Message); Console.Error.WriteLine("[Exception] " + e); }
             }
             Application.Quit();
             return 0;

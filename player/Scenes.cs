@@ -205,10 +205,10 @@ namespace Player
         }
     }
 
-    /// The lobby's list cells, set once the scene's objects hold their references (a scene object wakes after they are filled).
+    /// The lobby screens' lists and parts, set once the scene has loaded (its screens are made and hold their references).
     public class LobbyCells : MonoBehaviour
     {
-        void Awake()
+        void OnLevelWasLoaded(int _level)
         {
             var logic = FindObjectOfType<Torvaria.LobbySceneLogic>();
             Scenes.SetupCells(logic.achievementUpperObject, logic.contentUpperObject);
