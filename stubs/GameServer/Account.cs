@@ -53,6 +53,7 @@ namespace Torvaria.GameServer
         public int Time;
         public int Gold, Jewel, Ticket, LCoin, UCoin;
         public readonly Dictionary<int, int> Items = new Dictionary<int, int>();
+        public int Gacha;               // gacha tickets (Box.TicketOne)
     }
 
     public class DailyState
@@ -81,6 +82,15 @@ namespace Torvaria.GameServer
         public int LeagueNo, LeagueUpNo;
         public int BanBegin, BanEnd;     // black user between these times
         public int DailyStart;           // start of the day of the daily achievements
+        public int VipLevel, VipPoint;   // VIP level (Vip table) and the crystals bought toward it
+        public readonly List<int> VipOnce = new List<int>(), VipWeek = new List<int>();   // VIP packages bought (by level): once ever, this week
+        public int VipWeekEnd;
+        public int AttendMonth, AttendDays, AttendNext;   // attendance: the month's start, days reached, next day's start
+        public bool AttendOpen;                            // the day reached is not claimed yet
+        public readonly Dictionary<string, ShopState> Shops = new Dictionary<string, ShopState>();   // rotating and point shops by reply key
+        public int GoldBuys, TicketBuys, BuyEnd;   // gold (Midas) and leaves bought with crystals today, and the day's end
+        public int StorePaid, JewelBought;   // crystals a store confirmed paid and not yet granted (only a test sets it); crystals bought
+        public int GBoxCount, GBoxNext, GBoxEnd, JBoxNext, JBoxBonus;   // gacha: free gold draws left, next free gold draw, their day's end, next free crystal draw, crystal draws toward the bonus
         public readonly Dictionary<int, Guardian> Guardians = new Dictionary<int, Guardian>();
         public readonly Dictionary<int, int> Items = new Dictionary<int, int>();
         public readonly List<MailItem> Mails = new List<MailItem>();

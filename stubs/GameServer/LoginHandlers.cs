@@ -98,18 +98,14 @@ namespace Torvaria.GameServer
             return new JsonObject { ["user"] = new JsonObject { ["nick"] = nick } };
         }
 
-        static JsonObject EnterTime(Account a, int kind)
-        {
-            int t;
-            a.PartyEnter.TryGetValue(kind, out t);
-            return new JsonObject { ["first"] = t, ["second"] = 0, ["third"] = 0 };
-        }
+        static JsonObject EnterTime(Account a, int kind) { return ShopHandlers.EnterTime(a, kind); }
 
         /// Everything the client loads when it enters the game (ServerSelectUI.OnResponseUserInfo and the GamerData setters).
         public static JsonObject User(Request r)
         {
             Account a = r.Account;
             ResetDay(a, r.Now);
+            ShopHandlers.FreeDay(r, a);
             LeagueHandlers.NewDay(a, r.Now);
             var user = new JsonObject
             {
@@ -124,10 +120,12 @@ namespace Torvaria.GameServer
                 ["spoint"] = new JsonObject { ["count"] = a.SkillPoint, ["u_time"] = r.Now },
                 ["league"] = new JsonObject { ["count"] = a.LeagueCount, ["n_time"] = a.LeagueNext, ["e_time"] = a.DailyStart + 86400, ["t_rank"] = a.LeagueBest },
                 ["leagueup"] = new JsonObject { ["count"] = a.LeagueUpCount, ["n_time"] = a.LeagueUpNext, ["e_time"] = a.DailyStart + 86400, ["t_rank"] = a.LeagueUpBest },
-                ["free_shop"] = new JsonObject { ["g_count"] = 0, ["g_time"] = r.Now, ["c_count"] = 0, ["c_time"] = r.Now, ["e_time"] = 0 },
+                ["free_shop"] = new JsonObject { ["g_count"] = a.GBoxCount, ["g_time"] = a.GBoxNext, ["c_count"] = a.JBoxNext <= r.Now ? 1 : 0, ["c_time"] = a.JBoxNext, ["e_time"] = 0 },
                 ["chat"] = new JsonObject { ["count"] = 0, ["e_time"] = a.DailyStart + 86400 },
                 ["contents"] = new JsonObject(), ["stage_count"] = StageHandlers.StageCountJson(a), ["gacha"] = new JsonObject(),
                 ["package"] = new JsonObject(), ["refresh"] = new JsonObject(),
+                ["vip"] = ShopHandlers.VipJson(a, r.Now),
+                ["attend"] = ShopHandlers.AttendJson(r, a),
             };
             return new JsonObject
             {

@@ -110,6 +110,7 @@ namespace Torvaria.GameServer
             LobbyHandlers.Register(this);
             GearHandlers.Register(this);
             StageHandlers.Register(this);
+            ShopHandlers.Register(this);
             LeagueHandlers.Register(this);
         }
 
