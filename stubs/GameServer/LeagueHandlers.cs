@@ -353,12 +353,11 @@ namespace Torvaria.GameServer
             }
         }
 
-        /// Friend.Attack: the friend's league defence team (the friend must have registered in the league).
+        /// Friend.Attack: a friend's league defence team (the friend must have registered in the league).
         static JsonObject FriendAttack(Request r)
         {
-            r.Account.GetType();
             Account friend = r.Server.Accounts.Find(r.Int("friend_no"));
-            if (friend == null) throw new ResultException(Results.NOT_FOUND_USER);
+            if (friend == null || !r.Account.Friends.Contains(friend.UserNo)) throw new ResultException(Results.NOT_FOUND_USER);
             if (friend.LeagueTeam == null) throw new ResultException(NOT_JOIN);
             var e = new Entry { UserNo = friend.UserNo, Account = friend };
             return new JsonObject { ["guardian_set"] = new JsonArray(friend.LeagueTeam.Select(no => (JsonNode)PvPGuardian(e, no)).ToArray()) };

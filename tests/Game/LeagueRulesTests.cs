@@ -102,10 +102,13 @@ namespace Tests.Game
         }
 
         [Fact]
-        public void AFriendBattleNeedsTheFriendsLeagueTeamAndGivesItsGuardians()
+        public void AFriendBattleNeedsAFriendWithALeagueTeamAndGivesItsGuardians()
         {
             var (server, a) = Registered();
             var friend = server.Accounts.Create("p2", "pw", server.Tables, server.Now);
+            Assert.Equal(Results.NOT_FOUND_USER, Result(Ask(server, a, "Friend/Attack", ("friend_no", friend.UserNo.ToString()))));   // not a friend
+            a.Friends.Add(friend.UserNo);
+            friend.Friends.Add(a.UserNo);
             Assert.Equal(LeagueHandlers.NOT_JOIN, Result(Ask(server, a, "Friend/Attack", ("friend_no", friend.UserNo.ToString()))));
             friend.Guardians[204] = new Guardian { No = 204, Level = 8, Rare = 2 };
             friend.LeagueTeam = new List<int> { 102, 204 };
