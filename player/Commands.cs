@@ -10,7 +10,8 @@ namespace Player
     ///   tap PATH | fire PATH METHOD [ARG...] | type PATH TEXT | submit PATH TEXT
     ///   key KEY | hold KEY SECONDS | frames N | seconds S | dump [PATH] | quit
     /// PATH is a GameObject path from a root ("UIRoot/Login/Guest"), or a name found anywhere; "PARENT/NAME#2" is the second
-    /// active child of PARENT named NAME, "PARENT/NAME~TEXT" the one showing a label that reads TEXT.
+    /// active child of PARENT named NAME, "PARENT/NAME~TEXT" the one showing a label that reads TEXT; a part of a path may
+    /// also name a field of the object's scripts that holds an object (as the scene's references do: "LobbySceneLogic/shopUpperObject").
     /// </summary>
     public static class Commands
     {
@@ -114,8 +115,23 @@ namespace Player
                 if (nth == null) throw new ArgumentException("no object " + _path);
                 return nth;
             }
-            GameObject go = GameObject.Find(_path) ?? FindOff(_path);
+            GameObject go = GameObject.Find(_path) ?? FindOff(_path) ?? ByFields(_path);
             if (go == null) throw new ArgumentException("no object " + _path);
+            return go;
+        }
+
+        /// A path whose parts are children's names or fields of the scripts on the object before them.
+        static GameObject ByFields(string _path)
+        {
+            string[] parts = _path.Split('/');
+            GameObject go = GameObject.Find(parts[0]) ?? FindOff(parts[0]);
+            for (int i = 1; i < parts.Length && go != null; i++)
+            {
+                Transform child = go.transform.Find(parts[i]);
+                go = child != null ? child.gameObject : go.GetComponents<MonoBehaviour>()
+                    .Select(c => c.GetType().GetField(parts[i])?.GetValue(c))
+                    .Select(v => v as GameObject ?? (v as Component)?.gameObject).FirstOrDefault(g => g != null);
+            }
             return go;
         }
     }
