@@ -294,6 +294,7 @@ namespace Player
             logic.gameObject.AddComponent<GearLayout>();
             new GameObject("LobbySetup").AddComponent<AfterLoad>().run = () =>
             {
+                if (Torvaria.LobbySceneLauncher.CustomLobby) return;   // the tutorial's own lobby loads none of these screens
                 SetupParty(logic.partyInfoUI);
                 // the content's party panel is the content's own: a content screen sets it when it shows (WorldBossUI)
                 UnityEngine.Object.Destroy(logic.mPartySettingInfoUI.gameObject);
@@ -411,6 +412,7 @@ namespace Player
         {
             void OnLevelWasLoaded(int _level)
             {
+                if (Torvaria.LobbySceneLauncher.CustomLobby) return;   // the tutorial's own lobby loads none of these screens
                 SetupGear(GetComponent<Torvaria.LobbySceneLogic>());
                 SetupInventory(GetComponent<Torvaria.LobbySceneLogic>());
                 SetupTriggerWindows(gameObject);
@@ -849,6 +851,7 @@ namespace Player
     {
         void Awake()
         {
+            if (Torvaria.LobbySceneLauncher.CustomLobby) return;   // the tutorial's own lobby loads none of these screens
             var logic = FindObjectOfType<Torvaria.LobbySceneLogic>();
             // windows the prefabs held hidden: shown (and on the top menu's back list) only when the game opens them
             logic.topMenuUpperObject.AllHideUI();
@@ -862,6 +865,7 @@ namespace Player
     {
         void OnLevelWasLoaded(int _level)
         {
+            if (Torvaria.LobbySceneLauncher.CustomLobby) return;   // the tutorial's own lobby loads none of these screens
             var logic = FindObjectOfType<Torvaria.LobbySceneLogic>();
             Scenes.SetupCells(logic.achievementUpperObject, logic.contentUpperObject);
         }
