@@ -122,7 +122,9 @@ namespace Tests.Game
             string save = Directory.CreateTempSubdirectory("torvaria-save").FullName;
             try
             {
-                // from the Lobby's settings: change to the second server, then log out
+                // from the Lobby's settings: change to the second server, then log out (a player past the first stage, whom
+                // the game doesn't take back to the tutorial's lobby)
+                Play.Account(server).StageStars[1] = 3;
                 string screen = Play.Run(server, Play.Script("login") + "\n" + Play.Script("login-settings"), save);
                 Assert.Contains("mServer label=\"서버: [409FFF]토르바리아 2\"", screen);
                 Assert.Contains("mSelectLogin", screen);
