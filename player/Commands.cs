@@ -22,6 +22,7 @@ namespace Player
             switch (w[0])
             {
                 case "quit": return false;
+                case "scene": Application.LoadLevel(w[1]); Engine.Frames(2); break;   // a test scene of the scene table (the editor's play button)
                 case "frames": Engine.Frames(int.Parse(w[1])); break;
                 case "seconds": Engine.Seconds(float.Parse(w[1], System.Globalization.CultureInfo.InvariantCulture)); break;
                 case "dump":

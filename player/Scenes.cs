@@ -39,6 +39,11 @@ namespace Player
                 R("LobbySceneLauncher", typeof(Torvaria.LobbySceneLauncher)),
                 R("LobbyClock", typeof(Torvaria.LobbyClock)),
             }),
+            // 개발 도구 씬: 표에서 캐릭터 능력치(Start)와 전투력 곡선([Inspect] Export)을 CSV 로 (--save 폴더에)
+            ("ToolExport", new[] {
+                R("ExportCharacterStat", typeof(Torvaria.ExportCharacterStat)),
+                R("ExportPower", typeof(Torvaria.ExportPower)),
+            }),
         };
 
         /// Prefabs loaded from Resources whose components the code uses.
@@ -193,6 +198,7 @@ namespace Player
                     if (scene == First) SetupLauncher();
                     if (scene == "Login") SetupLogin();
                     if (scene == "Lobby") SetupLobby();
+                    if (scene == "ToolExport") SetupToolExport();
                 });
         }
 
@@ -270,6 +276,21 @@ namespace Player
             effect.SetActive(false);
             effect.transform.parent = shop.transform;
             shop.mShopEventEffect = effect.AddComponent<Torvaria.ShopEvent>();
+        }
+
+        /// The export tools as the test scene set them in the inspector: the ids and levels they export, written to the save folder.
+        static void SetupToolExport()
+        {
+            var stat = UnityEngine.Object.FindObjectOfType<Torvaria.ExportCharacterStat>();
+            stat.fileInfo = new Torvaria.ExportCharacterStat.FileInfo { exportFilePath = System.IO.Path.Combine(Application.persistentDataPath, "CharacterStat.csv") };
+            stat.characterInfo = new Torvaria.ExportCharacterStat.CharacterInfo { level = 10, grade = 2, rarity = 1, skillLVs = new[] { 2, 1, 1 }, equipLevels = new[] { 1, 2, 3, 1, 1, 1 } };
+            stat.idRange = new[] { 101, 210 };   // heroes and guardians; ids between them that the table lacks are skipped
+            var power = UnityEngine.Object.FindObjectOfType<Torvaria.ExportPower>();
+            power.path = System.IO.Path.Combine(Application.persistentDataPath, "Power.csv");
+            power.targetIDs = new[] { 101, 201, 205 };
+            power.maxLV = 5;
+            power.grade = 1;
+            power.rarityInfos = new[] { new Torvaria.ExportPower.RarityInfo { level = 3, rarityID = 1 }, new Torvaria.ExportPower.RarityInfo { level = 5, rarityID = 2 } };
         }
 
         static GameObject Child(GameObject _parent, string _name)

@@ -1,0 +1,34 @@
+using System;
+using System.IO;
+using System.Linq;
+using Xunit;
+
+namespace Tests.Game
+{
+    // Issue 19: the developers' tools in their test scenes (player/tools-*.txt after player/login.txt: `scene NAME` loads a
+    // test scene of the scene table, `fire` presses the editor's buttons).
+    public class ToolTests
+    {
+        [Fact]
+        public void TheExportSceneWritesTheCharacterStatsAndThePowerCurves()
+        {
+            var server = Play.StartServer();
+            string save = Directory.CreateTempSubdirectory("torvaria-save").FullName;
+            try
+            {
+                Play.Run(server, Play.Script("login") + "\n" + Play.Script("tools-export"), save);
+                Assert.DoesNotContain("[Exception]", Play.Errors);
+                string[] stats = File.ReadAllLines(Path.Combine(save, "CharacterStat.csv"));
+                Assert.StartsWith("ID,PREFAB_NAME,LEVEL,GRADE,RARITY,DMG_PHYSICAL,", stats[0]);
+                Assert.Equal(new[] { "101", "102", "103", "104", "201", "202", "203", "204", "205", "206" }, stats.Skip(1).Select(l => l.Split(',')[0]));
+                Assert.StartsWith("205,Guardian_FlameWitch,10,2,1,", stats[9]);
+                string[] power = File.ReadAllLines(Path.Combine(save, "Power.csv"));
+                Assert.Equal("Level,101,201,205", power[0]);
+                Assert.Equal(6, power.Length);                       // levels 1..5
+                int[] witch = power.Skip(1).Select(l => int.Parse(l.Split(',')[3])).ToArray();
+                for (int i = 1; i < witch.Length; i++) Assert.True(witch[i] > witch[i - 1]);   // power grows with the level
+            }
+            finally { server.Stop(); Directory.Delete(save, true); }
+        }
+    }
+}
