@@ -44,6 +44,11 @@ namespace Player
                 R("ExportCharacterStat", typeof(Torvaria.ExportCharacterStat)),
                 R("ExportPower", typeof(Torvaria.ExportPower)),
             }),
+            // 표 검사 씬: VerificationTable 이 Start 에 표들을 맞춰 보고, 개발 빌드의 로그 창(LogInGameUI)이 그 오류를 보여 준다
+            ("ToolVerify", new[] {
+                R("LogInGameUI", typeof(LogInGameUI)),
+                R("VerificationTable", typeof(Torvaria.VerificationTable)),
+            }),
         };
 
         /// Prefabs loaded from Resources whose components the code uses.
@@ -199,6 +204,7 @@ namespace Player
                     if (scene == "Login") SetupLogin();
                     if (scene == "Lobby") SetupLobby();
                     if (scene == "ToolExport") SetupToolExport();
+                    if (scene == "ToolVerify") SetupToolVerify();
                 });
         }
 
@@ -291,6 +297,15 @@ namespace Player
             power.maxLV = 5;
             power.grade = 1;
             power.rarityInfos = new[] { new Torvaria.ExportPower.RarityInfo { level = 3, rarityID = 1 }, new Torvaria.ExportPower.RarityInfo { level = 5, rarityID = 2 } };
+        }
+
+        /// The table check as the test scene set it: the item, stage, skill and AI checks on (the prefab and voice checks need
+        /// the editor's asset paths); a development build, so the log window shows.
+        static void SetupToolVerify()
+        {
+            Debug.isDebugBuild = true;
+            var check = UnityEngine.Object.FindObjectOfType<Torvaria.VerificationTable>();
+            check.ItemToServentSlot = check.ItemToStageStatus = check.SkillToCharacter = check.SkillEffectToSkill = check.CharacterToAISkill = true;
         }
 
         static GameObject Child(GameObject _parent, string _name)

@@ -30,5 +30,32 @@ namespace Tests.Game
             }
             finally { server.Stop(); Directory.Delete(save, true); }
         }
+    
+        [Fact]
+        public void TheTableCheckReportsARowBrokenOnPurposeInTheDebugLogWindow()
+        {
+            var server = Play.StartServer();
+            string data = Directory.CreateTempSubdirectory("torvaria-data").FullName;
+            try
+            {
+                foreach (string dir in new[] { "Datas", "Resources" })
+                    foreach (string f in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, dir), "*", SearchOption.AllDirectories))
+                    {
+                        string to = Path.Combine(data, Path.GetRelativePath(AppContext.BaseDirectory, f));
+                        Directory.CreateDirectory(Path.GetDirectoryName(to));
+                        File.Copy(f, to);
+                    }
+                string stages = Path.Combine(data, "Datas", "Table_StageStatus.txt");   // stage 2 drops an item no table has
+                File.WriteAllText(stages, File.ReadAllText(stages).Replace("\t101002\t3000001\t2000202\t", "\t99999\t3000001\t2000202\t"), System.Text.Encoding.Unicode);
+                string screen = Play.Run(server, Play.Script("login") + "\n" + Play.Script("tools-verify"), null, data);
+                Assert.DoesNotContain("[Exception]", Play.Errors);
+                string[] views = screen.Split("\nLogInGameUI\n");
+                Assert.Contains("mFillteringName label=\"Error\"", views[1]);
+                Assert.Contains("Error : 7항의 ID: 2번 Stage drop_item_id_01의 99999가 없습니다.", views[1]);
+                Assert.DoesNotContain("번 Stage drop_item_id_01의 101001", views[1]);   // stage 1's drop is in the item table
+                Assert.Contains("mFillteringName label=\"All\"", views[2]);
+            }
+            finally { server.Stop(); Directory.Delete(data, true); }
+        }
     }
 }
