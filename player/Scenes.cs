@@ -192,6 +192,9 @@ namespace Player
                 Resources.RegisterPrefab(path, comps);
             RegisterLists();
             Resources.RegisterPrefab("Management/StringTable", go => SetupStringTable(go));
+            // 월드 (모험): 스테이지 선택과 스테이지 정보창 (WorldUpperObject.LoadUI), 창은 프리팹 자신
+            Resources.RegisterPrefab("UIPrefabs/World/01_Stage", go => SetupStageSelect(go.AddComponent<Torvaria.StageSelectUI>()));
+            Resources.RegisterPrefab("UIPrefabs/World/02_StageInfo", go => SetupStageInfo(go.AddComponent<Torvaria.StageInfoPanelUI>()));
 
             foreach (var (scene, roots) in table)
                 SceneTable.Register(scene, () =>
@@ -248,6 +251,10 @@ namespace Player
         {
             var root = new GameObject("LobbySceneLogic");
             var logic = root.AddComponent<Torvaria.LobbySceneLogic>();
+            // the world object as the scene held it: its screens not set, WorldUpperObject.LoadUI loads them from their prefabs
+            var world = new GameObject("worldUpperObject");
+            world.transform.parent = logic.transform;
+            world.AddComponent<Torvaria.WorldUpperObject>();
             GameObject tutorial = Placeholders.Template("Tutorial");
             GameObject panel = Child(tutorial, "Opening");
             Child(panel, "Back");
@@ -267,13 +274,22 @@ namespace Player
                 }
                 f.SetValue(logic, have);
             }
+            logic.gameObject.AddComponent<GearLayout>();
+            new GameObject("LobbySetup").AddComponent<AfterLoad>().run = () =>
+            {
+                SetupParty(logic.partyInfoUI);
+                // the content's party panel is the content's own: a content screen sets it when it shows (WorldBossUI)
+                UnityEngine.Object.Destroy(logic.mPartySettingInfoUI.gameObject);
+                logic.mPartySettingInfoUI = null;
+            };
+            new GameObject("LobbyPrefabs").AddComponent<LobbyPrefabs>();   // wakes after LobbySceneLogic
         }
 
         /// The lobby's menu objects (scene objects LobbySceneLogic holds): each loads its screens' prefabs (LoadUI) into the
         /// fields the scene left empty; the shop's event effect is a scene object of its own.
         static void SetupLobbyMenus()
         {
-            foreach (Type t in new[] { typeof(Torvaria.WorldUpperObject), typeof(Torvaria.ServantUpperObject), typeof(Torvaria.InvenUpperObject),
+            foreach (Type t in new[] { typeof(Torvaria.ServantUpperObject), typeof(Torvaria.InvenUpperObject),
                 typeof(Torvaria.AchievementUpperObject), typeof(Torvaria.ShopUpperObject), typeof(Torvaria.ContentUpperObject),
                 typeof(Torvaria.FriendUpperObject), typeof(Torvaria.ChatUpperObject), typeof(Torvaria.MailUpperObject), typeof(Torvaria.GuildUpperObject) })
                 new GameObject(char.ToLower(t.Name[0]) + t.Name.Substring(1), t);
@@ -308,6 +324,248 @@ namespace Player
             check.ItemToServentSlot = check.ItemToStageStatus = check.SkillToCharacter = check.SkillEffectToSkill = check.CharacterToAISkill = true;
         }
 
+        /// The older lobby windows beside LobbySceneLogic (LobbyUITriggerManager requires it and finds them on its object), each
+        /// with its own window and tabs, and the buttons that trigger them (LobbyUIEventTrigger, with a tab parameter). Added once
+        /// the scene has woken, so that LobbySceneLogic's own references are the scene's.
+        static void SetupTriggerWindows(GameObject _go)
+        {
+            _go.AddComponent<Torvaria.LobbyUITriggerManager>();
+            foreach (Type type in new[] { typeof(Torvaria.CharacterStatusUI), typeof(Torvaria.LeaderListUI), typeof(Torvaria.EquipmentUI),
+                typeof(Torvaria.StorageUI), typeof(Torvaria.SkillUI), typeof(Torvaria.ItemInfoUI) })
+            {
+                var ui = (Torvaria.BaseSceneUI)_go.AddComponent(type);
+                ui.window = Child(_go, type.Name);
+                ui.window.SetActive(false);
+            }
+            Tabs(_go.GetComponent<Torvaria.EquipmentUI>().tabUI, _go.GetComponent<Torvaria.EquipmentUI>().window);
+            Tabs(_go.GetComponent<Torvaria.StorageUI>().tabUI, _go.GetComponent<Torvaria.StorageUI>().window);
+            Tabs(_go.GetComponent<Torvaria.SkillUI>().tabUI, _go.GetComponent<Torvaria.SkillUI>().window);
+
+            GameObject triggers = Child(_go, "Triggers");
+            foreach (Torvaria.LobbyUIEvent e in Enum.GetValues(typeof(Torvaria.LobbyUIEvent)))
+            {
+                GameObject button = Child(triggers, e.ToString());
+                if (e == Torvaria.LobbyUIEvent.SelectInvenTab) button.AddComponent<Torvaria.EquipTabParam>().param = Torvaria.EquipmentUI.TabIndex.Equip;
+                if (e == Torvaria.LobbyUIEvent.SelectStorageTab) button.AddComponent<Torvaria.StorageTabParam>().param = Torvaria.StorageUI.TabIndex.Consume;
+                if (e == Torvaria.LobbyUIEvent.SelectSkillTab) button.AddComponent<Torvaria.SkillTabParam>().param = Torvaria.SkillUI.TabIndex.PassiveSkill;
+                button.AddComponent<Torvaria.LobbyUIEventTrigger>().eventID = e;
+            }
+        }
+
+        /// Four tabs, each an on and an off sprite, under a window.
+        static void Tabs(Torvaria.TabUI _tabs, GameObject _window)
+        {
+            _tabs.tabs = Enumerable.Range(0, 4).Select(i => new Torvaria.TabUI.Switch
+            {
+                on = Child(_window, "tab" + i + "On"),
+                off = Child(_window, "tab" + i + "Off"),
+            }).ToArray();
+        }
+
+        /// The lobby's windows are made when the scene wakes (LobbySceneLogic.Awake): their laid-out parts are set once it has.
+        sealed class GearLayout : MonoBehaviour
+        {
+            void OnLevelWasLoaded(int _level)
+            {
+                SetupGear(GetComponent<Torvaria.LobbySceneLogic>());
+                SetupInventory(GetComponent<Torvaria.LobbySceneLogic>());
+                SetupTriggerWindows(gameObject);
+            }
+        }
+
+        /// The guardian window's gear parts as its prefab laid them out: nine tabs (two guardian tabs, four sort labels),
+        /// eight gear slots (six normal, two superior) with five grade stars each, two hero gear slots, four option lines.
+        static void SetupGear(Torvaria.LobbySceneLogic _logic)
+        {
+            Torvaria.GuardianSelectUI ui = _logic.servantUpperObject.mGuardianSelectUI;
+            ui.mTabs = Cells(ui.mTabs, 9);
+            ui.mGuardianTabs = Cells(ui.mGuardianTabs, 2);
+            ui.mSortLabels = Cells(ui.mSortLabels, 4);
+            ui.mGuardianEquipUI.mGears = Cells(ui.mGuardianEquipUI.mGears, 8);
+            foreach (var slot in ui.mGuardianEquipUI.mGears.Concat(new[] { ui.mGuardianHeroGearUI.mHeroNecklace, ui.mGuardianHeroGearUI.mHeroRing }))
+                slot.mStars = Cells(slot.mStars, 5);
+            ui.mGuardianHeroGearUI.mOptionSlots = Cells(ui.mGuardianHeroGearUI.mOptionSlots, 4);
+            ui.mGuardianHeroGearUI.mNames = Cells(ui.mGuardianHeroGearUI.mNames, 2);
+            ui.mGuardianHeroGearUI.mDescs = Cells(ui.mGuardianHeroGearUI.mDescs, 2);
+            ui.mGuardianEquipUI.mSuperiorEquipInfoUI.mOptionSlots = Cells(ui.mGuardianEquipUI.mSuperiorEquipInfoUI.mOptionSlots, 4);
+            // the guardian window opens on its information: a star for each grade (1-6), one line (root, value, plus) per stat
+            for (int i = 1; i <= 6; i++) Child(ui.mGuardianInfoUI.mStarGrid, "star" + i);
+
+            Torvaria.ItemStatUI status = ui.mGuardianInfoUI.mGuardianStatusUI.mStatus;
+            foreach (var info in status.elements)
+            {
+                info.root = Child(status.gameObject, info.type.ToString());
+                info.stat = Child(info.root, "stat").AddComponent<UILabel>();
+                info.plus = Child(info.root, "plus").AddComponent<UILabel>();
+            }
+            // the hero's rings and necklaces: a list (three tabs) of item cells whose tap opens the item's window, its two buttons
+            Torvaria.HeroGearListUI list = ui.mGuardianHeroGearUI.mHeroGearListUI;
+            list.ToggleArr = Cells(list.ToggleArr, 3);
+            list.Tabs = Cells(list.Tabs, 3);
+            list.NoSelectTabs = Cells(list.NoSelectTabs, 3);
+            GameObject cell = list.mItemList.m_CellPrefab;
+            cell.AddComponent<Torvaria.HeroItemSlot>().mHeroItemInfoUI = list.mHeroItemInfoUI;
+            UnityEngine.Object.DestroyImmediate(cell.transform.Find("mHeroItemInfoUI").gameObject);
+            foreach (GameObject button in new[] { list.mHeroItemInfoUI.mBottomBtn1, list.mHeroItemInfoUI.mBottomBtn2 })
+                button.GetComponent<Torvaria.UIClickEvent>().signalOnClick.functions = new[] { new Torvaria.FCHelperEX.HelperEX() };
+            var random = ui.mRandomOptionInfoUI.mRandomOptionUI;
+            random.mOptionSlots = Cells(random.mOptionSlots, 4);
+            random.mNextOptionSlots = Cells(random.mNextOptionSlots, 4);
+        }
+
+        /// The bag as its prefab laid it out: four tabs, item cells that answer a tap (their click event's one function).
+        static void SetupInventory(Torvaria.LobbySceneLogic _logic)
+        {
+            Torvaria.InventoryUI bag = _logic.invenUpperObject.mInventoryUI;
+            bag.mTabs = Cells(bag.mTabs, 4);
+            GameObject cell = bag.mItemGrid.m_CellPrefab;
+            cell.AddComponent<Torvaria.ItemSlot>();
+            cell.GetComponent<Torvaria.UIClickEvent>().signalOnClick.functions = new[] { new Torvaria.FCHelperEX.HelperEX() };
+        }
+
+        /// An array the scene filled with one placeholder, as long as the prefab had it: copies of the first, named NAME0, NAME1...
+        static T[] Cells<T>(T[] _have, int _count) where T : UnityEngine.Object
+        {
+            var cells = new T[_count];
+            GameObject first = _have[0] is GameObject ? _have[0] as GameObject : (_have[0] as Component).gameObject;
+            string name = first.name;
+            for (int i = 0; i < _count; i++)
+            {
+                cells[i] = i < _have.Length ? _have[i] : UnityEngine.Object.Instantiate(_have[0], first.transform.parent);
+                (cells[i] is GameObject ? cells[i] as GameObject : (cells[i] as Component).gameObject).name = name + i;
+            }
+            return cells;
+        }
+
+        /// A setup that needs the scene's objects filled and awake: run when the level has loaded.
+        class AfterLoad : MonoBehaviour
+        {
+            public Action run;
+            void OnLevelWasLoaded(int _level) { run(); Destroy(gameObject); }
+        }
+
+        /// The party screen (04_Party_list): a slot for each party place (the hero, then the guardians), the team buttons of
+        /// superior PvP and the endless dungeon, the class tabs (all, tanker, dealer, supporter) and its start button, which
+        /// sends its method to the screen (the screen sets the method for the content).
+        static void SetupParty(Torvaria.PartyInfoUI _ui)
+        {
+            GameObject go = _ui.gameObject;
+            foreach (var old in new Component[] { _ui.partyMembers[0], _ui.SuperiorPvPBtnLabel[0], _ui.InfiniteBtnLabel[0], _ui.tabLabels[0] })
+                UnityEngine.Object.DestroyImmediate(old.gameObject);
+            _ui.partyMembers = Enumerable.Range(1, Torvaria.ContentsInfoTableKey.slot_id_type_count).Select(i => Cell<Torvaria.ServantSlotUI>(_ui.gameObject, "Member" + i)).ToArray();
+            _ui.SuperiorPvPBtnLabel = Enumerable.Range(1, Torvaria.ContentsInfoTableKey.superpvp_party_count).Select(i => Cell<UIButtonLabel>(_ui.superiorPvPBtn, "Team" + i)).ToArray();
+            _ui.InfiniteBtnLabel = Enumerable.Range(1, Torvaria.ContentsInfoTableKey.infinite_party_count).Select(i => Cell<UIButtonLabel>(_ui.infiniteBtn, "Team" + i)).ToArray();
+            _ui.tabLabels = new[] { "All", "Tanker", "Dealer", "Supporter" }.Select(n => Child(Child(go, "Tab" + n), "Label").AddComponent<UILabel>()).ToArray();
+            var click = _ui.playButton.AddComponent<Torvaria.UIClickEvent>();
+            click.signalOnClick.functions = new[] { new Torvaria.FCHelperEX.HelperEX { function = "SendMessage", param1 = new UnityEngine.Object[] { go }, param2 = "OnClickStartGame" } };
+        }
+
+        /// A list cell under _parent: a placeholder object with its component (and the objects that one refers to).
+        static T Cell<T>(GameObject _parent, string _name) where T : Component
+        {
+            GameObject cell = Placeholders.Template(_name);
+            cell.AddComponent<T>();
+            GameObject copy = UnityEngine.Object.Instantiate(cell, _parent.transform);
+            copy.name = _name;
+            return copy.GetComponent<T>();
+        }
+
+        /// The world map: a tab for each world (World01..), the stage list beside it.
+        static void SetupStageSelect(Torvaria.StageSelectUI _ui)
+        {
+            Window(_ui);
+            Torvaria.WorldMapUI map = _ui.mWorldMapUI;
+            UnityEngine.Object.DestroyImmediate(map.mWorldMapSlot[0].gameObject);
+            map.mWorldMapSlot = Enumerable.Range(1, Torvaria.Define.Value.WorldCount).Select(i =>
+            {
+                GameObject tab = Placeholders.Template("World" + i.ToString("00"));
+                tab.transform.parent = map.transform;
+                return tab.AddComponent<Torvaria.WorldMapSlot>();
+            }).ToArray();
+            // a stage node with its three stars
+            UnityEngine.Object.DestroyImmediate(_ui.mStageUI.mStageSlot);
+            _ui.mStageUI.mStageSlot = Placeholders.Template("mStageSlot");
+            var node = _ui.mStageUI.mStageSlot.AddComponent<Torvaria.StageSlot>();
+            UnityEngine.Object.DestroyImmediate(node.mStars[0]);
+            node.mStars = new[] { "Star1", "Star2", "Star3" }.Select(n => Child(node.gameObject, n)).ToArray();
+        }
+
+        /// The stage info: its three stars and the labels of its six buttons (sweep x1, x3, start, reset, consecutive, open).
+        static void SetupStageInfo(Torvaria.StageInfoPanelUI _ui)
+        {
+            Window(_ui);
+            UnityEngine.Object.DestroyImmediate(_ui.mStars[0]);
+            UnityEngine.Object.DestroyImmediate(_ui.mBtnLabels[0].gameObject);
+            _ui.mStars = new[] { "Star1", "Star2", "Star3" }.Select(n => Child(_ui.gameObject, n)).ToArray();
+            _ui.mBtnLabels = new[] { _ui.SotangBtn1, _ui.SotangBtn2, _ui.mGameStartBtn, _ui.mResetBtn, _ui.mConsecutivelyBtn, _ui.mActiveBtn }
+                .Select(b => Child(b, "Label").AddComponent<UILabel>()).ToArray();
+            // the sweep's run card is a prefab of its own (its item icons hold material slots)
+            UnityEngine.Object.DestroyImmediate(_ui.mRaidEndUI.portraitPrefab);
+            _ui.mRaidEndUI.portraitPrefab = Placeholders.Template("RaidEndInfo");
+            _ui.mRaidEndUI.portraitPrefab.AddComponent<Torvaria.RaidEndInfoUI>();
+        }
+
+        /// A screen whose window is the prefab itself (shown and hidden as a whole).
+        static void Window(Torvaria.BaseSceneUI _ui)
+        {
+            if (_ui.window != _ui.gameObject) UnityEngine.Object.DestroyImmediate(_ui.window);
+            _ui.window = _ui.gameObject;
+        }
+
+        /// The shop prefabs (UIPrefabs/Shop/...): the main shop's four tabs (toggle, selected and unselected label each)
+        /// and the cells its lists instantiate (gacha box, rotating shop goods).
+        public static void SetupShop(Torvaria.ShopUpperObject _shop)
+        {
+            Torvaria.ShopMainUI main = _shop.mShopMainUI;
+            main.ToggleArr = Enumerable.Range(0, 4).Select(i => { var t = Child(main.gameObject, "Tab" + i).AddComponent<UIToggle>(); t.gameObject.AddComponent<BoxCollider>(); return t; }).ToArray();
+            main.Tabs = Enumerable.Range(0, 4).Select(i => Child(main.ToggleArr[i].gameObject, "On").AddComponent<UILabel>()).ToArray();
+            main.NoSelectTabs = Enumerable.Range(0, 4).Select(i => Child(main.ToggleArr[i].gameObject, "Off").AddComponent<UILabel>()).ToArray();
+            main.mShopGachaUI.mGachaPrefab = Cell<Torvaria.ShopGachaSlot>("ShopGachaSlot");
+            main.mShopRandomUI.mShopSlot = Cell<Torvaria.ShopRandomSlot>("ShopRandomSlot");
+            _shop.mPointShopUI.mShopRandomUI.mShopSlot = Cell<Torvaria.ShopRandomSlot>("ShopRandomSlot");
+            foreach (var slot in new[] { main.mShopRandomUI.mShopSlot, _shop.mPointShopUI.mShopRandomUI.mShopSlot })
+                Stars(slot.GetComponent<Torvaria.ShopRandomSlot>().mItemSlot.mMaterialSlot);
+            _shop.mShopItemSellUI.mItem = Cell<Torvaria.ShopItemSlot>("ShopItemSlot");
+            Stars(_shop.mShopItemSellUI.mItem.GetComponent<Torvaria.ShopItemSlot>().mMaterialSlot);
+            _shop.mShopCrystalUI.mCrystalPrefab = Cell<Torvaria.ShopCrystalSlot>("ShopCrystalSlot");
+            // the VIP package pages: a package (its rewards as attendance reward cells) and a level tab each
+            VipPages(ref _shop.mSpecialEvent.mVipOnceEvent.mPackageObj, ref _shop.mSpecialEvent.mVipOnceEvent.mTab);
+            VipPages(ref _shop.mSpecialEvent.mVipWeekEvent.mPackageObj, ref _shop.mSpecialEvent.mVipWeekEvent.mTab);
+            // the gacha's result cards: one item card, or eleven cards each with its own animation
+            foreach (var fx in new[] { _shop.mShopEffectUI, _shop.mShopEventEffect.mShopEffectUI })
+            {
+                var one = Cell<Torvaria.ServantUpgadeEffectUI>("GachOneEffect").GetComponent<Torvaria.ServantUpgadeEffectUI>();
+                Stars(one.mGachOne.mMaterialSlot);
+                one.mGachOne.gameObject.AddComponent<BoxCollider>();
+                fx.mGachOneEffect = one.gameObject;
+                var ten = Cell<Torvaria.ServantUpgadeEffectUI>("GachTenEffect").GetComponent<Torvaria.ServantUpgadeEffectUI>();
+                ten.mGachTenAnis = Enumerable.Range(1, 11).Select(i => { var c = Placeholders.Template("Card" + i); c.transform.parent = ten.transform; return c; }).ToArray();
+                ten.mGachTen = ten.mGachTenAnis.Select(c => { var slot = c.AddComponent<Torvaria.ShopItemSlot>(); Stars(slot.mMaterialSlot); return slot; }).ToArray();
+                fx.mGachTenEffect = ten.gameObject;
+            }
+        }
+
+        static void VipPages(ref GameObject _package, ref GameObject _tab)
+        {
+            _package = Cell<Torvaria.VipPackageSlot>("VipPackageSlot");
+            _package.GetComponent<Torvaria.VipPackageSlot>().mReward = Cell<Torvaria.AttendRewardSlot>("AttendRewardSlot");
+            _tab = Cell<UITabSlot>("UITabSlot");
+        }
+
+        /// An evolution material's icon: its five stars under its star grid.
+        static void Stars(Torvaria.EvolutionMaterialSlot _slot)
+        {
+            _slot.mStars = Enumerable.Range(1, 5).Select(i => Child(_slot.mStarGrid.gameObject, "Star" + i)).ToArray();
+        }
+
+        /// A list cell's prefab: a placeholder carrying the cell's script (its widgets made under it).
+        public static GameObject Cell<T>(string _name) where T : Component
+        {
+            GameObject go = Placeholders.Template(_name);
+            go.AddComponent<T>();
+            return go;
+        }
+
         static GameObject Child(GameObject _parent, string _name)
         {
             var go = new GameObject(_name);
@@ -321,6 +579,22 @@ namespace Player
             st.PatchString = Resources.Load<TextAsset>("StringTable/PatchString");
             st.BanChattingString = Resources.Load<TextAsset>("StringTable/BanChattingString");
             _go.AddComponent<Torvaria.GameDataRepository>();
+        }
+    }
+
+    /// <summary>
+    /// The lobby's prefabs as they were built: the scene's objects are made (and their references filled) before any
+    /// Awake, so this root, waking after LobbySceneLogic, sets up what the UI prefabs held in the order they list.
+    /// </summary>
+    public class LobbyPrefabs : MonoBehaviour
+    {
+        void Awake()
+        {
+            var logic = FindObjectOfType<Torvaria.LobbySceneLogic>();
+            // windows the prefabs held hidden: shown (and on the top menu's back list) only when the game opens them
+            logic.topMenuUpperObject.AllHideUI();
+            Scenes.SetupShop(logic.shopUpperObject);
+            logic.attendUI.mAttendSlot = Scenes.Cell<Torvaria.AttendRewardSlot>("AttendRewardSlot");   // a day's cell
         }
     }
 }

@@ -15,6 +15,33 @@ namespace Torvaria.GameServer
         public int Grade = 1;
         public readonly Dictionary<string, int> Slots = new Dictionary<string, int>();   // p_equips: slot -> item_no
         public readonly Dictionary<string, int> Skills = new Dictionary<string, int>();  // skill_no -> level
+        public readonly Dictionary<string, Gear> Gears = new Dictionary<string, Gear>();  // equips: slot A..J -> gear
+        public readonly Dictionary<int, int> HeroItems = new Dictionary<int, int>();      // hero slot 7 (necklace) / 8 (ring) -> item_no worn
+        public readonly Dictionary<string, int[]> SlotUpgrades = new Dictionary<string, int[]>();   // p_equips slot -> { grade, exp } of its item
+
+        /// The gear at a slot (A-F normal, G-H superior, I-J hero): level 1 up to 10, grade 0 (superior gear sealed) until raised.
+        public Gear GearOf(string slot)
+        {
+            Gear g;
+            if (!Gears.TryGetValue(slot, out g)) Gears[slot] = g = new Gear();
+            return g;
+        }
+    }
+
+    public class Gear
+    {
+        public int Level = 1;
+        public int MaxLevel = 10;
+        public int Grade;
+        public List<int> Options = new List<int>();
+        public List<int> FOptions;       // rerolled options waiting to be kept or taken
+
+        public JsonObject Json()
+        {
+            var o = new JsonObject { ["level"] = Level, ["maxlevel"] = MaxLevel, ["grade"] = Grade, ["options"] = new JsonArray(Options.Select(x => (JsonNode)x).ToArray()) };
+            if (FOptions != null) o["f_options"] = new JsonArray(FOptions.Select(x => (JsonNode)x).ToArray());
+            return o;
+        }
     }
 
     public class MailItem
@@ -26,6 +53,7 @@ namespace Torvaria.GameServer
         public int Time;
         public int Gold, Jewel, Ticket, LCoin, UCoin;
         public readonly Dictionary<int, int> Items = new Dictionary<int, int>();
+        public int Gacha;               // gacha tickets (Box.TicketOne)
     }
 
     public class DailyState
@@ -54,6 +82,15 @@ namespace Torvaria.GameServer
         public int LeagueNo, LeagueUpNo;
         public int BanBegin, BanEnd;     // black user between these times
         public int DailyStart;           // start of the day of the daily achievements
+        public int VipLevel, VipPoint;   // VIP level (Vip table) and the crystals bought toward it
+        public readonly List<int> VipOnce = new List<int>(), VipWeek = new List<int>();   // VIP packages bought (by level): once ever, this week
+        public int VipWeekEnd;
+        public int AttendMonth, AttendDays, AttendNext;   // attendance: the month's start, days reached, next day's start
+        public bool AttendOpen;                            // the day reached is not claimed yet
+        public readonly Dictionary<string, ShopState> Shops = new Dictionary<string, ShopState>();   // rotating and point shops by reply key
+        public int GoldBuys, TicketBuys, BuyEnd;   // gold (Midas) and leaves bought with crystals today, and the day's end
+        public int StorePaid, JewelBought;   // crystals a store confirmed paid and not yet granted (only a test sets it); crystals bought
+        public int GBoxCount, GBoxNext, GBoxEnd, JBoxNext, JBoxBonus;   // gacha: free gold draws left, next free gold draw, their day's end, next free crystal draw, crystal draws toward the bonus
         public readonly Dictionary<int, Guardian> Guardians = new Dictionary<int, Guardian>();
         public readonly Dictionary<int, int> Items = new Dictionary<int, int>();
         public readonly List<MailItem> Mails = new List<MailItem>();
@@ -67,6 +104,9 @@ namespace Torvaria.GameServer
         public readonly Dictionary<string, int> Gifts = new Dictionary<string, int>();       // tickets from friends: gift id -> sender
         public readonly Dictionary<int, int> TicketSent = new Dictionary<int, int>();        // friend -> day a ticket went to them
         public int Kicks, KickDay;                                                           // friends removed on that day
+        public readonly Dictionary<int, int> StageEntries = new Dictionary<int, int>();    // hard stage -> entries today
+        public readonly Dictionary<int, int> StageResets = new Dictionary<int, int>();     // hard stage -> entry resets bought today
+        public readonly Dictionary<string, BegunStage> BegunStages = new Dictionary<string, BegunStage>();  // uuid -> stage begun, not ended
 
         public bool IsBanned(int now) { return BanEnd > now && BanBegin <= now; }
 
@@ -79,8 +119,16 @@ namespace Torvaria.GameServer
             return new JsonObject
             {
                 ["guardian_no"] = g.No, ["exp"] = g.Exp, ["level"] = g.Level, ["rare"] = g.Rare, ["grade"] = g.Grade,
-                ["p_equips"] = p, ["equips"] = new JsonObject(), ["skills"] = sk,
+                ["p_equips"] = p, ["equips"] = EquipsJson(g, "ABCDEFGHIJ"), ["skills"] = sk,
             };
+        }
+
+        /// equips: slot -> { level, maxlevel, grade, options, f_options } for the slots named
+        public static JsonObject EquipsJson(Guardian g, string slots)
+        {
+            var o = new JsonObject();
+            foreach (char c in slots) o[c.ToString()] = g.GearOf(c.ToString()).Json();
+            return o;
         }
 
         public JsonObject GuardiansJson()

@@ -106,6 +106,9 @@ namespace Torvaria.GameServer
             Tables = new Tables(dataFolder);
             LoginHandlers.Register(this);
             LobbyHandlers.Register(this);
+            GearHandlers.Register(this);
+            StageHandlers.Register(this);
+            ShopHandlers.Register(this);
         }
 
         public int Now { get { return (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds() + ClockOffset; } }
