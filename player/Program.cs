@@ -6,7 +6,7 @@ namespace Player
 {
     /// <summary>
     /// The Unity player's part: settings, the scene table, the first scene, then typed commands from standard input.
-    ///   dotnet run --project player -- [--server http://127.0.0.1:PORT] [--data DIR] [--save DIR]
+    ///   dotnet run --project player -- [--server http://127.0.0.1:PORT] [--data DIR] [--save DIR] [--development]
     /// </summary>
     public static class Program
     {
@@ -16,6 +16,7 @@ namespace Player
             string save = Arg(_args, "--save", Path.Combine(Path.GetTempPath(), "torvaria-save"));
             Application.dataPath = Path.GetFullPath(data);
             Application.persistentDataPath = save;
+            Debug.isDebugBuild = Array.IndexOf(_args, "--development") >= 0;   // Unity's "Development Build": the developers' cheats and log window
             Resources.rootFolder = Path.Combine(Application.dataPath, "Resources");
             Placeholders.MaxDepth = 8;   // list cells made from placeholder cells sit one level deeper than a scene's widgets
             Scenes.Register();

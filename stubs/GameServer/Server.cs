@@ -105,6 +105,7 @@ namespace Torvaria.GameServer
         {
             Tables = new Tables(dataFolder);
             LoginHandlers.Register(this);
+            CheatHandlers.Register(this);
             LobbyHandlers.Register(this);
             GearHandlers.Register(this);
             StageHandlers.Register(this);

@@ -42,10 +42,10 @@ namespace Tests.Game
         }
 
         /// Runs the start program with the script on its standard input, a new save folder unless one is given.
-        public static string Run(Server _server, string _script, string _save = null, string _data = null)
+        public static string Run(Server _server, string _script, string _save = null, string _data = null, string _args = "")
         {
             string save = _save ?? Directory.CreateTempSubdirectory("torvaria-save").FullName;
-            string args = "\"" + Path.Combine(AppContext.BaseDirectory, "Player.dll") + "\" --save \"" + save + "\"" + (_data == null ? "" : " --data \"" + _data + "\"");
+            string args = "\"" + Path.Combine(AppContext.BaseDirectory, "Player.dll") + "\" --save \"" + save + "\"" + (_data == null ? "" : " --data \"" + _data + "\"") + _args;
             var start = new ProcessStartInfo("dotnet", args)
             {
                 RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false,

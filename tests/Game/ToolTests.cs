@@ -63,5 +63,33 @@ namespace Tests.Game
             }
             finally { server.Stop(); Directory.Delete(data, true); }
         }
+    
+
+        [Fact]
+        public void TheMobileCheatGivesTheTestAccountWhatItAsksUntilTheUnpaidCrystals()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                var a = Play.Account(server);
+                string screen = Play.InLobby(server, Play.Script("tools-cheat"));
+                Assert.Contains("teamLevel label=\"1\"", screen);                 // not a development build: no cheat
+                Assert.Equal(1, a.TeamLevel);
+                Assert.False(a.Items.ContainsKey(2000201));
+                Assert.Equal(3, a.Items[5000001]);                                 // the Lobby's item cheat checks no build
+
+                screen = Play.Run(server, Play.Script("login") + "\n" + Play.Script("tools-cheat"), null, null, " --development");
+                NoExceptionIn("ServantTest|SevantTestMobileCheat|TopMenuUpperObject");
+                Assert.Contains("teamLevel label=\"60\"", screen);                // 80 asked, the Level table ends at 60
+                Assert.Contains("cash label=\"100\"", screen);                    // the crystals were refused, the chain stopped
+                Assert.Equal(60, a.TeamLevel);
+                Assert.Equal(100, a.Items[2000201]);                               // soul stones of each guardian
+                Assert.Equal(100, a.Items[2000104]);
+                Assert.Equal(10000, a.Gold);                                       // the gold step comes after the crystals
+                Assert.Equal(6, a.Items[5000001]);
+                Assert.False(a.Items.ContainsKey(7000004));                        // an item the table lacks
+            }
+            finally { server.Stop(); }
+        }
     }
 }
