@@ -49,6 +49,12 @@ namespace Player
                 R("LogInGameUI", typeof(LogInGameUI)),
                 R("VerificationTable", typeof(Torvaria.VerificationTable)),
             }),
+            // 미리보기 씬: 시나리오(대화), 패치 화면, 로딩 화면을 에디터 버튼([Inspect])으로 띄워 본다
+            ("ToolPreview", new[] {
+                R("TestScenarioScene", typeof(Torvaria.TestScenarioScene)),
+                R("TestPatchUI", typeof(Torvaria.TestPatchUI)),
+                R("TestLoadingCanvas", typeof(Torvaria.TestLoadingCanvas)),
+            }),
         };
 
         /// Prefabs loaded from Resources whose components the code uses.
@@ -127,6 +133,13 @@ namespace Player
                 var summoner = refs.summoner;
                 foreach (var f in typeof(Torvaria.BaseSummoner.Info).GetFields().Where(f => f.FieldType.IsArray))
                     Many(summoner.info, f.Name, Torvaria.Define.Value.SummonCreatureCount, summoner.gameObject);
+            });
+            // the patch screen: the movies it plays in turn (each a panel it fades in and out)
+            Resources.RegisterPrefab("Switch/PatchUI", go =>
+            {
+                var patch = go.AddComponent<Torvaria.PatchUI>();
+                Many(patch, "moviePrefabs", 2, go);
+                foreach (var movie in patch.moviePrefabs) movie.AddComponent<UIPanel>();
             });
             Resources.RegisterPrefab("Management/References2D", go =>
             {
@@ -208,6 +221,7 @@ namespace Player
                     if (scene == "Lobby") SetupLobby();
                     if (scene == "ToolExport") SetupToolExport();
                     if (scene == "ToolVerify") SetupToolVerify();
+                    if (scene == "ToolPreview") SetupToolPreview();
                 });
         }
 
@@ -566,6 +580,14 @@ namespace Player
             GameObject go = Placeholders.Template(_name);
             go.AddComponent<T>();
             return go;
+        }
+
+        /// The previews as the test scene set them: the scenario group shown (its next group follows) and the loading image tried.
+        static void SetupToolPreview()
+        {
+            UnityEngine.Object.FindObjectOfType<Torvaria.TestScenarioScene>().groupID = 1;
+            var loading = UnityEngine.Object.FindObjectOfType<Torvaria.TestLoadingCanvas>();
+            loading.testPrefab = Child(loading.gameObject, "LoadingImageTest");
         }
 
         static GameObject Child(GameObject _parent, string _name)

@@ -91,5 +91,22 @@ namespace Tests.Game
             }
             finally { server.Stop(); }
         }
+    
+
+        [Fact]
+        public void ThePreviewSceneShowsTheScenarioThePatchScreenAndALoadingImage()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                string screen = Play.InLobby(server, Play.Script("tools-preview"));
+                NoExceptionIn("TestScenarioScene|TestPatchUI|TestLoadingCanvas|PatchUI|LoadingImage|ScenarioSceneSystem");
+                Assert.Contains("charName label=\"마을 장로\"", screen);          // group 1: the elder (character 4001)
+                Assert.Contains("portrait texture=Portrait_4001", screen);
+                Assert.Matches("PatchUI\\(Clone\\)\n(.*\n)*  moviePrefabs\\d\\(Clone\\)", screen);   // a movie playing
+                Assert.Contains("  LoadingImageTest(Clone)", screen);
+            }
+            finally { server.Stop(); }
+        }
     }
 }
