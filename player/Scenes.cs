@@ -52,6 +52,22 @@ namespace Player
                 R("SceneEnvLoader", typeof(Torvaria.SceneEnvLoader)),
                 R("InGameUILayout", typeof(InGameUILayout)),
             }),
+            // 개발 도구 씬: 표에서 캐릭터 능력치(Start)와 전투력 곡선([Inspect] Export)을 CSV 로 (--save 폴더에)
+            ("ToolExport", new[] {
+                R("ExportCharacterStat", typeof(Torvaria.ExportCharacterStat)),
+                R("ExportPower", typeof(Torvaria.ExportPower)),
+            }),
+            // 표 검사 씬: VerificationTable 이 Start 에 표들을 맞춰 보고, 개발 빌드의 로그 창(LogInGameUI)이 그 오류를 보여 준다
+            ("ToolVerify", new[] {
+                R("LogInGameUI", typeof(LogInGameUI)),
+                R("VerificationTable", typeof(Torvaria.VerificationTable)),
+            }),
+            // 미리보기 씬: 시나리오(대화), 패치 화면, 로딩 화면을 에디터 버튼([Inspect])으로 띄워 본다
+            ("ToolPreview", new[] {
+                R("TestScenarioScene", typeof(Torvaria.TestScenarioScene)),
+                R("TestPatchUI", typeof(Torvaria.TestPatchUI)),
+                R("TestLoadingCanvas", typeof(Torvaria.TestLoadingCanvas)),
+            }),
         };
 
         /// Prefabs loaded from Resources whose components the code uses.
@@ -137,6 +153,13 @@ namespace Player
                 var summoner = refs.summoner;
                 foreach (var f in typeof(Torvaria.BaseSummoner.Info).GetFields().Where(f => f.FieldType.IsArray))
                     Many(summoner.info, f.Name, Torvaria.Define.Value.SummonCreatureCount, summoner.gameObject);
+            });
+            // the patch screen: the movies it plays in turn (each a panel it fades in and out)
+            Resources.RegisterPrefab("Switch/PatchUI", go =>
+            {
+                var patch = go.AddComponent<Torvaria.PatchUI>();
+                Many(patch, "moviePrefabs", 2, go);
+                foreach (var movie in patch.moviePrefabs) movie.AddComponent<UIPanel>();
             });
             Resources.RegisterPrefab("Management/References2D", go =>
             {
@@ -225,6 +248,9 @@ namespace Player
                     if (scene == First) SetupLauncher();
                     if (scene == "Login") SetupLogin();
                     if (scene == "Lobby") SetupLobby();
+                    if (scene == "ToolExport") SetupToolExport();
+                    if (scene == "ToolVerify") SetupToolVerify();
+                    if (scene == "ToolPreview") SetupToolPreview();
                 });
         }
 
@@ -359,6 +385,30 @@ namespace Player
             Many(_team, "mGuardianIcons", 5, _team.gameObject);
         }
 
+        /// The export tools as the test scene set them in the inspector: the ids and levels they export, written to the save folder.
+        static void SetupToolExport()
+        {
+            var stat = UnityEngine.Object.FindObjectOfType<Torvaria.ExportCharacterStat>();
+            stat.fileInfo = new Torvaria.ExportCharacterStat.FileInfo { exportFilePath = System.IO.Path.Combine(Application.persistentDataPath, "CharacterStat.csv") };
+            stat.characterInfo = new Torvaria.ExportCharacterStat.CharacterInfo { level = 10, grade = 2, rarity = 1, skillLVs = new[] { 2, 1, 1 }, equipLevels = new[] { 1, 2, 3, 1, 1, 1 } };
+            stat.idRange = new[] { 101, 210 };   // heroes and guardians; ids between them that the table lacks are skipped
+            var power = UnityEngine.Object.FindObjectOfType<Torvaria.ExportPower>();
+            power.path = System.IO.Path.Combine(Application.persistentDataPath, "Power.csv");
+            power.targetIDs = new[] { 101, 201, 205 };
+            power.maxLV = 5;
+            power.grade = 1;
+            power.rarityInfos = new[] { new Torvaria.ExportPower.RarityInfo { level = 3, rarityID = 1 }, new Torvaria.ExportPower.RarityInfo { level = 5, rarityID = 2 } };
+        }
+
+        /// The table check as the test scene set it: the item, stage, skill and AI checks on (the prefab and voice checks need
+        /// the editor's asset paths); a development build, so the log window shows.
+        static void SetupToolVerify()
+        {
+            Debug.isDebugBuild = true;
+            var check = UnityEngine.Object.FindObjectOfType<Torvaria.VerificationTable>();
+            check.ItemToServentSlot = check.ItemToStageStatus = check.SkillToCharacter = check.SkillEffectToSkill = check.CharacterToAISkill = true;
+        }
+
         /// The older lobby windows beside LobbySceneLogic (LobbyUITriggerManager requires it and finds them on its object), each
         /// with its own window and tabs, and the buttons that trigger them (LobbyUIEventTrigger, with a tab parameter). Added once
         /// the scene has woken, so that LobbySceneLogic's own references are the scene's.
@@ -382,6 +432,8 @@ namespace Player
                 ui.window = Child(_go, type.Name);
                 ui.window.SetActive(false);
             }
+            var leaders = _go.GetComponent<Torvaria.LeaderListUI>();
+            leaders.itemParent = Child(leaders.window, "itemParent").transform;   // where its items go (emptied when it hides)
             Tabs(_go.GetComponent<Torvaria.EquipmentUI>().tabUI, _go.GetComponent<Torvaria.EquipmentUI>().window);
             Tabs(_go.GetComponent<Torvaria.StorageUI>().tabUI, _go.GetComponent<Torvaria.StorageUI>().window);
             Tabs(_go.GetComponent<Torvaria.SkillUI>().tabUI, _go.GetComponent<Torvaria.SkillUI>().window);
@@ -825,6 +877,14 @@ namespace Player
             GameObject go = Placeholders.Template(_name);
             go.transform.parent = _parent.transform;
             return go;
+        }
+
+        /// The previews as the test scene set them: the scenario group shown (its next group follows) and the loading image tried.
+        static void SetupToolPreview()
+        {
+            UnityEngine.Object.FindObjectOfType<Torvaria.TestScenarioScene>().groupID = 1;
+            var loading = UnityEngine.Object.FindObjectOfType<Torvaria.TestLoadingCanvas>();
+            loading.testPrefab = Child(loading.gameObject, "LoadingImageTest");
         }
 
         static GameObject Child(GameObject _parent, string _name)

@@ -1,0 +1,112 @@
+using System;
+using System.IO;
+using System.Linq;
+using Xunit;
+
+namespace Tests.Game
+{
+    // Issue 19: the developers' tools in their test scenes (player/tools-*.txt after player/login.txt: `scene NAME` loads a
+    // test scene of the scene table, `fire` presses the editor's buttons).
+    public class ToolTests
+    {
+        /// The run threw nowhere in these classes (the Lobby's own exceptions on the way in are the Lobby's).
+        static void NoExceptionIn(string _classes)
+        {
+            Assert.DoesNotMatch("\\[Exception\\][^\\[]*?\\bat (Torvaria\\.)?(" + _classes + ")", Play.Errors);
+        }
+
+        [Fact]
+        public void TheExportSceneWritesTheCharacterStatsAndThePowerCurves()
+        {
+            var server = Play.StartServer();
+            string save = Directory.CreateTempSubdirectory("torvaria-save").FullName;
+            try
+            {
+                Play.Run(server, Play.Script("login") + "\n" + Play.Script("tools-export"), save);
+                NoExceptionIn("Export|Verification|LogInGameUI|DebugLog|LeaderListUI");
+                string[] stats = File.ReadAllLines(Path.Combine(save, "CharacterStat.csv"));
+                Assert.StartsWith("ID,PREFAB_NAME,LEVEL,GRADE,RARITY,DMG_PHYSICAL,", stats[0]);
+                Assert.Equal(new[] { "101", "102", "103", "104", "201", "202", "203", "204", "205", "206" }, stats.Skip(1).Select(l => l.Split(',')[0]));
+                Assert.StartsWith("205,Guardian_FlameWitch,10,2,1,", stats[9]);
+                string[] power = File.ReadAllLines(Path.Combine(save, "Power.csv"));
+                Assert.Equal("Level,101,201,205", power[0]);
+                Assert.Equal(6, power.Length);                       // levels 1..5
+                int[] witch = power.Skip(1).Select(l => int.Parse(l.Split(',')[3])).ToArray();
+                for (int i = 1; i < witch.Length; i++) Assert.True(witch[i] > witch[i - 1]);   // power grows with the level
+            }
+            finally { server.Stop(); Directory.Delete(save, true); }
+        }
+    
+        [Fact]
+        public void TheTableCheckReportsARowBrokenOnPurposeInTheDebugLogWindow()
+        {
+            var server = Play.StartServer();
+            string data = Directory.CreateTempSubdirectory("torvaria-data").FullName;
+            try
+            {
+                foreach (string dir in new[] { "Datas", "Resources" })
+                    foreach (string f in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, dir), "*", SearchOption.AllDirectories))
+                    {
+                        string to = Path.Combine(data, Path.GetRelativePath(AppContext.BaseDirectory, f));
+                        Directory.CreateDirectory(Path.GetDirectoryName(to));
+                        File.Copy(f, to);
+                    }
+                string stages = Path.Combine(data, "Datas", "Table_StageStatus.txt");   // stage 2 drops an item no table has
+                File.WriteAllText(stages, File.ReadAllText(stages).Replace("\t101002\t3000001\t2000202\t", "\t99999\t3000001\t2000202\t"), System.Text.Encoding.Unicode);
+                string screen = Play.Run(server, Play.Script("login") + "\n" + Play.Script("tools-verify"), null, data);
+                NoExceptionIn("Export|Verification|LogInGameUI|DebugLog|LeaderListUI");
+                string[] views = screen.Split("\nLogInGameUI\n");
+                Assert.Contains("mFillteringName label=\"Error\"", views[1]);
+                Assert.Contains("Error : 7항의 ID: 2번 Stage drop_item_id_01의 99999가 없습니다.", views[1]);
+                Assert.DoesNotContain("번 Stage drop_item_id_01의 101001", views[1]);   // stage 1's drop is in the item table
+                Assert.Contains("mFillteringName label=\"All\"", views[2]);
+            }
+            finally { server.Stop(); Directory.Delete(data, true); }
+        }
+    
+
+        [Fact]
+        public void TheMobileCheatGivesTheTestAccountWhatItAsksUntilTheUnpaidCrystals()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                var a = Play.Account(server);
+                string screen = Play.InLobby(server, Play.Script("tools-cheat"));
+                Assert.Contains("teamLevel label=\"1\"", screen);                 // not a development build: no cheat
+                Assert.Equal(1, a.TeamLevel);
+                Assert.False(a.Items.ContainsKey(2000201));
+                Assert.Equal(3, a.Items[5000001]);                                 // the Lobby's item cheat checks no build
+
+                screen = Play.Run(server, Play.Script("login") + "\n" + Play.Script("tools-cheat"), null, null, " --development");
+                NoExceptionIn("ServantTest|SevantTestMobileCheat|TopMenuUpperObject");
+                Assert.Contains("teamLevel label=\"60\"", screen);                // 80 asked, the Level table ends at 60
+                Assert.Contains("cash label=\"100\"", screen);                    // the crystals were refused, the chain stopped
+                Assert.Equal(60, a.TeamLevel);
+                Assert.Equal(100, a.Items[2000201]);                               // soul stones of each guardian
+                Assert.Equal(100, a.Items[2000104]);
+                Assert.Equal(10000, a.Gold);                                       // the gold step comes after the crystals
+                Assert.Equal(6, a.Items[5000001]);
+                Assert.False(a.Items.ContainsKey(7000004));                        // an item the table lacks
+            }
+            finally { server.Stop(); }
+        }
+    
+
+        [Fact]
+        public void ThePreviewSceneShowsTheScenarioThePatchScreenAndALoadingImage()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                string screen = Play.InLobby(server, Play.Script("tools-preview"));
+                NoExceptionIn("TestScenarioScene|TestPatchUI|TestLoadingCanvas|PatchUI|LoadingImage|ScenarioSceneSystem");
+                Assert.Contains("charName label=\"마을 장로\"", screen);          // group 1: the elder (character 4001)
+                Assert.Contains("portrait texture=Portrait_4001", screen);
+                Assert.Matches("PatchUI\\(Clone\\)\n(.*\n)*  moviePrefabs\\d\\(Clone\\)", screen);   // a movie playing
+                Assert.Contains("  LoadingImageTest(Clone)", screen);
+            }
+            finally { server.Stop(); }
+        }
+    }
+}
