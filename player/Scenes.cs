@@ -144,6 +144,34 @@ namespace Player
                 Many(gear, "mNames", 2, gear.gameObject);
                 Many(gear, "mDescs", 2, gear.gameObject);
             });
+            // the guild search: the guild list's and the mark box's cells, a guild's two tabs (intro, effect)
+            Resources.RegisterPrefab("UIPrefabs/Guild/02_GuildSearch", go =>
+            {
+                var search = (Torvaria.GuildSearchUI)Screen(go, typeof(Torvaria.GuildSearchUI));
+                Cell(search.mFindGuildUI.mGuildGrid, typeof(Torvaria.GuildListSlot));
+                Cell(search.mMakeGuildUI.mGuildIconGrid, typeof(Torvaria.GuildIconSlot));
+                Many(search.mFindGuildInfoUI, "mTabs", 2, search.mFindGuildInfoUI.gameObject);
+            });
+            // my guild: the member list's cells, the tabs' and buttons' labels, the three guild skills, the week's check-in days
+            Resources.RegisterPrefab("UIPrefabs/Guild/01_MyGuild", go =>
+            {
+                var mine = (Torvaria.MyGuildInfoUI)Screen(go, typeof(Torvaria.MyGuildInfoUI));
+                var info = mine.mGuildInfoUI;
+                var members = mine.mGuildMemberUI;
+                Many(info, "mBtnLabels", 5, info.gameObject);
+                Many(info.mGuildManageUI, "mBtnLabels", 2, info.mGuildManageUI.gameObject);
+                Cell(members.mGuildMemberGrid, typeof(Torvaria.GuildMemberSlot));
+                foreach (var slot in new[] { members.mGuildMemberGrid.m_CellPrefab.GetComponent<Torvaria.GuildMemberSlot>(), members.mMemberSlot })
+                {
+                    Many(slot, "mBtnLabels", 4, slot.gameObject);   // delegate, approve, turn down, kick out
+                    Many(slot, "mBtnLists", 4, slot.gameObject);    // one row of buttons for each MemberSlotType
+                }
+                Many(members, "mBtnLabel", 2, members.gameObject);
+                Many(members, "mTabLabels", 5, members.gameObject);
+                Many(members, "mTabOnLabels", 5, members.gameObject);
+                Many(members.mMyGuildSkillUI, "mSkillSlots", 3, members.mMyGuildSkillUI.gameObject);
+                Many(members.mGuildAttendUI, "mPersonalSlots", 7, members.mGuildAttendUI.gameObject);
+            });
         }
 
         /// A list's cell prefab as the prefab held it: a cell (a child of the grid) with its slot component.

@@ -67,6 +67,7 @@ namespace Torvaria.GameServer
         public readonly Dictionary<string, int> Gifts = new Dictionary<string, int>();       // tickets from friends: gift id -> sender
         public readonly Dictionary<int, int> TicketSent = new Dictionary<int, int>();        // friend -> day a ticket went to them
         public int Kicks, KickDay;                                                           // friends removed on that day
+        public int GuildLeave;                                                               // when the player last left a guild
 
         public bool IsBanned(int now) { return BanEnd > now && BanBegin <= now; }
 

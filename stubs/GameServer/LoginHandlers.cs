@@ -115,6 +115,7 @@ namespace Torvaria.GameServer
                 ["user_no"] = a.UserNo, ["user_id"] = a.Id, ["uuid"] = a.Uuid, ["nick"] = a.Nick ?? "", ["icon"] = a.Icon,
                 ["gold"] = a.Gold, ["jewel"] = a.Jewel, ["ticket"] = LobbyHandlers.Ticket(a, r.Server.Tables, r.Now), ["level"] = a.TeamLevel, ["exp"] = a.TeamExp,
                 ["guild_no"] = a.GuildNo, ["g_coin"] = a.GCoin,
+                ["guild_leave"] = a.GuildLeave,
                 ["league_no"] = a.LeagueNo, ["l_coin"] = a.LCoin, ["leagueup_no"] = a.LeagueUpNo, ["u_coin"] = a.UCoin,
                 ["daily_ticket"] = EnterTime(a, 0), ["daily_item"] = EnterTime(a, 1), ["daily_gold"] = EnterTime(a, 2),
                 ["hunt"] = new JsonObject(), ["quest"] = a.QuestJson(), ["daily"] = a.DailyJson(), ["chapter"] = a.ChapterJson(),
@@ -132,6 +133,7 @@ namespace Torvaria.GameServer
             {
                 ["user"] = user, ["guardians"] = a.GuardiansJson(), ["items"] = a.ItemsJson(), ["mails"] = a.MailsJson(),
                 ["friends"] = LobbyHandlers.FriendsJson(a, r.Server, r.Now),
+                ["guilds"] = GuildHandlers.LoginJson(r.Server, a, r.Now),
             };
         }
 

@@ -106,6 +106,7 @@ namespace Torvaria.GameServer
             Tables = new Tables(dataFolder);
             LoginHandlers.Register(this);
             LobbyHandlers.Register(this);
+            GuildHandlers.Register(this);
         }
 
         public int Now { get { return (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds() + ClockOffset; } }

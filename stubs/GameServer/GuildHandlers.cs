@@ -1,0 +1,263 @@
+// Stand-in for the game's server: guilds - search, join and apply, create, my guild's info and its master's applicants,
+// leave, and the master's menu (notice, intro, auto-approve, hand over, kick out, approve, level up) (not the game's
+// server code). Each reply holds what the client's response code reads (FindGuildUI, FindGuildInfoUI, MakeGuildUI,
+// MyGuildInfoUI, GuildNoticeUI, GuildMemberUI, GuildMemberSlot, GuildManageUI); guilds live in memory beside the accounts.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using System.Text.Json.Nodes;
+
+namespace Torvaria.GameServer
+{
+    public class GuildData
+    {
+        public int No;
+        public string Name = "", Symbol = "", Intro = "", Notice = "";
+        public int Level = 1, Point;
+        public int[] Skills = new int[4];
+        public int Approve;                                   // 0: anyone joins at once, 1: the master approves requests
+        public int Master;                                    // user number
+        public readonly List<int> Members = new List<int>();  // user numbers, the master among them
+        public readonly List<int> Applicants = new List<int>();
+    }
+
+    public static class GuildHandlers
+    {
+        public const string NOT_JOIN = "ERR_FAILED_GUILD_NOT_JOIN", ALREADY_JOIN = "ERR_FAILED_GUILD_ALREADY_JOIN",
+            MEMBER_MAX = "ERR_FAILED_GUILD_MEMBER_MAX", COOLTIME = "ERR_FAILED_GUILD_WAIT_COOLTIME";
+
+        static readonly ConditionalWeakTable<Server, List<GuildData>> guilds = new ConditionalWeakTable<Server, List<GuildData>>();
+
+        public static List<GuildData> Guilds(Server s) { return guilds.GetOrCreateValue(s); }
+
+        public static GuildData Find(Server s, int no) { lock (Guilds(s)) return Guilds(s).FirstOrDefault(g => g.No == no); }
+
+        public static void Register(Server s)
+        {
+            s.On("Guild/Search", Search);
+            s.On("Guild/Join", Join);
+            s.On("Guild/Apply", Apply);
+            s.On("Guild/Create", Create);
+            s.On("Guild/Info", Info);
+            s.On("Guild/Leave", Leave);
+            s.On("Guild/Admin/Manage", r => new JsonObject { ["senders"] = Senders(r.Server, Mine(r, true)) });
+            s.On("Guild/Admin/Menu/Notice", r => { var g = Mine(r, true); g.Notice = r.Str("notice"); return new JsonObject { ["guilds"] = new JsonObject { ["notice"] = g.Notice } }; });
+            s.On("Guild/Admin/Menu/Intro", r => { var g = Mine(r, true); g.Intro = r.Str("intro"); return new JsonObject { ["guilds"] = new JsonObject { ["intro"] = g.Intro } }; });
+            s.On("Guild/Admin/Menu/Approve", r => { var g = Mine(r, true); g.Approve = r.Int("approve"); return new JsonObject { ["guilds"] = new JsonObject { ["approve"] = g.Approve } }; });
+            s.On("Guild/Admin/Delegate", Delegate);
+            s.On("Guild/Admin/KickOut", KickOut);
+            s.On("Guild/Admin/Approve", ApproveRequest);
+            s.On("Guild/Admin/Level", LevelUp);
+        }
+
+        /// A new guild with its master (tests and the stand-in's own players make guilds this way too).
+        public static GuildData Make(Server s, Account master, string name, string symbol, string intro, int approve = 0)
+        {
+            var list = Guilds(s);
+            lock (list)
+            {
+                var g = new GuildData { No = list.Count == 0 ? 1 : list.Max(x => x.No) + 1, Name = name, Symbol = symbol, Intro = intro, Approve = approve, Master = master.UserNo };
+                g.Members.Add(master.UserNo);
+                master.GuildNo = g.No;
+                list.Add(g);
+                return g;
+            }
+        }
+
+        /// The most members a guild takes (CostTotal guild_number, as the client reads it).
+        public static int MaxMembers(Server s, GuildData g) { return Table.Int(s.Tables["CostTotal"].Row(42), "value"); }
+
+        static Account Nick(Server s, int no) { return s.Accounts.Find(no); }
+
+        /// FindGuildUI reads each guild as "key:value|key:value" text (Guild(string)).
+        static string SearchText(Server s, GuildData g)
+        {
+            return "guild_no:" + g.No + "|guild_id:" + g.Name + "|admin_nick:" + Nick(s, g.Master)?.Nick + "|level:" + g.Level + "|symbol:" + g.Symbol
+                + "|intro:" + g.Intro + "|approve:" + g.Approve + "|members:" + g.Members.Count + "|skills:[" + string.Join(",", g.Skills) + "]";
+        }
+
+        static void CheckCooltime(Request r)
+        {
+            if (r.Account.GuildLeave + 86400 > r.Now) throw new ResultException(COOLTIME);
+        }
+
+        /// Guilds to browse, up to count (the player's own left out).
+        static JsonObject Search(Request r)
+        {
+            CheckCooltime(r);
+            var o = new JsonObject();
+            List<GuildData> list = Guilds(r.Server);
+            lock (list)
+                foreach (var g in list.Where(g => g.No != r.Account.GuildNo).Take(Math.Max(1, r.Int("count"))))
+                    o[g.No.ToString()] = SearchText(r.Server, g);
+            return new JsonObject { ["guilds"] = o };
+        }
+
+        static GuildData Joinable(Request r)
+        {
+            Account a = r.Account;
+            if (a.GuildNo > 0) throw new ResultException(ALREADY_JOIN);
+            CheckCooltime(r);
+            GuildData g = Find(r.Server, r.Int("guild_no"));
+            if (g == null) throw new ResultException(NOT_JOIN);
+            if (g.Members.Count >= MaxMembers(r.Server, g)) throw new ResultException(MEMBER_MAX);
+            return g;
+        }
+
+        /// A guild without approval takes the player at once.
+        static JsonObject Join(Request r)
+        {
+            GuildData g = Joinable(r);
+            if (g.Approve != 0) throw new ResultException(Results.FAILED);
+            g.Members.Add(r.Account.UserNo);
+            r.Account.GuildNo = g.No;
+            return new JsonObject { ["user"] = new JsonObject { ["guild_no"] = g.No } };
+        }
+
+        /// A request to a guild whose master approves.
+        static JsonObject Apply(Request r)
+        {
+            GuildData g = Joinable(r);
+            if (!g.Applicants.Contains(r.Account.UserNo)) g.Applicants.Add(r.Account.UserNo);
+            return new JsonObject();
+        }
+
+        /// A new guild: team level (CostTotal guild_make value), its gold, a name no other guild has.
+        static JsonObject Create(Request r)
+        {
+            Account a = r.Account;
+            var cost = r.Server.Tables["CostTotal"].Row(43);
+            string name = r.Str("name").Trim();
+            if (a.GuildNo > 0) throw new ResultException(ALREADY_JOIN);
+            CheckCooltime(r);
+            if (name.Length == 0 || a.TeamLevel < Table.Int(cost, "value") || a.Gold < Table.Int(cost, "gold")) throw new ResultException(Results.FAILED);
+            lock (Guilds(r.Server)) if (Guilds(r.Server).Any(g => g.Name == name)) throw new ResultException(Results.NICK_EXIST);
+            a.Gold -= Table.Int(cost, "gold");
+            GuildData made = Make(r.Server, a, name, r.Str("icon"), r.Str("intro"));
+            made.Notice = r.Str("notice");
+            return new JsonObject { ["user"] = new JsonObject { ["guild_no"] = made.No, ["gold"] = a.Gold } };
+        }
+
+        /// The player's guild (the master's own when asked for the master's menu).
+        static GuildData Mine(Request r, bool master)
+        {
+            GuildData g = Find(r.Server, r.Account.GuildNo);
+            if (g == null || !g.Members.Contains(r.Account.UserNo)) throw new ResultException(NOT_JOIN);
+            if (master && g.Master != r.Account.UserNo) throw new ResultException(Results.FAILED);
+            return g;
+        }
+
+        static JsonObject MemberJson(Account m, int now)
+        {
+            return new JsonObject
+            {
+                ["user_no"] = m.UserNo, ["nick"] = m.Nick ?? "", ["icon"] = m.Icon, ["level"] = m.TeamLevel, ["lastmodified"] = now,
+                ["activity"] = new JsonObject { ["point"] = 0, ["sub"] = new JsonArray(), ["e_time"] = now - now % 86400 + 86400 },
+            };
+        }
+
+        /// ServerDataScheme.Guild.
+        public static JsonObject GuildJson(Server s, GuildData g, int now)
+        {
+            var members = new JsonObject();
+            foreach (int no in g.Members) { Account m = s.Accounts.Find(no); if (m != null) members[no.ToString()] = MemberJson(m, now); }
+            return new JsonObject
+            {
+                ["guild_no"] = g.No, ["guild_id"] = g.Name, ["symbol"] = g.Symbol, ["level"] = g.Level, ["point"] = g.Point,
+                ["skills"] = new JsonArray(g.Skills.Select(x => (JsonNode)x).ToArray()), ["intro"] = g.Intro, ["notice"] = g.Notice,
+                ["admin_nick"] = s.Accounts.Find(g.Master)?.Nick ?? "", ["approve"] = g.Approve, ["members"] = members,
+            };
+        }
+
+        /// At login: guild_no -> the player's guild (ServerSelectUI.SetGuilds).
+        public static JsonObject LoginJson(Server s, Account a, int now)
+        {
+            GuildData g = Find(s, a.GuildNo);
+            return g == null ? new JsonObject() : new JsonObject { [g.No.ToString()] = GuildJson(s, g, now) };
+        }
+
+        static JsonObject Info(Request r)
+        {
+            return new JsonObject { ["guilds"] = GuildJson(r.Server, Mine(r, false), r.Now) };
+        }
+
+        /// The requests to join, as MyGuildInfoUI splits them ("nick:..|icon:..|user_no:..|lastmodified:..|level:..").
+        static JsonArray Senders(Server s, GuildData g)
+        {
+            var list = new JsonArray();
+            foreach (int no in g.Applicants)
+            {
+                Account m = s.Accounts.Find(no);
+                if (m != null) list.Add("nick:" + m.Nick + "|icon:" + m.Icon + "|user_no:" + m.UserNo + "|lastmodified:" + m.TicketTime + "|level:" + m.TeamLevel);
+            }
+            return list;
+        }
+
+        /// Leaving: a master hands over first while others are in; the last one out closes the guild. A day before joining again.
+        static JsonObject Leave(Request r)
+        {
+            GuildData g = Mine(r, false);
+            Account a = r.Account;
+            if (g.Master == a.UserNo && g.Members.Count > 1) throw new ResultException(Results.FAILED);
+            g.Members.Remove(a.UserNo);
+            if (g.Members.Count == 0) lock (Guilds(r.Server)) Guilds(r.Server).Remove(g);
+            a.GuildNo = 0;
+            a.GuildLeave = r.Now;
+            return new JsonObject { ["user"] = new JsonObject { ["guild_no"] = 0, ["guild_leave"] = a.GuildLeave } };
+        }
+
+        static Account Member(Request r, GuildData g, string field)
+        {
+            Account m = r.Server.Accounts.Find(r.Int(field));
+            if (m == null || !g.Members.Contains(m.UserNo) || m.UserNo == r.Account.UserNo) throw new ResultException(NOT_JOIN);
+            return m;
+        }
+
+        static JsonObject Delegate(Request r)
+        {
+            GuildData g = Mine(r, true);
+            g.Master = Member(r, g, "user_no").UserNo;
+            return new JsonObject { ["guilds"] = GuildJson(r.Server, g, r.Now) };
+        }
+
+        static JsonObject KickOut(Request r)
+        {
+            GuildData g = Mine(r, true);
+            Account m = Member(r, g, "user_no");
+            g.Members.Remove(m.UserNo);
+            m.GuildNo = 0;
+            m.GuildLeave = r.Now;
+            return new JsonObject { ["guilds"] = GuildJson(r.Server, g, r.Now) };
+        }
+
+        /// A request accepted (approve 1: while there is room and the player is in no guild) or turned down (0).
+        static JsonObject ApproveRequest(Request r)
+        {
+            GuildData g = Mine(r, true);
+            Account m = r.Server.Accounts.Find(r.Int("user_no"));
+            if (m == null || !g.Applicants.Contains(m.UserNo)) throw new ResultException(NOT_JOIN);
+            g.Applicants.Remove(m.UserNo);
+            if (r.Int("approve") == 1)
+            {
+                if (m.GuildNo > 0) throw new ResultException(ALREADY_JOIN);
+                if (g.Members.Count >= MaxMembers(r.Server, g)) throw new ResultException(MEMBER_MAX);
+                g.Members.Add(m.UserNo);
+                m.GuildNo = g.No;
+            }
+            return new JsonObject { ["guilds"] = GuildJson(r.Server, g, r.Now) };
+        }
+
+        /// The next level for the guild points its level's row asks (Guild_Level guild_point).
+        static JsonObject LevelUp(Request r)
+        {
+            GuildData g = Mine(r, true);
+            var next = r.Server.Tables["Guild_Level"].Row(g.Level + 1);
+            int need = Table.Int(r.Server.Tables["Guild_Level"].Row(g.Level), "guild_point");
+            if (next == null || g.Point < need) throw new ResultException(Results.FAILED);
+            g.Point -= need;
+            g.Level++;
+            return new JsonObject { ["guilds"] = GuildJson(r.Server, g, r.Now) };
+        }
+    }
+}
