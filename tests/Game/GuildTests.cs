@@ -65,5 +65,71 @@ namespace Tests.Game
             }
             finally { server.Stop(); }
         }
+
+        /// A request to the server stand-in in-process, from the account.
+        static string Ask(Server _server, Account _a, string _path, params (string k, object v)[] _form)
+        {
+            var req = new Request { Server = _server, Path = "/" + _path, Now = _server.Now, Session = new Session { Account = _a } };
+            foreach (var (k, v) in _form) req.Form[k] = v.ToString();
+            return (string)_server.Answer(req)["result"];
+        }
+
+        [Fact]
+        public void CreateChecksTheNameAndTakesTheGold()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                var a = Play.Account(server);
+                a.TeamLevel = 10;
+                a.Gold = 150000;
+                Others(server);
+                string screen = Play.InLobby(server, Play.Script("guild-create"));
+                Assert.True(GuildErrors().Length == 0, string.Join("\n", GuildErrors()));
+                Assert.Contains("mIcon sprite=GuildMark_05", screen);                     // the six marks of the table
+                Assert.Contains("label label=\"길드 이름을 입력하세요.\"", screen);       // the empty name refused
+                Assert.Contains("label label=\"길드를 만드시겠습니까?\"", screen);
+                GuildData made = GuildHandlers.Find(server, a.GuildNo);
+                Assert.Equal("Falcons", made.Name);
+                Assert.Equal(a.UserNo, made.Master);
+                Assert.Contains("mGuildIcon sprite=" + made.Symbol + "\n", screen);      // the mark picked
+                Assert.Equal(50000, a.Gold);
+                Assert.Contains("gold label=\"50,000\"", screen);
+                Assert.Contains("mMaster label=\"길드장: Newbie\"", screen);
+                Assert.Contains("mGuildDesc label=\"Swift and keen\"", screen);
+            }
+            finally { server.Stop(); }
+        }
+
+        [Fact]
+        public void CreateAndJoinRefusals()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                var a = Play.Account(server);
+                a.Nick = "Newbie";
+                a.TeamLevel = 10;
+                a.Gold = 99999;
+                var (lions, owls, giants) = Others(server);
+                Assert.Equal("ERR_FAILED", Ask(server, a, "Guild/Create", ("name", "Hawks"), ("icon", "GuildMark_01")));      // short of gold
+                a.Gold = 100000;
+                a.TeamLevel = 9;
+                Assert.Equal("ERR_FAILED", Ask(server, a, "Guild/Create", ("name", "Hawks"), ("icon", "GuildMark_01")));      // team level
+                a.TeamLevel = 10;
+                Assert.Equal("ERR_FAILED_NICK_EXIST", Ask(server, a, "Guild/Create", ("name", "Lions"), ("icon", "GuildMark_01")));
+                Assert.Equal("ERR_FAILED_GUILD_MEMBER_MAX", Ask(server, a, "Guild/Join", ("guild_no", giants.No)));
+                Assert.Equal("ERR_FAILED", Ask(server, a, "Guild/Join", ("guild_no", owls.No)));                              // asks approval
+                Assert.Equal(100000, a.Gold);
+                Assert.Equal("ERR_SUCCEED", Ask(server, a, "Guild/Join", ("guild_no", lions.No)));
+                Assert.Equal("ERR_FAILED_GUILD_ALREADY_JOIN", Ask(server, a, "Guild/Create", ("name", "Hawks"), ("icon", "GuildMark_01")));
+                Assert.Equal("ERR_SUCCEED", Ask(server, a, "Guild/Leave", ("guild_no", lions.No)));
+                Assert.Equal("ERR_FAILED_GUILD_WAIT_COOLTIME", Ask(server, a, "Guild/Join", ("guild_no", lions.No)));         // a day to wait
+                server.ClockOffset = 86400;
+                Assert.Equal("ERR_SUCCEED", Ask(server, a, "Guild/Create", ("name", "Hawks"), ("icon", "GuildMark_01")));
+                Assert.Equal(0, a.Gold);
+            }
+            finally { server.Stop(); }
+        }
     }
 }
