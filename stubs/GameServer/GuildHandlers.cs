@@ -41,7 +41,7 @@ namespace Torvaria.GameServer
             s.On("Guild/Create", Create);
             s.On("Guild/Info", Info);
             s.On("Guild/Leave", Leave);
-            s.On("Guild/Admin/Manage", r => new JsonObject { ["senders"] = Senders(r.Server, Mine(r, true)) });
+            s.On("Guild/Admin/Manage", r => new JsonObject { ["senders"] = Senders(r.Server, Mine(r, true), r.Now) });
             s.On("Guild/Admin/Menu/Notice", r => { var g = Mine(r, true); g.Notice = r.Str("notice"); return new JsonObject { ["guilds"] = new JsonObject { ["notice"] = g.Notice } }; });
             s.On("Guild/Admin/Menu/Intro", r => { var g = Mine(r, true); g.Intro = r.Str("intro"); return new JsonObject { ["guilds"] = new JsonObject { ["intro"] = g.Intro } }; });
             s.On("Guild/Admin/Menu/Approve", r => { var g = Mine(r, true); g.Approve = r.Int("approve"); return new JsonObject { ["guilds"] = new JsonObject { ["approve"] = g.Approve } }; });
@@ -183,13 +183,13 @@ namespace Torvaria.GameServer
         }
 
         /// The requests to join, as MyGuildInfoUI splits them ("nick:..|icon:..|user_no:..|lastmodified:..|level:..").
-        static JsonArray Senders(Server s, GuildData g)
+        static JsonArray Senders(Server s, GuildData g, int now)
         {
             var list = new JsonArray();
             foreach (int no in g.Applicants)
             {
                 Account m = s.Accounts.Find(no);
-                if (m != null) list.Add("nick:" + m.Nick + "|icon:" + m.Icon + "|user_no:" + m.UserNo + "|lastmodified:" + m.TicketTime + "|level:" + m.TeamLevel);
+                if (m != null) list.Add("nick:" + m.Nick + "|icon:" + m.Icon + "|user_no:" + m.UserNo + "|lastmodified:" + now + "|level:" + m.TeamLevel);
             }
             return list;
         }

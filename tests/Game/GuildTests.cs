@@ -131,5 +131,46 @@ namespace Tests.Game
             }
             finally { server.Stop(); }
         }
+
+        /// The player (newbie01) the master of Mine (level 1, 1500 points, the master approves) with Echo a member and
+        /// Fern and Gale asking to join.
+        static GuildData MyGuild(Server _server, Account _a)
+        {
+            _a.TeamLevel = 10;
+            var g = GuildHandlers.Make(_server, _a, "Mine", "GuildMark_01", "My own", 1);
+            g.Point = 1500;
+            foreach (var (id, nick, level) in new[] { ("other04", "Echo", 11), ("other05", "Fern", 13), ("other06", "Gale", 14) })
+            {
+                var p = _server.Accounts.Create(id, "x", _server.Tables, _server.Now);
+                p.Nick = nick;
+                p.TeamLevel = level;
+                if (nick == "Echo") { g.Members.Add(p.UserNo); p.GuildNo = g.No; }
+                else g.Applicants.Add(p.UserNo);
+            }
+            return g;
+        }
+
+        [Fact]
+        public void MyGuildShowsItsMembersAndRequestsAndAMasterHandsOverBeforeLeaving()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                var a = Play.Account(server);
+                var g = MyGuild(server, a);
+                string screen = Play.InLobby(server, Play.Script("guild-my"));
+                Assert.True(GuildErrors().Length == 0, string.Join("\n", GuildErrors()));
+                Assert.Contains("mName label=\"길드이름: Mine\"", screen);
+                Assert.Contains("mPoint label=\"1500\"", screen);
+                Assert.Contains("mMemberCount label=\"2/30\"", screen);
+                Assert.Matches("m_CellPrefab_0\n    mIcon sprite=Icon_Hero_Leon\n    mName label=\"Newbie\"[^m]*mLevel[^\n]*\n[^\n]*\n    mPosition label=\"길드장\"", screen);
+                Assert.Contains("mName label=\"Fern\"", screen);                   // the requests' tab
+                Assert.Contains("mName label=\"Gale\"", screen);
+                Assert.Contains("mBtnLists2", screen);                             // the hand-over list instead of leaving
+                Assert.Equal(g.No, a.GuildNo);
+                Assert.Equal(2, g.Members.Count);
+            }
+            finally { server.Stop(); }
+        }
     }
 }
