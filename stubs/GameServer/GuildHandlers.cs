@@ -228,7 +228,7 @@ namespace Torvaria.GameServer
             g.Members.Remove(m.UserNo);
             m.GuildNo = 0;
             m.GuildLeave = r.Now;
-            return new JsonObject { ["guilds"] = GuildJson(r.Server, g, r.Now) };
+            return new JsonObject { ["guilds"] = new JsonObject { ["nick"] = m.Nick } };
         }
 
         /// A request accepted (approve 1: while there is room and the player is in no guild) or turned down (0).
@@ -244,17 +244,18 @@ namespace Torvaria.GameServer
                 if (g.Members.Count >= MaxMembers(r.Server, g)) throw new ResultException(MEMBER_MAX);
                 g.Members.Add(m.UserNo);
                 m.GuildNo = g.No;
+                return new JsonObject { ["guilds"] = MemberJson(m, r.Now) };
             }
-            return new JsonObject { ["guilds"] = GuildJson(r.Server, g, r.Now) };
+            return new JsonObject();
         }
 
-        /// The next level for the guild points its level's row asks (Guild_Level guild_point).
+        /// The next level for the guild points the next level's row asks (Guild_Level guild_point), spent.
         static JsonObject LevelUp(Request r)
         {
             GuildData g = Mine(r, true);
             var next = r.Server.Tables["Guild_Level"].Row(g.Level + 1);
-            int need = Table.Int(r.Server.Tables["Guild_Level"].Row(g.Level), "guild_point");
-            if (next == null || g.Point < need) throw new ResultException(Results.FAILED);
+            if (next == null || g.Point < Table.Int(next, "guild_point")) throw new ResultException(Results.FAILED);
+            int need = Table.Int(next, "guild_point");
             g.Point -= need;
             g.Level++;
             return new JsonObject { ["guilds"] = GuildJson(r.Server, g, r.Now) };

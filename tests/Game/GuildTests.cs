@@ -172,5 +172,41 @@ namespace Tests.Game
             }
             finally { server.Stop(); }
         }
+
+        [Fact]
+        public void TheMastersMenu()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                var a = Play.Account(server);
+                var g = MyGuild(server, a);
+                g.Point = 4500;
+                var echo = server.Accounts.Find("other04");
+                var fern = server.Accounts.Find("other05");
+                var gale = server.Accounts.Find("other06");
+                string screen = Play.InLobby(server, Play.Script("guild-master"));
+                Assert.True(GuildErrors().Length == 0, string.Join("\n", GuildErrors()));
+                Assert.Contains("mGuildNextPoint label=\"4000\"", screen);               // level 2 for 4000 points
+                Assert.Contains("mGuildLevel label=\"길드레벨: 2\"", screen);
+                Assert.Contains("mGuildPoint label=\"길드포인트: 500\"", screen);
+                Assert.Contains("label label=\"길드 포인트가 부족합니다.\"", screen);     // level 3 asks 9000
+                Assert.Equal((2, 500), (g.Level, g.Point));
+                Assert.Contains("mNotice label=\"공지: Raid at nine\"", screen);
+                Assert.Contains("mGuildDesc label=\"Wise owls welcome\"", screen);
+                Assert.Equal(("Raid at nine", "Wise owls welcome"), (System.Net.WebUtility.UrlDecode(g.Notice), System.Net.WebUtility.UrlDecode(g.Intro)));   // kept as the client escapes them
+                Assert.Contains("mLabel label=\"자유 가입 On\"", screen);
+                Assert.Equal(0, g.Approve);
+                Assert.Contains("mName label=\"Fern\"", screen);                        // accepted, then kicked out
+                Assert.Equal((0, 0), (fern.GuildNo, gale.GuildNo));
+                Assert.Empty(g.Applicants);                                              // Gale turned down
+                Assert.Contains("mMaster label=\"길드장: Echo\"", screen);               // handed over, then left
+                Assert.Equal(echo.UserNo, g.Master);
+                Assert.Equal(new[] { echo.UserNo }, g.Members.ToArray());
+                Assert.Equal(0, a.GuildNo);
+                Assert.Contains("label label=\"길드에 가입할 수 없습니다.\"", screen);    // a day before joining again
+            }
+            finally { server.Stop(); }
+        }
     }
 }
