@@ -179,6 +179,7 @@ namespace Player
                 Many(members, "mTabLabels", 5, members.gameObject);
                 Many(members, "mTabOnLabels", 5, members.gameObject);
                 Many(members.mMyGuildSkillUI, "mSkillSlots", 3, members.mMyGuildSkillUI.gameObject);
+                foreach (var slot in members.mMyGuildSkillUI.mSkillSlots) Window(slot.mMyGuildSkillInfoUI, true);   // a skill's next level, off until asked
                 Many(members.mGuildAttendUI, "mPersonalSlots", 7, members.mGuildAttendUI.gameObject);
             });
         }

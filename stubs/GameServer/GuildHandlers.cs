@@ -1,6 +1,6 @@
 // Stand-in for the game's server: guilds - search, join and apply, create, my guild's info and its master's applicants,
 // leave, and the master's menu (notice, intro, auto-approve, hand over, kick out, approve, level up) (not the game's
-// server code). Each reply holds what the client's response code reads (FindGuildUI, FindGuildInfoUI, MakeGuildUI,
+// server code), the guild skills. Each reply holds what the client's response code reads (FindGuildUI, FindGuildInfoUI, MakeGuildUI,
 // MyGuildInfoUI, GuildNoticeUI, GuildMemberUI, GuildMemberSlot, GuildManageUI); guilds live in memory beside the accounts.
 using System;
 using System.Collections.Generic;
@@ -49,6 +49,7 @@ namespace Torvaria.GameServer
             s.On("Guild/Admin/KickOut", KickOut);
             s.On("Guild/Admin/Approve", ApproveRequest);
             s.On("Guild/Admin/Level", LevelUp);
+            s.On("Guild/Admin/Skill", SkillUp);
         }
 
         /// A new guild with its master (tests and the stand-in's own players make guilds this way too).
@@ -259,6 +260,21 @@ namespace Torvaria.GameServer
             g.Point -= need;
             g.Level++;
             return new JsonObject { ["guilds"] = GuildJson(r.Server, g, r.Now) };
+        }
+
+        /// A guild skill's next level (skill: 0 exp, 1 gold, 2 items) for its Guild_Skill row's points, up to the guild's level.
+        static JsonObject SkillUp(Request r)
+        {
+            GuildData g = Mine(r, true);
+            int i = r.Int("skill");
+            if (i < 0 || i >= g.Skills.Length) throw new ResultException(Results.FAILED);
+            var row = r.Server.Tables["Guild_Skill"].Row(g.Skills[i] + 1);
+            if (row == null || Table.Int(row, "need_level") > g.Level) throw new ResultException(Results.FAILED);
+            int need = Table.Int(row, "skill_0" + (i + 1) + "_Point");
+            if (g.Point < need) throw new ResultException(Results.FAILED);
+            g.Point -= need;
+            g.Skills[i]++;
+            return new JsonObject { ["guilds"] = new JsonObject { ["skills"] = new JsonArray(g.Skills.Select(x => (JsonNode)x).ToArray()), ["point"] = g.Point } };
         }
     }
 }

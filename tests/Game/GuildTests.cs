@@ -208,5 +208,55 @@ namespace Tests.Game
             }
             finally { server.Stop(); }
         }
+
+        [Fact]
+        public void GuildSkillsAreLearntWithPointsUpToTheGuildsLevel()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                var a = Play.Account(server);
+                var g = MyGuild(server, a);
+                string screen = Play.InLobby(server, Play.Script("guild-skill"));
+                Assert.True(GuildErrors().Length == 0, string.Join("\n", GuildErrors()));
+                Assert.Contains("mSkillDesc label=\"길드포인트 500 ", screen);              // the next level's price
+                Assert.Contains("mNextValue label=\"1%\"", screen);
+                Assert.Contains("mDesc label=\"경험치 획득 \\n1% 대상 강화\"", screen);
+                Assert.Contains("mDesc label=\"골드 획득 \\n2% 대상 강화\"", screen);
+                Assert.Contains("label label=\"길드 스킬 사용에 실패했습니다.\"", screen);  // level 2 waits for guild level 2
+                Assert.Contains("mPoint label=\"500\"", screen);
+                Assert.Equal(new[] { 1, 1, 0, 0 }, g.Skills);
+                Assert.Equal(500, g.Point);
+            }
+            finally { server.Stop(); }
+        }
+
+        [Fact]
+        public void TheMastersMenuRefusals()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                var a = Play.Account(server);
+                a.Nick = "Newbie";
+                var g = MyGuild(server, a);
+                var echo = server.Accounts.Find("other04");
+                Assert.Equal("ERR_FAILED", Ask(server, a, "Guild/Admin/Level", ("guild_no", g.No)));              // 1500 of 4000
+                Assert.Equal("ERR_FAILED", Ask(server, echo, "Guild/Admin/Skill", ("guild_no", g.No), ("skill", 0)));  // not the master
+                Assert.Equal("ERR_SUCCEED", Ask(server, a, "Guild/Admin/Skill", ("guild_no", g.No), ("skill", 2)));
+                Assert.Equal("ERR_FAILED", Ask(server, a, "Guild/Admin/Skill", ("guild_no", g.No), ("skill", 2)));    // guild level 1
+                g.Level = 2;
+                g.Point = 999;
+                Assert.Equal("ERR_FAILED", Ask(server, a, "Guild/Admin/Skill", ("guild_no", g.No), ("skill", 2)));    // 1000 points
+                Assert.Equal(new[] { 0, 0, 1, 0 }, g.Skills);
+                Assert.Equal("ERR_FAILED", Ask(server, a, "Guild/Leave", ("guild_no", g.No)));                         // a master with members
+                Assert.Equal("ERR_FAILED", Ask(server, echo, "Guild/Admin/KickOut", ("guild_no", g.No), ("user_no", a.UserNo)));
+                Assert.Equal("ERR_SUCCEED", Ask(server, a, "Guild/Admin/KickOut", ("guild_no", g.No), ("user_no", echo.UserNo)));
+                Assert.Equal("ERR_FAILED_GUILD_NOT_JOIN", Ask(server, a, "Guild/Admin/Delegate", ("guild_no", g.No), ("user_no", echo.UserNo)));
+                Assert.Equal("ERR_SUCCEED", Ask(server, a, "Guild/Leave", ("guild_no", g.No)));                        // the last one out
+                Assert.Null(GuildHandlers.Find(server, g.No));
+            }
+            finally { server.Stop(); }
+        }
     }
 }
