@@ -181,6 +181,22 @@ namespace Player
                 Many(members.mMyGuildSkillUI, "mSkillSlots", 3, members.mMyGuildSkillUI.gameObject);
                 foreach (var slot in members.mMyGuildSkillUI.mSkillSlots) Window(slot.mMyGuildSkillInfoUI, true);   // a skill's next level, off until asked
                 Many(members.mGuildAttendUI, "mPersonalSlots", 7, members.mGuildAttendUI.gameObject);
+                // the rows copied into the lists (an activity reward with its reward icons, a members' check-in reward), each a
+                // prefab of its own below the depth the placeholder fills
+                GameObject Row(GameObject _old, Component _holder, Type _slot)
+                {
+                    UnityEngine.Object.DestroyImmediate(_old);
+                    GameObject row = Placeholders.Template(_old.name);
+                    row.transform.parent = _holder.transform;
+                    row.AddComponent(_slot);
+                    row.SetActive(false);
+                    return row;
+                }
+                var active = members.mGuildActivePointUI;
+                active.mRewardObj = Row(active.mRewardObj, active, typeof(Torvaria.GuildActivePointSlot));
+                var activeSlot = active.mRewardObj.GetComponent<Torvaria.GuildActivePointSlot>();
+                activeSlot.mReward = Row(activeSlot.mReward, activeSlot, typeof(Torvaria.AttendRewardSlot));
+                members.mGuildAttendUI.mAttendSlot = Row(members.mGuildAttendUI.mAttendSlot, members.mGuildAttendUI, typeof(Torvaria.AttendRewardSlot));
             });
         }
 

@@ -68,6 +68,10 @@ namespace Torvaria.GameServer
         public readonly Dictionary<int, int> TicketSent = new Dictionary<int, int>();        // friend -> day a ticket went to them
         public int Kicks, KickDay;                                                           // friends removed on that day
         public int GuildLeave;                                                               // when the player last left a guild
+        public int GuildActivity, GuildActivityEnd;                                          // guild activity points until the week's end
+        public readonly List<int> GuildActivityRewards = new List<int>();                    // activity rewards taken this week
+        public readonly Dictionary<int, int[]> GuildAttend = new Dictionary<int, int[]>();   // week start -> check-in time of each day (Mon..Sun)
+        public readonly List<int> GuildMemberAttends = new List<int>();                      // when the members' check-in reward was taken
 
         public bool IsBanned(int now) { return BanEnd > now && BanBegin <= now; }
 

@@ -1,6 +1,6 @@
 // Stand-in for the game's server: guilds - search, join and apply, create, my guild's info and its master's applicants,
 // leave, and the master's menu (notice, intro, auto-approve, hand over, kick out, approve, level up) (not the game's
-// server code), the guild skills. Each reply holds what the client's response code reads (FindGuildUI, FindGuildInfoUI, MakeGuildUI,
+// server code), the guild skills, activity rewards and check-ins. Each reply holds what the client's response code reads (FindGuildUI, FindGuildInfoUI, MakeGuildUI,
 // MyGuildInfoUI, GuildNoticeUI, GuildMemberUI, GuildMemberSlot, GuildManageUI); guilds live in memory beside the accounts.
 using System;
 using System.Collections.Generic;
@@ -50,6 +50,9 @@ namespace Torvaria.GameServer
             s.On("Guild/Admin/Approve", ApproveRequest);
             s.On("Guild/Admin/Level", LevelUp);
             s.On("Guild/Admin/Skill", SkillUp);
+            s.On("Guild/ActivePoint/Get", ActivePointGet);
+            s.On("Guild/Attend/Personal", AttendPersonal);
+            s.On("Guild/Attend/Member", AttendMember);
         }
 
         /// A new guild with its master (tests and the stand-in's own players make guilds this way too).
@@ -154,7 +157,8 @@ namespace Torvaria.GameServer
             return new JsonObject
             {
                 ["user_no"] = m.UserNo, ["nick"] = m.Nick ?? "", ["icon"] = m.Icon, ["level"] = m.TeamLevel, ["lastmodified"] = now,
-                ["activity"] = new JsonObject { ["point"] = 0, ["sub"] = new JsonArray(), ["e_time"] = now - now % 86400 + 86400 },
+                ["activity"] = Activity(m, now), ["attend"] = AttendJson(m),
+                ["attends"] = new JsonArray(m.GuildMemberAttends.Select(x => (JsonNode)x).ToArray()),
             };
         }
 
@@ -275,6 +279,99 @@ namespace Torvaria.GameServer
             g.Point -= need;
             g.Skills[i]++;
             return new JsonObject { ["guilds"] = new JsonObject { ["skills"] = new JsonArray(g.Skills.Select(x => (JsonNode)x).ToArray()), ["point"] = g.Point } };
+        }
+
+        /// The week (Monday 00:00 UTC) of a time, and its day (0 Monday .. 6 Sunday).
+        public static int WeekStart(int now) { int day = (int)(now / 86400 + 3) % 7; return now - now % 86400 - day * 86400; }
+
+        /// The week's activity points and the rewards taken (ServerDataScheme.GuildActivePoint); a new week starts at 0.
+        static JsonObject Activity(Account m, int now)
+        {
+            if (m.GuildActivityEnd <= now)
+            {
+                m.GuildActivity = 0;
+                m.GuildActivityRewards.Clear();
+                m.GuildActivityEnd = WeekStart(now) + 7 * 86400;
+            }
+            return new JsonObject
+            {
+                ["point"] = m.GuildActivity, ["sub"] = new JsonArray(m.GuildActivityRewards.Select(x => (JsonNode)x).ToArray()), ["e_time"] = m.GuildActivityEnd,
+            };
+        }
+
+        static JsonObject AttendJson(Account m)
+        {
+            var o = new JsonObject();
+            foreach (var w in m.GuildAttend) o[w.Key.ToString()] = new JsonArray(w.Value.Select(x => (JsonNode)x).ToArray());
+            return o;
+        }
+
+        /// A reward given: gold, crystals, guild shop points and items (totals, as the client sets them).
+        static JsonObject Give(Account a, int gold, int jewel, int gcoin, params (int item, int count)[] items)
+        {
+            a.Gold += gold;
+            a.Jewel += jewel;
+            a.GCoin += gcoin;
+            var o = new JsonObject();
+            foreach (var (item, count) in items)
+            {
+                if (item <= 0 || count <= 0) continue;
+                int have;
+                a.Items.TryGetValue(item, out have);
+                a.Items[item] = have + count;
+                o[item.ToString()] = new JsonObject { ["item_no"] = item, ["count"] = have + count };
+            }
+            return new JsonObject { ["user"] = new JsonObject { ["gold"] = a.Gold, ["jewel"] = a.Jewel, ["g_coin"] = a.GCoin }, ["items"] = o };
+        }
+
+        /// An activity reward (Guild_Power_Point reward_id) once the week's points reach its min, once a week.
+        static JsonObject ActivePointGet(Request r)
+        {
+            Account a = r.Account;
+            Mine(r, false);
+            Activity(a, r.Now);
+            var row = r.Server.Tables["Guild_Power_Point"].Row(r.Int("reward_id"));
+            if (row == null || a.GuildActivity < Table.Int(row, "min")) throw new ResultException(Results.FAILED);
+            if (a.GuildActivityRewards.Contains(r.Int("reward_id"))) throw new ResultException("ERR_FAILED_ALREADY_REWARD");
+            a.GuildActivityRewards.Add(r.Int("reward_id"));
+            var reply = Give(a, Table.Int(row, "gold"), Table.Int(row, "cash"), Table.Int(row, "point"),
+                (Table.Int(row, "item_01"), Table.Int(row, "itemcount_01")), (Table.Int(row, "item_02"), Table.Int(row, "itemcount_02")));
+            reply["guilds"] = new JsonObject { ["activity"] = Activity(a, r.Now) };
+            return reply;
+        }
+
+        /// Today's check-in: once a day; the reward of the week's n-th check-in (GuildRollBook_Per day n).
+        static JsonObject AttendPersonal(Request r)
+        {
+            Account a = r.Account;
+            Mine(r, false);
+            int week = WeekStart(r.Now), day = (r.Now - week) / 86400;
+            int[] days;
+            if (!a.GuildAttend.TryGetValue(week, out days)) a.GuildAttend[week] = days = new int[7];
+            if (days[day] > 0) throw new ResultException("ERR_FAILED_ALREADY_REWARD");
+            days[day] = r.Now;
+            int n = days.Count(x => x > 0);
+            var row = r.Server.Tables["GuildRollBook_Per"].Rows.FirstOrDefault(x => Table.Int(x, "day") == n);
+            var reply = row == null ? Give(a, 0, 0, 0) : Give(a, Table.Int(row, "gold"), Table.Int(row, "cash"), 0, (Table.Int(row, "item"), Table.Int(row, "item_count")));
+            reply["guilds"] = new JsonObject { ["attend"] = AttendJson(a) };
+            return reply;
+        }
+
+        /// The members' check-in reward: the GuildRollBook row of the most members who checked in yesterday, once in two days.
+        static JsonObject AttendMember(Request r)
+        {
+            Account a = r.Account;
+            GuildData g = Mine(r, false);
+            int yesterday = r.Now - r.Now % 86400 - 86400, week = WeekStart(yesterday), day = (yesterday - week) / 86400;
+            int count = g.Members.Select(no => r.Server.Accounts.Find(no)).Count(m => m != null && m.GuildAttend.TryGetValue(week, out var d) && d[day] > 0);
+            var row = r.Server.Tables["GuildRollBook"].Rows.Where(x => Table.Int(x, "attend") > 0 && Table.Int(x, "attend") <= count)
+                .OrderByDescending(x => Table.Int(x, "attend")).FirstOrDefault();
+            if (row == null) throw new ResultException(Results.FAILED);
+            if (a.GuildMemberAttends.Any(x => x > r.Now - 86400 * 2)) throw new ResultException("ERR_FAILED_ALREADY_REWARD");
+            a.GuildMemberAttends.Add(r.Now);
+            var reply = Give(a, Table.Int(row, "gold"), Table.Int(row, "cash"), 0, (Table.Int(row, "item"), Table.Int(row, "item_count")));
+            reply["guilds"] = new JsonObject { ["attends"] = new JsonArray(a.GuildMemberAttends.Select(x => (JsonNode)x).ToArray()) };
+            return reply;
         }
     }
 }

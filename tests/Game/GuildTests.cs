@@ -258,5 +258,44 @@ namespace Tests.Game
             }
             finally { server.Stop(); }
         }
+
+        [Fact]
+        public void ActivityRewardsAndCheckIns()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                var a = Play.Account(server);
+                a.Gold = 150000;
+                var g = MyGuild(server, a);
+                a.GuildActivity = 350;
+                a.GuildActivityEnd = GuildHandlers.WeekStart(server.Now) + 7 * 86400;
+                int yesterday = server.Now - server.Now % 86400 - 86400, week = GuildHandlers.WeekStart(yesterday);
+                for (int i = 0; i < 5; i++)                                     // five members checked in yesterday
+                {
+                    var m = server.Accounts.Create("att" + i, "x", server.Tables, server.Now);
+                    m.Nick = "Att" + i;
+                    g.Members.Add(m.UserNo);
+                    m.GuildNo = g.No;
+                    m.GuildAttend[week] = new int[7];
+                    m.GuildAttend[week][(yesterday - week) / 86400] = yesterday + 100;
+                }
+                string screen = Play.InLobby(server, Play.Script("guild-attend"));
+                Assert.True(GuildErrors().Length == 0, string.Join("\n", GuildErrors()));
+                Assert.Contains("mPoint label=\"350/100\"", screen);
+                Assert.Contains("mPoint label=\"350/600\"", screen);
+                Assert.Equal(new[] { 1 }, a.GuildActivityRewards.ToArray());            // the 100 reward: 5000 gold, 2 items, 20 shop points
+                Assert.Equal((3, 20), (a.Items[7400001], a.GCoin));                      // and one more for the first check-in
+                Assert.Contains("gold label=\"155,000\"", screen);
+                Assert.Matches("mPersonalSlots6\n(    .*\n)*    mAnotherCount label=\"7,000\"\n(    .*\n)*    mDay label=\"7\"", screen);  // the seventh day's check-in
+                Assert.Contains("mDay label=\"20\"", screen);                           // the members' rewards: 5, 10, 20
+                Assert.Contains("label label=\"이미 출석했습니다.\"", screen);            // a second check-in today
+                Assert.Matches("\nmPersonalSlots0\n(  .*\n)*  mCheck\n(  .*\n)*  mDay label=\"1\"", screen);             // checked in
+                Assert.Contains("gold label=\"158,000\"", screen);                      // 1000 for the day, 2000 for five members
+                Assert.Equal(158000, a.Gold);
+                Assert.Single(a.GuildMemberAttends);
+            }
+            finally { server.Stop(); }
+        }
     }
 }
