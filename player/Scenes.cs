@@ -152,6 +152,12 @@ namespace Player
                 Cell(search.mMakeGuildUI.mGuildIconGrid, typeof(Torvaria.GuildIconSlot));
                 Many(search.mFindGuildInfoUI, "mTabs", 2, search.mFindGuildInfoUI.gameObject);
             });
+            // the guild contents: the guild dungeon's area cells
+            Resources.RegisterPrefab("UIPrefabs/Content/02_GuildContent", go =>
+            {
+                var contents = (Torvaria.GuildContentUI)Screen(go, typeof(Torvaria.GuildContentUI));
+                Cell(contents.mGuildDungeonUI.mGuildDungeonGrid, typeof(Torvaria.GuildAreaSlot));
+            });
             // my guild: the member list's cells, the tabs' and buttons' labels, the three guild skills, the week's check-in days
             Resources.RegisterPrefab("UIPrefabs/Guild/01_MyGuild", go =>
             {

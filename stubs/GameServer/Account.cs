@@ -72,6 +72,7 @@ namespace Torvaria.GameServer
         public readonly List<int> GuildActivityRewards = new List<int>();                    // activity rewards taken this week
         public readonly Dictionary<int, int[]> GuildAttend = new Dictionary<int, int[]>();   // week start -> check-in time of each day (Mon..Sun)
         public readonly List<int> GuildMemberAttends = new List<int>();                      // when the members' check-in reward was taken
+        public int GuildDungeonCount;                                                        // guild dungeon entries today
 
         public bool IsBanned(int now) { return BanEnd > now && BanBegin <= now; }
 

@@ -1,6 +1,6 @@
 // Stand-in for the game's server: guilds - search, join and apply, create, my guild's info and its master's applicants,
 // leave, and the master's menu (notice, intro, auto-approve, hand over, kick out, approve, level up) (not the game's
-// server code), the guild skills, activity rewards and check-ins. Each reply holds what the client's response code reads (FindGuildUI, FindGuildInfoUI, MakeGuildUI,
+// server code), the guild skills, activity rewards and check-ins, the guild dungeon's areas. Each reply holds what the client's response code reads (FindGuildUI, FindGuildInfoUI, MakeGuildUI,
 // MyGuildInfoUI, GuildNoticeUI, GuildMemberUI, GuildMemberSlot, GuildManageUI); guilds live in memory beside the accounts.
 using System;
 using System.Collections.Generic;
@@ -20,6 +20,8 @@ namespace Torvaria.GameServer
         public int Master;                                    // user number
         public readonly List<int> Members = new List<int>();  // user numbers, the master among them
         public readonly List<int> Applicants = new List<int>();
+        public readonly Dictionary<int, Dictionary<int, int>> Areas = new Dictionary<int, Dictionary<int, int>>();   // open dungeon areas: stage -> clears
+        public readonly HashSet<int> AreasOpened = new HashSet<int>();                                             // areas opened before (reopen price)
     }
 
     public static class GuildHandlers
@@ -53,6 +55,8 @@ namespace Torvaria.GameServer
             s.On("Guild/ActivePoint/Get", ActivePointGet);
             s.On("Guild/Attend/Personal", AttendPersonal);
             s.On("Guild/Attend/Member", AttendMember);
+            s.On("Guild/GuildDungeon/Info", r => new JsonObject { ["guilds"] = DungeonJson(r.Account, Mine(r, false)) });
+            s.On("Guild/Admin/Menu/Area", OpenArea);
         }
 
         /// A new guild with its master (tests and the stand-in's own players make guilds this way too).
@@ -372,6 +376,35 @@ namespace Torvaria.GameServer
             var reply = Give(a, Table.Int(row, "gold"), Table.Int(row, "cash"), 0, (Table.Int(row, "item"), Table.Int(row, "item_count")));
             reply["guilds"] = new JsonObject { ["attends"] = new JsonArray(a.GuildMemberAttends.Select(x => (JsonNode)x).ToArray()) };
             return reply;
+        }
+
+        /// The guild dungeon: the player's entries today and the open areas with their stages' clears.
+        static JsonObject DungeonJson(Account a, GuildData g)
+        {
+            var areas = new JsonObject();
+            foreach (var area in g.Areas)
+                areas[area.Key.ToString()] = new JsonObject
+                {
+                    ["stage"] = new JsonArray(area.Value.Select(s => (JsonNode)new JsonObject { ["stage_no"] = s.Key, ["count"] = s.Value }).ToArray()),
+                };
+            return new JsonObject { ["joins_dungeon"] = new JsonObject { ["count"] = a.GuildDungeonCount }, ["dungeons"] = areas };
+        }
+
+        /// The master opens an area (Guild_Area row) for its Open_Point, or Reopen_Point once it was open before.
+        static JsonObject OpenArea(Request r)
+        {
+            GuildData g = Mine(r, true);
+            int area = r.Int("area");
+            var row = r.Server.Tables["Guild_Area"].Row(area);
+            if (row == null || g.Areas.ContainsKey(area)) throw new ResultException(Results.FAILED);
+            int price = Table.Int(row, g.AreasOpened.Contains(area) ? "Reopen_Point" : "Open_Point");
+            if (g.Point < price) throw new ResultException(Results.FAILED);
+            g.Point -= price;
+            g.AreasOpened.Add(area);
+            g.Areas[area] = new Dictionary<int, int> { [Table.Int(row, "Stage_ID")] = 0 };
+            var reply = DungeonJson(r.Account, g);
+            reply["point"] = g.Point;
+            return new JsonObject { ["guilds"] = reply };
         }
     }
 }

@@ -297,5 +297,31 @@ namespace Tests.Game
             }
             finally { server.Stop(); }
         }
+
+        [Fact]
+        public void DungeonAreasOpenForTheMastersPoints()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                var a = Play.Account(server);
+                a.Nick = "Newbie";
+                var g = MyGuild(server, a);
+                g.Point = 250;
+                var echo = server.Accounts.Find("other04");
+                Assert.Equal("ERR_SUCCEED", Ask(server, echo, "Guild/GuildDungeon/Info", ("guild_no", g.No)));
+                Assert.Equal("ERR_FAILED", Ask(server, echo, "Guild/Admin/Menu/Area", ("guild_no", g.No), ("area", 1)));  // the master's
+                Assert.Equal("ERR_SUCCEED", Ask(server, a, "Guild/Admin/Menu/Area", ("guild_no", g.No), ("area", 1)));    // Open_Point 100
+                Assert.Equal("ERR_FAILED", Ask(server, a, "Guild/Admin/Menu/Area", ("guild_no", g.No), ("area", 1)));     // already open
+                Assert.Equal("ERR_FAILED", Ask(server, a, "Guild/Admin/Menu/Area", ("guild_no", g.No), ("area", 3)));     // 300 of 150
+                Assert.Equal(150, g.Point);
+                Assert.Equal(new[] { 50001 }, g.Areas[1].Keys.ToArray());
+                g.Areas.Remove(1);                                                                                        // cleared and closed
+                Assert.Equal("ERR_SUCCEED", Ask(server, a, "Guild/Admin/Menu/Area", ("guild_no", g.No), ("area", 1)));    // Reopen_Point 50
+                Assert.Equal(100, g.Point);
+                Assert.Equal("ERR_FAILED_GUILD_NOT_JOIN", Ask(server, server.Accounts.Find("other05"), "Guild/GuildDungeon/Info", ("guild_no", g.No)));
+            }
+            finally { server.Stop(); }
+        }
     }
 }
