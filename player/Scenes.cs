@@ -152,11 +152,17 @@ namespace Player
                 Cell(search.mMakeGuildUI.mGuildIconGrid, typeof(Torvaria.GuildIconSlot));
                 Many(search.mFindGuildInfoUI, "mTabs", 2, search.mFindGuildInfoUI.gameObject);
             });
-            // the guild contents: the guild dungeon's area cells
+            // the guild contents: the guild dungeon's area cells and the world boss's parts
             Resources.RegisterPrefab("UIPrefabs/Content/02_GuildContent", go =>
             {
                 var contents = (Torvaria.GuildContentUI)Screen(go, typeof(Torvaria.GuildContentUI));
                 Cell(contents.mGuildDungeonUI.mGuildDungeonGrid, typeof(Torvaria.GuildAreaSlot));
+                var boss = contents.mWorldBossUI;   // the world boss: the ranking's cells, the fight's team of five
+                UnityEngine.Object.DestroyImmediate(boss.mRankingGrid.m_CellPrefab);   // the ranking's cell is the rank slot the screen sets up
+                boss.mRankingGrid.m_CellPrefab = boss.mWorldBossRankSlot.gameObject;
+                boss.mWorldBossRankSlot.gameObject.SetActive(false);
+                Many(boss.mPartySettingInfoUI, "mGuardianIcons", 5, boss.mPartySettingInfoUI.gameObject);
+                Many(boss, "mBtnLabels", 5, boss.gameObject);   // contributions, guild ranking, last week, reward, enter
             });
             // my guild: the member list's cells, the tabs' and buttons' labels, the three guild skills, the week's check-in days
             Resources.RegisterPrefab("UIPrefabs/Guild/01_MyGuild", go =>

@@ -73,6 +73,8 @@ namespace Torvaria.GameServer
         public readonly Dictionary<int, int[]> GuildAttend = new Dictionary<int, int[]>();   // week start -> check-in time of each day (Mon..Sun)
         public readonly List<int> GuildMemberAttends = new List<int>();                      // when the members' check-in reward was taken
         public int GuildDungeonCount;                                                        // guild dungeon entries today
+        public readonly List<int> WorldBossScores = new List<int>();                         // this week's world boss fights' points
+        public int WorldBossCount, WorldBossDay;                                             // world boss fights on that day
 
         public bool IsBanned(int now) { return BanEnd > now && BanBegin <= now; }
 

@@ -1,6 +1,6 @@
 // Stand-in for the game's server: guilds - search, join and apply, create, my guild's info and its master's applicants,
 // leave, and the master's menu (notice, intro, auto-approve, hand over, kick out, approve, level up) (not the game's
-// server code), the guild skills, activity rewards and check-ins, the guild dungeon's areas. Each reply holds what the client's response code reads (FindGuildUI, FindGuildInfoUI, MakeGuildUI,
+// server code), the guild skills, activity rewards and check-ins, the guild dungeon's areas, the world boss's info. Each reply holds what the client's response code reads (FindGuildUI, FindGuildInfoUI, MakeGuildUI,
 // MyGuildInfoUI, GuildNoticeUI, GuildMemberUI, GuildMemberSlot, GuildManageUI); guilds live in memory beside the accounts.
 using System;
 using System.Collections.Generic;
@@ -57,6 +57,7 @@ namespace Torvaria.GameServer
             s.On("Guild/Attend/Member", AttendMember);
             s.On("Guild/GuildDungeon/Info", r => new JsonObject { ["guilds"] = DungeonJson(r.Account, Mine(r, false)) });
             s.On("Guild/Admin/Menu/Area", OpenArea);
+            s.On("Guild/WorldBoss/Info", WorldBossInfo);
         }
 
         /// A new guild with its master (tests and the stand-in's own players make guilds this way too).
@@ -405,6 +406,35 @@ namespace Torvaria.GameServer
             var reply = DungeonJson(r.Account, g);
             reply["point"] = g.Point;
             return new JsonObject { ["guilds"] = reply };
+        }
+
+        /// The week's world boss (ServerDataScheme.WorldBoss): the boss of the week (week % 2), the guild's total and each
+        /// member's fights, until the week's end.
+        static JsonObject WorldBossInfo(Request r)
+        {
+            GuildData g = Mine(r, false);
+            int week = WeekStart(r.Now), day = r.Now - r.Now % 86400;
+            var members = new JsonObject();
+            int total = 0;
+            foreach (int no in g.Members)
+            {
+                Account m = r.Server.Accounts.Find(no);
+                if (m == null) continue;
+                total += m.WorldBossScores.Sum();
+                members[no.ToString()] = new JsonObject
+                {
+                    ["scores"] = new JsonArray(m.WorldBossScores.Select(x => (JsonNode)x).ToArray()), ["nick"] = m.Nick ?? "", ["icon"] = m.Icon, ["user_no"] = m.UserNo,
+                    ["daily"] = new JsonObject { ["count"] = m.WorldBossDay == day ? m.WorldBossCount : 0, ["reward"] = false, ["e_time"] = day + 86400 },
+                };
+            }
+            return new JsonObject
+            {
+                ["gboss"] = new JsonObject
+                {
+                    ["score_no"] = total, ["boss_no"] = week / (7 * 86400) % 2, ["appear_no"] = week / (7 * 86400), ["e_time"] = day + 86400,
+                    ["end_time"] = week + 7 * 86400, ["members"] = members, ["stage"] = new JsonObject(),
+                },
+            };
         }
     }
 }

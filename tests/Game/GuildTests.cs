@@ -323,5 +323,26 @@ namespace Tests.Game
             }
             finally { server.Stop(); }
         }
+
+        [Fact]
+        public void WorldBossRanksTheMembersByThisWeeksPoints()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                var a = Play.Account(server);
+                var g = MyGuild(server, a);
+                a.TeamLevel = 25;                                                    // ContentsInfo 24: the world boss opens at 25
+                a.WorldBossScores.AddRange(new[] { 1200, 800 });
+                server.Accounts.Find("other04").WorldBossScores.Add(2500);
+                string screen = Play.InLobby(server, Play.Script("guild-worldboss"));
+                Assert.True(GuildErrors().Length == 0, string.Join("\n", GuildErrors()));
+                Assert.Matches("mWorldBossRankSlot_0\n(      .*\n)*      mName label=\"Echo\"\n(      .*\n)*      mRanking label=\"1\"\n      mPoint label=\"2500 포인트\"", screen);
+                Assert.Matches("mWorldBossRankSlot_1\n(      .*\n)*      mName label=\"Newbie\"\n(      .*\n)*      mRanking label=\"2\"\n      mPoint label=\"2000 포인트\"", screen);
+                Assert.Contains("mGuildPoint label=\"4500\"", screen);                // the guild's total
+                Assert.Contains("mMyPoint label=\"2000\"", screen);
+            }
+            finally { server.Stop(); }
+        }
     }
 }
