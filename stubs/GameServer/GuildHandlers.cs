@@ -1,7 +1,9 @@
 // Stand-in for the game's server: guilds - search, join and apply, create, my guild's info and its master's applicants,
-// leave, and the master's menu (notice, intro, auto-approve, hand over, kick out, approve, level up) (not the game's
-// server code), the guild skills, activity rewards and check-ins, the guild dungeon's areas, the world boss's info. Each reply holds what the client's response code reads (FindGuildUI, FindGuildInfoUI, MakeGuildUI,
-// MyGuildInfoUI, GuildNoticeUI, GuildMemberUI, GuildMemberSlot, GuildManageUI); guilds live in memory beside the accounts.
+// leave, the master's menu (notice, intro, auto-approve, hand over, kick out, approve, level up), the guild skills,
+// activity rewards and check-ins, the guild dungeon's areas and the world boss's info (not the game's server code).
+// Each reply holds what the client's response code reads (FindGuildUI, FindGuildInfoUI, MakeGuildUI, MyGuildInfoUI,
+// GuildNoticeUI, GuildMemberUI, GuildMemberSlot, GuildManageUI, MyGuildSkillInfoUI, GuildActivePointSlot, GuildAttendUI,
+// GuildAreaSlot, WorldBossUI); guilds live in memory beside the accounts.
 using System;
 using System.Collections.Generic;
 using System.Linq;
