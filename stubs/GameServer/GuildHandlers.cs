@@ -1,6 +1,6 @@
 // Stand-in for the game's server: guilds - search, join and apply, create, my guild's info and its master's applicants,
 // leave, the master's menu (notice, intro, auto-approve, hand over, kick out, approve, level up), the guild skills,
-// activity rewards and check-ins, the guild dungeon's areas and the world boss's info (not the game's server code).
+// activity rewards and check-ins, the guild dungeon's areas and the world boss's info and ranking (not the game's server code).
 // Each reply holds what the client's response code reads (FindGuildUI, FindGuildInfoUI, MakeGuildUI, MyGuildInfoUI,
 // GuildNoticeUI, GuildMemberUI, GuildMemberSlot, GuildManageUI, MyGuildSkillInfoUI, GuildActivePointSlot, GuildAttendUI,
 // GuildAreaSlot, WorldBossUI); guilds live in memory beside the accounts.
@@ -60,6 +60,7 @@ namespace Torvaria.GameServer
             s.On("Guild/GuildDungeon/Info", r => new JsonObject { ["guilds"] = DungeonJson(r.Account, Mine(r, false)) });
             s.On("Guild/Admin/Menu/Area", OpenArea);
             s.On("Guild/WorldBoss/Info", WorldBossInfo);
+            s.On("Guild/WorldBoss/rank", WorldBossRank);
         }
 
         /// A new guild with its master (tests and the stand-in's own players make guilds this way too).
@@ -437,6 +438,24 @@ namespace Torvaria.GameServer
                     ["end_time"] = week + 7 * 86400, ["members"] = members, ["stage"] = new JsonObject(),
                 },
             };
+        }
+
+        /// This week's guild ranking (WorldBossUI.OnResponseWorldBossGuild): "info" the guilds (as the search's text), then each
+        /// guild's total of its members' points.
+        static JsonObject WorldBossRank(Request r)
+        {
+            var o = new JsonObject();
+            var info = new JsonArray();
+            o["info"] = info;
+            List<GuildData> list = Guilds(r.Server);
+            lock (list)
+                foreach (var g in list)
+                {
+                    info.Add(SearchText(r.Server, g));
+                    int total = g.Members.Select(no => r.Server.Accounts.Find(no)).Where(m => m != null).Sum(m => m.WorldBossScores.Sum());
+                    o[(info.Count).ToString()] = new JsonObject { ["guild_no"] = g.No.ToString(), ["score"] = total };
+                }
+            return new JsonObject { ["gboss"] = new JsonObject { ["guilds"] = o } };
         }
     }
 }

@@ -335,12 +335,19 @@ namespace Tests.Game
                 a.TeamLevel = 25;                                                    // ContentsInfo 24: the world boss opens at 25
                 a.WorldBossScores.AddRange(new[] { 1200, 800 });
                 server.Accounts.Find("other04").WorldBossScores.Add(2500);
+                var (lions, owls, _) = Others(server);
+                server.Accounts.Find("other01").WorldBossScores.Add(9000);           // Lions' master
+                server.Accounts.Find("other02").WorldBossScores.Add(3000);           // Owls' master
                 string screen = Play.InLobby(server, Play.Script("guild-worldboss"));
                 Assert.True(GuildErrors().Length == 0, string.Join("\n", GuildErrors()));
                 Assert.Matches("mWorldBossRankSlot_0\n(      .*\n)*      mName label=\"Echo\"\n(      .*\n)*      mRanking label=\"1\"\n      mPoint label=\"2500 포인트\"", screen);
                 Assert.Matches("mWorldBossRankSlot_1\n(      .*\n)*      mName label=\"Newbie\"\n(      .*\n)*      mRanking label=\"2\"\n      mPoint label=\"2000 포인트\"", screen);
                 Assert.Contains("mGuildPoint label=\"4500\"", screen);                // the guild's total
                 Assert.Contains("mMyPoint label=\"2000\"", screen);
+                string guilds = screen.Substring(screen.LastIndexOf("\nmRankingGrid"));     // this week's guilds: Lions, Mine, Owls, Giants
+                Assert.Matches("mName label=\"Lions\"\n(    .*\n)*    mRanking label=\"1\"\n    mPoint label=\"9000 포인트\"", guilds);
+                Assert.Matches("mName label=\"Mine\"\n(    .*\n)*    mRanking label=\"2\"\n    mPoint label=\"4500 포인트\"", guilds);
+                Assert.Matches("mName label=\"Owls\"\n(    .*\n)*    mRanking label=\"3\"", guilds);
             }
             finally { server.Stop(); }
         }
