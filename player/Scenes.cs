@@ -188,6 +188,72 @@ namespace Player
                 Many(gear, "mDescs", 2, gear.gameObject);
             });
             Resources.RegisterPrefab("UIPrefabs/Content/01_PvP", go => SetupPvP((Torvaria.PvPUpperUI)Screen(go, typeof(Torvaria.PvPUpperUI))));
+            // the guild search: the guild list's and the mark box's cells, a guild's two tabs (intro, effect)
+            Resources.RegisterPrefab("UIPrefabs/Guild/02_GuildSearch", go =>
+            {
+                var search = (Torvaria.GuildSearchUI)Screen(go, typeof(Torvaria.GuildSearchUI));
+                Cell(search.mFindGuildUI.mGuildGrid, typeof(Torvaria.GuildListSlot));
+                Cell(search.mMakeGuildUI.mGuildIconGrid, typeof(Torvaria.GuildIconSlot));
+                Many(search.mFindGuildInfoUI, "mTabs", 2, search.mFindGuildInfoUI.gameObject);
+            });
+            // the guild contents: the guild dungeon's area cells and the world boss's parts
+            Resources.RegisterPrefab("UIPrefabs/Content/02_GuildContent", go =>
+            {
+                var contents = (Torvaria.GuildContentUI)Screen(go, typeof(Torvaria.GuildContentUI));
+                Cell(contents.mGuildDungeonUI.mGuildDungeonGrid, typeof(Torvaria.GuildAreaSlot));
+                var boss = contents.mWorldBossUI;   // the world boss: the ranking's cells, the fight's team of five
+                UnityEngine.Object.DestroyImmediate(boss.mRankingGrid.m_CellPrefab);   // the ranking's cell is the rank slot the screen sets up
+                boss.mRankingGrid.m_CellPrefab = boss.mWorldBossRankSlot.gameObject;
+                boss.mWorldBossRankSlot.gameObject.SetActive(false);
+                Many(boss.mPartySettingInfoUI, "mGuardianIcons", 5, boss.mPartySettingInfoUI.gameObject);
+                Many(boss, "mBtnLabels", 5, boss.gameObject);   // contributions, guild ranking, last week, reward, enter
+            });
+            // my guild: the member list's cells, the tabs' and buttons' labels, the three guild skills, the week's check-in days
+            Resources.RegisterPrefab("UIPrefabs/Guild/01_MyGuild", go =>
+            {
+                var mine = (Torvaria.MyGuildInfoUI)Screen(go, typeof(Torvaria.MyGuildInfoUI));
+                var info = mine.mGuildInfoUI;
+                var members = mine.mGuildMemberUI;
+                Many(info, "mBtnLabels", 5, info.gameObject);
+                Many(info.mGuildManageUI, "mBtnLabels", 2, info.mGuildManageUI.gameObject);
+                foreach (var box in new[] { info.mGuildManageUI.mGuildNoticeUI.mNoticeBox, info.mGuildManageUI.mGuildNoticeUI.mIntroBox })
+                {
+                    // the notice's and the intro's input boxes, below the depth the placeholder fills: input, title, button label
+                    GameObject input = Placeholders.Template("mInput"), title = Placeholders.Template("mTitle"), button = Placeholders.Template("mBtnLabel");
+                    foreach (var part in new[] { input, title, button }) part.transform.parent = box.transform;
+                    box.mInput = input.AddComponent<UIInput>();
+                    box.mTitle = title.AddComponent<UILabel>();
+                    box.mBtnLabel = button.AddComponent<UILabel>();
+                }
+                Cell(members.mGuildMemberGrid, typeof(Torvaria.GuildMemberSlot));
+                foreach (var slot in new[] { members.mGuildMemberGrid.m_CellPrefab.GetComponent<Torvaria.GuildMemberSlot>(), members.mMemberSlot })
+                {
+                    Many(slot, "mBtnLabels", 4, slot.gameObject);   // delegate, approve, turn down, kick out
+                    Many(slot, "mBtnLists", 4, slot.gameObject);    // one row of buttons for each MemberSlotType
+                }
+                Many(members, "mBtnLabel", 2, members.gameObject);
+                Many(members, "mTabLabels", 5, members.gameObject);
+                Many(members, "mTabOnLabels", 5, members.gameObject);
+                Many(members.mMyGuildSkillUI, "mSkillSlots", 3, members.mMyGuildSkillUI.gameObject);
+                foreach (var slot in members.mMyGuildSkillUI.mSkillSlots) Window(slot.mMyGuildSkillInfoUI, true);   // a skill's next level, off until asked
+                Many(members.mGuildAttendUI, "mPersonalSlots", 7, members.mGuildAttendUI.gameObject);
+                // the rows copied into the lists (an activity reward with its reward icons, a members' check-in reward), each a
+                // prefab of its own below the depth the placeholder fills
+                GameObject Row(GameObject _old, Component _holder, Type _slot)
+                {
+                    UnityEngine.Object.DestroyImmediate(_old);
+                    GameObject row = Placeholders.Template(_old.name);
+                    row.transform.parent = _holder.transform;
+                    row.AddComponent(_slot);
+                    row.SetActive(false);
+                    return row;
+                }
+                var active = members.mGuildActivePointUI;
+                active.mRewardObj = Row(active.mRewardObj, active, typeof(Torvaria.GuildActivePointSlot));
+                var activeSlot = active.mRewardObj.GetComponent<Torvaria.GuildActivePointSlot>();
+                activeSlot.mReward = Row(activeSlot.mReward, activeSlot, typeof(Torvaria.AttendRewardSlot));
+                members.mGuildAttendUI.mAttendSlot = Row(members.mGuildAttendUI.mAttendSlot, members.mGuildAttendUI, typeof(Torvaria.AttendRewardSlot));
+            });
         }
 
         /// A list's cell prefab as the prefab held it: a cell (a child of the grid) with its slot component.

@@ -125,6 +125,14 @@ namespace Torvaria.GameServer
         public Dictionary<string, List<int>> LeagueUpTeams;   // superior league defence teams A/B/C (null: not registered)
         public int LeagueUpCount, LeagueUpNext, LeagueUpBest, LeagueUpResets;
         public readonly Dictionary<string, StageRun> Runs = new Dictionary<string, StageRun>();   // stages begun: uuid -> run
+        public int GuildLeave;                                                               // when the player last left a guild
+        public int GuildActivity, GuildActivityEnd;                                          // guild activity points until the week's end
+        public readonly List<int> GuildActivityRewards = new List<int>();                    // activity rewards taken this week
+        public readonly Dictionary<int, int[]> GuildAttend = new Dictionary<int, int[]>();   // week start -> check-in time of each day (Mon..Sun)
+        public readonly List<int> GuildMemberAttends = new List<int>();                      // when the members' check-in reward was taken
+        public int GuildDungeonCount;                                                        // guild dungeon entries today
+        public readonly List<int> WorldBossScores = new List<int>();                         // this week's world boss fights' points
+        public int WorldBossCount, WorldBossDay;                                             // world boss fights on that day
 
         public bool IsBanned(int now) { return BanEnd > now && BanBegin <= now; }
 

@@ -115,6 +115,7 @@ namespace Torvaria.GameServer
             LeagueHandlers.Register(this);
             ContentHandlers.Register(this);
             BattleHandlers.Register(this);
+            GuildHandlers.Register(this);
         }
 
         public int Now { get { return (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds() + ClockOffset; } }
