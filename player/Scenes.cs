@@ -381,6 +381,8 @@ namespace Player
                 ui.window = Child(_go, type.Name);
                 ui.window.SetActive(false);
             }
+            var leaders = _go.GetComponent<Torvaria.LeaderListUI>();
+            leaders.itemParent = Child(leaders.window, "itemParent").transform;   // its list's items
             Tabs(_go.GetComponent<Torvaria.EquipmentUI>().tabUI, _go.GetComponent<Torvaria.EquipmentUI>().window);
             Tabs(_go.GetComponent<Torvaria.StorageUI>().tabUI, _go.GetComponent<Torvaria.StorageUI>().window);
             Tabs(_go.GetComponent<Torvaria.SkillUI>().tabUI, _go.GetComponent<Torvaria.SkillUI>().window);

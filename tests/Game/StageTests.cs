@@ -104,7 +104,8 @@ namespace Tests.Game
                 BegunStage begun = a.BegunStages.Values.Single();
                 Assert.Equal(1, begun.StageNo);
                 Assert.Equal(new[] { 101 }, begun.Guardians);
-                Assert.Contains("Level 'Stage_01_01'", Play.Errors);                             // the stage's scene (the battle's) asked for
+                Assert.Contains("Level_Stage_01_01(Clone)", screen);                             // the stage's scene (the battle's) loaded
+                Assert.DoesNotContain("[Exception]", Play.Errors);
             }
             finally { server.Stop(); }
         }
@@ -118,10 +119,13 @@ namespace Tests.Game
                 var a = Play.Account(server);
                 string screen = Run(server, "stage-repeat");
                 NoErrors();
+                Assert.DoesNotContain("[Exception]", Play.Errors);
                 Assert.Contains("label label=\"자동 진행\"", screen);
+                Assert.Contains("Level_Stage_01_01(Clone)\n", screen);              // the stage's battle
+                Assert.Contains("mStageName label=\"숲의 관문\"", screen);           // back at the stage after the result
                 Assert.Contains("label label=\"돌아가기\"", screen);
-                Assert.Equal(2, a.BegunStages.Count);       // the first start and one repeat; the third was stopped
-                Assert.Equal(61 - 2 * 6, a.Ticket);
+                Assert.Equal(1, a.BegunStages.Count);       // the first start; back in the Lobby the new player's opening holds it
+                Assert.Equal(61 - 6, a.Ticket);
             }
             finally { server.Stop(); }
         }
