@@ -381,6 +381,7 @@ namespace Player
                 ui.window = Child(_go, type.Name);
                 ui.window.SetActive(false);
             }
+            _go.GetComponent<Torvaria.LeaderListUI>().itemParent = _go.GetComponent<Torvaria.LeaderListUI>().window.transform;   // its list
             Tabs(_go.GetComponent<Torvaria.EquipmentUI>().tabUI, _go.GetComponent<Torvaria.EquipmentUI>().window);
             Tabs(_go.GetComponent<Torvaria.StorageUI>().tabUI, _go.GetComponent<Torvaria.StorageUI>().window);
             Tabs(_go.GetComponent<Torvaria.SkillUI>().tabUI, _go.GetComponent<Torvaria.SkillUI>().window);
