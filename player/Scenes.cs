@@ -381,6 +381,9 @@ namespace Player
                 ui.window = Child(_go, type.Name);
                 ui.window.SetActive(false);
             }
+            // the leader list's item parent and the equipment window's close button (the scene's root fills no references)
+            _go.GetComponent<Torvaria.LeaderListUI>().itemParent = Child(_go.GetComponent<Torvaria.LeaderListUI>().window, "itemParent").transform;
+            _go.GetComponent<Torvaria.EquipmentUI>().closeBtn = Child(_go.GetComponent<Torvaria.EquipmentUI>().window, "closeBtn");
             Tabs(_go.GetComponent<Torvaria.EquipmentUI>().tabUI, _go.GetComponent<Torvaria.EquipmentUI>().window);
             Tabs(_go.GetComponent<Torvaria.StorageUI>().tabUI, _go.GetComponent<Torvaria.StorageUI>().window);
             Tabs(_go.GetComponent<Torvaria.SkillUI>().tabUI, _go.GetComponent<Torvaria.SkillUI>().window);
@@ -453,6 +456,7 @@ namespace Player
             foreach (GameObject button in new[] { list.mHeroItemInfoUI.mBottomBtn1, list.mHeroItemInfoUI.mBottomBtn2 })
                 button.GetComponent<Torvaria.UIClickEvent>().signalOnClick.functions = new[] { new Torvaria.FCHelperEX.HelperEX() };
             var random = ui.mRandomOptionInfoUI.mRandomOptionUI;
+            random.gameObject.SetActive(true);   // a part of the reroll window (never shown itself): on with it
             random.mOptionSlots = Cells(random.mOptionSlots, 4);
             random.mNextOptionSlots = Cells(random.mNextOptionSlots, 4);
         }

@@ -172,7 +172,7 @@ namespace Tests.Game
                 Assert.DoesNotContain("\n! ", screen);
                 Assert.Contains("mItemCount label=\"4\"", screen);                       // all: four kinds
                 Assert.Contains("Icon sprite=Icon_Item_8000001", Part(screen, "mItemGrid"));   // equipment: the helmet and the ring
-                string bag = Part(screen, "mInventoryUI");
+                string bag = Part(screen, "01_Inventory(Clone)");             // the bag screen (its prefab's object, loaded into mInventoryUI)
                 Assert.Contains("Count label=\"x5\"", bag);                               // materials: the ore and the stones
                 Assert.Contains("mItemCount label=\"2\"", bag);
                 Assert.Contains("mInfoName label=\"승급석\"", bag);                        // the stones tapped
