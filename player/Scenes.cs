@@ -500,6 +500,7 @@ namespace Player
             }
             var leaders = _go.GetComponent<Torvaria.LeaderListUI>();
             leaders.itemParent = Child(leaders.window, "itemParent").transform;   // where its items go (emptied when it hides)
+            _go.GetComponent<Torvaria.EquipmentUI>().closeBtn = Child(_go.GetComponent<Torvaria.EquipmentUI>().window, "closeBtn");   // the scene's root fills no references
             Tabs(_go.GetComponent<Torvaria.EquipmentUI>().tabUI, _go.GetComponent<Torvaria.EquipmentUI>().window);
             Tabs(_go.GetComponent<Torvaria.StorageUI>().tabUI, _go.GetComponent<Torvaria.StorageUI>().window);
             Tabs(_go.GetComponent<Torvaria.SkillUI>().tabUI, _go.GetComponent<Torvaria.SkillUI>().window);
@@ -573,6 +574,7 @@ namespace Player
             foreach (GameObject button in new[] { list.mHeroItemInfoUI.mBottomBtn1, list.mHeroItemInfoUI.mBottomBtn2 })
                 button.GetComponent<Torvaria.UIClickEvent>().signalOnClick.functions = new[] { new Torvaria.FCHelperEX.HelperEX() };
             var random = ui.mRandomOptionInfoUI.mRandomOptionUI;
+            random.gameObject.SetActive(true);   // a part of the reroll window (never shown itself): on with it
             random.mOptionSlots = Cells(random.mOptionSlots, 4);
             random.mNextOptionSlots = Cells(random.mNextOptionSlots, 4);
         }
