@@ -216,15 +216,6 @@ namespace Player
                 var members = mine.mGuildMemberUI;
                 Many(info, "mBtnLabels", 5, info.gameObject);
                 Many(info.mGuildManageUI, "mBtnLabels", 2, info.mGuildManageUI.gameObject);
-                foreach (var box in new[] { info.mGuildManageUI.mGuildNoticeUI.mNoticeBox, info.mGuildManageUI.mGuildNoticeUI.mIntroBox })
-                {
-                    // the notice's and the intro's input boxes, below the depth the placeholder fills: input, title, button label
-                    GameObject input = Placeholders.Template("mInput"), title = Placeholders.Template("mTitle"), button = Placeholders.Template("mBtnLabel");
-                    foreach (var part in new[] { input, title, button }) part.transform.parent = box.transform;
-                    box.mInput = input.AddComponent<UIInput>();
-                    box.mTitle = title.AddComponent<UILabel>();
-                    box.mBtnLabel = button.AddComponent<UILabel>();
-                }
                 Cell(members.mGuildMemberGrid, typeof(Torvaria.GuildMemberSlot));
                 foreach (var slot in new[] { members.mGuildMemberGrid.m_CellPrefab.GetComponent<Torvaria.GuildMemberSlot>(), members.mMemberSlot })
                 {
