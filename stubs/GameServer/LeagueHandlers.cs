@@ -79,11 +79,12 @@ namespace Torvaria.GameServer
             }
         }
 
-        /// The computer player at a rank: stronger the higher it stands (a hero, then guardians of the Character table).
+        /// The computer player at a rank: stronger the higher it stands (a hero, then guardians of the Character table that
+        /// summons give: random 1, not the tools' test dummy).
         static Entry Robot(Tables t, int rank, bool up)
         {
             var heroes = t["Character"].Rows.Where(r => Table.Int(r, "character_type") == 0).Select(r => Table.Int(r, "id")).ToList();
-            var guardians = t["Character"].Rows.Where(r => Table.Int(r, "character_type") == 1).Select(r => Table.Int(r, "id")).ToList();
+            var guardians = t["Character"].Rows.Where(r => Table.Int(r, "character_type") == 1 && Table.Int(r, "random") == 1).Select(r => Table.Int(r, "id")).ToList();
             int strength = Robots - rank;           // 0 at the bottom
             var e = new Entry { UserNo = rank, Nick = "Robot" + rank, Level = 1 + strength };   // levels 1-20 (rows of LevelParameter)
             int members = Math.Min(1 + strength / 4, 1 + guardians.Count);

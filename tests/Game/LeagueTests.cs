@@ -41,6 +41,7 @@ namespace Tests.Game
             {
                 var a = Play.Account(server);
                 a.TeamLevel = 12;
+                a.StageStars[1] = 3;                                               // past the first stage (not the tutorial's lobby)
                 a.Guardians[203] = new Guardian { No = 203, Level = 6, Rare = 2 };
                 string screen = Play.InLobby(server, Play.Script("league-open"));
 
@@ -68,6 +69,7 @@ namespace Tests.Game
             {
                 var a = Play.Account(server);
                 a.TeamLevel = 12;
+                a.StageStars[1] = 3;                                               // past the first stage (not the tutorial's lobby)
                 a.LeagueTeam = new List<int> { 101 };
                 LeagueHandlers.Of(server, false).Ranks.Add(new LeagueHandlers.Entry { UserNo = a.UserNo, Account = a });
                 a.LeagueDay = server.Now - server.Now % 86400;
@@ -96,6 +98,7 @@ namespace Tests.Game
             {
                 var a = Play.Account(server);
                 a.TeamLevel = 12;
+                a.StageStars[1] = 3;                                               // past the first stage (not the tutorial's lobby)
                 a.Guardians[101].Level = 15;                                       // strong enough for the low opponent
                 string screen = Play.InLobby(server, Play.Script("league-fight"));
 
@@ -123,6 +126,7 @@ namespace Tests.Game
             {
                 var a = Play.Account(server);
                 a.TeamLevel = 12;
+                a.StageStars[1] = 3;                                               // past the first stage (not the tutorial's lobby)
                 a.Guardians[205] = new Guardian { No = 205, Level = 9 };
                 string screen = Play.InLobby(server, Play.Script("league-ranking"));
 
@@ -151,6 +155,7 @@ namespace Tests.Game
             {
                 var a = Play.Account(server);
                 a.TeamLevel = 40;
+                a.StageStars[1] = 3;
                 foreach (int hero in new[] { 101, 102, 103 }) a.Guardians[hero].Level = 15;
                 a.LeagueDay = server.Now - server.Now % 86400;
                 a.LeagueUpCount = LeagueHandlers.MaxFights(server.Tables, true);    // the day's fights are used
