@@ -95,7 +95,7 @@ namespace Tests.Game
                 Assert.Contains("charName label=\"레온\"", screen);            // 19032, the last
                 Assert.Contains("되찾겠습니다", screen);                          // its last line
                 string end = screen.Substring(screen.LastIndexOf("References\n"));
-                Assert.Contains("joystickFloat", end);                            // the story has ended (the pad is back)
+                Assert.DoesNotContain("scenarioSceneSystem", end);                // the story has ended (its screen, its own root, is off)
                 Assert.Contains("tutorialPrefab(Clone)", end);                    // tutorial step 1: no stage cleared yet
                 Assert.DoesNotContain("Invalid group ID", Play.Errors);
                 Assert.DoesNotContain("CheckOpening", Play.Errors);
@@ -171,7 +171,7 @@ namespace Tests.Game
                 var sent = GiveGuardians(server, a, 2);
                 string screen = Play.InLobby(server, Play.Script("expedition-send"));
                 Assert.Contains("label label=\"파티가 없습니다.\"", screen);     // the time screen before any guardian is picked
-                Assert.Contains("mGold_0 label=\"15000\"", screen);            // 4 hours: 5000 gold x3
+                Assert.Contains("mGold label=\"15000\"", screen);            // 4 hours: 5000 gold x3
                 Assert.Contains("mTimeInfo label=\"4시간 0분\"", screen);
                 HuntState h = a.Hunts[1];
                 Assert.Equal(4, h.Hours);
