@@ -765,6 +765,8 @@ namespace Player
             result.mItemSlots = Parts<Torvaria.ShopItemSlot>(result, "mItemSlots", 2, true);
             expeditions.mExpeditionGrid.m_CellPrefab = Cell<Torvaria.ExpeditionSlot>("ExpeditionSlot", c =>
             {
+                foreach (Component own in new Component[] { c.mExpeditionPartyUI, c.mExpeditionResultUI, c.mExpeditionSystemUI })
+                    UnityEngine.Object.DestroyImmediate(own.gameObject);   // the screen's own ones, not the slot's placeholders
                 c.mExpeditionPartyUI = expedition; c.mExpeditionResultUI = result; c.mExpeditionSystemUI = system;
                 c.mItemSlots = Parts<Torvaria.ShopItemSlot>(c, "mItemSlots", 2);
                 c.mPartyMembers = Parts<Torvaria.ServantSlotUI>(c, "mPartyMembers", 4);
