@@ -94,6 +94,76 @@ namespace Player
             Child(panel, "Back");
             Child(panel, "Title").AddComponent<TweenAlpha>();
             logic.mTutorial = tutorial;
+            SetupGuardians(logic);
+        }
+
+        /// The guardian hub (LobbySceneLogic.servantUpperObject) with the lists its prefab held by hand: nine tabs, two list
+        /// tabs and four sort labels.
+        static void SetupGuardians(Torvaria.LobbySceneLogic _logic)
+        {
+            _logic.servantUpperObject = Placed(_logic, "servantUpperObject").AddComponent<Torvaria.ServantUpperObject>();
+            var _ui = _logic.servantUpperObject.mGuardianSelectUI = Placed(_logic.servantUpperObject, "mGuardianSelectUI").AddComponent<Torvaria.GuardianSelectUI>();
+            _ui.mTabs = Slots<UITabSlot>(_ui, "mTabs", 9);
+            _ui.mGuardianTabs = Slots<UITabSlot>(_ui, "mGuardianTabs", 2);
+            _ui.mSortLabels = Slots<UILabel>(_ui, "mSortLabels", 4);
+            var info = _ui.mGuardianInfoUI = Part<Torvaria.GuardianInfoUI>(_ui, "mGuardianInfoUI");
+            var status = info.mGuardianStatusUI = Part<Torvaria.GuardianStatusUI>(info, "mGuardianStatusUI");
+            StatRows(status.mStatus = Part<Torvaria.ItemStatUI>(status, "mStatus"));
+            info.mStarGrid = Stars(info, "mStarGrid");
+            info.mSkills = Slots<Torvaria.SkillIconSlot>(info, "mSkills", 4);
+            var gear = _ui.mGuardianPromotionGearUI = Part<Torvaria.GuardianPromotionGearUI>(_ui, "mGuardianPromotionGearUI");
+            gear.mEquips = Slots<Torvaria.GuardianItemSlot>(gear, "mEquips", 6);
+            foreach (var slot in gear.mEquips) slot.mMaterialSlot = MaterialSlot(slot);
+            var seal = gear.mSealInfoUI = Part<Torvaria.SealInfoUI>(gear, "mSealInfoUI");
+            seal.mItem = Part<Torvaria.ShopItemSlot>(seal, "mItem");
+            seal.mItem.mMaterialSlot = MaterialSlot(seal.mItem);
+            // the model view (a guardian turned with left and right), nothing in the code opens it: it stays in the scene
+            var model = Part<Torvaria.GuardianShowModelUI>(_logic.servantUpperObject, "mGuardianShowModelUI");
+            model.mStarGrid = Stars(model, "mStarGrid");
+        }
+
+        /// A stat list's rows (root, value and plus labels) that its prefab wired to each Info.
+        static void StatRows(Torvaria.ItemStatUI _ui)
+        {
+            foreach (var row in _ui.elements)
+            {
+                row.root = Placed(_ui, row.type.ToString());
+                row.stat = Part<UILabel>(row.root.transform, "stat");
+                row.plus = Part<UILabel>(row.root.transform, "plus");
+            }
+        }
+
+        /// A grid of six stars (one shown per grade).
+        static GameObject Stars(Component _owner, string _name)
+        {
+            GameObject grid = Placed(_owner, _name);
+            Slots<UISprite>(grid.transform, "star", 6);
+            return grid;
+        }
+
+        /// A seal's icon with its six stars.
+        static Torvaria.EvolutionMaterialSlot MaterialSlot(Component _owner)
+        {
+            var slot = Part<Torvaria.EvolutionMaterialSlot>(_owner, "mMaterialSlot");
+            slot.mStars = Slots<UISprite>(slot, "mStars", 6).Select(x => x.gameObject).ToArray();
+            return slot;
+        }
+
+        static T Part<T>(Component _owner, string _name) where T : Component { return Placed(_owner, _name).AddComponent<T>(); }
+
+        /// N placeholder children of the owner named NAME_i, each carrying T (its references filled as a prefab's would be).
+        static T[] Slots<T>(Component _owner, string _name, int _n) where T : Component
+        {
+            return Enumerable.Range(0, _n).Select(i => Placed(_owner, _name + "_" + i).AddComponent<T>()).ToArray();
+        }
+
+        /// A placeholder child of the owner in the scene (its components' references filled as a prefab's would be).
+        static GameObject Placed(Component _owner, string _name)
+        {
+            GameObject go = UnityEngine.Object.Instantiate(Placeholders.Template(_name));
+            go.name = _name;
+            go.transform.parent = _owner.transform;
+            return go;
         }
 
         static GameObject Child(GameObject _parent, string _name)

@@ -1,0 +1,55 @@
+using System;
+using System.Linq;
+using Torvaria.GameServer;
+using Xunit;
+
+namespace Tests.Game
+{
+    // The guardian screens (LobbySceneLogic.servantUpperObject.mGuardianSelectUI) through the start program, with the
+    // server stand-in's ServantHandlers answering their requests from the account and the tables.
+    public class GuardianTests
+    {
+        /// The dumps of a screen (each dump ends at a blank line) whose first line is the name: the n-th of them.
+        static string Dump(string _screen, string _name, int _n = 0)
+        {
+            string[] dumps = _screen.Replace("\r", "").Split("\n\n");
+            return dumps.Select(d => d.TrimStart('\n')).Where(d => d.StartsWith(_name + "\n")).ElementAt(_n);
+        }
+
+        [Fact]
+        public void BrowseGuardiansByClassOpenOneAndTurnTheModelView()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                Account a = Play.Account(server);
+                a.Guardians[201] = new Guardian { No = 201, Level = 7 };   // an owned tanker guardian
+                a.Items[2000203] = 4;                                       // 4 of Blade Wolf's 10 soul stones
+
+                string screen = Play.InLobby(server, Play.Script("guardian-browse"));
+                string tankers = Dump(screen, "mGuardianGrid", 0);
+                Assert.Contains("Icon_Hero_Leon", tankers);
+                Assert.Contains("Icon_Guardian_IronGolem", tankers);
+                Assert.Contains("label=\"Lv.7\"", tankers);
+                Assert.DoesNotContain("Icon_Hero_Kaia", tankers);
+
+                string info = Dump(screen, "mGuardianInfoUI");
+                Assert.Contains("mName label=\"카이아\"", info);
+                Assert.Contains("mPower label=\"717\"", info);
+                Assert.Contains("Icon_Skill_10211", info);
+                Assert.Contains("mMaterial sprite=Material1", Dump(screen, "mGuardianPromotionGearUI"));
+
+                string dealers = Dump(screen, "mGuardianGrid", 1);
+                Assert.Contains("Icon_Guardian_BladeWolf", dealers);
+                Assert.Contains("mInActiveLabel label=\"4/10\"", dealers);
+                Assert.DoesNotContain("Icon_Guardian_IronGolem", dealers);
+                Assert.Contains("mName label=\"칼날 늑대\"", Dump(screen, "mGuardianSummonInfoUI"));
+
+                Assert.Contains("mName label=\"카이아\"", Dump(screen, "mGuardianShowModelUI", 0));
+                Assert.Contains("mName label=\"미르\"", Dump(screen, "mGuardianShowModelUI", 1));
+                Assert.Contains("mName label=\"카이아\"", Dump(screen, "mGuardianShowModelUI", 2));
+            }
+            finally { server.Stop(); }
+        }
+    }
+}
