@@ -49,6 +49,7 @@ namespace Torvaria.GameServer
         public int TeamLevel = 1;
         public int TeamExp;
         public int SkillPoint = 10;
+        public int SkillPointBuys;       // skill points bought with crystals today
         public int GuildNo;
         public int GCoin, LCoin, UCoin;
         public int LeagueNo, LeagueUpNo;

@@ -105,6 +105,7 @@ namespace Torvaria.GameServer
         {
             Tables = new Tables(dataFolder);
             LoginHandlers.Register(this);
+            ServantHandlers.Register(this);
         }
 
         public int Now { get { return (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds() + ClockOffset; } }

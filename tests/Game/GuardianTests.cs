@@ -51,5 +51,31 @@ namespace Tests.Game
             }
             finally { server.Stop(); }
         }
+
+        [Fact]
+        public void SummonAGuardianFromSoulStonesRefusedWhenShortOfStonesOrGold()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                Account a = Play.Account(server);
+                a.Gold = 15000;
+                a.Items[2000201] = 12;   // Iron Golem (grade 1): 10 stones and 10,000 gold
+                a.Items[2000202] = 4;    // Rune Warden (grade 2): 4 of 30
+                a.Items[2000206] = 10;   // Moon Priest (grade 1): stones enough, gold not after the first
+
+                string screen = Play.InLobby(server, Play.Script("guardian-summon"));
+                Assert.Contains("Icon_Guardian_IronGolem", Dump(screen, "mGuardianGrid", 0));
+                Assert.True(a.Guardians.ContainsKey(201));
+                Assert.Equal(2, a.Items[2000201]);
+                Assert.Equal(5000, a.Gold);
+                Assert.Contains("mInActiveLabel label=\"4/30\"", Dump(screen, "mGuardianGrid", 1));
+                Assert.Contains("mName label=\"룬 수호자\"", Dump(screen, "mGuardianSummonInfoUI"));
+                Assert.False(a.Guardians.ContainsKey(206));
+                Assert.Contains("골드", Dump(screen, "sysMsgUI"));
+                Assert.Contains("gold label=\"5,000\"", screen);
+            }
+            finally { server.Stop(); }
+        }
     }
 }
