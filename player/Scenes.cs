@@ -111,6 +111,8 @@ namespace Player
             StatRows(status.mStatus = Part<Torvaria.ItemStatUI>(status, "mStatus"));
             info.mStarGrid = Stars(info, "mStarGrid");
             info.mSkills = Slots<Torvaria.SkillIconSlot>(info, "mSkills", 4);
+            var level = info.mGuardianLevelUpUI = Part<Torvaria.GuardianLevelUpUI>(info, "mGuardianLevelUpUI");
+            level.mPotions = Slots<Torvaria.PotionSlot>(level, "mPotions", 2);
             var gear = _ui.mGuardianPromotionGearUI = Part<Torvaria.GuardianPromotionGearUI>(_ui, "mGuardianPromotionGearUI");
             gear.mEquips = Slots<Torvaria.GuardianItemSlot>(gear, "mEquips", 6);
             foreach (var slot in gear.mEquips) slot.mMaterialSlot = MaterialSlot(slot);

@@ -77,5 +77,30 @@ namespace Tests.Game
             }
             finally { server.Stop(); }
         }
+
+        [Fact]
+        public void LevelUpWithExpPotionsTappedAndHeldNoHigherThanTheTeamLevel()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                Account a = Play.Account(server);
+                a.TeamLevel = 3;
+                a.Items[7000001] = 3;    // 100 exp each
+                a.Items[7000002] = 5;    // 500 exp each
+
+                string screen = Play.InLobby(server, Play.Script("guardian-levelup"));
+                Assert.Contains("mCount label=\"x3\"", Dump(screen, "mGuardianLevelUpUI", 0));
+                string used = Dump(screen, "mGuardianLevelUpUI", 1);
+                Assert.Contains("mCount label=\"x2\"", used);                // one tapped
+                Assert.Contains("mCount label=\"x3\"", used);                // two went in while held: the team level stops more
+                Assert.Equal(3, a.Guardians[101].Level);                      // 100 + 1000 exp: levels 1 and 2 (120 + 280), capped at 3
+                Assert.Equal(479, a.Guardians[101].Exp);
+                Assert.Contains("mExp label=\"99%\"", screen);
+                Assert.Equal(2, a.Items[7000001]);
+                Assert.Equal(3, a.Items[7000002]);
+            }
+            finally { server.Stop(); }
+        }
     }
 }
