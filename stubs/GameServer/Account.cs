@@ -74,8 +74,16 @@ namespace Torvaria.GameServer
             return new JsonObject
             {
                 ["guardian_no"] = g.No, ["exp"] = g.Exp, ["level"] = g.Level, ["rare"] = g.Rare, ["grade"] = g.Grade,
-                ["p_equips"] = p, ["equips"] = new JsonObject(), ["skills"] = sk,
+                ["p_equips"] = p, ["equips"] = Gears(), ["skills"] = sk,
             };
+        }
+
+        /// equips: gear slot A..F -> { level, maxlevel }: a guardian's gear starts at level 1 below the first cap (ItemLevelLimit lv 10)
+        static JsonObject Gears()
+        {
+            var o = new JsonObject();
+            foreach (char c in "ABCDEF") o[c.ToString()] = new JsonObject { ["level"] = 1, ["maxlevel"] = 10 };
+            return o;
         }
 
         public JsonObject GuardiansJson()

@@ -102,5 +102,31 @@ namespace Tests.Game
             }
             finally { server.Stop(); }
         }
+
+        [Fact]
+        public void GradeUpWithSoulStonesAndGoldThenShortOfStonesShowsWhereToGetThem()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                Account a = Play.Account(server);
+                a.TeamLevel = 5;
+                a.Gold = 30000;
+                a.Items[2000101] = 25;   // Leon: 20 stones and 20,000 gold to grade 2, then 50 to grade 3
+
+                string screen = Play.InLobby(server, Play.Script("guardian-gradeup"));
+                Assert.Contains("mStoneCount label=\"25/20\"", Dump(screen, "mGuardianGredeUpInfoUI", 0));
+                Assert.Contains("mAnotherCount label=\"20,000\"", Dump(screen, "mGuardianSystemMsgUI"));
+                Assert.Contains("mPower label=\"1001 > 2887\"", Dump(screen, "mShopServantCard"));   // the result popup
+                Assert.Equal(2, a.Guardians[101].Grade);
+                Assert.Equal(5, a.Items[2000101]);
+                Assert.Equal(10000, a.Gold);
+                Assert.Contains("mStoneCount label=\"5/50\"", Dump(screen, "mGuardianGredeUpInfoUI", 1));
+                string where = Dump(screen, "mGuardianStageStoneListUI");
+                Assert.Contains("mName label=\"레온 영혼석\"", where);
+                Assert.Contains("stageNum label=\"일반 상자\"", where);
+            }
+            finally { server.Stop(); }
+        }
     }
 }
