@@ -113,6 +113,8 @@ namespace Player
             info.mSkills = Slots<Torvaria.SkillIconSlot>(info, "mSkills", 4);
             var level = info.mGuardianLevelUpUI = Part<Torvaria.GuardianLevelUpUI>(info, "mGuardianLevelUpUI");
             level.mPotions = Slots<Torvaria.PotionSlot>(level, "mPotions", 2);
+            var skills = _ui.mGuardianSkillUI = Part<Torvaria.GuardianSkillUI>(_ui, "mGuardianSkillUI");
+            skills.mSkills = Slots<Torvaria.SkillSlot>(skills, "mSkills", 5);
             var gear = _ui.mGuardianPromotionGearUI = Part<Torvaria.GuardianPromotionGearUI>(_ui, "mGuardianPromotionGearUI");
             gear.mEquips = Slots<Torvaria.GuardianItemSlot>(gear, "mEquips", 6);
             foreach (var slot in gear.mEquips) slot.mMaterialSlot = MaterialSlot(slot);

@@ -83,6 +83,7 @@ namespace Torvaria.GameServer
             Pay(a, Cost(r, "grade_up_" + grade, "gold"));
             Take(a, stone, need, items);
             var g = a.Guardians[no] = new Guardian { No = no, Grade = Math.Max(1, grade) };
+            Learn(r, g);
             return new JsonObject { ["guardians"] = One(a, g), ["items"] = items, ["user"] = User(a, r.Now) };
         }
 
@@ -159,6 +160,18 @@ namespace Torvaria.GameServer
             return Enumerable.Range(1, 6).Select(i => Table.Int(row, "item" + i + "_id")).ToArray();
         }
 
+        /// The skills a rarity opens, at level 1: the skill at place i (0 the ultimate, 1..4 skill_id_N) from rarity type i + 1.
+        static void Learn(Request r, Guardian g)
+        {
+            var ch = T(r, "Character").Row(g.No);
+            int type = Table.Int(T(r, "ServantRarity").Row(g.Rare), "rarity_type");
+            for (int i = 0; i < 5 && i < type; i++)
+            {
+                string no = Table.Str(ch, i == 0 ? "ultimate_skill_id" : "skill_id_" + i);
+                if (no != "0" && no != "" && !g.Skills.ContainsKey(no)) g.Skills[no] = 1;
+            }
+        }
+
         /// With all six seals on, the next rarity: the seals are spent, the slots empty.
         static JsonObject Rarity(Request r)
         {
@@ -169,6 +182,7 @@ namespace Torvaria.GameServer
                 throw new ResultException(Results.FAILED);
             g.Rare++;
             g.Slots.Clear();
+            Learn(r, g);
             return new JsonObject { ["guardians"] = One(a, g) };
         }
 
@@ -204,7 +218,7 @@ namespace Torvaria.GameServer
             return new JsonObject { ["items"] = items, ["user"] = User(a, r.Now) };
         }
 
-        /// Skill points onto the guardian's skills (Character skill_id_N), each level costing Level skill_gold_N gold.
+        /// Skill points onto the guardian's skills, each level costing the Level table's skill gold of the skill's place.
         static JsonObject SPoint(Request r)
         {
             Account a = r.Account;
@@ -216,14 +230,15 @@ namespace Torvaria.GameServer
             var levels = new Dictionary<string, int>(g.Skills);
             foreach (var (no, n) in spend)
             {
-                int slot = Enumerable.Range(1, 4).FirstOrDefault(i => Table.Int(ch, "skill_id_" + i) == no);
-                if (slot == 0 || n <= 0) throw new ResultException(Results.FAILED);
+                // the skill's place: 0 the ultimate, 1..4 skill_id_N; its gold column is skill_gold_(place + 1)
+                int slot = Table.Int(ch, "ultimate_skill_id") == no ? 0 : Enumerable.Range(1, 4).FirstOrDefault(i => Table.Int(ch, "skill_id_" + i) == no);
+                if ((slot == 0 && Table.Int(ch, "ultimate_skill_id") != no) || n <= 0) throw new ResultException(Results.FAILED);
                 int lv;
-                if (!levels.TryGetValue(no.ToString(), out lv)) lv = 1;
+                if (!levels.TryGetValue(no.ToString(), out lv)) throw new ResultException(Results.FAILED);   // not learned
                 for (int i = 0; i < n; i++, lv++)
                 {
                     if (lv >= g.Level) throw new ResultException(Results.FAILED);
-                    gold += Table.Int(T(r, "Level").Row(lv), "skill_gold_" + slot);
+                    gold += Table.Int(T(r, "Level").Row(lv), "skill_gold_" + (slot + 1));
                 }
                 levels[no.ToString()] = lv;
             }

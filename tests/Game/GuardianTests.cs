@@ -128,5 +128,32 @@ namespace Tests.Game
             }
             finally { server.Stop(); }
         }
+
+        [Fact]
+        public void SkillPointsBoughtWithCrystalsAndSpentWithGoldUpToTheGuardiansLevel()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                Account a = Play.Account(server);
+                a.Guardians[101].Level = 3;
+                a.SkillPoint = 0;
+
+                string screen = Play.InLobby(server, Play.Script("guardian-skills"));
+                Assert.Contains("mAnotherCount label=\"10\"", Dump(screen, "mGuardianSystemMsgUI"));      // 10 crystals asked
+                Assert.Equal(90, a.Jewel);
+                Assert.Contains("mNoActiveDesc label=\"[FFFFFF]고급해금 레벨\"", Dump(screen, "mGuardianSkillInfoUI", 0));
+                string raised = Dump(screen, "mGuardianSkillInfoUI", 1);
+                Assert.Contains("mLv label=\"Lv.3\"", raised);
+                Assert.Contains("mAmount label=\"839\"", raised);     // now, and at the next level
+                Assert.Contains("mUpAmount label=\"1085\"", raised);
+                Assert.Contains("수호자 레벨보다 높일 수 없습니다.", Dump(screen, "label"));
+                Assert.Equal(3, a.Guardians[101].Skills["10111"]);
+                Assert.Equal(8, a.SkillPoint);                          // 10 bought, 2 spent
+                Assert.Equal(10000 - 200 - 400, a.Gold);                // Level skill_gold_1 of levels 1 and 2
+                Assert.Contains("gold label=\"9,400\"", screen);
+            }
+            finally { server.Stop(); }
+        }
     }
 }
