@@ -147,7 +147,7 @@ namespace Tests.Game
                 Assert.Contains("mLv label=\"Lv.3\"", raised);
                 Assert.Contains("mAmount label=\"839\"", raised);     // now, and at the next level
                 Assert.Contains("mUpAmount label=\"1085\"", raised);
-                Assert.Contains("수호자 레벨보다 높일 수 없습니다.", Dump(screen, "label"));
+                Assert.Contains("label label=\"수호자 레벨보다 높일 수 없습니다.\"", screen);
                 Assert.Equal(3, a.Guardians[101].Skills["10111"]);
                 Assert.Equal(8, a.SkillPoint);                          // 10 bought, 2 spent
                 Assert.Equal(10000 - 200 - 400, a.Gold);                // Level skill_gold_1 of levels 1 and 2
