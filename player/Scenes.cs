@@ -121,6 +121,9 @@ namespace Player
             var seal = gear.mSealInfoUI = Part<Torvaria.SealInfoUI>(gear, "mSealInfoUI");
             seal.mItem = Part<Torvaria.ShopItemSlot>(seal, "mItem");
             seal.mItem.mMaterialSlot = MaterialSlot(seal.mItem);
+            var tree = seal.mSealCombineTreeUI = Part<Torvaria.SealCombineTreeUI>(seal, "mSealCombineTreeUI");
+            tree.mSeals = Slots<Torvaria.ShopItemSlot>(tree, "mSeals", 4);
+            foreach (var slot in tree.mSeals) slot.mMaterialSlot = MaterialSlot(slot);
             // the model view (a guardian turned with left and right), nothing in the code opens it: it stays in the scene
             var model = Part<Torvaria.GuardianShowModelUI>(_logic.servantUpperObject, "mGuardianShowModelUI");
             model.mStarGrid = Stars(model, "mStarGrid");

@@ -169,8 +169,8 @@ namespace Torvaria.GameServer
                 foreach (var row in tables["Character"].Rows)
                     if (Table.Int(row, "character_type") == 0)
                         a.Guardians[Table.Int(row, "id")] = new Guardian { No = Table.Int(row, "id"), Grade = Math.Max(1, Table.Int(row, "grade")) };
-                foreach (var g in a.Guardians.Values)   // a guardian knows its ultimate skill from the first rarity
-                    g.Skills[Table.Str(tables["Character"].Row(g.No), "ultimate_skill_id")] = 1;
+                foreach (var g in a.Guardians.Values)   // the skills of the first rarity: the ultimate and the first skill
+                    foreach (string s in new[] { "ultimate_skill_id", "skill_id_1" }) g.Skills[Table.Str(tables["Character"].Row(g.No), s)] = 1;
                 a.Ticket = Table.Int(tables["TeamLevel"].Row(1), "max_ticket");
                 foreach (var row in tables["Daily_Achievement"].Rows)
                     a.Dailys[Table.Int(row, "ID")] = new DailyState();

@@ -160,12 +160,12 @@ namespace Torvaria.GameServer
             return Enumerable.Range(1, 6).Select(i => Table.Int(row, "item" + i + "_id")).ToArray();
         }
 
-        /// The skills a rarity opens, at level 1: the skill at place i (0 the ultimate, 1..4 skill_id_N) from rarity type i + 1.
+        /// The skills a rarity opens, at level 1: the skill at place i (0 the ultimate, 1..4 skill_id_N) from rarity type i.
         static void Learn(Request r, Guardian g)
         {
             var ch = T(r, "Character").Row(g.No);
             int type = Table.Int(T(r, "ServantRarity").Row(g.Rare), "rarity_type");
-            for (int i = 0; i < 5 && i < type; i++)
+            for (int i = 0; i < 5 && i <= type; i++)
             {
                 string no = Table.Str(ch, i == 0 ? "ultimate_skill_id" : "skill_id_" + i);
                 if (no != "0" && no != "" && !g.Skills.ContainsKey(no)) g.Skills[no] = 1;

@@ -142,7 +142,7 @@ namespace Tests.Game
                 string screen = Play.InLobby(server, Play.Script("guardian-skills"));
                 Assert.Contains("mAnotherCount label=\"10\"", Dump(screen, "mGuardianSystemMsgUI"));      // 10 crystals asked
                 Assert.Equal(90, a.Jewel);
-                Assert.Contains("mNoActiveDesc label=\"[FFFFFF]고급해금 레벨\"", Dump(screen, "mGuardianSkillInfoUI", 0));
+                Assert.Contains("mNoActiveDesc label=\"[4CD833]희귀해금 레벨\"", Dump(screen, "mGuardianSkillInfoUI", 0));
                 string raised = Dump(screen, "mGuardianSkillInfoUI", 1);
                 Assert.Contains("mLv label=\"Lv.3\"", raised);
                 Assert.Contains("mAmount label=\"839\"", raised);     // now, and at the next level
@@ -152,6 +152,37 @@ namespace Tests.Game
                 Assert.Equal(8, a.SkillPoint);                          // 10 bought, 2 spent
                 Assert.Equal(10000 - 200 - 400, a.Gold);                // Level skill_gold_1 of levels 1 and 2
                 Assert.Contains("gold label=\"9,400\"", screen);
+            }
+            finally { server.Stop(); }
+        }
+
+        [Fact]
+        public void EquipTheSixSealsRaiseTheRarityAndCraftTheNextSeal()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                Account a = Play.Account(server);
+                for (int i = 1; i <= 6; i++) a.Items[101000 + i] = 1;   // Leon's six seals of the first rarity
+                a.Items[101001] = 3;                                     // and two more of the first, for crafting
+                a.Items[7000001] = 6;
+                a.Guardians[101].Level = 11;                             // the second rarity's seals ask level 11
+
+                string screen = Play.InLobby(server, Play.Script("guardian-rarity"));
+                Assert.Contains("label label=\"모든 장비를 장착해야 합니다.\"", screen);   // rarity up asked too early
+                Assert.Contains("mEquipStatusName label=\"장착 가능\"", Dump(screen, "mGuardianPromotionGearUI", 0));
+                string up = Dump(screen, "mGuardianRarityUpUI");
+                Assert.Contains("▲\"", up);                                                 // the power gained
+                Assert.Contains("mSkillName label=\"충격파\"", up);                      // the skill the rarity opens
+                Assert.Equal(2, a.Guardians[101].Rare);
+                Assert.Equal(1, a.Guardians[101].Skills["10122"]);
+                Assert.Contains("_ItemCount label=\"[FFFFFF]2[FFFFFF]/2\"", Dump(screen, "mSealInfoUI"));   // the recipe, owned
+                Assert.Contains("mAnotherCount label=\"4,000\"", Dump(screen, "mGuardianSystemMsgUI"));
+                Assert.Equal(6000, a.Gold);
+                Assert.Equal(0, a.Items[101001]);
+                Assert.Equal(0, a.Items[7000001]);
+                Assert.Equal(0, a.Items[102001]);                        // crafted, then equipped
+                Assert.Equal(102001, a.Guardians[101].Slots["1"]);
             }
             finally { server.Stop(); }
         }
