@@ -106,6 +106,7 @@ namespace Player
             _ui.mTabs = Slots<UITabSlot>(_ui, "mTabs", 9);
             _ui.mGuardianTabs = Slots<UITabSlot>(_ui, "mGuardianTabs", 2);
             _ui.mSortLabels = Slots<UILabel>(_ui, "mSortLabels", 4);
+            _ui.mGuardianGrid = Part<UIReuseGrid>(_ui, "mGuardianGrid");
             var info = _ui.mGuardianInfoUI = Part<Torvaria.GuardianInfoUI>(_ui, "mGuardianInfoUI");
             var status = info.mGuardianStatusUI = Part<Torvaria.GuardianStatusUI>(info, "mGuardianStatusUI");
             StatRows(status.mStatus = Part<Torvaria.ItemStatUI>(status, "mStatus"));
@@ -118,12 +119,26 @@ namespace Player
             var gear = _ui.mGuardianPromotionGearUI = Part<Torvaria.GuardianPromotionGearUI>(_ui, "mGuardianPromotionGearUI");
             gear.mEquips = Slots<Torvaria.GuardianItemSlot>(gear, "mEquips", 6);
             foreach (var slot in gear.mEquips) slot.mMaterialSlot = MaterialSlot(slot);
+            // the evolution path: a row per rarity (its six seals)
+            var evolution = gear.mGuardianEvolutionInfoUI = Part<Torvaria.GuardianEvolutionInfoUI>(gear, "mGuardianEvolutionInfoUI");
+            var row = Part<Torvaria.EvolutionSlot>(evolution, "mEvolutionSlot");
+            row.mSlots = Slots<Torvaria.ShopItemSlot>(row, "mSlots", 6);
+            foreach (var slot in row.mSlots) slot.mMaterialSlot = MaterialSlot(slot);
+            evolution.mEvolutionSlot = row.gameObject;
+            row.gameObject.SetActive(false);
             var seal = gear.mSealInfoUI = Part<Torvaria.SealInfoUI>(gear, "mSealInfoUI");
             seal.mItem = Part<Torvaria.ShopItemSlot>(seal, "mItem");
             seal.mItem.mMaterialSlot = MaterialSlot(seal.mItem);
             var tree = seal.mSealCombineTreeUI = Part<Torvaria.SealCombineTreeUI>(seal, "mSealCombineTreeUI");
             tree.mSeals = Slots<Torvaria.ShopItemSlot>(tree, "mSeals", 4);
             foreach (var slot in tree.mSeals) slot.mMaterialSlot = MaterialSlot(slot);
+            // the collection buffs: a row per collection, its five members and three buffs
+            var collection = _ui.mGuardianCollectionBuffUI = Part<Torvaria.GuardianCollectionBuffUI>(_ui, "mGuardianCollectionBuffUI");
+            collection.mSlotGrid = Part<UIReuseGrid>(collection, "mSlotGrid");
+            var cell = Part<Torvaria.CollectionBuffSlot>(collection.mSlotGrid, "m_CellPrefab");
+            cell.mGuardians = Slots<Torvaria.GuardianListSlot>(cell, "mGuardians", 5);
+            cell.mBuffSlots = Slots<Torvaria.BuffSlot>(cell, "mBuffSlots", 3);
+            collection.mSlotGrid.m_CellPrefab = cell.gameObject;
             // the model view (a guardian turned with left and right), nothing in the code opens it: it stays in the scene
             var model = Part<Torvaria.GuardianShowModelUI>(_logic.servantUpperObject, "mGuardianShowModelUI");
             model.mStarGrid = Stars(model, "mStarGrid");

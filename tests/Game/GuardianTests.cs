@@ -24,7 +24,7 @@ namespace Tests.Game
             {
                 Account a = Play.Account(server);
                 a.Guardians[201] = new Guardian { No = 201, Level = 7 };   // an owned tanker guardian
-                a.Items[2000203] = 4;                                       // 4 of Blade Wolf's 10 soul stones
+                a.Items[2000206] = 4;                                       // 4 of Moon Priest's 10 soul stones
 
                 string screen = Play.InLobby(server, Play.Script("guardian-browse"));
                 string tankers = Dump(screen, "mGuardianGrid", 0);
@@ -39,11 +39,11 @@ namespace Tests.Game
                 Assert.Contains("Icon_Skill_10211", info);
                 Assert.Contains("mMaterial sprite=Material1", Dump(screen, "mGuardianPromotionGearUI"));
 
-                string dealers = Dump(screen, "mGuardianGrid", 1);
-                Assert.Contains("Icon_Guardian_BladeWolf", dealers);
-                Assert.Contains("mInActiveLabel label=\"4/10\"", dealers);
-                Assert.DoesNotContain("Icon_Guardian_IronGolem", dealers);
-                Assert.Contains("mName label=\"칼날 늑대\"", Dump(screen, "mGuardianSummonInfoUI"));
+                string supporters = Dump(screen, "mGuardianGrid", 1);
+                Assert.Contains("Icon_Guardian_MoonPriest", supporters);
+                Assert.Contains("mInActiveLabel label=\"4/10\"", supporters);
+                Assert.DoesNotContain("Icon_Guardian_IronGolem", supporters);
+                Assert.Contains("mName label=\"달의 사제\"", Dump(screen, "mGuardianSummonInfoUI"));
 
                 Assert.Contains("mName label=\"카이아\"", Dump(screen, "mGuardianShowModelUI", 0));
                 Assert.Contains("mName label=\"미르\"", Dump(screen, "mGuardianShowModelUI", 1));
@@ -183,6 +183,30 @@ namespace Tests.Game
                 Assert.Equal(0, a.Items[7000001]);
                 Assert.Equal(0, a.Items[102001]);                        // crafted, then equipped
                 Assert.Equal(102001, a.Guardians[101].Slots["1"]);
+            }
+            finally { server.Stop(); }
+        }
+
+        [Fact]
+        public void EvolutionPathAndCollectionBuffs()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                Account a = Play.Account(server);
+                a.Guardians[201] = new Guardian { No = 201 };   // both of the first collection (Iron Golem, Rune Warden)
+                a.Guardians[202] = new Guardian { No = 202, Grade = 2 };
+
+                string screen = Play.InLobby(server, Play.Script("guardian-evolution"));
+                string path = Dump(screen, "mGuardianEvolutionInfoUI");
+                Assert.Contains("mRarityName label=\"[FFFFFF]고급\"", path);                 // a row per rarity, its seals
+                Assert.Contains("mSkillGetDesc label=\"[409FFF]충격파", path);                // and the skill it opens
+                Assert.Contains("mMaterialBack sprite=Up_Item_Back2", path);
+
+                string buffs = Dump(screen, "mGuardianCollectionBuffUI");
+                Assert.Contains("mGrayIcon sprite=Icon_Guardian_MoonPriest", buffs);
+                Assert.Contains("mInActiveLabel label=\"0/10\"", buffs);
+                Assert.Contains("mEffectName label=\"물리 방어력 : 5%\"", buffs);
             }
             finally { server.Stop(); }
         }
