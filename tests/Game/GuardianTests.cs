@@ -210,5 +210,28 @@ namespace Tests.Game
             }
             finally { server.Stop(); }
         }
+
+        [Fact]
+        public void WhereASoulStoneComesFromAndGoingThere()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                Account a = Play.Account(server);
+                for (int i = 1; i <= 5; i++) a.StageStars[i] = 3;   // world 1 up to stage 5 cleared: stage 6 open, hard mode not
+
+                string screen = Play.InLobby(server, Play.Script("guardian-stones"));
+                string where = Dump(screen, "mGuardianStageStoneListUI");
+                Assert.Contains("mName label=\"달의 사제 영혼석\"", where);
+                Assert.Contains("mCount label=\"0/10\"", where);
+                Assert.Contains("stageNum label=\"[46BF00]보통 모드[FFFFFF] 1 - 6\"", where);   // the stages that drop it
+                Assert.Contains("stageNum label=\"[FF0000]어려움 모드[FFFFFF] 1 - 6\"", where);
+                Assert.Contains("stageNum label=\"일반 상자\"", where);                          // and the gacha shop
+                Assert.Contains("mStageName label=\"\"", Dump(screen, "mStageInfoPanelUI", 0));   // hard mode locked: nothing
+                Assert.Contains("mStageName label=\"무너진 신전\"", Dump(screen, "mStageInfoPanelUI", 1));
+                Assert.Contains("mGachaPrefab(Clone)", Dump(screen, "mShopMainUI"));              // the shop's gacha tab
+            }
+            finally { server.Stop(); }
+        }
     }
 }
