@@ -13,7 +13,8 @@ namespace Tests.Game
         static string Dump(string _screen, string _name, int _n = 0)
         {
             string[] dumps = _screen.Replace("\r", "").Split("\n\n");
-            return dumps.Select(d => d.TrimStart('\n')).Where(d => d.StartsWith(_name + "\n")).ElementAt(_n);
+            return dumps.Select(d => string.Join("\n", d.Split('\n').SkipWhile(l => l == "" || l.StartsWith("! "))))   // after a command's note
+                .Where(d => d.StartsWith(_name + "\n")).ElementAt(_n);
         }
 
         [Fact]
