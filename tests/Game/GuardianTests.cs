@@ -234,5 +234,61 @@ namespace Tests.Game
             }
             finally { server.Stop(); }
         }
+
+        /// A request to the server stand-in as the client sends it, answered in-process.
+        static string Ask(Server _server, Account _a, string _path, params (string key, string value)[] _form)
+        {
+            var r = new Request { Server = _server, Path = "/" + _path, Session = _server.NewSession(_a), Now = _server.Now };
+            foreach (var (k, v) in _form) r.Form[k] = v;
+            return (string)_server.Answer(r)["result"];
+        }
+
+        [Fact]
+        public void TheServerRefusesWhatTheTablesDoNotAllow()
+        {
+            var server = new Server(System.IO.Path.Combine(AppContext.BaseDirectory, "Datas")) { Log = s => { } };
+            Account a = Play.Account(server);
+            const string ok = "ERR_SUCCEED", no = "ERR_FAILED";
+
+            a.Items[2000205] = 79;   // Flame Witch (grade 3): 10 + 20 + 50 stones
+            Assert.Equal(no, Ask(server, a, "Inventory/Summon", ("stone_no", "2000205")));
+            a.Items[2000205] = 80;
+            a.Gold = 49999;           // and grade_up_3's 50,000 gold
+            Assert.Equal(no, Ask(server, a, "Inventory/Summon", ("stone_no", "2000205")));
+            a.Gold = 50000;
+            Assert.Equal(ok, Ask(server, a, "Inventory/Summon", ("stone_no", "2000205")));
+            Assert.Equal((0, 0, 3), (a.Items[2000205], a.Gold, a.Guardians[205].Grade));
+            Assert.Equal(no, Ask(server, a, "Inventory/Summon", ("stone_no", "2000205")));   // once
+
+            a.Items[2000101] = 20; a.Gold = 20000;           // grade 2 is open from team level 5 (SystemOpen)
+            Assert.Equal(no, Ask(server, a, "Servant/Evolute", ("guardian_no", "101"), ("stone_no", "2000101")));
+            a.TeamLevel = 5;
+            Assert.Equal(no, Ask(server, a, "Servant/Evolute", ("guardian_no", "101"), ("stone_no", "2000102")));   // another's stones
+            Assert.Equal(ok, Ask(server, a, "Servant/Evolute", ("guardian_no", "101"), ("stone_no", "2000101")));
+
+            a.Items[101002] = 1; a.Items[102001] = 1;        // a seal of its rarity, in its own slot only
+            Assert.Equal(no, Ask(server, a, "Servant/ItemEquip", ("guardian_no", "101"), ("slot", "1"), ("item_no", "101002")));
+            Assert.Equal(no, Ask(server, a, "Servant/ItemEquip", ("guardian_no", "101"), ("slot", "1"), ("item_no", "102001")));
+            Assert.Equal(ok, Ask(server, a, "Servant/ItemEquip", ("guardian_no", "101"), ("slot", "2"), ("item_no", "101002")));
+            Assert.Equal(no, Ask(server, a, "Servant/Rarity", ("guardian_no", "101")));       // five slots empty
+
+            a.Items[101001] = 1; a.Items[7000001] = 6; a.Gold = 4000;   // a recipe short of an ingredient
+            Assert.Equal(no, Ask(server, a, "Inventory/ItemCombine", ("item_no", "102001")));
+            Assert.Equal(1, a.Items[101001]);
+
+            a.SkillPoint = 1; a.Guardians[101].Level = 2;    // skill levels up to the guardian's, one point a level
+            string up = "[{\"skill_no\":10111,\"point\":2}]";
+            Assert.Equal(no, Ask(server, a, "Servant/SPoint", ("guardian_no", "101"), ("skills", up)));
+            a.SkillPoint = 2;
+            Assert.Equal(no, Ask(server, a, "Servant/SPoint", ("guardian_no", "101"), ("skills", up)));
+            Assert.Equal(no, Ask(server, a, "Servant/SPoint", ("guardian_no", "101"), ("skills", "[{\"skill_no\":10122,\"point\":1}]")));   // not learned
+            Assert.Equal(ok, Ask(server, a, "Servant/SPoint", ("guardian_no", "101"), ("skills", "[{\"skill_no\":10111,\"point\":1}]")));
+
+            a.Jewel = 9;                                     // RefillCost skillPoint: 10 crystals the first time
+            Assert.Equal(no, Ask(server, a, "Charge/AddSkillPoint"));
+            a.Jewel = 10;
+            Assert.Equal(ok, Ask(server, a, "Charge/AddSkillPoint"));
+            Assert.Equal((0, 11), (a.Jewel, a.SkillPoint));
+        }
     }
 }
