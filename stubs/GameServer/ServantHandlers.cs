@@ -107,9 +107,10 @@ namespace Torvaria.GameServer
             Guardian g = Owned(r, r.Int("guardian_no"));
             var items = new JsonObject();
             int exp = 0;
-            foreach (JsonNode p in JsonNode.Parse(r.Str("potions")).AsArray())
+            var use = JsonNode.Parse(r.Str("potions")).AsArray().Select(p => (item: (int)p["item_no"], n: (int)p["count"])).ToList();
+            if (use.GroupBy(x => x.item).Any(x => Count(a, x.Key) < x.Sum(y => y.n))) throw new ResultException(Results.FAILED);
+            foreach (var (item, n) in use)
             {
-                int item = (int)p["item_no"], n = (int)p["count"];
                 Take(a, item, n, items);
                 exp += Table.Int(T(r, "Item").Row(item), "exp") * n;
             }
@@ -124,10 +125,10 @@ namespace Torvaria.GameServer
             int item = r.Int("potion_no");
             var items = new JsonObject();
             var guardians = new JsonObject();
-            foreach (JsonNode p in JsonNode.Parse(r.Str("potions")).AsArray())
+            var use = JsonNode.Parse(r.Str("potions")).AsArray().Select(p => (g: Owned(r, (int)p["guardian_no"]), n: (int)p["count"])).ToList();
+            if (Count(a, item) < use.Sum(x => x.n)) throw new ResultException(Results.FAILED);
+            foreach (var (g, n) in use)
             {
-                Guardian g = Owned(r, (int)p["guardian_no"]);
-                int n = (int)p["count"];
                 Take(a, item, n, items);
                 Feed(r, g, Table.Int(T(r, "Item").Row(item), "exp") * n);
                 guardians[g.No.ToString()] = new JsonObject { ["exp"] = g.Exp, ["level"] = g.Level };

@@ -284,6 +284,13 @@ namespace Tests.Game
             Assert.Equal(no, Ask(server, a, "Servant/SPoint", ("guardian_no", "101"), ("skills", "[{\"skill_no\":10122,\"point\":1}]")));   // not learned
             Assert.Equal(ok, Ask(server, a, "Servant/SPoint", ("guardian_no", "101"), ("skills", "[{\"skill_no\":10111,\"point\":1}]")));
 
+            a.Items[7000001] = 3; a.TeamLevel = 5;           // the older list: one potion kind to several guardians
+            string feed = "[{\"guardian_no\":102,\"count\":2},{\"guardian_no\":103,\"count\":2}]";
+            Assert.Equal(no, Ask(server, a, "Inventory/Potion", ("potion_no", "7000001"), ("potions", feed)));
+            a.Items[7000001] = 4;
+            Assert.Equal(ok, Ask(server, a, "Inventory/Potion", ("potion_no", "7000001"), ("potions", feed)));
+            Assert.Equal((2, 80), (a.Guardians[102].Level, a.Guardians[102].Exp));   // 200 exp: level 1's 120, then 80
+
             a.Jewel = 9;                                     // RefillCost skillPoint: 10 crystals the first time
             Assert.Equal(no, Ask(server, a, "Charge/AddSkillPoint"));
             a.Jewel = 10;
