@@ -139,9 +139,11 @@ namespace Player
             cell.mGuardians = Slots<Torvaria.GuardianListSlot>(cell, "mGuardians", 5);
             cell.mBuffSlots = Slots<Torvaria.BuffSlot>(cell, "mBuffSlots", 3);
             collection.mSlotGrid.m_CellPrefab = cell.gameObject;
-            // the model view (a guardian turned with left and right), nothing in the code opens it: it stays in the scene
+            // the model view (a guardian turned with left and right), nothing in the code opens it: it stays in the scene,
+            // switched off (on, it trades the main camera for the model camera)
             var model = Part<Torvaria.GuardianShowModelUI>(_logic.servantUpperObject, "mGuardianShowModelUI");
             model.mStarGrid = Stars(model, "mStarGrid");
+            model.enabled = false;
         }
 
         /// A stat list's rows (root, value and plus labels) that its prefab wired to each Info.
