@@ -148,10 +148,53 @@ namespace Player
             });
             Resources.RegisterPrefab("UIPrefabs/Servant/01_GuardianSelect", go =>
             {
-                var gear = ((Torvaria.GuardianSelectUI)Screen(go, typeof(Torvaria.GuardianSelectUI))).mGuardianHeroGearUI;
+                var ui = (Torvaria.GuardianSelectUI)Screen(go, typeof(Torvaria.GuardianSelectUI));
+                var gear = ui.mGuardianHeroGearUI;
                 Many(gear, "mNames", 2, gear.gameObject);
                 Many(gear, "mDescs", 2, gear.gameObject);
+                SetupGuardians(ui);
             });
+        }
+
+        /// The guardian window's parts beside its gear (SetupGear): the skill icons of its information and its skill tab, the
+        /// level tab's two potions, the evolution tab's six seal slots, the evolution path (a row per rarity: its six seals), the
+        /// seal's recipe (four lower seals) and the collection buffs (a row per collection: its five members and three buffs).
+        static void SetupGuardians(Torvaria.GuardianSelectUI _ui)
+        {
+            Torvaria.GuardianInfoUI info = _ui.mGuardianInfoUI;
+            info.mGuardianStatusUI.gameObject.SetActive(true);   // the information's stats: filled with it (SetPanel), never shown alone
+            Many(info, "mSkills", 4, info.gameObject);
+            Many(info.mGuardianLevelUpUI, "mPotions", 2, info.mGuardianLevelUpUI.gameObject);
+            Many(_ui.mGuardianSkillUI, "mSkills", 5, _ui.mGuardianSkillUI.gameObject);
+            Torvaria.GuardianPromotionGearUI gear = _ui.mGuardianPromotionGearUI;
+            Many(gear, "mEquips", 6, gear.gameObject);
+            foreach (var slot in gear.mEquips) Stars(slot.mMaterialSlot);
+            var evolution = gear.mGuardianEvolutionInfoUI;
+            var row = Part<Torvaria.EvolutionSlot>(evolution, "mEvolutionSlot");
+            evolution.mEvolutionSlot = row.gameObject;
+            Many(row, "mSlots", 6, row.gameObject);
+            foreach (var slot in row.mSlots) Stars(slot.mMaterialSlot);
+            row.gameObject.SetActive(false);
+            Torvaria.SealInfoUI seal = gear.mSealInfoUI;
+            Stars((seal.mItem = Part<Torvaria.ShopItemSlot>(seal, "mItem")).mMaterialSlot);
+            var tree = seal.mSealCombineTreeUI = Part<Torvaria.SealCombineTreeUI>(seal, "mSealCombineTreeUI");
+            Many(tree, "mSeals", 4, tree.gameObject);
+            foreach (var slot in tree.mSeals) Stars(slot.mMaterialSlot);
+            Torvaria.GuardianCollectionBuffUI collection = _ui.mGuardianCollectionBuffUI;
+            Cell(collection.mSlotGrid, typeof(Torvaria.CollectionBuffSlot));
+            var cell = collection.mSlotGrid.m_CellPrefab.GetComponent<Torvaria.CollectionBuffSlot>();
+            Many(cell, "mGuardians", 5, cell.gameObject);
+            Many(cell, "mBuffSlots", 3, cell.gameObject);
+        }
+
+        /// A part nested deeper than the placeholder fills its own parts: made again under its owner, as its prefab held it.
+        static T Part<T>(Component _owner, string _name) where T : Component
+        {
+            Transform old = _owner.transform.Find(_name);
+            if (old != null) UnityEngine.Object.DestroyImmediate(old.gameObject);
+            GameObject go = Placeholders.Template(_name);
+            go.transform.parent = _owner.transform;
+            return go.AddComponent<T>();
         }
 
         /// A list's cell prefab as the prefab held it: a cell (a child of the grid) with its slot component.
@@ -294,6 +337,14 @@ namespace Player
             effect.SetActive(false);
             effect.transform.parent = shop.transform;
             shop.mShopEventEffect = effect.AddComponent<Torvaria.ShopEvent>();
+            // the guardian model view (a guardian turned with left and right): nothing in the code opens it, it stays in the
+            // scene switched off (on, it trades the main camera for the model camera); a star for each grade (1-6)
+            GameObject model = SceneTable.CreateRoot("mGuardianShowModelUI");
+            model.transform.parent = UnityEngine.Object.FindObjectOfType<Torvaria.ServantUpperObject>().transform;
+            var view = model.AddComponent<Torvaria.GuardianShowModelUI>();
+            view.enabled = false;
+            view.mStarGrid = Child(model, "mStarGrid");
+            for (int i = 1; i <= 6; i++) Child(view.mStarGrid, "star" + i);
         }
 
         /// The older lobby windows beside LobbySceneLogic (LobbyUITriggerManager requires it and finds them on its object), each
@@ -301,6 +352,18 @@ namespace Player
         /// the scene has woken, so that LobbySceneLogic's own references are the scene's.
         static void SetupTriggerWindows(GameObject _go)
         {
+            // the manager's message box (it requires one on its object): its window, text, and ok, yes and no buttons
+            var msg = _go.AddComponent<Torvaria.SystemMsgUI>();
+            msg.window = Child(_go, "SystemMsgUI");
+            msg.window.SetActive(false);
+            msg.label = Child(msg.window, "label").AddComponent<UILabel>();
+            msg.ok = Child(msg.window, "ok");
+            msg.yesOrNo = Child(msg.window, "yesOrNo");
+            msg.okBtnLabel = Child(msg.ok, "Label").AddComponent<UILabel>();
+            msg.YesBtnLabel = Child(Child(msg.yesOrNo, "yes"), "Label").AddComponent<UILabel>();
+            msg.noBtnLabel = Child(Child(msg.yesOrNo, "no"), "Label").AddComponent<UILabel>();
+            msg.signalOnShow = new Torvaria.FCHelperEX { functions = new Torvaria.FCHelperEX.HelperEX[0] };
+            msg.signalOnDisable = new Torvaria.FCHelperEX { functions = new Torvaria.FCHelperEX.HelperEX[0] };
             _go.AddComponent<Torvaria.LobbyUITriggerManager>();
             foreach (Type type in new[] { typeof(Torvaria.CharacterStatusUI), typeof(Torvaria.LeaderListUI), typeof(Torvaria.EquipmentUI),
                 typeof(Torvaria.StorageUI), typeof(Torvaria.SkillUI), typeof(Torvaria.ItemInfoUI) })

@@ -109,6 +109,7 @@ namespace Torvaria.GameServer
             GearHandlers.Register(this);
             StageHandlers.Register(this);
             ShopHandlers.Register(this);
+            ServantHandlers.Register(this);
         }
 
         public int Now { get { return (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds() + ClockOffset; } }
