@@ -33,7 +33,7 @@ namespace Player
                     Engine.Frames(1);
                     break;
                 case "fire":
-                    if (!EventDelegate.Fire(Find(w[1]), w[2], w.Skip(3).Cast<object>().ToArray())) _out.WriteLine("! no method " + w[2] + " on " + w[1]);
+                    if (!EventDelegate.Fire(Find(w[1], true), w[2], w.Skip(3).Select(Arg).ToArray())) _out.WriteLine("! no method " + w[2] + " on " + w[1]);
                     Engine.Frames(1);
                     break;
                 case "type":
@@ -74,7 +74,10 @@ namespace Player
 
         static KeyCode Key(string _name) { return (KeyCode)Enum.Parse(typeof(KeyCode), _name, true); }
 
-        static GameObject Find(string _path)
+        /// A typed argument: a whole number is a number (as a scene's int parameter), else text.
+        static object Arg(string _word) { int n; return int.TryParse(_word, out n) ? (object)n : _word; }
+
+        static GameObject Find(string _path, bool _off = false)
         {
             // "PARENT/NAME~TEXT": the active child named NAME that shows a label reading TEXT (cells in a table's order)
             int tilde = _path.LastIndexOf('~'), slash = _path.LastIndexOf('/');
@@ -99,6 +102,13 @@ namespace Player
                 return nth;
             }
             GameObject go = GameObject.Find(_path);
+            int root = _path.IndexOf('/');
+            if (go == null && _off && root > 0)   // a scene's delegate may call an object that is off (a screen's Show)
+            {
+                GameObject top = GameObject.Find(_path.Substring(0, root));
+                Transform t = top != null ? top.transform.Find(_path.Substring(root + 1)) : null;
+                go = t != null ? t.gameObject : null;
+            }
             if (go == null) throw new ArgumentException("no object " + _path);
             return go;
         }

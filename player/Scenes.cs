@@ -152,6 +152,7 @@ namespace Player
                 var gear = ui.mGuardianHeroGearUI;
                 Many(gear, "mNames", 2, gear.gameObject);
                 Many(gear, "mDescs", 2, gear.gameObject);
+                ui.mRandomOptionInfoUI.mRandomOptionUI.gameObject.SetActive(true);   // a panel of its window: filled, never shown alone
                 SetupGuardians(ui);
             });
         }
@@ -368,7 +369,7 @@ namespace Player
             foreach (Type type in new[] { typeof(Torvaria.CharacterStatusUI), typeof(Torvaria.LeaderListUI), typeof(Torvaria.EquipmentUI),
                 typeof(Torvaria.StorageUI), typeof(Torvaria.SkillUI), typeof(Torvaria.ItemInfoUI) })
             {
-                var ui = (Torvaria.BaseSceneUI)_go.AddComponent(type);
+                var ui = (Torvaria.BaseSceneUI)Filled(_go.AddComponent(type));
                 ui.window = Child(_go, type.Name);
                 ui.window.SetActive(false);
             }
@@ -385,6 +386,22 @@ namespace Player
                 if (e == Torvaria.LobbyUIEvent.SelectSkillTab) button.AddComponent<Torvaria.SkillTabParam>().param = Torvaria.SkillUI.TabIndex.PassiveSkill;
                 button.AddComponent<Torvaria.LobbyUIEventTrigger>().eventID = e;
             }
+        }
+
+        /// A component added to an object made by hand (no placeholder: nothing fills what is added to it), its references as
+        /// the scene held them: filled on a stand-in under the object (their parts made there), then taken over.
+        static Component Filled(Component _c)
+        {
+            GameObject parts = Placeholders.Template(_c.GetType().Name + "Parts");
+            parts.SetActive(false);
+            parts.transform.parent = _c.transform;
+            Component model = parts.AddComponent(_c.GetType());
+            for (Type t = _c.GetType(); t != typeof(MonoBehaviour); t = t.BaseType)
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    if (!f.FieldType.IsValueType && !f.IsInitOnly && f.GetValue(_c) == null) f.SetValue(_c, f.GetValue(model));
+            UnityEngine.Object.DestroyImmediate(model);
+            parts.SetActive(true);
+            return _c;
         }
 
         /// Four tabs, each an on and an off sprite, under a window.

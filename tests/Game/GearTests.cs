@@ -9,7 +9,7 @@ namespace Tests.Game
     // stand-in, then the server's rules they rest on.
     public class GearTests
     {
-        const string Equip = "LobbySceneLogic/servantUpperObject/mGuardianSelectUI/mGuardianEquipUI/";
+        const string Equip = "servantUpperObject/01_GuardianSelect(Clone)/mGuardianEquipUI/";
 
         static int Hero(Account _a) { return _a.Guardians.Keys.Min(); }
 
@@ -172,7 +172,7 @@ namespace Tests.Game
                 Assert.DoesNotContain("\n! ", screen);
                 Assert.Contains("mItemCount label=\"4\"", screen);                       // all: four kinds
                 Assert.Contains("Icon sprite=Icon_Item_8000001", Part(screen, "mItemGrid"));   // equipment: the helmet and the ring
-                string bag = Part(screen, "mInventoryUI");
+                string bag = Part(screen, "01_Inventory(Clone)");
                 Assert.Contains("Count label=\"x5\"", bag);                               // materials: the ore and the stones
                 Assert.Contains("mItemCount label=\"2\"", bag);
                 Assert.Contains("mInfoName label=\"승급석\"", bag);                        // the stones tapped
