@@ -97,26 +97,26 @@ namespace Player
             SetupGuardians(logic);
         }
 
-        /// The guardian hub (LobbySceneLogic.servantUpperObject) with the lists its prefab held by hand: nine tabs, two list
-        /// tabs and four sort labels.
+        /// The guardian hub (LobbySceneLogic.servantUpperObject) with what its prefab held by hand: nine tabs, two list tabs,
+        /// four sort labels, the stat rows, grade stars, potion, skill and seal slots, the evolution and collection rows.
         static void SetupGuardians(Torvaria.LobbySceneLogic _logic)
         {
             _logic.servantUpperObject = Placed(_logic, "servantUpperObject").AddComponent<Torvaria.ServantUpperObject>();
-            var _ui = _logic.servantUpperObject.mGuardianSelectUI = Placed(_logic.servantUpperObject, "mGuardianSelectUI").AddComponent<Torvaria.GuardianSelectUI>();
-            _ui.mTabs = Slots<UITabSlot>(_ui, "mTabs", 9);
-            _ui.mGuardianTabs = Slots<UITabSlot>(_ui, "mGuardianTabs", 2);
-            _ui.mSortLabels = Slots<UILabel>(_ui, "mSortLabels", 4);
-            _ui.mGuardianGrid = Part<UIReuseGrid>(_ui, "mGuardianGrid");
-            var info = _ui.mGuardianInfoUI = Part<Torvaria.GuardianInfoUI>(_ui, "mGuardianInfoUI");
+            var ui = _logic.servantUpperObject.mGuardianSelectUI = Placed(_logic.servantUpperObject, "mGuardianSelectUI").AddComponent<Torvaria.GuardianSelectUI>();
+            ui.mTabs = Slots<UITabSlot>(ui, "mTabs", 9);
+            ui.mGuardianTabs = Slots<UITabSlot>(ui, "mGuardianTabs", 2);
+            ui.mSortLabels = Slots<UILabel>(ui, "mSortLabels", 4);
+            ui.mGuardianGrid = Part<UIReuseGrid>(ui, "mGuardianGrid");
+            var info = ui.mGuardianInfoUI = Part<Torvaria.GuardianInfoUI>(ui, "mGuardianInfoUI");
             var status = info.mGuardianStatusUI = Part<Torvaria.GuardianStatusUI>(info, "mGuardianStatusUI");
             StatRows(status.mStatus = Part<Torvaria.ItemStatUI>(status, "mStatus"));
             info.mStarGrid = Stars(info, "mStarGrid");
             info.mSkills = Slots<Torvaria.SkillIconSlot>(info, "mSkills", 4);
             var level = info.mGuardianLevelUpUI = Part<Torvaria.GuardianLevelUpUI>(info, "mGuardianLevelUpUI");
             level.mPotions = Slots<Torvaria.PotionSlot>(level, "mPotions", 2);
-            var skills = _ui.mGuardianSkillUI = Part<Torvaria.GuardianSkillUI>(_ui, "mGuardianSkillUI");
+            var skills = ui.mGuardianSkillUI = Part<Torvaria.GuardianSkillUI>(ui, "mGuardianSkillUI");
             skills.mSkills = Slots<Torvaria.SkillSlot>(skills, "mSkills", 5);
-            var gear = _ui.mGuardianPromotionGearUI = Part<Torvaria.GuardianPromotionGearUI>(_ui, "mGuardianPromotionGearUI");
+            var gear = ui.mGuardianPromotionGearUI = Part<Torvaria.GuardianPromotionGearUI>(ui, "mGuardianPromotionGearUI");
             gear.mEquips = Slots<Torvaria.GuardianItemSlot>(gear, "mEquips", 6);
             foreach (var slot in gear.mEquips) slot.mMaterialSlot = MaterialSlot(slot);
             // the evolution path: a row per rarity (its six seals)
@@ -133,7 +133,7 @@ namespace Player
             tree.mSeals = Slots<Torvaria.ShopItemSlot>(tree, "mSeals", 4);
             foreach (var slot in tree.mSeals) slot.mMaterialSlot = MaterialSlot(slot);
             // the collection buffs: a row per collection, its five members and three buffs
-            var collection = _ui.mGuardianCollectionBuffUI = Part<Torvaria.GuardianCollectionBuffUI>(_ui, "mGuardianCollectionBuffUI");
+            var collection = ui.mGuardianCollectionBuffUI = Part<Torvaria.GuardianCollectionBuffUI>(ui, "mGuardianCollectionBuffUI");
             collection.mSlotGrid = Part<UIReuseGrid>(collection, "mSlotGrid");
             var cell = Part<Torvaria.CollectionBuffSlot>(collection.mSlotGrid, "m_CellPrefab");
             cell.mGuardians = Slots<Torvaria.GuardianListSlot>(cell, "mGuardians", 5);
