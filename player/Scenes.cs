@@ -183,9 +183,12 @@ namespace Player
             });
             Resources.RegisterPrefab("UIPrefabs/Servant/01_GuardianSelect", go =>
             {
-                var gear = ((Torvaria.GuardianSelectUI)Screen(go, typeof(Torvaria.GuardianSelectUI))).mGuardianHeroGearUI;
+                var ui = (Torvaria.GuardianSelectUI)Screen(go, typeof(Torvaria.GuardianSelectUI));
+                var gear = ui.mGuardianHeroGearUI;
                 Many(gear, "mNames", 2, gear.gameObject);
                 Many(gear, "mDescs", 2, gear.gameObject);
+                ui.mRandomOptionInfoUI.mRandomOptionUI.gameObject.SetActive(true);   // a panel of its window: filled, never shown alone
+                SetupGuardians(ui);
             });
             Resources.RegisterPrefab("UIPrefabs/Content/01_PvP", go => SetupPvP((Torvaria.PvPUpperUI)Screen(go, typeof(Torvaria.PvPUpperUI))));
             // the guild search: the guild list's and the mark box's cells, a guild's two tabs (intro, effect)
@@ -245,6 +248,47 @@ namespace Player
                 activeSlot.mReward = Row(activeSlot.mReward, activeSlot, typeof(Torvaria.AttendRewardSlot));
                 members.mGuildAttendUI.mAttendSlot = Row(members.mGuildAttendUI.mAttendSlot, members.mGuildAttendUI, typeof(Torvaria.AttendRewardSlot));
             });
+        }
+
+        /// The guardian window's parts beside its gear (SetupGear): the skill icons of its information and its skill tab, the
+        /// level tab's two potions, the evolution tab's six seal slots, the evolution path (a row per rarity: its six seals), the
+        /// seal's recipe (four lower seals) and the collection buffs (a row per collection: its five members and three buffs).
+        static void SetupGuardians(Torvaria.GuardianSelectUI _ui)
+        {
+            Torvaria.GuardianInfoUI info = _ui.mGuardianInfoUI;
+            info.mGuardianStatusUI.gameObject.SetActive(true);   // the information's stats: filled with it (SetPanel), never shown alone
+            Many(info, "mSkills", 4, info.gameObject);
+            Many(info.mGuardianLevelUpUI, "mPotions", 2, info.mGuardianLevelUpUI.gameObject);
+            Many(_ui.mGuardianSkillUI, "mSkills", 5, _ui.mGuardianSkillUI.gameObject);
+            Torvaria.GuardianPromotionGearUI gear = _ui.mGuardianPromotionGearUI;
+            Many(gear, "mEquips", 6, gear.gameObject);
+            foreach (var slot in gear.mEquips) Stars(slot.mMaterialSlot);
+            var evolution = gear.mGuardianEvolutionInfoUI;
+            var row = Part<Torvaria.EvolutionSlot>(evolution, "mEvolutionSlot");
+            evolution.mEvolutionSlot = row.gameObject;
+            Many(row, "mSlots", 6, row.gameObject);
+            foreach (var slot in row.mSlots) Stars(slot.mMaterialSlot);
+            row.gameObject.SetActive(false);
+            Torvaria.SealInfoUI seal = gear.mSealInfoUI;
+            Stars((seal.mItem = Part<Torvaria.ShopItemSlot>(seal, "mItem")).mMaterialSlot);
+            var tree = seal.mSealCombineTreeUI = Part<Torvaria.SealCombineTreeUI>(seal, "mSealCombineTreeUI");
+            Many(tree, "mSeals", 4, tree.gameObject);
+            foreach (var slot in tree.mSeals) Stars(slot.mMaterialSlot);
+            Torvaria.GuardianCollectionBuffUI collection = _ui.mGuardianCollectionBuffUI;
+            Cell(collection.mSlotGrid, typeof(Torvaria.CollectionBuffSlot));
+            var cell = collection.mSlotGrid.m_CellPrefab.GetComponent<Torvaria.CollectionBuffSlot>();
+            Many(cell, "mGuardians", 5, cell.gameObject);
+            Many(cell, "mBuffSlots", 3, cell.gameObject);
+        }
+
+        /// A part nested deeper than the placeholder fills its own parts: made again under its owner, as its prefab held it.
+        static T Part<T>(Component _owner, string _name) where T : Component
+        {
+            Transform old = _owner.transform.Find(_name);
+            if (old != null) UnityEngine.Object.DestroyImmediate(old.gameObject);
+            GameObject go = Placeholders.Template(_name);
+            go.transform.parent = _owner.transform;
+            return go.AddComponent<T>();
         }
 
         /// A list's cell prefab as the prefab held it: a cell (a child of the grid) with its slot component.
@@ -400,6 +444,14 @@ namespace Player
             effect.SetActive(false);
             effect.transform.parent = shop.transform;
             shop.mShopEventEffect = effect.AddComponent<Torvaria.ShopEvent>();
+            // the guardian model view (a guardian turned with left and right): nothing in the code opens it, it stays in the
+            // scene switched off (on, it trades the main camera for the model camera); a star for each grade (1-6)
+            GameObject model = SceneTable.CreateRoot("mGuardianShowModelUI");
+            model.transform.parent = UnityEngine.Object.FindObjectOfType<Torvaria.ServantUpperObject>().transform;
+            var view = model.AddComponent<Torvaria.GuardianShowModelUI>();
+            view.enabled = false;
+            view.mStarGrid = Child(model, "mStarGrid");
+            for (int i = 1; i <= 6; i++) Child(view.mStarGrid, "star" + i);
         }
 
         /// The league screens (PvPUpperUI's prefab) as the prefab held them: the league screen (PvPUI) with its lists at their
@@ -485,7 +537,7 @@ namespace Player
             foreach (Type type in new[] { typeof(Torvaria.CharacterStatusUI), typeof(Torvaria.LeaderListUI), typeof(Torvaria.EquipmentUI),
                 typeof(Torvaria.StorageUI), typeof(Torvaria.SkillUI), typeof(Torvaria.ItemInfoUI) })
             {
-                var ui = (Torvaria.BaseSceneUI)_go.AddComponent(type);
+                var ui = (Torvaria.BaseSceneUI)Filled(_go.AddComponent(type));
                 ui.window = Child(_go, type.Name);
                 ui.window.SetActive(false);
             }
@@ -505,6 +557,22 @@ namespace Player
                 if (e == Torvaria.LobbyUIEvent.SelectSkillTab) button.AddComponent<Torvaria.SkillTabParam>().param = Torvaria.SkillUI.TabIndex.PassiveSkill;
                 button.AddComponent<Torvaria.LobbyUIEventTrigger>().eventID = e;
             }
+        }
+
+        /// A component added to an object made by hand (no placeholder: nothing fills what is added to it), its references as
+        /// the scene held them: filled on a stand-in under the object (their parts made there), then taken over.
+        static Component Filled(Component _c)
+        {
+            GameObject parts = Placeholders.Template(_c.GetType().Name + "Parts");
+            parts.SetActive(false);
+            parts.transform.parent = _c.transform;
+            Component model = parts.AddComponent(_c.GetType());
+            for (Type t = _c.GetType(); t != typeof(MonoBehaviour); t = t.BaseType)
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    if (!f.FieldType.IsValueType && !f.IsInitOnly && f.GetValue(_c) == null) f.SetValue(_c, f.GetValue(model));
+            UnityEngine.Object.DestroyImmediate(model);
+            parts.SetActive(true);
+            return _c;
         }
 
         /// Four tabs, each an on and an off sprite, under a window.

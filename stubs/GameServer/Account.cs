@@ -77,6 +77,7 @@ namespace Torvaria.GameServer
         public int TeamLevel = Setting.Int("TORVARIA_TEAM_LEVEL", 1);   // a new account's team level: 1 unless the setting gives one (to reach level-locked contents by hand)
         public int TeamExp;
         public int SkillPoint = 10;
+        public int SkillPointBuys;       // skill points bought with crystals today
         public int GuildNo;
         public int GCoin, LCoin, UCoin;
         public int LeagueNo, LeagueUpNo;
@@ -240,6 +241,8 @@ namespace Torvaria.GameServer
                 foreach (var row in tables["Character"].Rows)
                     if (Table.Int(row, "character_type") == 0)
                         a.Guardians[Table.Int(row, "id")] = new Guardian { No = Table.Int(row, "id"), Grade = Math.Max(1, Table.Int(row, "grade")) };
+                foreach (var g in a.Guardians.Values)   // the skills of the first rarity: the ultimate and the first skill
+                    foreach (string s in new[] { "ultimate_skill_id", "skill_id_1" }) g.Skills[Table.Str(tables["Character"].Row(g.No), s)] = 1;
                 a.Ticket = Table.Int(tables["TeamLevel"].Row(1), "max_ticket");
                 foreach (var row in tables["Daily_Achievement"].Rows)
                     a.Dailys[Table.Int(row, "ID")] = new DailyState();

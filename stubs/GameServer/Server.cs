@@ -116,6 +116,7 @@ namespace Torvaria.GameServer
             ContentHandlers.Register(this);
             BattleHandlers.Register(this);
             GuildHandlers.Register(this);
+            ServantHandlers.Register(this);
         }
 
         public int Now { get { return (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds() + ClockOffset; } }

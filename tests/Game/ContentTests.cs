@@ -156,7 +156,7 @@ namespace Tests.Game
         /// The account's first guardians (not heroes) of the Character table.
         static List<int> GiveGuardians(Server _server, Account _a, int _n)
         {
-            var ids = _server.Tables["Character"].Rows.Where(r => Table.Int(r, "character_type") == 1).Take(_n).Select(r => Table.Int(r, "id")).ToList();
+            var ids = _server.Tables["Character"].Rows.Where(r => Table.Int(r, "character_type") == 1 && Table.Int(r, "view") == 1).Take(_n).Select(r => Table.Int(r, "id")).ToList();
             foreach (int id in ids) _a.Guardians[id] = new Guardian { No = id };
             return ids;
         }
