@@ -698,7 +698,7 @@ namespace Player
         /// The world map: a tab for each world (World01..), the stage list beside it.
         static void SetupStageSelect(Torvaria.StageSelectUI _ui)
         {
-            Window(_ui);
+            Window(_ui, false);   // its window is the prefab itself
             Torvaria.WorldMapUI map = _ui.mWorldMapUI;
             UnityEngine.Object.DestroyImmediate(map.mWorldMapSlot[0].gameObject);
             map.mWorldMapSlot = Enumerable.Range(1, Torvaria.Define.Value.WorldCount).Select(i =>
@@ -718,7 +718,7 @@ namespace Player
         /// The stage info: its three stars and the labels of its six buttons (sweep x1, x3, start, reset, consecutive, open).
         static void SetupStageInfo(Torvaria.StageInfoPanelUI _ui)
         {
-            Window(_ui);
+            Window(_ui, false);   // its window is the prefab itself
             UnityEngine.Object.DestroyImmediate(_ui.mStars[0]);
             UnityEngine.Object.DestroyImmediate(_ui.mBtnLabels[0].gameObject);
             _ui.mStars = new[] { "Star1", "Star2", "Star3" }.Select(n => Child(_ui.gameObject, n)).ToArray();
@@ -728,13 +728,6 @@ namespace Player
             UnityEngine.Object.DestroyImmediate(_ui.mRaidEndUI.portraitPrefab);
             _ui.mRaidEndUI.portraitPrefab = Placeholders.Template("RaidEndInfo");
             _ui.mRaidEndUI.portraitPrefab.AddComponent<Torvaria.RaidEndInfoUI>();
-        }
-
-        /// A screen whose window is the prefab itself (shown and hidden as a whole).
-        static void Window(Torvaria.BaseSceneUI _ui)
-        {
-            if (_ui.window != _ui.gameObject) UnityEngine.Object.DestroyImmediate(_ui.window);
-            _ui.window = _ui.gameObject;
         }
 
         /// The shop prefabs (UIPrefabs/Shop/...): the main shop's four tabs (toggle, selected and unselected label each)
@@ -781,14 +774,6 @@ namespace Player
         static void Stars(Torvaria.EvolutionMaterialSlot _slot)
         {
             _slot.mStars = Enumerable.Range(1, 5).Select(i => Child(_slot.mStarGrid.gameObject, "Star" + i)).ToArray();
-        }
-
-        /// A list cell's prefab: a placeholder carrying the cell's script (its widgets made under it).
-        public static GameObject Cell<T>(string _name) where T : Component
-        {
-            GameObject go = Placeholders.Template(_name);
-            go.AddComponent<T>();
-            return go;
         }
 
         /// The lists of the achievement and content screens: each grid's cell prefab (the slot the list shows), as the prefabs
@@ -858,11 +843,12 @@ namespace Player
                     if (grid.m_CellPrefab == null) grid.m_CellPrefab = Placeholders.Template(grid.name + "Cell");
         }
 
-        /// A cell prefab: a placeholder carrying the slot T (its references filled), then what setup gives it.
-        static GameObject Cell<T>(string _name, Action<T> _setup) where T : Component
+        /// A cell prefab: a placeholder carrying the slot T (its references filled), then what setup gives it, if any.
+        public static GameObject Cell<T>(string _name, Action<T> _setup = null) where T : Component
         {
             GameObject go = Placeholders.Template(_name);
-            _setup(go.AddComponent<T>());
+            T slot = go.AddComponent<T>();
+            if (_setup != null) _setup(slot);
             return go;
         }
 
