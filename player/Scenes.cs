@@ -68,6 +68,11 @@ namespace Player
                 R("TestPatchUI", typeof(Torvaria.TestPatchUI)),
                 R("TestLoadingCanvas", typeof(Torvaria.TestLoadingCanvas)),
             }),
+            // 결투장 밸런스 씬: 결투장 씬을 로그인 없이 (test 체크) 열면 ArenaLauncher 가 ArenaSimul 프리팹의 시뮬레이터로 1:1 전투를 돌린다
+            ("ToolArena", new[] {
+                R("ArenaLauncher", typeof(ArenaPositions), typeof(ArenaTest), typeof(Torvaria.ArenaLauncher), typeof(Torvaria.ArenaAIRule)),
+                R("InGameUILayout", typeof(InGameUILayout)),
+            }),
         };
 
         /// Prefabs loaded from Resources whose components the code uses.
@@ -165,6 +170,13 @@ namespace Player
             {
                 var skills = go.AddComponent<Torvaria.References2D>().refInGameUI.skillInfoView;
                 Many(skills, "items", 3, skills.gameObject);
+                // the other team's info in the arena: a level and buff/debuff counts for its hero and each guardian
+                var inGame = go.GetComponent<Torvaria.References2D>().refInGameUI;
+                inGame.characterInfos = Enumerable.Range(0, 1 + Torvaria.Define.Value.SummonCreatureCount).Select(i =>
+                {
+                    GameObject info = Child(inGame.gameObject, "characterInfo" + i);
+                    return new Torvaria.RefInGameUI.CharacterInfo { level = Child(info, "level").AddComponent<UILabel>(), buff = Child(info, "buff").AddComponent<UILabel>(), debuff = Child(info, "debuff").AddComponent<UILabel>() };
+                }).ToArray();
             });
             Resources.RegisterPrefab("UIPrefabs/MainUI/01_LobbyUI", go =>
             {
@@ -337,13 +349,22 @@ namespace Player
                 Resources.RegisterPrefab("Characters/" + name + "/" + name, typeof(Torvaria.ObjectSetup), typeof(NavMeshAgent), typeof(CapsuleCollider));
             foreach (int stage in new[] { 1, 2 })
                 Resources.RegisterPrefab("Level_Stage_01_0" + stage, go => SetupLevel(go, stage));
+            Resources.RegisterPrefab("World/Prefabs/ArenaSimul", go => SetupArenaSimul(go.AddComponent<Torvaria.ArenaSimulator>()));
+            // the battle's HP bars: their gradation marks (off; as many as the HP bar table's most, 5 parts)
+            foreach (string bar in new[] { "Hero", "Guardian", "EnemyGuardian", "Mob", "FieldBoss" })
+                Resources.RegisterPrefab("UIPrefabs/Battle/HPBar_" + bar, go =>
+                {
+                    var hp = go.AddComponent<Torvaria.HPBar>();
+                    hp.gradations = Child(go, "gradations").transform;
+                    for (int i = 0; i < 4; i++) Child(hp.gradations.gameObject, "gradation" + i).AddComponent<UISprite>().gameObject.SetActive(false);
+                });
 
             foreach (var (scene, roots) in table)
                 SceneTable.Register(scene, () =>
                 {
                     if (scene == First && Torvaria.StringTable.Inst == null) SetupStringTable(SceneTable.CreateRoot("StringTable"));   // kept across scenes
                     if (scene == "Lobby") SetupLobbyMenus();
-                    if (scene.StartsWith("Stage_")) SetupWorld();
+                    if (scene.StartsWith("Stage_") || scene == "ToolArena") SetupWorld();
                     foreach (var (name, comps) in roots)
                         SceneTable.CreateRoot(name, comps);
                     if (scene == First) SetupLauncher();
@@ -992,6 +1013,29 @@ namespace Player
             GameObject go = Placeholders.Template(_name);
             go.transform.parent = _parent.transform;
             return go;
+        }
+
+        /// The arena scene's positions with their test box ticked (the balance simulation), set before the launcher wakes; the
+        /// scene is played on its own as in the editor, with no player's data (the launcher's test for the simulation).
+        class ArenaTest : MonoBehaviour
+        {
+            void Awake()
+            {
+                GetComponent<ArenaPositions>().test = true;
+                Torvaria.References._GamerData = null;
+            }
+        }
+
+        /// The arena simulator as the developers set it in its prefab: the heroes and guardians of one class (physical tankers)
+        /// at grade 1, level 10 (rarity 1), two fights with each other of the class, one CSV per tested character in the save folder.
+        static void SetupArenaSimul(Torvaria.ArenaSimulator _simul)
+        {
+            _simul.simulationInfo = new Torvaria.ArenaSimulator.SimulationInfo
+            {
+                grade = 1, rarityType = 0, battleCount = 2, speed = 2f, resultCSV = Application.persistentDataPath, skipExistingFile = true,
+                ignoreClasses = new[] { Torvaria.ClassType.MagicTanker, Torvaria.ClassType.PhyiscalShortDealer, Torvaria.ClassType.PhyiscalLongDealer, Torvaria.ClassType.MagicDealer, Torvaria.ClassType.Supporter },
+                rarityInfos = new[] { new Torvaria.ArenaSimulator.SimulationInfo.RarityInfo { rarityID = 1, level = 10 }, new Torvaria.ArenaSimulator.SimulationInfo.RarityInfo { rarityID = 2, level = 20 } },
+            };
         }
 
         /// The previews as the test scene set them: the scenario group shown (its next group follows) and the loading image tried.

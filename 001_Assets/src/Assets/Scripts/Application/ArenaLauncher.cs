@@ -99,6 +99,7 @@ namespace Torvaria {
 
 		ArrayList GetAlly()
 		{
+			if (References._GamerData == null) return aSimul.GetServants(aSimul.ally);
 			if (References._GamerData.selectStageID == Define.Value.ArenaStageID || References._GamerData.selectStageID == Define.Value.ArenaFriendBattleID)
 			{
 				return References._GamerData.GetParty();
@@ -113,6 +114,7 @@ namespace Torvaria {
 
 		ArrayList GetEnemy()
 		{
+			if (References._GamerData == null) return aSimul.GetServants(aSimul.enemy);
 			if (References._GamerData.selectStageID == Define.Value.ArenaStageID || References._GamerData.selectStageID == Define.Value.ArenaFriendBattleID)
 			{
 				ArrayList retAry = new ArrayList();
