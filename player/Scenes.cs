@@ -61,6 +61,7 @@ namespace Player
             ("ToolVerify", new[] {
                 R("LogInGameUI", typeof(LogInGameUI)),
                 R("VerificationTable", typeof(Torvaria.VerificationTable)),
+                R("VerificationEquipCount", typeof(Torvaria.VerificationEquipCount), typeof(EquipCountButton)),
             }),
             // 미리보기 씬: 시나리오(대화), 패치 화면, 로딩 화면을 에디터 버튼([Inspect])으로 띄워 본다
             ("ToolPreview", new[] {
@@ -537,6 +538,26 @@ namespace Player
             Debug.isDebugBuild = true;
             var check = UnityEngine.Object.FindObjectOfType<Torvaria.VerificationTable>();
             check.ItemToServentSlot = check.ItemToStageStatus = check.SkillToCharacter = check.SkillEffectToSkill = check.CharacterToAISkill = true;
+            // the gear count: the tables in their export form (Resources/Verification), the guardians counted up to rarity 4
+            var count = UnityEngine.Object.FindObjectOfType<Torvaria.VerificationEquipCount>();
+            count.keyRow = 4;
+            count.itemTable = Resources.Load<TextAsset>("Verification/Item");
+            count.servantSlotTable = Resources.Load<TextAsset>("Verification/ServantSlot");
+            count.sealCreationTable = Resources.Load<TextAsset>("Verification/SealCreation");
+            count.servnatId = new[] { 101, 201 };
+            count.rarity = 4;
+        }
+
+        /// The gear count's inspector button (its custom editor is not in the first commit): loads the tables, then writes the
+        /// items and crafting materials the guardians need into the save folder.
+        class EquipCountButton : MonoBehaviour
+        {
+            public void Count()
+            {
+                var count = GetComponent<Torvaria.VerificationEquipCount>();
+                count.Init();
+                count.Verification(Application.persistentDataPath + "/");
+            }
         }
 
         /// The older lobby windows beside LobbySceneLogic (LobbyUITriggerManager requires it and finds them on its object), each

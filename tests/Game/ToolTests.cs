@@ -108,5 +108,80 @@ namespace Tests.Game
             }
             finally { server.Stop(); }
         }
+
+        [Fact]
+        public void TheArenaSimulatorFightsEachTankerOfTheClassAndWritesACsvPerTestedCharacter()
+        {
+            var server = Play.StartServer();
+            string save = Directory.CreateTempSubdirectory("torvaria-save").FullName;
+            try
+            {
+                string screen = Play.Run(server, Play.Script("tools-arena"), save);   // the arena scene played alone: no login
+                NoExceptionIn("Arena|HPBar|RefInGameUI|ExportCharacterStat");
+                Assert.Matches("allyPos\\n    (Hero_Leon|Guardian_IronGolem)\\(Clone\\)", screen);
+                foreach (string id in new[] { "101", "201" })
+                {
+                    string[] csv = File.ReadAllLines(Path.Combine(save, id + ".CSV"));
+                    Assert.Equal("TestID," + id, csv[0]);
+                    Assert.Equal("Class,PhyiscalTanker", csv[3]);
+                    Assert.Equal("Level,10", csv[5]);
+                    Assert.Equal("ENEMY_ID,NAME,WIN_RATE,AVR_HPRATE,ENMY_AVR_HPRATE,TIMEOVER,HPRATE_1,ENEMY_HPRATE_1,HPRATE_2,ENEMY_HPRATE_2", csv[13]);
+                    // each other of the class, and itself (the self check compares two table reads): two fights each, no hit landed
+                    Assert.Equal(new[] { "101", "201" }, csv.Skip(14).Select(l => l.Split(',')[0]).OrderBy(x => x));
+                    foreach (string row in csv.Skip(14)) Assert.EndsWith(",100,100,100,100", row);
+                }
+                // the script decided 4 of the 8 fights as wins: the win rates (of 2 fights a row) add up to them
+                float wins = new[] { "101", "201" }.SelectMany(id => File.ReadAllLines(Path.Combine(save, id + ".CSV")).Skip(14))
+                    .Sum(l => float.Parse(l.Split(',')[2], System.Globalization.CultureInfo.InvariantCulture) * 2 / 100);
+                Assert.Equal(4f, wins);
+            }
+            finally { server.Stop(); Directory.Delete(save, true); }
+        }
+
+        [Fact]
+        public void TheGearCountWritesTheItemsAndMaterialsTheGuardiansNeed()
+        {
+            var server = Play.StartServer();
+            string save = Directory.CreateTempSubdirectory("torvaria-save").FullName;
+            try
+            {
+                Play.Run(server, Play.Script("login") + "\n" + Play.Script("tools-equipcount"), save);
+                NoExceptionIn("Verification|ABDR");
+                string[] items = File.ReadAllLines(Path.Combine(save, "필요한아이템갯수.txt"));
+                Assert.Equal("ID,Name,Count", items[0]);
+                Assert.Contains("101001,일반 투구,2", items);        // rarity 1 of Leon and of the Golem
+                Assert.Contains("102001,희귀 투구,4", items);        // rarities 2 and 3 of both
+                Assert.Contains("103006,영웅 무기,2", items);
+                Assert.Equal(19, items.Length);
+                string[] materials = File.ReadAllLines(Path.Combine(save, "필요한하위아이템갯수.txt"));
+                Assert.Contains("7000001,철광석,288", materials);    // the ore in the rare and heroic pieces' recipes
+                Assert.Contains("101001,일반 투구,16", materials);
+            }
+            finally { server.Stop(); Directory.Delete(save, true); }
+        }
+
+        [Fact]
+        public void TheGearCountReportsACellBrokenOnPurposeWithItsRowAndColumn()
+        {
+            var server = Play.StartServer();
+            string data = Directory.CreateTempSubdirectory("torvaria-data").FullName;
+            string save = Directory.CreateTempSubdirectory("torvaria-save").FullName;
+            try
+            {
+                foreach (string dir in new[] { "Datas", "Resources" })
+                    foreach (string f in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, dir), "*", SearchOption.AllDirectories))
+                    {
+                        string to = Path.Combine(data, Path.GetRelativePath(AppContext.BaseDirectory, f));
+                        Directory.CreateDirectory(Path.GetDirectoryName(to));
+                        File.Copy(f, to);
+                    }
+                string slots = Path.Combine(data, "Resources", "Verification", "ServantSlot.txt");   // the Golem's rarity 2: a letter O in an id
+                File.WriteAllText(slots, File.ReadAllText(slots).Replace("201\t2\t102003\t102004\t", "201\t2\t102003\t1O2004\t"));
+                string screen = Play.Run(server, Play.Script("login") + "\n" + Play.Script("tools-equipcount"), save, data);
+                Assert.Contains("! Invalid Type Casting: item2_id, 1O2004 (46,4)", screen);
+                Assert.False(File.Exists(Path.Combine(save, "필요한아이템갯수.txt")));
+            }
+            finally { server.Stop(); Directory.Delete(data, true); Directory.Delete(save, true); }
+        }
     }
 }
