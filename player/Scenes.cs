@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
@@ -57,6 +58,10 @@ namespace Player
                 R("ExportCharacterStat", typeof(Torvaria.ExportCharacterStat)),
                 R("ExportPower", typeof(Torvaria.ExportPower)),
             }),
+            // 아이템 시트 씬: ExportItemInfo 가 Start 에 상점에 나오는 아이템의 아이콘(ItemSlot)과 목록(ItemList.txt)을 내보낸다
+            ("ToolItemSheet", new[] {
+                R("ExportItemInfo", typeof(Torvaria.ExportItemInfo)),
+            }),
             // 표 검사 씬: VerificationTable 이 Start 에 표들을 맞춰 보고, 개발 빌드의 로그 창(LogInGameUI)이 그 오류를 보여 준다
             ("ToolVerify", new[] {
                 R("LogInGameUI", typeof(LogInGameUI)),
@@ -68,6 +73,15 @@ namespace Player
                 R("TestScenarioScene", typeof(Torvaria.TestScenarioScene)),
                 R("TestPatchUI", typeof(Torvaria.TestPatchUI)),
                 R("TestLoadingCanvas", typeof(Torvaria.TestLoadingCanvas)),
+            }),
+            // 전투 시험 씬: 스테이지 씬(SceneEnvLoader)에 개발자의 단축키(스킬, 스킬 ID)와 영웅의 행동 뷰어/기록기를 더한 것
+            ("ToolBattle", new[] {
+                R("StageTest", typeof(StageTest)),
+                R("SceneEnvLoader", typeof(Torvaria.SceneEnvLoader)),
+                R("InGameUILayout", typeof(InGameUILayout)),
+                R("SkillHotKey", typeof(Test.SkillHotKey)),
+                R("ManualSkillHotKey", typeof(Test.ManualSkillHotKey)),
+                R("HeroTools", typeof(HeroTools)),
             }),
             // 결투장 밸런스 씬: 결투장 씬을 로그인 없이 (test 체크) 열면 ArenaLauncher 가 ArenaSimul 프리팹의 시뮬레이터로 1:1 전투를 돌린다
             ("ToolArena", new[] {
@@ -365,7 +379,7 @@ namespace Player
                 {
                     if (scene == First && Torvaria.StringTable.Inst == null) SetupStringTable(SceneTable.CreateRoot("StringTable"));   // kept across scenes
                     if (scene == "Lobby") SetupLobbyMenus();
-                    if (scene.StartsWith("Stage_") || scene == "ToolArena") SetupWorld();
+                    if (scene.StartsWith("Stage_") || scene == "ToolArena" || scene == "ToolBattle") SetupWorld();
                     foreach (var (name, comps) in roots)
                         SceneTable.CreateRoot(name, comps);
                     if (scene == First) SetupLauncher();
@@ -374,6 +388,7 @@ namespace Player
                     if (scene == "ToolExport") SetupToolExport();
                     if (scene == "ToolVerify") SetupToolVerify();
                     if (scene == "ToolPreview") SetupToolPreview();
+                    if (scene == "ToolBattle") SetupToolBattle();
                 });
         }
 
@@ -1034,6 +1049,52 @@ namespace Player
             GameObject go = Placeholders.Template(_name);
             go.transform.parent = _parent.transform;
             return go;
+        }
+
+        /// The battle test scene's hot keys as the developers set them: 1-3 the selected hero's ultimate and first two active
+        /// skills (SkillHotKey), Q and W skills by table id on the player (ManualSkillHotKey: Leon's first active and class skill).
+        static void SetupToolBattle()
+        {
+            var skills = UnityEngine.Object.FindObjectOfType<Test.SkillHotKey>();
+            skills.skillSemantics = new[] { "Ultimate", "Skill1", "Skill2" };
+            skills.hotKeys = new[] { HotKey(KeyCode.Alpha1, "Ultimate"), HotKey(KeyCode.Alpha2, "Skill1"), HotKey(KeyCode.Alpha3, "Skill2") };
+            var manual = UnityEngine.Object.FindObjectOfType<Test.ManualSkillHotKey>();
+            manual.playerController = Torvaria.References.Inst.pc;
+            manual.hotKeys = new[] { HotKey(KeyCode.Q, "10121"), HotKey(KeyCode.W, "10131") };
+        }
+
+        static Test.AHotKeyController.HotKey HotKey(KeyCode _key, string _semantic)
+        {
+            return new Test.AHotKeyController.HotKey { keycode = _key, semantic = _semantic };
+        }
+
+        /// The battle test scene is a copy of stage 1-1's scene, played on its own (no Stage.Begin): the stage it holds, with
+        /// the player's first party, set before the level's loader wakes.
+        class StageTest : MonoBehaviour
+        {
+            void Awake()
+            {
+                Torvaria.References._GamerData.selectStageID = 1;
+                Torvaria.References._GamerData.selectPartyID = 1;
+            }
+        }
+
+        /// The battle test scene's action viewer (the actions the hero starts and its death, logged to the console) aimed at
+        /// the hero, and the hero's action history logger (its inspector list): set once the level has spawned the hero.
+        class HeroTools : MonoBehaviour
+        {
+            IEnumerator Start()
+            {
+                while (Torvaria.References.Inst.pc.PlayerGameObject == null) yield return null;
+                GameObject hero = Torvaria.References.Inst.pc.PlayerGameObject;
+                var go = new GameObject("ActionAgentViewer");
+                go.SetActive(false);                                   // its inspector's settings are in before it wakes
+                var viewer = go.AddComponent<Test.ActionAgentViewer>();
+                viewer.setting.target = hero;
+                viewer.log.action = viewer.log.death = true;
+                go.SetActive(true);
+                hero.AddComponent<Test.ActionHistoryLogger>();
+            }
         }
 
         /// The arena scene's positions with their test box ticked (the balance simulation), set before the launcher wakes; the

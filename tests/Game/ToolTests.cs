@@ -183,5 +183,62 @@ namespace Tests.Game
             }
             finally { server.Stop(); Directory.Delete(data, true); Directory.Delete(save, true); }
         }
+
+        [Fact]
+        public void TheBattleTestSceneDrivesTheHerosSkillsWithHotKeysAndLogsItsActions()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                string screen = Play.InLobby(server, Play.Script("tools-battle"));
+                NoExceptionIn("SkillHotKey|ManualSkillHotKey|AHotKeyController|ActionAgentViewer|ActionHistoryLogger|AIController|ActionController");
+                Assert.Matches("parent\\n  Hero_Leon\\(Clone\\)", screen);                    // stage 1-1's level, the party's hero
+                Assert.Matches("OnStartAction: Hero_Leon\\(Clone\\)\\d+, Mob_Goblin\\(Clone\\)", Play.Errors);   // the viewer's console
+            }
+            finally { server.Stop(); }
+        }
+
+        [Fact]
+        public void TheItemSheetListsTheItemsShopsSellWithAnIconEach()
+        {
+            var server = Play.StartServer();
+            string root = Directory.CreateTempSubdirectory("torvaria-project").FullName;   // the exporter writes above the data folder
+            string data = Path.Combine(root, "proj", "Assets");
+            try
+            {
+                foreach (string dir in new[] { "Datas", "Resources" })
+                    foreach (string f in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, dir), "*", SearchOption.AllDirectories))
+                    {
+                        string to = Path.Combine(data, Path.GetRelativePath(AppContext.BaseDirectory, f));
+                        Directory.CreateDirectory(Path.GetDirectoryName(to));
+                        File.Copy(f, to);
+                    }
+                Directory.CreateDirectory(Path.Combine(root, "Test"));
+                // the shipped ores (upgrade materials 7000001, 7000002) are not in the id scheme its material descriptions
+                // decode ("Ivalid Material ID"): in this copy no shop sells them, so the sheet leaves them out
+                string table = Path.Combine(data, "Datas", "Table_Item.txt");
+                string[] lines = File.ReadAllText(table).Split('\n');
+                string[] columns = lines[4].TrimEnd('\r').Split('\t');
+                for (int i = 5; i < lines.Length; i++)
+                    if (lines[i].StartsWith("7000001\t") || lines[i].StartsWith("7000002\t"))
+                    {
+                        string[] cells = lines[i].TrimEnd('\r').Split('\t');
+                        foreach (string c in new[] { "none_random_shop_01", "none_random_shop_02", "none_random_shop_03", "none_pvp_01", "none_pvp_02", "none_guild_shop" })
+                            cells[Array.IndexOf(columns, c)] = "1";
+                        lines[i] = string.Join("\t", cells) + (lines[i].EndsWith("\r") ? "\r" : "");
+                    }
+                File.WriteAllText(table, string.Join("\n", lines), System.Text.Encoding.Unicode);
+                Play.Run(server, Play.Script("login") + "\n" + Play.Script("tools-itemsheet"), null, data);
+                NoExceptionIn("ExportItemInfo|ItemSlot");
+                string[] sheet = File.ReadAllLines(Path.Combine(root, "ItemList.txt"));
+                Assert.Equal("Name\tDesc\tIcon", sheet[0]);
+                Assert.Contains("일반 투구\t일반 투구입니다.\t101001.jpg", sheet);
+                Assert.Contains("소탕권\t3성 클리어한 스테이지를 즉시 완료합니다.\t5000001.jpg", sheet);
+                Assert.DoesNotContain(sheet, l => l.EndsWith("\t120001.jpg") || l.EndsWith("\t9100001.jpg"));   // sold nowhere; a soul card
+                Assert.Equal(50, sheet.Length - 1);
+                Assert.Equal(50, Directory.GetFiles(Path.Combine(root, "Test"), "*.jpg").Length);
+            }
+            finally { server.Stop(); Directory.Delete(root, true); }
+        }
     }
 }

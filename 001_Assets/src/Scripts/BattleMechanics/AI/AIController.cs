@@ -280,7 +280,7 @@ namespace Torvaria
         }
 
         /// <summary>
-        /// _index 번째 액티브 스킬을 _target 에게 쓴다.
+        /// _index 번째 액티브 스킬을 _target 에게 쓴다 (_target 이 자신이면 (단축키가 고른 영웅) 대상 없이).
         /// </summary>
         public void ForceActiveSkill(ActionAgent _target, int _index)
         {
@@ -298,7 +298,7 @@ namespace Torvaria
             agent.GetAC().StopAIUR();
             agent.GetAC().Stop();
 
-            if (_target != null && _target.IsTargetable())
+            if (_target != null && _target != agent && _target.IsTargetable())
             {
                 agent.Target = _target.gameObject;
                 if (agent.GetAC().Play(_target.gameObject, data))
