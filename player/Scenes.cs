@@ -1080,7 +1080,8 @@ namespace Player
         }
 
         /// The battle test scene's action viewer (the actions the hero starts and its death, logged to the console) aimed at
-        /// the hero, and the hero's action history logger (its inspector list): set once the level has spawned the hero.
+        /// the hero, the hero's action history logger (its inspector list) and the action test's keys: set once the level has
+        /// spawned the hero.
         class HeroTools : MonoBehaviour
         {
             IEnumerator Start()
@@ -1094,6 +1095,15 @@ namespace Player
                 viewer.log.action = viewer.log.death = true;
                 go.SetActive(true);
                 hero.AddComponent<Test.ActionHistoryLogger>();
+                // the action test's keys on the player: space its dodge skill, A and S its combo attacks 1 and 2, D its idle clip
+                var keys = new GameObject("TestActionSystem");
+                keys.SetActive(false);
+                var actions = keys.AddComponent<Test.TestActionSystem>();
+                actions.pc = Torvaria.References.Inst.pc;
+                actions.dodgeKey = KeyCode.Space;
+                actions.comboInfos = new[] { new Test.TestActionSystem.SkillInfo { keycode = KeyCode.A, skillIndex = 1 }, new Test.TestActionSystem.SkillInfo { keycode = KeyCode.S, skillIndex = 2 } };
+                actions.animController = new[] { new Test.TestActionSystem.AnimControlInfo { keycode = KeyCode.D, anim = "Idle" } };
+                keys.SetActive(true);
             }
         }
 
