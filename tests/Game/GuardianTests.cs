@@ -111,7 +111,7 @@ namespace Tests.Game
             try
             {
                 Account a = Play.Account(server);
-                a.TeamLevel = 5;
+                a.TeamLevel = 8;         // grade-up from 5, the first bonus stage from 8
                 a.Gold = 30000;
                 a.Items[2000101] = 25;   // Leon: 20 stones and 20,000 gold to grade 2, then 50 to grade 3
 
@@ -126,6 +126,8 @@ namespace Tests.Game
                 string where = Dump(screen, "mGuardianStageStoneListUI");
                 Assert.Contains("mName label=\"레온 영혼석\"", where);
                 Assert.Contains("stageNum label=\"일반 상자\"", where);
+                Assert.Contains("stageNum label=\"[46BF00][함정 피하기] [FFFFFF]Lv. 8\"", where);   // an event's stage drops them too
+                Assert.Contains("mName label=\"함정 피하기\"", Dump(screen, "04_BonusEvent(Clone)"));   // and opens the bonus events
             }
             finally { server.Stop(); }
         }

@@ -95,7 +95,7 @@ namespace Torvaria
                     }
 
                     int stageId = stageTd.GetValueInt(StageTableKey.id);
-                    if (stageId <= 0 || stageId >= (int)Define.Value.DailyMode)
+                    if (stageId <= 0 || (stageId >= (int)Define.Value.DailyMode && !IsEventStage(stageId)))
                     {
                         continue;
                     }
@@ -128,6 +128,23 @@ namespace Torvaria
                 boxes.Add(shop);
             }
             return boxes;
+        }
+
+        //이벤트(보너스) 컨텐츠의 스테이지.. 얻는 곳 칸(ServantStageStoneInfoBoxUI.FindContents)이 6~9 번 컨텐츠로 보여준다
+        static bool IsEventStage(int _StageId)
+        {
+            for (int id = 6; id <= 9; ++id)
+            {
+                AData td = GameDataRepository.Inst.GetContentsInfoTableData(id);
+                for (int i = 0; td != null && i < ContentsInfoTableKey.StageCount; ++i)
+                {
+                    if (td.GetValueInt("stage_id_" + (i + 1).ToString()) == _StageId)
+                    {
+                        return true;
+                    }
+                }
+            }
+            return false;
         }
 
         public void Hide()
