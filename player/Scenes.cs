@@ -452,6 +452,34 @@ namespace Player
             view.enabled = false;
             view.mStarGrid = Child(model, "mStarGrid");
             for (int i = 1; i <= 6; i++) Child(view.mStarGrid, "star" + i);
+            // the enhancement window (ServantInfoUI's servantUpgradeEquipUI: materials into a guardian's slot item), off until
+            // shown: five grade stars, a material cell for each material held; nothing in the code opens it (its button, below)
+            GameObject enhance = SceneTable.CreateRoot("servantUpgradeEquipUI");
+            enhance.transform.parent = model.transform.parent;
+            var upgrade = enhance.AddComponent<Torvaria.ServantUpgradeEquipUI>();
+            enhance.AddComponent<EnhanceButton>();
+            new GameObject("AfterLoad").AddComponent<AfterLoad>().run = () =>   // its parts are the scene's once filled
+            {
+                Window(upgrade, true);
+                Many(upgrade, "mStars", 5, upgrade.mStarGrid.gameObject);
+                Cell(upgrade.mItemList, typeof(Torvaria.MaterialItemSlot));   // a cell's tap picks one (its click event to itself)
+                GameObject cell = upgrade.mItemList.m_CellPrefab;
+                cell.GetComponent<Torvaria.UIClickEvent>().SetSendMsgEvent(true, cell, "OnClickItemIcon");
+            };
+        }
+
+        /// The button that opens the enhancement window for a guardian's slot (its caller is not in the code), as a caller
+        /// would: the guardian and the slot's number to the window, then the slot shown.
+        sealed class EnhanceButton : MonoBehaviour
+        {
+            public void Open(int _guardian, int _slot)
+            {
+                var ui = GetComponent<Torvaria.ServantUpgradeEquipUI>();
+                Torvaria.Servant servant = Torvaria.References._GamerData.GetServantByTableID(_guardian);
+                ui.SetServnat(servant);
+                ui.SetSlotNum(_slot);
+                ui.Show(servant.servantSlot[_slot - 1]);
+            }
         }
 
         /// The league screens (PvPUpperUI's prefab) as the prefab held them: the league screen (PvPUI) with its lists at their

@@ -201,6 +201,40 @@ namespace Tests.Game
             finally { server.Stop(); }
         }
 
+        [Fact]
+        public void EquipmentIsEnhancedWithMaterialsForThePreviewedGoldThenToTheTopForCrystals()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                var a = Play.Account(server);
+                var g = a.Guardians[101];
+                g.Slots["1"] = 102001;          // a rare helmet (up to grade 2) in the hero's slot 1
+                a.Items[101001] = 3;            // 20 EXP each
+                a.Items[7000001] = 5;           // 10 EXP each
+                a.Gold = 20000;
+                a.Jewel = 5000;
+                string screen = Play.InLobby(server, Play.Script("gear-enhance"));
+                Assert.DoesNotContain("\n! ", screen);
+                Assert.DoesNotContain("[Exception]", Play.Errors);
+                string window = Part(screen, "servantUpgradeEquipUI");
+                Assert.Contains("mIcon sprite=Icon_Item_102001", window);
+                Assert.Contains("mExp label=\"0/100\"", window);                        // grade 0 of 2: 100 EXP to the next
+                Assert.Contains("label label=\"재료 아이템이 없습니다.\"", screen);     // nothing picked: refused
+                Assert.Contains("mCount label=\"3/3\"", Part(screen, "m_CellPrefab_1"));
+                Assert.Contains("mExp label=\"60/100\"", screen);                       // three helmets: 60 EXP, 6,000 gold
+                Assert.Contains("mGoldLabel label=\"6000\"", screen);
+                Assert.Contains("mGoldLabel label=\"11000\"", screen);                  // and five potions: 110 EXP
+                // the server: 110 EXP for 11,000 gold, grade 1; then the top grade for grade 1's 4,000 crystals
+                Assert.Equal(new[] { 2, 0 }, g.SlotUpgrades["1"]);
+                Assert.Equal(9000, a.Gold);
+                Assert.Equal(1000, a.Jewel);
+                Assert.Equal(0, a.Items[101001]);
+                Assert.Equal(0, a.Items[7000001]);
+            }
+            finally { server.Stop(); }
+        }
+
         /// A request to the server stand-in as the client's request class sends it (path and form fields), from the account.
         static string Ask(Server _server, Account _a, string _path, params (string name, object value)[] _form)
         {
