@@ -458,8 +458,37 @@ namespace Player
             enhance.transform.parent = model.transform.parent;
             var upgrade = enhance.AddComponent<Torvaria.ServantUpgradeEquipUI>();
             enhance.AddComponent<EnhanceButton>();
-            new GameObject("AfterLoad").AddComponent<AfterLoad>().run = () =>   // its parts are the scene's once filled
+            // the older guardian list (GuardianListUI: guardians by class; once an exp potion has been used, potions held into
+            // its guardians, sent when it closes), off until shown: four class tabs (one group), a cell for each guardian;
+            // nothing in the code opens it
+            GameObject older = SceneTable.CreateRoot("guardianListUI");
+            older.transform.parent = model.transform.parent;
+            var list = older.AddComponent<Torvaria.GuardianListUI>();
+            new GameObject("AfterLoad").AddComponent<AfterLoad>().run = () =>   // their parts are the scene's once filled
             {
+                Window(list, true);
+                Many(list, "tabs", 4, older);
+                foreach (UIToggle tab in list.tabs) tab.group = 1;
+                Many(list, "mTabs", 4, older);
+                Many(list, "mTabOns", 4, older);
+                Cell(list.mGuardianGrid, typeof(Torvaria.ServantInfoBoxUI));
+                // a cell's guardian card: the parts its exp view sets (icon, name, class, level, stars, frame, two remarks)
+                var card = list.mGuardianGrid.m_CellPrefab.GetComponent<Torvaria.ServantInfoBoxUI>().servantUI;
+                card.elements = new[] { Torvaria.ServantUI.StatType.Icon, Torvaria.ServantUI.StatType.Name, Torvaria.ServantUI.StatType.ClassType,
+                    Torvaria.ServantUI.StatType.Level, Torvaria.ServantUI.StatType.GradeStar, Torvaria.ServantUI.StatType.Cover,
+                    Torvaria.ServantUI.StatType.Remark1, Torvaria.ServantUI.StatType.Remark2 }.Select(t =>
+                {
+                    GameObject part = Child(card.gameObject, t.ToString());
+                    if (t == Torvaria.ServantUI.StatType.Icon) part.AddComponent<UIReuseSprite>();
+                    else if (t == Torvaria.ServantUI.StatType.Cover || t == Torvaria.ServantUI.StatType.ClassType) part.AddComponent<UISprite>();
+                    else if (t == Torvaria.ServantUI.StatType.GradeStar)   // a star for each grade (1-6)
+                    {
+                        part.AddComponent<UIGrid>();
+                        for (int i = 1; i <= 6; i++) Child(part, "star" + i);
+                    }
+                    else if (!t.ToString().StartsWith("Remark")) part.AddComponent<UILabel>();
+                    return new Torvaria.ServantUI.Info { statType = t, obj = part };
+                }).ToArray();
                 Window(upgrade, true);
                 Many(upgrade, "mStars", 5, upgrade.mStarGrid.gameObject);
                 Cell(upgrade.mItemList, typeof(Torvaria.MaterialItemSlot));   // a cell's tap picks one (its click event to itself)

@@ -105,6 +105,32 @@ namespace Tests.Game
         }
 
         [Fact]
+        public void TheOlderListTakesPotionsIntoGuardiansAndSendsThemOnClose()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                Account a = Play.Account(server);
+                a.TeamLevel = 10;
+                a.Items[7000001] = 3;    // the level tab's potion (100 exp)
+                a.Items[3000001] = 10;   // the older list's exp water (100 exp each)
+
+                string screen = Play.InLobby(server, Play.Script("guardian-listpotion"));
+                Assert.DoesNotContain("[Exception]", Play.Errors);
+                string before = Dump(screen, "guardianListUI", 0), after = Dump(screen, "guardianListUI", 1);
+                Assert.Contains("Name label=\"Kaia\"", before);          // the owned guardians with their exp
+                Assert.Contains("expAmount label=\"83%\"", before);      // Leon: the level tab's 100 of 120
+                Assert.Contains("level label=\"Lv.2\"", after);          // two potions held into Leon: 300 exp, level 2
+                Assert.Contains("expAmount label=\"64%\"", after);       // 180 of 280
+                Assert.Equal((2, 180), (a.Guardians[101].Level, a.Guardians[101].Exp));
+                Assert.Equal((1, 100), (a.Guardians[102].Level, a.Guardians[102].Exp));   // one tapped into Kaia
+                Assert.Equal(7, a.Items[3000001]);
+                Assert.Contains("Count label=\"x7\"", Dump(screen, "01_Inventory(Clone)"));   // on close: the bag
+            }
+            finally { server.Stop(); }
+        }
+
+        [Fact]
         public void GradeUpWithSoulStonesAndGoldThenShortOfStonesShowsWhereToGetThem()
         {
             var server = Play.StartServer();
