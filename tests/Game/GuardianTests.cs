@@ -263,6 +263,19 @@ namespace Tests.Game
             finally { server.Stop(); }
         }
 
+        [Fact]
+        public void AnItemsSourcesAreTheCampaignStagesAndTheContentStagesItsRowsShow()
+        {
+            GameData.Load();
+            var list = new UnityEngine.GameObject("stones").AddComponent<Torvaria.ServantStageStoneListUI>();
+            list.mGrid = new UnityEngine.GameObject("grid").AddComponent<UIReuseGrid>();
+            list.Show(3000002, 0, 0);   // the exp potion: hard stages 10001-10010, the training stages 21001-21007, bonus stage 22002
+            int[] stages = list.mGrid.Datas.Cast<Torvaria.ServantStageStoneInfoBoxUI.InfoBox>().Select(b => b.StageId).ToArray();
+            // the contents whose stages a row shows are 6-9 (bonus, Sunday's training: ServantStageStoneInfoBoxUI.FindContents);
+            // the other training days' stages are not listed; no gacha shop: not a soul stone
+            Assert.Equal(Enumerable.Range(10001, 10).Append(21001).Append(22002), stages);
+        }
+
         /// A request to the server stand-in as the client sends it, answered in-process.
         static string Ask(Server _server, Account _a, string _path, params (string key, string value)[] _form)
         {

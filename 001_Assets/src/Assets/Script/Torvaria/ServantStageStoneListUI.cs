@@ -6,7 +6,7 @@ using static Fensanix.ANewGDR;
 
 namespace Torvaria
 {
-    //수호석(각성석) 얻는 곳 목록.. 그 아이템을 떨어뜨리는 스테이지(일반/하드)와, 수호석이면 뽑기 상점을 ServantStageStoneInfoBoxUI 그리드로 보여준다.
+    //수호석(각성석) 얻는 곳 목록.. 그 아이템을 떨어뜨리는 스테이지(일반/하드, 이벤트 컨텐츠)와, 수호석이면 뽑기 상점을 ServantStageStoneInfoBoxUI 그리드로 보여준다.
     public class ServantStageStoneListUI : MonoBehaviour
     {
         public UIReuseGrid          mGrid;
