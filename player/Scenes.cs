@@ -471,8 +471,11 @@ namespace Player
                 foreach (UIToggle tab in list.tabs) tab.group = 1;
                 Many(list, "mTabs", 4, older);
                 Many(list, "mTabOns", 4, older);
-                Cell(list.mGuardianGrid, typeof(Torvaria.ServantInfoBoxUI));
-                // a cell's guardian card: the parts its exp view sets (icon, name, class, level, stars, frame, two remarks)
+                // its cell, a prefab out of the scene (its card's parts are no scene objects for others' references to take);
+                // the card: the parts its exp view sets (icon, name, class, level, stars, frame, two remarks)
+                UnityEngine.Object.DestroyImmediate(list.mGuardianGrid.m_CellPrefab);
+                list.mGuardianGrid.m_CellPrefab = Placeholders.Template("m_CellPrefab");
+                list.mGuardianGrid.m_CellPrefab.AddComponent<Torvaria.ServantInfoBoxUI>();
                 var card = list.mGuardianGrid.m_CellPrefab.GetComponent<Torvaria.ServantInfoBoxUI>().servantUI;
                 card.elements = new[] { Torvaria.ServantUI.StatType.Icon, Torvaria.ServantUI.StatType.Name, Torvaria.ServantUI.StatType.ClassType,
                     Torvaria.ServantUI.StatType.Level, Torvaria.ServantUI.StatType.GradeStar, Torvaria.ServantUI.StatType.Cover,

@@ -113,7 +113,7 @@ namespace Tests.Game
                 Account a = Play.Account(server);
                 a.TeamLevel = 10;
                 a.Items[7000001] = 3;    // the level tab's potion (100 exp)
-                a.Items[3000001] = 10;   // the older list's exp water (100 exp each)
+                a.Items[3000001] = 3;    // the older list's exp water (100 exp each)
 
                 string screen = Play.InLobby(server, Play.Script("guardian-listpotion"));
                 Assert.DoesNotContain("[Exception]", Play.Errors);
@@ -124,8 +124,11 @@ namespace Tests.Game
                 Assert.Contains("expAmount label=\"64%\"", after);       // 180 of 280
                 Assert.Equal((2, 180), (a.Guardians[101].Level, a.Guardians[101].Exp));
                 Assert.Equal((1, 100), (a.Guardians[102].Level, a.Guardians[102].Exp));   // one tapped into Kaia
-                Assert.Equal(7, a.Items[3000001]);
-                Assert.Contains("Count label=\"x7\"", Dump(screen, "01_Inventory(Clone)"));   // on close: the bag
+                Assert.Equal((1, 0), (a.Guardians[103].Level, a.Guardians[103].Exp));     // none left for Mireu
+                Assert.Equal(0, a.Items[3000001]);
+                string bag = Dump(screen, "01_Inventory(Clone)");                           // on close: the bag
+                Assert.Contains("Icon_Item_7000001", bag);
+                Assert.DoesNotContain("Icon_Item_3000001", bag);
             }
             finally { server.Stop(); }
         }
