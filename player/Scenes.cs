@@ -489,6 +489,66 @@ namespace Player
             view.enabled = false;
             view.mStarGrid = Child(model, "mStarGrid");
             for (int i = 1; i <= 6; i++) Child(view.mStarGrid, "star" + i);
+            // the enhancement window (ServantInfoUI's servantUpgradeEquipUI: materials into a guardian's slot item), off until
+            // shown: five grade stars, a material cell for each material held; nothing in the code opens it (its button, below)
+            GameObject enhance = SceneTable.CreateRoot("servantUpgradeEquipUI");
+            enhance.transform.parent = model.transform.parent;
+            var upgrade = enhance.AddComponent<Torvaria.ServantUpgradeEquipUI>();
+            enhance.AddComponent<EnhanceButton>();
+            // the older guardian list (GuardianListUI: guardians by class; once an exp potion has been used, potions held into
+            // its guardians, sent when it closes), off until shown: four class tabs (one group), a cell for each guardian;
+            // nothing in the code opens it
+            GameObject older = SceneTable.CreateRoot("guardianListUI");
+            older.transform.parent = model.transform.parent;
+            var list = older.AddComponent<Torvaria.GuardianListUI>();
+            new GameObject("AfterLoad").AddComponent<AfterLoad>().run = () =>   // their parts are the scene's once filled
+            {
+                Window(list, true);
+                Many(list, "tabs", 4, older);
+                foreach (UIToggle tab in list.tabs) tab.group = 1;
+                Many(list, "mTabs", 4, older);
+                Many(list, "mTabOns", 4, older);
+                // its cell, a prefab out of the scene (its card's parts are no scene objects for others' references to take);
+                // the card: the parts its exp view sets (icon, name, class, level, stars, frame, two remarks)
+                UnityEngine.Object.DestroyImmediate(list.mGuardianGrid.m_CellPrefab);
+                list.mGuardianGrid.m_CellPrefab = Placeholders.Template("m_CellPrefab");
+                list.mGuardianGrid.m_CellPrefab.AddComponent<Torvaria.ServantInfoBoxUI>();
+                var card = list.mGuardianGrid.m_CellPrefab.GetComponent<Torvaria.ServantInfoBoxUI>().servantUI;
+                card.elements = new[] { Torvaria.ServantUI.StatType.Icon, Torvaria.ServantUI.StatType.Name, Torvaria.ServantUI.StatType.ClassType,
+                    Torvaria.ServantUI.StatType.Level, Torvaria.ServantUI.StatType.GradeStar, Torvaria.ServantUI.StatType.Cover,
+                    Torvaria.ServantUI.StatType.Remark1, Torvaria.ServantUI.StatType.Remark2 }.Select(t =>
+                {
+                    GameObject part = Child(card.gameObject, t.ToString());
+                    if (t == Torvaria.ServantUI.StatType.Icon) part.AddComponent<UIReuseSprite>();
+                    else if (t == Torvaria.ServantUI.StatType.Cover || t == Torvaria.ServantUI.StatType.ClassType) part.AddComponent<UISprite>();
+                    else if (t == Torvaria.ServantUI.StatType.GradeStar)   // a star for each grade (1-6)
+                    {
+                        part.AddComponent<UIGrid>();
+                        for (int i = 1; i <= 6; i++) Child(part, "star" + i);
+                    }
+                    else if (!t.ToString().StartsWith("Remark")) part.AddComponent<UILabel>();
+                    return new Torvaria.ServantUI.Info { statType = t, obj = part };
+                }).ToArray();
+                Window(upgrade, true);
+                Many(upgrade, "mStars", 5, upgrade.mStarGrid.gameObject);
+                Cell(upgrade.mItemList, typeof(Torvaria.MaterialItemSlot));   // a cell's tap picks one (its click event to itself)
+                GameObject cell = upgrade.mItemList.m_CellPrefab;
+                cell.GetComponent<Torvaria.UIClickEvent>().SetSendMsgEvent(true, cell, "OnClickItemIcon");
+            };
+        }
+
+        /// The button that opens the enhancement window for a guardian's slot (its caller is not in the code), as a caller
+        /// would: the guardian and the slot's number to the window, then the slot shown.
+        sealed class EnhanceButton : MonoBehaviour
+        {
+            public void Open(int _guardian, int _slot)
+            {
+                var ui = GetComponent<Torvaria.ServantUpgradeEquipUI>();
+                Torvaria.Servant servant = Torvaria.References._GamerData.GetServantByTableID(_guardian);
+                ui.SetServnat(servant);
+                ui.SetSlotNum(_slot);
+                ui.Show(servant.servantSlot[_slot - 1]);
+            }
         }
 
         /// The league screens (PvPUpperUI's prefab) as the prefab held them: the league screen (PvPUI) with its lists at their

@@ -105,13 +105,42 @@ namespace Tests.Game
         }
 
         [Fact]
+        public void TheOlderListTakesPotionsIntoGuardiansAndSendsThemOnClose()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                Account a = Play.Account(server);
+                a.TeamLevel = 10;
+                a.Items[7000001] = 3;    // the level tab's potion (100 exp)
+                a.Items[3000001] = 3;    // the older list's exp water (100 exp each)
+
+                string screen = Play.InLobby(server, Play.Script("guardian-listpotion"));
+                Assert.DoesNotContain("[Exception]", Play.Errors);
+                string before = Dump(screen, "guardianListUI", 0), after = Dump(screen, "guardianListUI", 1);
+                Assert.Contains("Name label=\"Kaia\"", before);          // the owned guardians with their exp
+                Assert.Contains("expAmount label=\"83%\"", before);      // Leon: the level tab's 100 of 120
+                Assert.Contains("level label=\"Lv.2\"", after);          // two potions held into Leon: 300 exp, level 2
+                Assert.Contains("expAmount label=\"64%\"", after);       // 180 of 280
+                Assert.Equal((2, 180), (a.Guardians[101].Level, a.Guardians[101].Exp));
+                Assert.Equal((1, 100), (a.Guardians[102].Level, a.Guardians[102].Exp));   // one tapped into Kaia
+                Assert.Equal((1, 0), (a.Guardians[103].Level, a.Guardians[103].Exp));     // none left for Mireu
+                Assert.Equal(0, a.Items[3000001]);
+                string bag = Dump(screen, "01_Inventory(Clone)");                           // on close: the bag
+                Assert.Contains("Icon_Item_7000001", bag);
+                Assert.DoesNotContain("Icon_Item_3000001", bag);
+            }
+            finally { server.Stop(); }
+        }
+
+        [Fact]
         public void GradeUpWithSoulStonesAndGoldThenShortOfStonesShowsWhereToGetThem()
         {
             var server = Play.StartServer();
             try
             {
                 Account a = Play.Account(server);
-                a.TeamLevel = 5;
+                a.TeamLevel = 8;         // grade-up from 5, the first bonus stage from 8
                 a.Gold = 30000;
                 a.Items[2000101] = 25;   // Leon: 20 stones and 20,000 gold to grade 2, then 50 to grade 3
 
@@ -126,6 +155,8 @@ namespace Tests.Game
                 string where = Dump(screen, "mGuardianStageStoneListUI");
                 Assert.Contains("mName label=\"레온 영혼석\"", where);
                 Assert.Contains("stageNum label=\"일반 상자\"", where);
+                Assert.Contains("stageNum label=\"[46BF00][함정 피하기] [FFFFFF]Lv. 8\"", where);   // an event's stage drops them too
+                Assert.Contains("mName label=\"함정 피하기\"", Dump(screen, "04_BonusEvent(Clone)"));   // and opens the bonus events
             }
             finally { server.Stop(); }
         }
@@ -233,6 +264,19 @@ namespace Tests.Game
                 Assert.Contains("_Title label=\"골드 1회 소환\"", Dump(screen, "01_ShopMain(Clone)"));              // the shop's gacha tab
             }
             finally { server.Stop(); }
+        }
+
+        [Fact]
+        public void AnItemsSourcesAreTheCampaignStagesAndTheContentStagesItsRowsShow()
+        {
+            GameData.Load();
+            var list = new UnityEngine.GameObject("stones").AddComponent<Torvaria.ServantStageStoneListUI>();
+            list.mGrid = new UnityEngine.GameObject("grid").AddComponent<UIReuseGrid>();
+            list.Show(3000002, 0, 0);   // the exp potion: hard stages 10001-10010, the training stages 21001-21007, bonus stage 22002
+            int[] stages = list.mGrid.Datas.Cast<Torvaria.ServantStageStoneInfoBoxUI.InfoBox>().Select(b => b.StageId).ToArray();
+            // the contents whose stages a row shows are 6-9 (bonus, Sunday's training: ServantStageStoneInfoBoxUI.FindContents);
+            // the other training days' stages are not listed; no gacha shop: not a soul stone
+            Assert.Equal(Enumerable.Range(10001, 10).Append(21001).Append(22002), stages);
         }
 
         /// A request to the server stand-in as the client sends it, answered in-process.
