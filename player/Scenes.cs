@@ -39,8 +39,9 @@ namespace Player
                 R("LobbySceneLauncher", typeof(Torvaria.LobbySceneLauncher)),
                 R("LobbyClock", typeof(Torvaria.LobbyClock)),
             }),
-            // 결투장 씬: 아레나 시작 객체 (양 팀 자리, 자동 전투 규칙)
+            // 결투장 씬: 전투 UI 배치 (로비에서 만들어진 전투 UI, 시작 객체가 쓰기 전에), 아레나 시작 객체 (양 팀 자리, 자동 전투 규칙)
             ("Area_03_01", new[] {
+                R("InGameUILayout", typeof(InGameUILayout)),
                 R("ArenaLauncher", typeof(ArenaPositions), typeof(Torvaria.ArenaLauncher), typeof(Torvaria.ArenaAIRule)),
             }),
             // 전투 씬 (스테이지 테이블의 SceneFile): 레벨 로더가 시작 객체를 붙이고 스테이지의 레벨 프리팹(Level_Prefab)을 만든다
@@ -343,7 +344,7 @@ namespace Player
                 {
                     if (scene == First && Torvaria.StringTable.Inst == null) SetupStringTable(SceneTable.CreateRoot("StringTable"));   // kept across scenes
                     if (scene == "Lobby") SetupLobbyMenus();
-                    if (scene.StartsWith("Stage_")) SetupWorld();
+                    if (scene.StartsWith("Stage_") || scene.StartsWith("Area_")) SetupWorld();
                     foreach (var (name, comps) in roots)
                         SceneTable.CreateRoot(name, comps);
                     if (scene == First) SetupLauncher();
@@ -935,6 +936,16 @@ namespace Player
                 UnityEngine.Object.DestroyImmediate(ui.scenarioSceneSystem.gameObject);
                 ui.scenarioSceneSystem = Torvaria.References.Inst.scenarioSceneSystem;
             }
+            // the characters' infos by the portraits (the hero's and each guardian's): star grid, level, buff and debuff counts
+            if (ui.characterInfos == null || ui.characterInfos.Length == 0)
+                ui.characterInfos = Enumerable.Range(0, Torvaria.Define.Value.SummonCreatureCount + 1).Select(i =>
+                {
+                    GameObject info = Template(ui.gameObject, "characterInfo" + i);
+                    var grid = Child(info, "grid").AddComponent<UIGrid>();
+                    return new Torvaria.RefInGameUI.CharacterInfo { grid = grid, level = Child(info, "level").AddComponent<UILabel>(),
+                        buff = Child(info, "buff").AddComponent<UILabel>(), debuff = Child(info, "debuff").AddComponent<UILabel>(),
+                        _stars = Enumerable.Range(1, 5).Select(n => Child(grid.gameObject, "star" + n).AddComponent<UISprite>()).ToArray() };
+                }).ToArray();
             // the portrait bar: one of each for the guardians' slots
             var si = ui.summonerinfo;
             foreach (var f in si.GetType().GetFields())
