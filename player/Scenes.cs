@@ -930,6 +930,15 @@ namespace Player
                 partySlots[i] = ((GameObject)UnityEngine.Object.Instantiate(slot, slotHolder.transform)).GetComponent<Torvaria.ServantSlotUI>();
             }
             clear.mNormalStageEndUI.mGuardianSlots = partySlots;
+            // the PvP result: the player's and the opponent's team (a slot a party member), the superior league's team buttons
+            var pvp = clear.mPvPEndUI;
+            if (pvp.mGuardianSlots.Length < partySlots.Length)
+            {
+                Many(pvp, "mGuardianSlots", partySlots.Length, pvp.gameObject);
+                Many(pvp, "mPvPGuardianSlots", partySlots.Length, pvp.gameObject);
+                Many(pvp, "mTeamBtns", Torvaria.ContentsInfoTableKey.superpvp_party_count, pvp.mTeamBtn);
+                Many(pvp, "mMyTeamBtns", Torvaria.ContentsInfoTableKey.superpvp_party_count, pvp.mMyTeamBtn);
+            }
             // its story dialogue is the References' one (not a second one)
             if (ui.scenarioSceneSystem != Torvaria.References.Inst.scenarioSceneSystem)
             {

@@ -75,6 +75,11 @@ namespace Torvaria
         {
             gameEnd = true;
 
+            if (playerGameObject == null)
+            {
+                return;     // 영웅이 없으면 (결투장: 양 팀은 ArenaLauncher 의 것) 멈출 파티도 없다
+            }
+
             foreach (ActionAgent member in GetPartyAgents())
             {
                 AIController ai = member.GetComponent<AIController>();
