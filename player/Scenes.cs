@@ -42,7 +42,7 @@ namespace Player
             // 결투장 씬: 전투 UI 배치 (로비에서 만들어진 전투 UI, 시작 객체가 쓰기 전에), 아레나 시작 객체 (양 팀 자리, 자동 전투 규칙)
             ("Area_03_01", new[] {
                 R("InGameUILayout", typeof(InGameUILayout)),
-                R("ArenaLauncher", typeof(ArenaPositions), typeof(Torvaria.ArenaLauncher), typeof(Torvaria.ArenaAIRule)),
+                R("ArenaLauncher", typeof(ArenaPositions), typeof(ArenaLayout), typeof(Torvaria.ArenaLauncher), typeof(Torvaria.ArenaAIRule)),
             }),
             // 전투 씬 (스테이지 테이블의 SceneFile): 레벨 로더가 시작 객체를 붙이고 스테이지의 레벨 프리팹(Level_Prefab)을 만든다
             ("Stage_01_01", new[] {
@@ -338,6 +338,14 @@ namespace Player
                 Resources.RegisterPrefab("Characters/" + name + "/" + name, typeof(Torvaria.ObjectSetup), typeof(NavMeshAgent), typeof(CapsuleCollider));
             foreach (int stage in new[] { 1, 2 })
                 Resources.RegisterPrefab("Level_Stage_01_0" + stage, go => SetupLevel(go, stage));
+            // the HP bars over the characters: the gauge's gradation marks, one fewer than the HP bar table's most (5), off until set
+            foreach (string bar in new[] { Torvaria.Define.UIPath.HeroHP, Torvaria.Define.UIPath.GuardianHP, Torvaria.Define.UIPath.EnemyGuardianHP,
+                Torvaria.Define.UIPath.MobHP, Torvaria.Define.UIPath.FieldBossHP })
+                Resources.RegisterPrefab(bar, go =>
+                {
+                    var hp = go.AddComponent<Torvaria.HPBar>();
+                    for (int i = 1; i < 5; i++) Child(hp.gradations.gameObject, "gradation" + i).AddComponent<UISprite>().gameObject.SetActive(false);
+                });
 
             foreach (var (scene, roots) in table)
                 SceneTable.Register(scene, () =>
@@ -410,7 +418,7 @@ namespace Player
                 if (lobbyLoads.Contains(f.Name) || f.IsStatic || f.GetValue(logic) != null) continue;
                 bool go = f.FieldType == typeof(GameObject);
                 if (!go && !typeof(Component).IsAssignableFrom(f.FieldType)) continue;
-                UnityEngine.Object have = go ? null : UnityEngine.Object.FindObjectOfType(f.FieldType);
+                UnityEngine.Object have = go || f.FieldType == typeof(Transform) ? null : UnityEngine.Object.FindObjectOfType(f.FieldType);   // a place (parentCharPos) is the scene's own
                 if (have == null)
                 {
                     GameObject part = SceneTable.CreateRoot(f.Name);
@@ -898,6 +906,22 @@ namespace Player
         class InGameUILayout : MonoBehaviour
         {
             void Awake() { AfterWorldRoots(); }
+        }
+
+        /// The arena's places as the scene had them (before its launcher wakes): a team's hero and guardians side by side, the
+        /// two teams facing each other.
+        class ArenaLayout : MonoBehaviour
+        {
+            void Awake()
+            {
+                var places = GetComponent<ArenaPositions>();
+                foreach (var (field, z) in new[] { ("allyPos", 0f), ("enemyPos", 8f) })
+                {
+                    Many(places, field, Torvaria.Define.Value.SummonCreatureCount + 1, gameObject);
+                    var team = (Transform[])typeof(ArenaPositions).GetField(field).GetValue(places);
+                    for (int i = 0; i < team.Length; i++) team[i].localPosition = new Vector3(i * 2f - 4f, 0f, z);
+                }
+            }
         }
 
         /// The in-game UI (that the launcher has made from the References prefab) as the prefab had it: the result screens

@@ -91,7 +91,7 @@ namespace Tests.Game
         }
     
         [Fact]
-        public void TheDefenceTeamIsSetAndAChallengeIsRefusedWithoutAHeroThenFoughtAndTheArenaLoads()
+        public void TheDefenceTeamIsSetAndAChallengeIsRefusedWithoutAHeroThenFoughtInTheArenaAndItsResultShowsTheRankTaken()
         {
             var server = Play.StartServer();
             try
@@ -111,7 +111,11 @@ namespace Tests.Game
                 Assert.Equal(1, a.LeagueCount);
                 Assert.True(a.LeagueNext > server.Now + 500);                     // the cool time (ContentsInfo 4: 600 s)
                 Assert.Contains("ArenaLauncher\n  allyPos", screen);              // the arena scene loaded
-                Assert.DoesNotContain("[Exception]", Between(Play.Errors, "League/Information", "League/Fight"));
+                Assert.Contains("mRanking label=\"[FFBB00]다음 순위: [FFFFFF]" + low + "\"", screen);   // the result: the rank taken
+                Assert.Contains("mRankPlus label=\"(▲" + (21 - low) + ")\"", screen);
+                Assert.Contains("mCount label=\"[FFBB00]남은 횟수: [FFFFFF]4/5\"", screen);             // one of the day's fights used
+                Assert.Contains("mMyRanking label=\"" + low + " 위\"", screen);                       // the league, back in the Lobby
+                Assert.DoesNotContain("[Exception]", Play.Errors.Substring(Play.Errors.IndexOf("League/Information")));
             }
             finally { server.Stop(); }
         }
@@ -148,7 +152,7 @@ namespace Tests.Game
         }
     
         [Fact]
-        public void TheSuperiorLeagueRegistersThreeTeamsSetsItsDefenceResetsItsCountAndFightsThreeRounds()
+        public void TheSuperiorLeagueRegistersThreeTeamsSetsItsDefenceResetsItsCountAndFightsThreeRoundsToItsResult()
         {
             var server = Play.StartServer();
             try
@@ -159,6 +163,8 @@ namespace Tests.Game
                 foreach (int hero in new[] { 101, 102, 103 }) a.Guardians[hero].Level = 15;
                 a.LeagueDay = server.Now - server.Now % 86400;
                 a.LeagueUpCount = LeagueHandlers.MaxFights(server.Tables, true);    // the day's fights are used
+                foreach (var robot in LeagueHandlers.Of(server, true).Ranks)             // the opponents' team B beats the player's
+                    foreach (var g in robot.Guardians.Where(g => robot.Teams["B"].Contains(g.No))) g.Level = 20;
                 string screen = Play.InLobby(server, Play.Script("league-superior"));
 
                 var league = LeagueHandlers.Of(server, true);
@@ -172,15 +178,22 @@ namespace Tests.Game
                 Assert.Equal(90, a.Jewel);
                 Assert.Contains("label label=\"영웅이 없습니다.\"", screen);             // team C without a hero
                 Assert.Equal(1, a.LeagueUpCount);                                       // then three rounds fought
-                Assert.True(league.Rank(a.UserNo) < 21);                                // and won
+                int rank = league.Rank(a.UserNo);
+                Assert.True(rank < 21);                                                 // and won (two rounds of three)
                 Assert.Contains("ArenaLauncher\n  allyPos", screen);
-                Assert.DoesNotContain("[Exception]", Between(Play.Errors, "LeagueUp/Information", "LeagueUp/Fight"));
+                Assert.Contains("startMsg label=\"Round 2 / 3\\nWin: 1, Lose: 0\"", screen);   // the arena's rounds
+                Assert.Contains("startMsg label=\"Round 3 / 3\\nWin: 1, Lose: 1\"", screen);
+                Assert.Contains("mRanking label=\"[FFBB00]다음 순위: [FFFFFF]" + rank + "\"", screen);
+                Assert.Contains("mRankPlus label=\"(▲" + (21 - rank) + ")\"", screen);
+                Assert.Contains("mCount label=\"[FFBB00]남은 횟수: [FFFFFF]4/5\"", screen);
+                Assert.Contains("mMyTeamBtns0\n      mLabel label=\"1팀 설정\"", screen);        // each team of three to look at
+                Assert.DoesNotContain("[Exception]", Play.Errors.Substring(Play.Errors.IndexOf("LeagueUp/Information")));
             }
             finally { server.Stop(); }
         }
     
         [Fact]
-        public void AFriendBattleIsRefusedForAFriendOutOfTheLeagueAndTakesTheOtherFriendsTeamToTheArena()
+        public void AFriendBattleIsRefusedForAFriendOutOfTheLeagueAndFightsTheOtherFriendsTeamInTheArena()
         {
             var server = Play.StartServer();
             try
@@ -200,8 +213,11 @@ namespace Tests.Game
 
                 Assert.Contains("label label=\"친선전 팀이 등록되지 않았습니다.\"", screen);
                 Assert.Contains("ArenaLauncher\n  allyPos", screen);             // the friendly match's arena
-                Assert.DoesNotContain("at Torvaria.FriendInfoSlot", Play.Errors);    // (the arena's battle is issue 15's)
-                Assert.DoesNotContain("at Torvaria.PartyInfoUI", Play.Errors);
+                Assert.Contains("mPvPGuardianSlots1\n    Icon sprite=Icon_", screen); // the result: the friend's team of two
+                Assert.DoesNotContain("mRanking label=\"[FFBB00]", screen);        // no rank, no fights counted
+                Assert.Equal(0, a.LeagueCount);
+                Assert.Contains("nick label=\"Newbie\"", screen);                 // back in the Lobby
+                Assert.DoesNotContain("[Exception]", Play.Errors);
             }
             finally { server.Stop(); }
         }
