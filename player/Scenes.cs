@@ -902,14 +902,15 @@ namespace Player
             SceneTable.CreateRoot("Main Camera", typeof(Camera)).tag = "MainCamera";
         }
 
-        /// Wakes after the level's loader (whose launcher makes the in-game UI) and lays that UI out as its prefab had it.
+        /// Wakes after the level's loader (whose launcher makes the in-game UI), or in the arena before its launcher (the UI the
+        /// Lobby made), and lays that UI out as its prefab had it.
         class InGameUILayout : MonoBehaviour
         {
             void Awake() { AfterWorldRoots(); }
         }
 
         /// The arena's places as the scene had them (before its launcher wakes): a team's hero and guardians side by side, the
-        /// two teams facing each other.
+        /// two teams opposite each other.
         class ArenaLayout : MonoBehaviour
         {
             void Awake()
@@ -926,7 +927,8 @@ namespace Player
 
         /// The in-game UI (that the launcher has made from the References prefab) as the prefab had it: the result screens
         /// beside the battle UI (the game over hides the battle UI, then shows its screen), hidden until the game ends, with
-        /// their stars, item icon and party slots; the References' story dialogue; the portrait bar's guardian slots.
+        /// their stars, item icon and party slots (and the PvP result's teams); the References' story dialogue; the portrait
+        /// bar's guardian slots and the characters' infos.
         static void AfterWorldRoots()
         {
             var r2d = Torvaria.References2D.Inst;
