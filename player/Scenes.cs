@@ -40,9 +40,10 @@ namespace Player
                 R("LobbySceneLauncher", typeof(Torvaria.LobbySceneLauncher)),
                 R("LobbyClock", typeof(Torvaria.LobbyClock)),
             }),
-            // 결투장 씬: 아레나 시작 객체 (양 팀 자리, 자동 전투 규칙)
+            // 결투장 씬: 전투 UI 배치 (로비에서 만들어진 전투 UI, 시작 객체가 쓰기 전에), 아레나 시작 객체 (양 팀 자리, 자동 전투 규칙)
             ("Area_03_01", new[] {
-                R("ArenaLauncher", typeof(ArenaPositions), typeof(Torvaria.ArenaLauncher), typeof(Torvaria.ArenaAIRule)),
+                R("InGameUILayout", typeof(InGameUILayout)),
+                R("ArenaLauncher", typeof(ArenaPositions), typeof(ArenaLayout), typeof(Torvaria.ArenaLauncher), typeof(Torvaria.ArenaAIRule)),
             }),
             // 전투 씬 (스테이지 테이블의 SceneFile): 레벨 로더가 시작 객체를 붙이고 스테이지의 레벨 프리팹(Level_Prefab)을 만든다
             ("Stage_01_01", new[] {
@@ -85,7 +86,7 @@ namespace Player
             }),
             // 결투장 밸런스 씬: 결투장 씬을 로그인 없이 (test 체크) 열면 ArenaLauncher 가 ArenaSimul 프리팹의 시뮬레이터로 1:1 전투를 돌린다
             ("ToolArena", new[] {
-                R("ArenaLauncher", typeof(ArenaPositions), typeof(ArenaTest), typeof(Torvaria.ArenaLauncher), typeof(Torvaria.ArenaAIRule)),
+                R("ArenaLauncher", typeof(ArenaPositions), typeof(ArenaLayout), typeof(ArenaTest), typeof(Torvaria.ArenaLauncher), typeof(Torvaria.ArenaAIRule)),
                 R("InGameUILayout", typeof(InGameUILayout)),
             }),
         };
@@ -183,14 +184,16 @@ namespace Player
             });
             Resources.RegisterPrefab("Management/References2D", go =>
             {
-                var skills = go.AddComponent<Torvaria.References2D>().refInGameUI.skillInfoView;
-                Many(skills, "items", 3, skills.gameObject);
-                // the other team's info in the arena: a level and buff/debuff counts for its hero and each guardian
-                var inGame = go.GetComponent<Torvaria.References2D>().refInGameUI;
-                inGame.characterInfos = Enumerable.Range(0, 1 + Torvaria.Define.Value.SummonCreatureCount).Select(i =>
+                var inGame = go.AddComponent<Torvaria.References2D>().refInGameUI;
+                Many(inGame.skillInfoView, "items", 3, inGame.skillInfoView.gameObject);
+                // the characters' infos by the portraits (the hero's and each guardian's): star grid, level, buff and debuff counts
+                inGame.characterInfos = Enumerable.Range(0, Torvaria.Define.Value.SummonCreatureCount + 1).Select(i =>
                 {
-                    GameObject info = Child(inGame.gameObject, "characterInfo" + i);
-                    return new Torvaria.RefInGameUI.CharacterInfo { level = Child(info, "level").AddComponent<UILabel>(), buff = Child(info, "buff").AddComponent<UILabel>(), debuff = Child(info, "debuff").AddComponent<UILabel>() };
+                    GameObject info = Template(inGame.gameObject, "characterInfo" + i);
+                    var grid = Child(info, "grid").AddComponent<UIGrid>();
+                    return new Torvaria.RefInGameUI.CharacterInfo { grid = grid, level = Child(info, "level").AddComponent<UILabel>(),
+                        buff = Child(info, "buff").AddComponent<UILabel>(), debuff = Child(info, "debuff").AddComponent<UILabel>(),
+                        _stars = Enumerable.Range(1, 5).Select(n => Child(grid.gameObject, "star" + n).AddComponent<UISprite>()).ToArray() };
                 }).ToArray();
             });
             Resources.RegisterPrefab("UIPrefabs/MainUI/01_LobbyUI", go =>
@@ -365,13 +368,13 @@ namespace Player
             foreach (int stage in new[] { 1, 2 })
                 Resources.RegisterPrefab("Level_Stage_01_0" + stage, go => SetupLevel(go, stage));
             Resources.RegisterPrefab("World/Prefabs/ArenaSimul", go => SetupArenaSimul(go.AddComponent<Torvaria.ArenaSimulator>()));
-            // the battle's HP bars: their gradation marks (off; as many as the HP bar table's most, 5 parts)
-            foreach (string bar in new[] { "Hero", "Guardian", "EnemyGuardian", "Mob", "FieldBoss" })
-                Resources.RegisterPrefab("UIPrefabs/Battle/HPBar_" + bar, go =>
+            // the HP bars over the characters: the gauge's gradation marks, one fewer than the HP bar table's most (5), off until set
+            foreach (string bar in new[] { Torvaria.Define.UIPath.HeroHP, Torvaria.Define.UIPath.GuardianHP, Torvaria.Define.UIPath.EnemyGuardianHP,
+                Torvaria.Define.UIPath.MobHP, Torvaria.Define.UIPath.FieldBossHP })
+                Resources.RegisterPrefab(bar, go =>
                 {
                     var hp = go.AddComponent<Torvaria.HPBar>();
-                    hp.gradations = Child(go, "gradations").transform;
-                    for (int i = 0; i < 4; i++) Child(hp.gradations.gameObject, "gradation" + i).AddComponent<UISprite>().gameObject.SetActive(false);
+                    for (int i = 1; i < 5; i++) Child(hp.gradations.gameObject, "gradation" + i).AddComponent<UISprite>().gameObject.SetActive(false);
                 });
 
             foreach (var (scene, roots) in table)
@@ -379,7 +382,7 @@ namespace Player
                 {
                     if (scene == First && Torvaria.StringTable.Inst == null) SetupStringTable(SceneTable.CreateRoot("StringTable"));   // kept across scenes
                     if (scene == "Lobby") SetupLobbyMenus();
-                    if (scene.StartsWith("Stage_") || scene == "ToolArena" || scene == "ToolBattle") SetupWorld();
+                    if (scene.StartsWith("Stage_") || scene.StartsWith("Area_") || scene == "ToolArena" || scene == "ToolBattle") SetupWorld();
                     foreach (var (name, comps) in roots)
                         SceneTable.CreateRoot(name, comps);
                     if (scene == First) SetupLauncher();
@@ -446,7 +449,7 @@ namespace Player
                 if (lobbyLoads.Contains(f.Name) || f.IsStatic || f.GetValue(logic) != null) continue;
                 bool go = f.FieldType == typeof(GameObject);
                 if (!go && !typeof(Component).IsAssignableFrom(f.FieldType)) continue;
-                UnityEngine.Object have = go ? null : UnityEngine.Object.FindObjectOfType(f.FieldType);
+                UnityEngine.Object have = go || f.FieldType == typeof(Transform) ? null : UnityEngine.Object.FindObjectOfType(f.FieldType);   // a place (parentCharPos) is the scene's own
                 if (have == null)
                 {
                     GameObject part = SceneTable.CreateRoot(f.Name);
@@ -1010,15 +1013,33 @@ namespace Player
             SceneTable.CreateRoot("Main Camera", typeof(Camera)).tag = "MainCamera";
         }
 
-        /// Wakes after the level's loader (whose launcher makes the in-game UI) and lays that UI out as its prefab had it.
+        /// Wakes after the level's loader (whose launcher makes the in-game UI), or in the arena before its launcher (the UI the
+        /// Lobby made), and lays that UI out as its prefab had it.
         class InGameUILayout : MonoBehaviour
         {
             void Awake() { AfterWorldRoots(); }
         }
 
+        /// The arena's places as the scene had them (before its launcher wakes): a team's hero and guardians side by side, the
+        /// two teams opposite each other.
+        class ArenaLayout : MonoBehaviour
+        {
+            void Awake()
+            {
+                var places = GetComponent<ArenaPositions>();
+                foreach (var (field, z) in new[] { ("allyPos", 0f), ("enemyPos", 8f) })
+                {
+                    Many(places, field, Torvaria.Define.Value.SummonCreatureCount + 1, gameObject);
+                    var team = (Transform[])typeof(ArenaPositions).GetField(field).GetValue(places);
+                    for (int i = 0; i < team.Length; i++) team[i].localPosition = new Vector3(i * 2f - 4f, 0f, z);
+                }
+            }
+        }
+
         /// The in-game UI (that the launcher has made from the References prefab) as the prefab had it: the result screens
         /// beside the battle UI (the game over hides the battle UI, then shows its screen), hidden until the game ends, with
-        /// their stars, item icon and party slots; the References' story dialogue; the portrait bar's guardian slots.
+        /// their stars, item icon and party slots (and the PvP result's teams); the References' story dialogue; the portrait
+        /// bar's guardian slots and the characters' infos.
         static void AfterWorldRoots()
         {
             var r2d = Torvaria.References2D.Inst;
@@ -1046,6 +1067,15 @@ namespace Player
                 partySlots[i] = ((GameObject)UnityEngine.Object.Instantiate(slot, slotHolder.transform)).GetComponent<Torvaria.ServantSlotUI>();
             }
             clear.mNormalStageEndUI.mGuardianSlots = partySlots;
+            // the PvP result: the player's and the opponent's team (a slot a party member), the superior league's team buttons
+            var pvp = clear.mPvPEndUI;
+            if (pvp.mGuardianSlots.Length < partySlots.Length)
+            {
+                Many(pvp, "mGuardianSlots", partySlots.Length, pvp.gameObject);
+                Many(pvp, "mPvPGuardianSlots", partySlots.Length, pvp.gameObject);
+                Many(pvp, "mTeamBtns", Torvaria.ContentsInfoTableKey.superpvp_party_count, pvp.mTeamBtn);
+                Many(pvp, "mMyTeamBtns", Torvaria.ContentsInfoTableKey.superpvp_party_count, pvp.mMyTeamBtn);
+            }
             // its story dialogue is the References' one (not a second one)
             if (ui.scenarioSceneSystem != Torvaria.References.Inst.scenarioSceneSystem)
             {

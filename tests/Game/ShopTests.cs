@@ -151,6 +151,7 @@ namespace Tests.Game
         public void FiveFreeGoldDrawsADayEachAfterItsCoolTimeThenTheBoxIsPaid()
         {
             var server = new Server(System.IO.Path.Combine(System.AppContext.BaseDirectory, "Datas"));
+            server.ClockOffset = 86400 - server.Now % 86400 + 3600;    // 1:00 of a day: the draws' cool times stay in it
             var a = Play.Account(server);
             a.Gold = 10000;
             for (int i = 0; i < 5; i++)

@@ -118,7 +118,7 @@ namespace Tests.Game
             {
                 string screen = Play.Run(server, Play.Script("tools-arena"), save);   // the arena scene played alone: no login
                 NoExceptionIn("Arena|HPBar|RefInGameUI|ExportCharacterStat");
-                Assert.Matches("allyPos\\n    (Hero_Leon|Guardian_IronGolem)\\(Clone\\)", screen);
+                Assert.Matches("allyPos0\\n    (Hero_Leon|Guardian_IronGolem)\\(Clone\\)", screen);
                 foreach (string id in new[] { "101", "201" })
                 {
                     string[] csv = File.ReadAllLines(Path.Combine(save, id + ".CSV"));
