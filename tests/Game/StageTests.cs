@@ -117,15 +117,17 @@ namespace Tests.Game
             try
             {
                 var a = Play.Account(server);
+                a.StageStars[1] = 3; a.StageStars[2] = 3;                           // past the opening and stage 1's cutscene
+                a.Quests.Remove(1001); a.QuestRewards.Add(1001); a.Quests[1002] = 0; // the 1-1 achievement taken: tutorial 2 is over
                 string screen = Run(server, "stage-repeat");
                 NoErrors();
                 Assert.DoesNotContain("[Exception]", Play.Errors);
                 Assert.Contains("label label=\"자동 진행\"", screen);
-                Assert.Contains("Level_Stage_01_01(Clone)\n", screen);              // the stage's battle
-                Assert.Contains("mStageName label=\"숲의 관문\"", screen);           // back at the stage after the result
+                Assert.Equal(2, screen.Split("\nLevel_Stage_01_02(Clone)\n").Length - 1);   // the battle, then the second start's
+                Assert.Contains("mStageName label=\"", screen);                     // back at the stage after the result
                 Assert.Contains("label label=\"돌아가기\"", screen);
-                Assert.Equal(1, a.BegunStages.Count);       // the first start; back in the Lobby the new player's opening holds it
-                Assert.Equal(61 - 6, a.Ticket);
+                Assert.Equal(2, a.BegunStages.Count);       // two starts; stopped before the third
+                Assert.Equal(61 - 12, a.Ticket);
             }
             finally { server.Stop(); }
         }
