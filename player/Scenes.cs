@@ -163,8 +163,12 @@ namespace Player
             });
             Resources.RegisterPrefab("Management/References2D", go =>
             {
-                var skills = go.AddComponent<Torvaria.References2D>().refInGameUI.skillInfoView;
+                var r2d = go.AddComponent<Torvaria.References2D>();
+                var skills = r2d.refInGameUI.skillInfoView;
                 Many(skills, "items", 3, skills.gameObject);
+                // the level-up window: where the effect of each rising value (1 leaves, 2 max leaves, 3 guardian level) plays
+                var levelUp = r2d.playerLevelUpDescUI;
+                levelUp.mUIEffectTrans = Enumerable.Range(0, 4).Select(i => Child(levelUp.gameObject, "mUIEffectTrans" + i).transform).ToArray();
             });
             Resources.RegisterPrefab("UIPrefabs/MainUI/01_LobbyUI", go =>
             {

@@ -42,6 +42,30 @@ namespace Tests.Game
         }
 
         [Fact]
+        public void ALevelUpFromAnAchievementNoticesTheContentsItOpens()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                var a = Play.Account(server);
+                a.StageStars[1] = 3;                      // past the opening; the 1-1 achievement taken (no tutorial)
+                a.Quests.Remove(1001); a.QuestRewards.Add(1001); a.Quests[1002] = 0;
+                a.Dailys[2001].Count = 3;                 // 20 team exp: level 9 -> 10
+                a.TeamLevel = 9; a.TeamExp = 1250;
+                string screen = Play.InLobby(server, Play.Script("achievement-levelup"));
+                Assert.Contains("mLevelLabel label=\"팀 레벨 10\"", screen);       // the level-up window
+                Assert.Contains("mLeafUp label=\"" + a.Ticket + "\"", screen);        // 61 leaves and level 9's up_ticket
+                Assert.Contains("mMaxLeafUp label=\"48\"", screen);
+                Assert.Equal(3, screen.Split(" 이(가) 열렸습니다!\"").Length - 1);     // three notices of the contents level 10 opens
+                Assert.Contains("teamLevel label=\"10\"", screen);
+                Assert.Equal(10, a.TeamLevel);
+                Assert.Single(a.LeagueTeam);                                         // the league opened: its defence team (a hero) registered
+                Assert.DoesNotContain("[Exception]", Play.Errors);
+            }
+            finally { server.Stop(); }
+        }
+
+        [Fact]
         public void AnAchievementIsRefusedUntilFinishedAndRewardedOnce()
         {
             var server = Play.StartServer();

@@ -698,7 +698,8 @@ namespace Torvaria
 
             if (References2D.Inst != null)
             {
-                References2D.Inst.gameObject.SetActive(_active);
+                References2D.Inst.gameObject.SetActive(true);   // the lobby shows its black curtain and level-up window too
+                if (References2D.Inst.refInGameUI != null) References2D.Inst.refInGameUI.gameObject.SetActive(_active);
             }
         }
 
