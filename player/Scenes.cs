@@ -839,6 +839,16 @@ namespace Player
             level.mWorldMapSlot = Parts<Torvaria.WorldMapSlot>(level, "mWorldMapSlot", 6, true);
             level.mBacks = Enumerable.Range(0, 3).Select(i => Child(level.gameObject, "mBacks_" + i)).ToArray();
             level.mPartySettingInfoUI.mGuardianIcons = Parts<Torvaria.ServantSlotUI>(level.mPartySettingInfoUI, "mGuardianIcons", 5, true);
+            // the training stages' screen (DailyStageUI, held by no field: a script opens it with its Show): a day each, Sunday first,
+            // in the grid it centres
+            GameObject daily = UnityEngine.Object.Instantiate(Placeholders.Template("mDailyStageUI"));
+            daily.name = "mDailyStageUI";
+            daily.transform.parent = _content.transform;
+            var training = daily.AddComponent<Torvaria.DailyStageUI>();
+            Window(training, true);
+            foreach (var one in training.mDailyEvents) UnityEngine.Object.DestroyImmediate(one.gameObject);   // the placeholder's one
+            training.mDailyEvents = Parts<Torvaria.DailyStageIndex>(training.mCenter, "mDailyEvents", 7, true);
+            for (int i = 0; i < 7; i++) training.mDailyEvents[i].mDaily = i;
             // the scenario window's five script lines (one line; two lines at 3 and 4; three lines at 0, 1, 2)
             var scenario = Torvaria.References.Inst.scenarioSceneSystem;
             if (scenario.scriptLabels.Length < 5) scenario.scriptLabels = Parts<UILabel>(scenario, "scriptLabels", 5, true);

@@ -277,6 +277,28 @@ namespace Tests.Game
         }
 
         [Fact]
+        public void TrainingStageOfTheDayEntersWithAHeroInItsTeam()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                var a = Play.Account(server);
+                a.TeamLevel = 10;                                                 // the training stages open at 10
+                int day = (int)System.DateTimeOffset.FromUnixTimeSeconds(server.Now).UtcDateTime.DayOfWeek;
+                server.ClockOffset = (7 - day) % 7 * 86400 + ToHour(server, 10);  // a Sunday, 10:00: Sunday's training
+                string screen = Play.InLobby(server, Play.Script("training-stage"));
+                Assert.Contains("mName label=\"일요일 던전\"", screen);                 // the seven days, Sunday first
+                Assert.Contains("mDesc label=\"수요일 시련에 도전하세요.\"", screen);
+                Assert.Contains("mStageName label=\"일요일 시련\"", screen);
+                Assert.Contains("label label=\"방어 팀에 수호자가 없습니다.\"", screen);   // a team of the hero only: go on
+                Assert.Equal(1, a.ContentCount[9]);                                  // Sunday's training entered
+                Assert.Contains("Level 'Daily_01'", Play.Errors);                    // its scene is what loads next
+                Assert.DoesNotContain("[Exception]", Play.Errors);
+            }
+            finally { server.Stop(); }
+        }
+
+        [Fact]
         public void BonusAndTrainingStagesKeepTheirWindowsDaysEntriesAndResets()
         {
             var server = Play.StartServer();
