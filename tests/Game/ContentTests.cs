@@ -343,6 +343,27 @@ namespace Tests.Game
         }
 
         [Fact]
+        public void AStageCutsceneShowsInTheLobbyAfterTheClearOncePerDevice()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                var a = Play.Account(server);
+                a.StageStars[1] = 3;                      // past the opening; the 1-1 achievement taken (no tutorial)
+                a.Quests.Remove(1001); a.QuestRewards.Add(1001); a.Quests[1002] = 0;
+                string screen = Play.InLobby(server, Play.Script("lobby-cutscene"));
+                Assert.Contains("charName label=\"마을 장로\"", screen);       // Cutscene 1 (stage 1): Scene group 1
+                Assert.Contains("scriptLabels0 label=\"숲에서\"", screen);
+                Assert.Contains("charName label=\"레온\"", screen);             // then group 2, the last
+                string after = screen.Substring(screen.IndexOf("charName label=\"레온\""));
+                Assert.DoesNotContain("scenarioSceneSystem", after);            // tapped to its end, and not again after the second win
+                Assert.Contains("gold label=\"10,240\"", screen);              // two wins of stage 1
+                Assert.DoesNotContain("[Exception]", Play.Errors);
+            }
+            finally { server.Stop(); }
+        }
+
+        [Fact]
         public void EveryScenarioLineLeadsToALineOfTheTableOrEndsTheStory()
         {
             var server = Play.StartServer();
