@@ -39,6 +39,15 @@ namespace Player
                 R("LobbySceneLauncher", typeof(Torvaria.LobbySceneLauncher)),
                 R("LobbyClock", typeof(Torvaria.LobbyClock)),
             }),
+            // 차원의 문 층 씬 (UnlimitedDungeon 표의 scene_name): 레벨 프리팹(Level_Prefab)이 층의 스폰 지점과 스포너를 가진다
+            ("UD_01", new[] {
+                R("SceneEnvLoader", typeof(Torvaria.SceneEnvLoader)),
+                R("InGameUILayout", typeof(InGameUILayout)),
+            }),
+            ("UD_02", new[] {
+                R("SceneEnvLoader", typeof(Torvaria.SceneEnvLoader)),
+                R("InGameUILayout", typeof(InGameUILayout)),
+            }),
             // 결투장 씬: 아레나 시작 객체 (양 팀 자리, 자동 전투 규칙)
             ("Area_03_01", new[] {
                 R("ArenaLauncher", typeof(ArenaPositions), typeof(Torvaria.ArenaLauncher), typeof(Torvaria.ArenaAIRule)),
@@ -170,12 +179,15 @@ namespace Player
                 });
             Resources.RegisterPrefab("Management/References2D", go =>
             {
-                var r2d = go.AddComponent<Torvaria.References2D>();
-                var skills = r2d.refInGameUI.skillInfoView;
+                var skills = go.AddComponent<Torvaria.References2D>().refInGameUI.skillInfoView;
                 Many(skills, "items", 3, skills.gameObject);
                 // the level-up window: where the effect of each rising value (1 leaves, 2 max leaves, 3 guardian level) plays
-                var levelUp = r2d.playerLevelUpDescUI;
+                var levelUp = go.GetComponent<Torvaria.References2D>().playerLevelUpDescUI;
                 levelUp.mUIEffectTrans = Enumerable.Range(0, 4).Select(i => Child(levelUp.gameObject, "mUIEffectTrans" + i).transform).ToArray();
+                // the in-game UI's story dialogue is the References' one (the battle's layout joins them): the placeholder's stays off
+                go.GetComponent<Torvaria.References2D>().refInGameUI.scenarioSceneSystem.gameObject.SetActive(false);
+                // the endless dungeon's floor end: its first-victory banner tweens in (the end waits for the tween)
+                Child(go.GetComponent<Torvaria.References2D>().gameUDEndUI.mFirstVictory, "banner").AddComponent<TweenScale>();
             });
             Resources.RegisterPrefab("UIPrefabs/MainUI/01_LobbyUI", go =>
             {
@@ -341,6 +353,8 @@ namespace Player
             // 월드 (모험): 스테이지 선택과 스테이지 정보창 (WorldUpperObject.LoadUI), 창은 프리팹 자신
             Resources.RegisterPrefab("UIPrefabs/World/01_Stage", go => SetupStageSelect(go.AddComponent<Torvaria.StageSelectUI>()));
             Resources.RegisterPrefab("UIPrefabs/World/02_StageInfo", go => SetupStageInfo(go.AddComponent<Torvaria.StageInfoPanelUI>()));
+            foreach (string ud in new[] { "UD_01", "UD_02" })
+                Resources.RegisterPrefab("Level_" + ud, go => SetupUDLevel(go));
             // the characters (Character table: reference_path/prefab_name): a model with its setup, navigation and collider
             foreach (string name in new[] { "Hero_Leon", "Hero_Kaia", "Hero_Mireu", "Hero_Seren", "Guardian_IronGolem", "Guardian_RuneWarden",
                 "Guardian_BladeWolf", "Guardian_StormArcher", "Guardian_FlameWitch", "Guardian_MoonPriest", "Mob_Goblin", "Mob_OrcArcher",
@@ -354,7 +368,7 @@ namespace Player
                 {
                     if (scene == First && Torvaria.StringTable.Inst == null) SetupStringTable(SceneTable.CreateRoot("StringTable"));   // kept across scenes
                     if (scene == "Lobby") SetupLobbyMenus();
-                    if (scene.StartsWith("Stage_")) SetupWorld();
+                    if (roots.Any(r => r.name == "SceneEnvLoader")) SetupWorld();
                     foreach (var (name, comps) in roots)
                         SceneTable.CreateRoot(name, comps);
                     if (scene == First) SetupLauncher();
@@ -883,6 +897,17 @@ namespace Player
                 go.transform.parent = _owner.transform;
                 return go.AddComponent<T>();
             }).ToArray();
+        }
+
+        /// An endless dungeon floor's level: its spawner, whose children are the spawn points the UDgroupInfo table names.
+        static void SetupUDLevel(GameObject _go)
+        {
+            _go.AddComponent<Torvaria.SceneEnvInfo>();
+            GameObject spawner = Template(_go, "UnlimitedDungeonSpawner");
+            foreach (Transform t in spawner.transform.Cast<Transform>().ToArray()) UnityEngine.Object.DestroyImmediate(t.gameObject);
+            Template(spawner, "SpawnA").transform.localPosition = new Vector3(-2f, 0f, 4f);
+            Template(spawner, "SpawnB").transform.localPosition = new Vector3(2f, 0f, 4f);
+            spawner.AddComponent<Torvaria.UnlimitedDungeonSpawner>();
         }
 
         /// The References prefab: its in-game UI (prefab2D) holds the battle input with its five class commands (one a party member).

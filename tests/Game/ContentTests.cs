@@ -142,7 +142,28 @@ namespace Tests.Game
                 Assert.Contains("label label=\"비활성 스킬\"", screen);          // no best floor yet: no pass
                 Assert.Equal(1, a.EndlessCount);                                  // the climb entered (Endless.Open)
                 Assert.Equal(1, a.EndlessPlaying);                                // floor 1 begun
-                Assert.Contains("Level 'UD_01'", Play.Errors);                    // its scene is what loads next
+                Assert.DoesNotContain("Level 'UD_01'", Play.Errors);               // its scene (UD_01) loads next (endless-floors goes on)
+            }
+            finally { server.Stop(); }
+        }
+
+        [Fact]
+        public void EndlessFloorEndsAndTheNextFloorBegins()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                var a = Play.Account(server);
+                string screen = Play.InLobby(server, Play.Script("endless-floors"));
+                Assert.Contains("startMsg label=\"Stage 01\"", screen);            // floor 1 in its scene, its spawner's wave
+                Assert.Contains("UnlimitedDungeonSpawner\n    SpawnA", screen);
+                Assert.Contains("charName label=\"카이아\"", screen);              // the floor's clear story
+                Assert.Equal(1, a.EndlessFloor);                                    // Endless.End of floor 1
+                Assert.Equal(new[] { 1 }, a.EndlessSteps);
+                Assert.Equal(2, a.EndlessPlaying);                                  // Endless.Begin of floor 2
+                Assert.Contains("startMsg label=\"Stage 02\"", screen);            // in its own scene
+                Assert.Contains("Level_UD_02(Clone)", screen);
+                Assert.DoesNotContain("[Exception]", Play.Errors);
             }
             finally { server.Stop(); }
         }
