@@ -364,6 +364,23 @@ namespace Tests.Game
         }
 
         [Fact]
+        public void TheSecondLobbyTutorialStepFiresUntilTheFirstStageAchievementIsTaken()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                var a = Play.Account(server);
+                a.StageStars[1] = 3;                      // stage 1 cleared, its achievement (1001, option 1) not taken
+                string screen = Play.InLobby(server, Play.Script("lobby-tutorial"));
+                Assert.Contains("LobbyTutorial: 2", Play.Errors);
+                Assert.Contains("  tutorialPrefab(Clone)", screen);                  // the step's tutorial
+                Assert.Contains("mLabel1 label=\"먼저 보상을 받아야 합니다.\"", screen);   // and the achievement to take
+                Assert.DoesNotContain("[Exception]", Play.Errors);
+            }
+            finally { server.Stop(); }
+        }
+
+        [Fact]
         public void AStageCutsceneShowsInTheLobbyAfterTheClearOncePerDevice()
         {
             var server = Play.StartServer();
