@@ -152,7 +152,7 @@ namespace Torvaria.GameServer
             Account a = r.Account;
             int party = r.Int("party_id");
             a.ContentResets.TryGetValue(party, out int resets);
-            if (resets >= Table.Int(r.Server.Tables["Vip"].Row(0), "bonus_contents_reset")) throw new ResultException(Results.FAILED);
+            if (resets >= Table.Int(r.Server.Tables["Vip"].Row(a.VipLevel), "bonus_contents_reset")) throw new ResultException(Results.FAILED);
             var cost = r.Server.Tables["RefillCost"].Row(14);   // RefillCostTable.typeId.BonuceStageReset
             int cash = Table.Int(cost, "cost_" + (resets + 1));
             if (cost == null || a.Jewel < cash) throw new ResultException(Results.FAILED);
@@ -325,8 +325,8 @@ namespace Torvaria.GameServer
             }
         }
 
-        /// Today's mission limit: task_max of the player's VIP rank (a player here has rank 0).
-        static int MissionMax(Request r) { return Table.Int(r.Server.Tables["Vip"].Row(0), "task_max"); }
+        /// Today's mission limit: task_max of the player's VIP rank.
+        static int MissionMax(Request r) { return Table.Int(r.Server.Tables["Vip"].Row(r.Account.VipLevel), "task_max"); }
 
         /// A sweep: type 2 pays the row's clean_cash crystals, type 1 its item_value sweep tickets (clean_Item); then the gold
         /// and reward items of the mission, which counts as done.

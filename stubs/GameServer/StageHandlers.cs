@@ -178,7 +178,7 @@ namespace Torvaria.GameServer
         static int Resets(Account a, int stageNo) { int v; a.StageResets.TryGetValue(stageNo, out v); return v; }
 
         /// Stage.New(stage_no): a cleared hard stage's entries of the day back, for the crystals of the Nth reset of the day
-        /// (RefillCost hardReset cost_N), as many times a day as the VIP rank allows (Vip hard_reset_count; rank 0 here).
+        /// (RefillCost hardReset cost_N), as many times a day as the VIP rank allows (Vip hard_reset_count).
         static JsonObject New(Request r)
         {
             Account a = r.Account;
@@ -187,7 +187,7 @@ namespace Torvaria.GameServer
             StageRow(r, stageNo);
             if (stageNo < HardModeIndex || !a.StageStars.ContainsKey(stageNo)) throw new ResultException(Results.FAILED);
             int resets = Resets(a, stageNo);
-            if (resets >= Table.Int(r.Server.Tables["Vip"].Row(0), "hard_reset_count")) throw new ResultException(Results.FAILED);
+            if (resets >= Table.Int(r.Server.Tables["Vip"].Row(a.VipLevel), "hard_reset_count")) throw new ResultException(Results.FAILED);
             int price = Table.Int(r.Server.Tables["RefillCost"].Row(HardReset), "cost_" + Math.Min(resets + 1, 16));
             if (a.Jewel < price) throw new ResultException(Results.FAILED);
 

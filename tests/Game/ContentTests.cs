@@ -334,6 +334,10 @@ namespace Tests.Game
                 Assert.Equal("ERR_SUCCEED", Begin("BounsStageBegin", 7));
                 Assert.Equal("ERR_FAILED", Begin("BounsStageBegin", 7));          // two entries a day
                 Assert.Equal("ERR_FAILED", (string)Ask(server, a, "Daily/BounsStageReset", ("party_id", "7"))["result"]);   // VIP 0: no resets
+                a.VipLevel = 4; a.Jewel = 100;
+                Assert.Equal("ERR_SUCCEED", (string)Ask(server, a, "Daily/BounsStageReset", ("party_id", "7"))["result"]);  // VIP 4: one a day
+                Assert.Equal(0, a.ContentCount[7]);
+                Assert.Equal("ERR_FAILED", (string)Ask(server, a, "Daily/BounsStageReset", ("party_id", "7"))["result"]);
                 int today = (int)System.DateTimeOffset.FromUnixTimeSeconds(server.Now).UtcDateTime.DayOfWeek;
                 Assert.Equal("ERR_SUCCEED", Begin("TrainingStageBegin", 9 + today));                         // today's training
                 Assert.Equal("ERR_FAILED_ALREADY_TIMEOUT", Begin("TrainingStageBegin", 9 + (today + 1) % 7));  // tomorrow's

@@ -265,6 +265,9 @@ namespace Tests.Game
             Assert.Equal(0, a.StageEntries[10001]);
             Assert.Equal(Results.FAILED, Ask(server, a, "Stage/New", ("stage_no", "10001")));                       // VIP 0: one a day
             Assert.Equal(15, a.Jewel);
+            a.VipLevel = 2;
+            Assert.Equal(Results.SUCCEED, Ask(server, a, "Stage/New", ("stage_no", "10001")));                      // VIP 2: two a day
+            Assert.Equal(5, a.Jewel);
         }
     }
 }
