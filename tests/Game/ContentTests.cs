@@ -42,6 +42,30 @@ namespace Tests.Game
         }
 
         [Fact]
+        public void ALevelUpFromAnAchievementNoticesTheContentsItOpens()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                var a = Play.Account(server);
+                a.StageStars[1] = 3;                      // past the opening; the 1-1 achievement taken (no tutorial)
+                a.Quests.Remove(1001); a.QuestRewards.Add(1001); a.Quests[1002] = 0;
+                a.Dailys[2001].Count = 3;                 // 20 team exp: level 9 -> 10
+                a.TeamLevel = 9; a.TeamExp = 1250;
+                string screen = Play.InLobby(server, Play.Script("achievement-levelup"));
+                Assert.Contains("mLevelLabel label=\"팀 레벨 10\"", screen);       // the level-up window
+                Assert.Contains("mLeafUp label=\"" + a.Ticket + "\"", screen);        // 61 leaves and level 9's up_ticket
+                Assert.Contains("mMaxLeafUp label=\"48\"", screen);
+                Assert.Equal(3, screen.Split(" 이(가) 열렸습니다!\"").Length - 1);     // three notices of the contents level 10 opens
+                Assert.Contains("teamLevel label=\"10\"", screen);
+                Assert.Equal(10, a.TeamLevel);
+                Assert.Single(a.LeagueTeam);                                         // the league opened: its defence team (a hero) registered
+                Assert.DoesNotContain("[Exception]", Play.Errors);
+            }
+            finally { server.Stop(); }
+        }
+
+        [Fact]
         public void AnAchievementIsRefusedUntilFinishedAndRewardedOnce()
         {
             var server = Play.StartServer();
@@ -118,7 +142,28 @@ namespace Tests.Game
                 Assert.Contains("label label=\"비활성 스킬\"", screen);          // no best floor yet: no pass
                 Assert.Equal(1, a.EndlessCount);                                  // the climb entered (Endless.Open)
                 Assert.Equal(1, a.EndlessPlaying);                                // floor 1 begun
-                Assert.Contains("Level 'UD_01'", Play.Errors);                    // its scene is what loads next
+                Assert.DoesNotContain("Level 'UD_01'", Play.Errors);               // its scene (UD_01) loads next (endless-floors goes on)
+            }
+            finally { server.Stop(); }
+        }
+
+        [Fact]
+        public void EndlessFloorEndsAndTheNextFloorBegins()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                var a = Play.Account(server);
+                string screen = Play.InLobby(server, Play.Script("endless-floors"));
+                Assert.Contains("startMsg label=\"Stage 01\"", screen);            // floor 1 in its scene, its spawner's wave
+                Assert.Contains("UnlimitedDungeonSpawner\n    SpawnA", screen);
+                Assert.Contains("charName label=\"카이아\"", screen);              // the floor's clear story
+                Assert.Equal(1, a.EndlessFloor);                                    // Endless.End of floor 1
+                Assert.Equal(new[] { 1 }, a.EndlessSteps);
+                Assert.Equal(2, a.EndlessPlaying);                                  // Endless.Begin of floor 2
+                Assert.Contains("startMsg label=\"Stage 02\"", screen);            // in its own scene
+                Assert.Contains("Level_UD_02(Clone)", screen);
+                Assert.DoesNotContain("[Exception]", Play.Errors);
             }
             finally { server.Stop(); }
         }
@@ -253,6 +298,28 @@ namespace Tests.Game
         }
 
         [Fact]
+        public void TrainingStageOfTheDayEntersWithAHeroInItsTeam()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                var a = Play.Account(server);
+                a.TeamLevel = 10;                                                 // the training stages open at 10
+                int day = (int)System.DateTimeOffset.FromUnixTimeSeconds(server.Now).UtcDateTime.DayOfWeek;
+                server.ClockOffset = (7 - day) % 7 * 86400 + ToHour(server, 10);  // a Sunday, 10:00: Sunday's training
+                string screen = Play.InLobby(server, Play.Script("training-stage"));
+                Assert.Contains("mName label=\"일요일 던전\"", screen);                 // the seven days, Sunday first
+                Assert.Contains("mDesc label=\"수요일 시련에 도전하세요.\"", screen);
+                Assert.Contains("mStageName label=\"일요일 시련\"", screen);
+                Assert.Contains("label label=\"방어 팀에 수호자가 없습니다.\"", screen);   // a team of the hero only: go on
+                Assert.Equal(1, a.ContentCount[9]);                                  // Sunday's training entered
+                Assert.Contains("Level 'Daily_01'", Play.Errors);                    // its scene is what loads next
+                Assert.DoesNotContain("[Exception]", Play.Errors);
+            }
+            finally { server.Stop(); }
+        }
+
+        [Fact]
         public void BonusAndTrainingStagesKeepTheirWindowsDaysEntriesAndResets()
         {
             var server = Play.StartServer();
@@ -267,6 +334,10 @@ namespace Tests.Game
                 Assert.Equal("ERR_SUCCEED", Begin("BounsStageBegin", 7));
                 Assert.Equal("ERR_FAILED", Begin("BounsStageBegin", 7));          // two entries a day
                 Assert.Equal("ERR_FAILED", (string)Ask(server, a, "Daily/BounsStageReset", ("party_id", "7"))["result"]);   // VIP 0: no resets
+                a.VipLevel = 4; a.Jewel = 100;
+                Assert.Equal("ERR_SUCCEED", (string)Ask(server, a, "Daily/BounsStageReset", ("party_id", "7"))["result"]);  // VIP 4: one a day
+                Assert.Equal(0, a.ContentCount[7]);
+                Assert.Equal("ERR_FAILED", (string)Ask(server, a, "Daily/BounsStageReset", ("party_id", "7"))["result"]);
                 int today = (int)System.DateTimeOffset.FromUnixTimeSeconds(server.Now).UtcDateTime.DayOfWeek;
                 Assert.Equal("ERR_SUCCEED", Begin("TrainingStageBegin", 9 + today));                         // today's training
                 Assert.Equal("ERR_FAILED_ALREADY_TIMEOUT", Begin("TrainingStageBegin", 9 + (today + 1) % 7));  // tomorrow's
@@ -292,6 +363,44 @@ namespace Tests.Game
                 server.ClockOffset = 86400;                              // the next day: day 2 of each
                 Assert.Equal("ERR_SUCCEED", (string)Ask(server, a, "Event/Server", ("version", "1"), ("event_id", "1"))["result"]);
                 Assert.Equal(120, a.Jewel);
+            }
+            finally { server.Stop(); }
+        }
+
+        [Fact]
+        public void TheSecondLobbyTutorialStepFiresUntilTheFirstStageAchievementIsTaken()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                var a = Play.Account(server);
+                a.StageStars[1] = 3;                      // stage 1 cleared, its achievement (1001, option 1) not taken
+                string screen = Play.InLobby(server, Play.Script("lobby-tutorial"));
+                Assert.Contains("LobbyTutorial: 2", Play.Errors);
+                Assert.Contains("  tutorialPrefab(Clone)", screen);                  // the step's tutorial
+                Assert.Contains("mLabel1 label=\"먼저 보상을 받아야 합니다.\"", screen);   // and the achievement to take
+                Assert.DoesNotContain("[Exception]", Play.Errors);
+            }
+            finally { server.Stop(); }
+        }
+
+        [Fact]
+        public void AStageCutsceneShowsInTheLobbyAfterTheClearOncePerDevice()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                var a = Play.Account(server);
+                a.StageStars[1] = 3;                      // past the opening; the 1-1 achievement taken (no tutorial)
+                a.Quests.Remove(1001); a.QuestRewards.Add(1001); a.Quests[1002] = 0;
+                string screen = Play.InLobby(server, Play.Script("lobby-cutscene"));
+                Assert.Contains("charName label=\"마을 장로\"", screen);       // Cutscene 1 (stage 1): Scene group 1
+                Assert.Contains("scriptLabels0 label=\"숲에서\"", screen);
+                Assert.Contains("charName label=\"레온\"", screen);             // then group 2, the last
+                string after = screen.Substring(screen.IndexOf("charName label=\"레온\""));
+                Assert.DoesNotContain("scenarioSceneSystem", after);            // tapped to its end, and not again after the second win
+                Assert.Contains("gold label=\"10,240\"", screen);              // two wins of stage 1
+                Assert.DoesNotContain("[Exception]", Play.Errors);
             }
             finally { server.Stop(); }
         }

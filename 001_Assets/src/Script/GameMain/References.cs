@@ -26,8 +26,8 @@ namespace Torvaria
         /// 네트워크 요청 중인지
         public static bool IsRequet = false;
 
-        /// 전투 중 현재 스테이지, 레벨, 경험치
-        public static int CurrentStageID;
+        /// 전투 중 현재 스테이지 (고른 스테이지), 레벨, 경험치
+        public static int CurrentStageID { get { return _GamerData != null ? _GamerData.selectStageID : 0; } }
         public static int CurrentLevel;
         public static float CurrentExp;
 
@@ -698,7 +698,8 @@ namespace Torvaria
 
             if (References2D.Inst != null)
             {
-                References2D.Inst.gameObject.SetActive(_active);
+                References2D.Inst.gameObject.SetActive(true);   // the lobby shows its black curtain and level-up window too
+                if (References2D.Inst.refInGameUI != null) References2D.Inst.refInGameUI.gameObject.SetActive(_active);
             }
         }
 
