@@ -299,6 +299,37 @@ namespace Tests.Game
         }
 
         [Fact]
+        public void GuildShopAndGuildChatFromTheGuildScreen()
+        {
+            var server = Play.StartServer();
+            // a member answers the player's message on the guild's channel
+            server.Log = s =>
+            {
+                if (!s.Contains(" guildBroadcast ")) return;
+                var me = server.Chat.Clients.First(c => s.Contains(c.Sid));
+                server.Chat.Emit(me, "guildreceive", new System.Text.Json.Nodes.JsonObject { ["data"] = "count me in", ["nick"] = "Echo" }).Wait();
+            };
+            try
+            {
+                var a = Play.Account(server);
+                MyGuild(server, a);
+                a.GCoin = 100;
+                string screen = Play.InLobby(server, Play.Script("guild-shop-chat"));
+                Assert.True(GuildErrors().Length == 0, string.Join("\n", GuildErrors()));
+                Assert.DoesNotContain("\n! ", screen);
+                Assert.Contains("mPoint label=\"30\"", screen);                          // the third good's price
+                Assert.Equal(70, a.GCoin);
+                Assert.Equal(0, a.Shops["g_shop"].Slots[3].count);                          // bought: sold out
+                Assert.Contains("mMyShopPoint label=\"70\"", screen);
+                Assert.Contains("label label=\"길드 상점 포인트가 부족합니다.\"", screen);   // the first one dearer than the rest
+                Assert.Contains("mChannelDesc label=\"길드 채팅\"", screen);
+                Assert.Contains("mMsg label=\"Newbie: raid tonight?\"", screen);
+                Assert.Contains("mMsg label=\"Echo: count me in\"", screen);
+            }
+            finally { server.Stop(); }
+        }
+
+        [Fact]
         public void DungeonAreasOpenForTheMastersPoints()
         {
             var server = Play.StartServer();
