@@ -52,6 +52,11 @@ namespace Player
                 R("SceneEnvLoader", typeof(Torvaria.SceneEnvLoader)),
                 R("InGameUILayout", typeof(InGameUILayout)),
             }),
+            // 길드 던전 씬 (Guild_Stage 의 SceneFile): 스테이지 씬과 같다
+            ("Guild_01", new[] {
+                R("SceneEnvLoader", typeof(Torvaria.SceneEnvLoader)),
+                R("InGameUILayout", typeof(InGameUILayout)),
+            }),
             // 개발 도구 씬: 표에서 캐릭터 능력치(Start)와 전투력 곡선([Inspect] Export)을 CSV 로 (--save 폴더에)
             ("ToolExport", new[] {
                 R("ExportCharacterStat", typeof(Torvaria.ExportCharacterStat)),
@@ -337,13 +342,21 @@ namespace Player
                 Resources.RegisterPrefab("Characters/" + name + "/" + name, typeof(Torvaria.ObjectSetup), typeof(NavMeshAgent), typeof(CapsuleCollider));
             foreach (int stage in new[] { 1, 2 })
                 Resources.RegisterPrefab("Level_Stage_01_0" + stage, go => SetupLevel(go, stage));
+            Resources.RegisterPrefab("Level_Guild_01", go => SetupLevel(go, 50001));
+            // the HP bars over the characters: the marks of each HP_BAR step (Table_HPbar: up to 5 steps, 4 marks between)
+            foreach (string bar in new[] { Torvaria.Define.UIPath.HeroHP, Torvaria.Define.UIPath.GuardianHP, Torvaria.Define.UIPath.EnemyGuardianHP, Torvaria.Define.UIPath.MobHP, Torvaria.Define.UIPath.FieldBossHP })
+                Resources.RegisterPrefab(bar, go =>
+                {
+                    var hp = go.AddComponent<Torvaria.HPBar>();
+                    for (int i = 1; i <= 4; i++) Template(hp.gradations.gameObject, "mark" + i).AddComponent<UISprite>().gameObject.SetActive(false);
+                });
 
             foreach (var (scene, roots) in table)
                 SceneTable.Register(scene, () =>
                 {
                     if (scene == First && Torvaria.StringTable.Inst == null) SetupStringTable(SceneTable.CreateRoot("StringTable"));   // kept across scenes
                     if (scene == "Lobby") SetupLobbyMenus();
-                    if (scene.StartsWith("Stage_")) SetupWorld();
+                    if (scene.StartsWith("Stage_") || scene.StartsWith("Guild_")) SetupWorld();
                     foreach (var (name, comps) in roots)
                         SceneTable.CreateRoot(name, comps);
                     if (scene == First) SetupLauncher();
@@ -919,16 +932,20 @@ namespace Player
             GameObject itemIcon = Placeholders.Template("ItemIcon");
             itemIcon.AddComponent<Torvaria.ItemAnimtion>();
             clear.mNormalStageEndUI.mItemIcons = itemIcon;
-            // the party's slots on the result (a slot a party member)
-            var partySlots = new Torvaria.ServantSlotUI[Torvaria.ContentsInfoTableKey.slot_id_type_count];
-            GameObject slotHolder = clear.mNormalStageEndUI.transform.Find("mGuardianSlots").gameObject;
-            for (int i = 0; i < partySlots.Length; i++)
+            // the party's slots on the results (a slot a party member): the stage's, the guild dungeon's, the world boss's
+            clear.mGuildDungeonEndUI.mItemIcons = itemIcon;
+            foreach (Component end in new Component[] { clear.mNormalStageEndUI, clear.mGuildDungeonEndUI, clear.mWorldBossEndUI })
             {
-                GameObject slot = Placeholders.Template("slot" + (i + 1));
-                slot.AddComponent<Torvaria.ServantSlotUI>().ExpBar.name = "100";     // an EXP bar's object is named after its full width
-                partySlots[i] = ((GameObject)UnityEngine.Object.Instantiate(slot, slotHolder.transform)).GetComponent<Torvaria.ServantSlotUI>();
+                var partySlots = new Torvaria.ServantSlotUI[Torvaria.ContentsInfoTableKey.slot_id_type_count];
+                GameObject slotHolder = end.transform.Find("mGuardianSlots").gameObject;
+                for (int i = 0; i < partySlots.Length; i++)
+                {
+                    GameObject slot = Placeholders.Template("slot" + (i + 1));
+                    slot.AddComponent<Torvaria.ServantSlotUI>().ExpBar.name = "100";     // an EXP bar's object is named after its full width
+                    partySlots[i] = ((GameObject)UnityEngine.Object.Instantiate(slot, slotHolder.transform)).GetComponent<Torvaria.ServantSlotUI>();
+                }
+                end.GetType().GetField("mGuardianSlots").SetValue(end, partySlots);
             }
-            clear.mNormalStageEndUI.mGuardianSlots = partySlots;
             // its story dialogue is the References' one (not a second one)
             if (ui.scenarioSceneSystem != Torvaria.References.Inst.scenarioSceneSystem)
             {

@@ -134,6 +134,9 @@ namespace Torvaria.GameServer
         public int GuildDungeonCount;                                                        // guild dungeon entries today
         public readonly List<int> WorldBossScores = new List<int>();                         // this week's world boss fights' points
         public int WorldBossCount, WorldBossDay;                                             // world boss fights on that day
+        public int WorldBossWeek;                                                            // the week (start) WorldBossScores are of (0: this one)
+        public readonly Dictionary<int, int> WorldBossPast = new Dictionary<int, int>();     // earlier weeks' world boss points: week start -> points
+        public int WorldBossRewardDay;                                                       // the day the world boss's daily reward was last taken
 
         public bool IsBanned(int now) { return BanEnd > now && BanBegin <= now; }
 

@@ -1,9 +1,10 @@
 // Stand-in for the game's server: guilds - search, join and apply, create, my guild's info and its master's applicants,
 // leave, the master's menu (notice, intro, auto-approve, hand over, kick out, approve, level up), the guild skills,
-// activity rewards and check-ins, the guild dungeon's areas and the world boss's info and ranking (not the game's server code).
+// activity rewards and check-ins, the guild dungeon's areas and stages (begin, end), the world boss's info, rankings (this
+// week, last week), fights (begin, end) and daily reward (not the game's server code).
 // Each reply holds what the client's response code reads (FindGuildUI, FindGuildInfoUI, MakeGuildUI, MyGuildInfoUI,
 // GuildNoticeUI, GuildMemberUI, GuildMemberSlot, GuildManageUI, MyGuildSkillInfoUI, GuildActivePointSlot, GuildAttendUI,
-// GuildAreaSlot, WorldBossUI); guilds live in memory beside the accounts.
+// GuildAreaSlot, StageInfoPanelUI, GuildDungeonEndUI, WorldBossUI, WorldBossEndUI); guilds live in memory beside the accounts.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -61,6 +62,12 @@ namespace Torvaria.GameServer
             s.On("Guild/Admin/Menu/Area", OpenArea);
             s.On("Guild/WorldBoss/Info", WorldBossInfo);
             s.On("Guild/WorldBoss/rank", WorldBossRank);
+            s.On("Guild/WorldBoss/before", WorldBossBefore);
+            s.On("Guild/WorldBoss/begin", WorldBossBegin);
+            s.On("Guild/WorldBoss/end", WorldBossEnd);
+            s.On("Guild/WorldBoss/reward", WorldBossReward);
+            s.On("Guild/GuildDungeon/begin", DungeonBegin);
+            s.On("Guild/GuildDungeon/end", DungeonEnd);
         }
 
         /// A new guild with its master (tests and the stand-in's own players make guilds this way too).
@@ -423,18 +430,14 @@ namespace Torvaria.GameServer
             {
                 Account m = r.Server.Accounts.Find(no);
                 if (m == null) continue;
-                total += m.WorldBossScores.Sum();
-                members[no.ToString()] = new JsonObject
-                {
-                    ["scores"] = new JsonArray(m.WorldBossScores.Select(x => (JsonNode)x).ToArray()), ["nick"] = m.Nick ?? "", ["icon"] = m.Icon, ["user_no"] = m.UserNo,
-                    ["daily"] = new JsonObject { ["count"] = m.WorldBossDay == day ? m.WorldBossCount : 0, ["reward"] = false, ["e_time"] = day + 86400 },
-                };
+                total += ThisWeek(m, r.Now);
+                members[no.ToString()] = BossMemberJson(m, r.Now);
             }
             return new JsonObject
             {
                 ["gboss"] = new JsonObject
                 {
-                    ["score_no"] = total, ["boss_no"] = week / (7 * 86400) % 2, ["appear_no"] = week / (7 * 86400), ["e_time"] = day + 86400,
+                    ["score_no"] = total, ["boss_no"] = Boss(r.Now), ["appear_no"] = week / (7 * 86400), ["e_time"] = day + 86400,
                     ["end_time"] = week + 7 * 86400, ["members"] = members, ["stage"] = new JsonObject(),
                 },
             };
@@ -452,10 +455,183 @@ namespace Torvaria.GameServer
                 foreach (var g in list)
                 {
                     info.Add(SearchText(r.Server, g));
-                    int total = g.Members.Select(no => r.Server.Accounts.Find(no)).Where(m => m != null).Sum(m => m.WorldBossScores.Sum());
+                    int total = g.Members.Select(no => r.Server.Accounts.Find(no)).Where(m => m != null).Sum(m => ThisWeek(m, r.Now));
                     o[(info.Count).ToString()] = new JsonObject { ["guild_no"] = g.No.ToString(), ["score"] = total };
                 }
             return new JsonObject { ["gboss"] = new JsonObject { ["guilds"] = o } };
+        }
+    
+
+        /// The week's boss: its stage (Define.Value.WorldBossStartID + week % BossCount: Eden, Maman).
+        public static int Boss(int now) { return 99801 + WeekStart(now) / (7 * 86400) % 2; }
+
+        /// The member's points this week; a new week keeps the last one's total (Account.WorldBossPast).
+        public static int ThisWeek(Account m, int now)
+        {
+            int week = WeekStart(now);
+            if (m.WorldBossWeek != 0 && m.WorldBossWeek < week)
+            {
+                m.WorldBossPast[m.WorldBossWeek] = m.WorldBossScores.Sum();
+                m.WorldBossScores.Clear();
+            }
+            m.WorldBossWeek = week;
+            return m.WorldBossScores.Sum();
+        }
+
+        /// ServerDataScheme.WorldBossMember: the week's fights and today's (count, reward taken, the day's end).
+        static JsonObject BossMemberJson(Account m, int now)
+        {
+            int day = now - now % 86400;
+            ThisWeek(m, now);
+            return new JsonObject
+            {
+                ["scores"] = new JsonArray(m.WorldBossScores.Select(x => (JsonNode)x).ToArray()), ["nick"] = m.Nick ?? "", ["icon"] = m.Icon, ["user_no"] = m.UserNo,
+                ["daily"] = new JsonObject { ["count"] = m.WorldBossDay == day ? m.WorldBossCount : 0, ["reward"] = m.WorldBossRewardDay == day, ["e_time"] = day + 86400 },
+            };
+        }
+
+        /// Last week's guild ranking, as this week's (the guilds' members' points of that week).
+        static JsonObject WorldBossBefore(Request r)
+        {
+            Mine(r, false);
+            int last = WeekStart(r.Now) - 7 * 86400, n = 0;
+            var o = new JsonObject();
+            var info = new JsonArray();
+            o["info"] = info;
+            List<GuildData> list = Guilds(r.Server);
+            lock (list)
+                foreach (var g in list)
+                {
+                    int total = 0;
+                    foreach (Account m in g.Members.Select(no => r.Server.Accounts.Find(no)).Where(m => m != null))
+                    {
+                        ThisWeek(m, r.Now);
+                        int p;
+                        if (m.WorldBossPast.TryGetValue(last, out p)) total += p;
+                    }
+                    if (total == 0) continue;
+                    info.Add(SearchText(r.Server, g));
+                    o[(++n).ToString()] = new JsonObject { ["guild_no"] = g.No.ToString(), ["score"] = total };
+                }
+            return new JsonObject { ["gboss"] = new JsonObject { ["guilds"] = o } };
+        }
+
+        /// A world boss fight: today's entries (ContentsInfo 24 enter_limit) counted; the fight's uuid for its end.
+        static JsonObject WorldBossBegin(Request r)
+        {
+            Account a = r.Account;
+            Mine(r, false);
+            int day = r.Now - r.Now % 86400, boss = r.Int("area");
+            if (boss != Boss(r.Now)) throw new ResultException(Results.FAILED);
+            if (a.WorldBossDay != day) { a.WorldBossDay = day; a.WorldBossCount = 0; }
+            if (a.WorldBossCount >= Table.Int(r.Server.Tables["ContentsInfo"].Row(24), "enter_limit")) throw new ResultException(Results.FAILED);
+            a.WorldBossCount++;
+            string uuid = Guid.NewGuid().ToString("N");
+            a.Runs[uuid] = new StageRun { Stage = boss };
+            return new JsonObject
+            {
+                ["gboss"] = new JsonObject
+                {
+                    ["boss_no"] = boss, ["appear_no"] = WeekStart(r.Now) / (7 * 86400), ["e_time"] = day + 86400,
+                    ["stage"] = new JsonObject { ["nick"] = a.Nick ?? "", ["user_no"] = a.UserNo, ["uuid"] = uuid, ["s_time"] = r.Now },
+                },
+            };
+        }
+
+        /// A fight's end: its points (the damage the score race counted) join the week's; ServerDataScheme.WorldBossEndInfo.
+        static JsonObject WorldBossEnd(Request r)
+        {
+            Account a = r.Account;
+            GuildData g = Mine(r, false);
+            StageRun run;
+            if (!a.Runs.TryGetValue(r.Str("uuid"), out run) || run.Stage != r.Int("area")) throw new ResultException(Results.FAILED);
+            a.Runs.Remove(r.Str("uuid"));
+            ThisWeek(a, r.Now);
+            a.WorldBossScores.Add(Math.Max(0, r.Int("point")));
+            int total = g.Members.Select(no => r.Server.Accounts.Find(no)).Where(m => m != null).Sum(m => ThisWeek(m, r.Now));
+            return new JsonObject
+            {
+                ["gboss"] = new JsonObject
+                {
+                    ["score_no"] = total, ["boss_no"] = run.Stage, ["appear_no"] = WeekStart(r.Now) / (7 * 86400), ["e_time"] = r.Now - r.Now % 86400 + 86400,
+                    ["info"] = BossMemberJson(a, r.Now),
+                },
+            };
+        }
+
+        /// The daily reward once the day's fights are used: by mail, the boss stage's gold and its first drop (StageStatus row).
+        static JsonObject WorldBossReward(Request r)
+        {
+            Account a = r.Account;
+            Mine(r, false);
+            int day = r.Now - r.Now % 86400;
+            int limit = Table.Int(r.Server.Tables["ContentsInfo"].Row(24), "enter_limit");
+            if (a.WorldBossDay != day || a.WorldBossCount < limit) throw new ResultException(Results.FAILED);
+            if (a.WorldBossRewardDay == day) throw new ResultException("ERR_FAILED_ALREADY_REWARD");
+            a.WorldBossRewardDay = day;
+            var row = r.Server.Tables["StageStatus"].Row(Boss(r.Now));
+            var mail = new MailItem { Id = "gboss" + a.UserNo + "_" + day, Title = "World boss", Body = "The world boss's daily reward.", Time = r.Now, Gold = Table.Int(row, "gold") };
+            if (Table.Int(row, "drop_item_id_1") > 0) mail.Items[Table.Int(row, "drop_item_id_1")] = Math.Max(1, Table.Int(row, "drop_item_count_1"));
+            a.Mails.Add(mail);
+            return new JsonObject { ["gboss"] = new JsonObject { ["boss_no"] = Boss(r.Now), ["info"] = BossMemberJson(a, r.Now) } };
+        }
+
+        /// A guild dungeon stage begun: an open area's stage, today's entries (ContentsInfo 25 enter_limit); its drops (Guild_Stage
+        /// Clear_item_*) and guild points for its end.
+        static JsonObject DungeonBegin(Request r)
+        {
+            Account a = r.Account;
+            GuildData g = Mine(r, false);
+            int area = r.Int("area"), stage = r.Int("stage");
+            Dictionary<int, int> stages;
+            if (!g.Areas.TryGetValue(area, out stages) || !stages.ContainsKey(stage)) throw new ResultException(Results.FAILED);
+            if (a.GuildDungeonCount >= Table.Int(r.Server.Tables["ContentsInfo"].Row(25), "enter_limit")) throw new ResultException(Results.FAILED);
+            a.GuildDungeonCount++;
+            var row = r.Server.Tables["Guild_Stage"].Row(stage);
+            var drops = new List<int>();
+            lock (random)
+                for (int i = 1; i <= 6; i++)
+                    if (Table.Int(row, "Clear_item_id_" + i) > 0 && random.Next(100) < Table.Int(row, "Clear_item_perc_" + i))
+                        for (int n = 0; n < Math.Max(1, Table.Int(row, "Clear_item_count_" + i)); n++) drops.Add(Table.Int(row, "Clear_item_id_" + i));
+            string uuid = Guid.NewGuid().ToString("N");
+            a.Runs[uuid] = new StageRun { Stage = stage, Drops = drops };
+            var reply = DungeonJson(a, g);
+            reply["dungeons"] = new JsonObject
+            {
+                [area.ToString()] = new JsonObject
+                {
+                    ["stage"] = new JsonArray(new JsonObject
+                    {
+                        ["uuid"] = uuid, ["stage_no"] = stage, ["count"] = stages[stage], ["g_point"] = Table.Int(row, "Guild_Point"),
+                        ["items"] = new JsonArray(drops.Select(x => (JsonNode)x).ToArray()),
+                    }),
+                },
+            };
+            return new JsonObject { ["guilds"] = reply };
+        }
+
+        static readonly Random random = new Random();
+
+        /// A guild dungeon stage's end: the stage's gold and shop points to the player, its guild points to the guild, its drops,
+        /// and one more clear of the stage.
+        static JsonObject DungeonEnd(Request r)
+        {
+            Account a = r.Account;
+            GuildData g = Mine(r, false);
+            StageRun run;
+            Dictionary<int, int> stages;
+            if (!a.Runs.TryGetValue(r.Str("uuid"), out run) || !g.Areas.TryGetValue(r.Int("area"), out stages) || !stages.ContainsKey(run.Stage))
+                throw new ResultException(Results.FAILED);
+            a.Runs.Remove(r.Str("uuid"));
+            var row = r.Server.Tables["Guild_Stage"].Row(run.Stage);
+            stages[run.Stage]++;
+            g.Point += Table.Int(row, "Guild_Point");
+            var reply = Give(a, Table.Int(row, "gold"), 0, Table.Int(row, "Shop_Point"), run.Drops.GroupBy(d => d).Select(d => (d.Key, d.Count())).ToArray());
+            reply["now"] = r.Now;
+            var guild = DungeonJson(a, g);
+            guild["point"] = g.Point;
+            reply["guilds"] = guild;
+            return reply;
         }
     }
 }

@@ -330,6 +330,40 @@ namespace Tests.Game
         }
 
         [Fact]
+        public void DungeonAreaOpenedEnteredFoughtAndEnded()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                var a = Play.Account(server);
+                var g = MyGuild(server, a);
+                a.TeamLevel = 30;                                                    // ContentsInfo 25: the guild dungeon opens at 20
+                g.Point = 250;
+                int gold = a.Gold;
+                string screen = Play.InLobby(server, Play.Script("guild-dungeon"));
+                Assert.True(Play.Errors.IndexOf("[Exception]") < 0, Play.Errors);
+                Assert.DoesNotContain("\n! ", screen);
+                Assert.Contains("mName label=\"바위 전초기지\"", screen);               // the three areas (Guild_Area)
+                Assert.Contains("mName label=\"용의 첨탑\"", screen);
+                Assert.Contains("mNeedPointAmount label=\"300\"", screen);
+                Assert.Contains("label label=\"길드 포인트가 부족합니다.\"", screen);    // the third area's 300 of 250
+                Assert.Contains("mStageName label=\"길드 요새 1\"", screen);
+                Assert.Contains("mEnterCount label=\"0/3\"", screen);
+                Assert.Contains("label label=\"영웅이 없습니다.\"", screen);             // a team without its hero
+                Assert.Contains("Mob_OrcArcher(Clone)", screen);                          // Table_021_040's first wave
+                Assert.Equal(1, a.GuildDungeonCount);
+                Assert.Equal(1, g.Areas[1][50001]);                                       // the stage cleared once
+                Assert.Contains("mGold label=\"2,000\"", screen);                       // Guild_Stage 50001: gold, guild and shop points
+                Assert.Contains("mGuildPoint label=\"10\"", screen);
+                Assert.Contains("mGuildShopPoint label=\"20\"", screen);
+                Assert.Equal((gold + 2000, 20), (a.Gold, a.GCoin));
+                Assert.Equal(160, g.Point);                                               // 250 - 100 + 10
+                Assert.Contains("mPoint label=\"160\"", screen);
+            }
+            finally { server.Stop(); }
+        }
+
+        [Fact]
         public void DungeonAreasOpenForTheMastersPoints()
         {
             var server = Play.StartServer();

@@ -432,7 +432,7 @@ namespace Torvaria
                 mRaidTicketImg.SetActive(false);
 
                 int RewardCount = 0;
-                for (int i = 0; i < StageTableKey.count_drop_item; i++)
+                for (int i = 0; i < GuildStageTabelKey.Clear_Item_Count; i++)
                 {
                     int tableID = CurStageTable.GetValueInt(GuildStageTabelKey.Clear_item_id + "_" + (i + 1).ToString());
                     if (tableID == 0)
