@@ -57,6 +57,11 @@ namespace Player
                 R("SceneEnvLoader", typeof(Torvaria.SceneEnvLoader)),
                 R("InGameUILayout", typeof(InGameUILayout)),
             }),
+            // 월드 보스 씬 (에덴): 스테이지 씬과 같고, 레벨 프리팹이 점수 경쟁(ScoreRaceSetup)을 든다
+            ("WorldBoss_Eden", new[] {
+                R("SceneEnvLoader", typeof(Torvaria.SceneEnvLoader)),
+                R("InGameUILayout", typeof(InGameUILayout)),
+            }),
             // 개발 도구 씬: 표에서 캐릭터 능력치(Start)와 전투력 곡선([Inspect] Export)을 CSV 로 (--save 폴더에)
             ("ToolExport", new[] {
                 R("ExportCharacterStat", typeof(Torvaria.ExportCharacterStat)),
@@ -338,11 +343,12 @@ namespace Player
             // the characters (Character table: reference_path/prefab_name): a model with its setup, navigation and collider
             foreach (string name in new[] { "Hero_Leon", "Hero_Kaia", "Hero_Mireu", "Hero_Seren", "Guardian_IronGolem", "Guardian_RuneWarden",
                 "Guardian_BladeWolf", "Guardian_StormArcher", "Guardian_FlameWitch", "Guardian_MoonPriest", "Mob_Goblin", "Mob_OrcArcher",
-                "Mob_DarkShaman", "Boss_OgreChief" })
+                "Mob_DarkShaman", "Boss_OgreChief", "WorldBoss_Eden" })
                 Resources.RegisterPrefab("Characters/" + name + "/" + name, typeof(Torvaria.ObjectSetup), typeof(NavMeshAgent), typeof(CapsuleCollider));
             foreach (int stage in new[] { 1, 2 })
                 Resources.RegisterPrefab("Level_Stage_01_0" + stage, go => SetupLevel(go, stage));
             Resources.RegisterPrefab("Level_Guild_01", go => SetupLevel(go, 50001));
+            Resources.RegisterPrefab("Level_WorldBoss_Eden", go => SetupBossLevel(go, 99801));
             // the HP bars over the characters: the marks of each HP_BAR step (Table_HPbar: up to 5 steps, 4 marks between)
             foreach (string bar in new[] { Torvaria.Define.UIPath.HeroHP, Torvaria.Define.UIPath.GuardianHP, Torvaria.Define.UIPath.EnemyGuardianHP, Torvaria.Define.UIPath.MobHP, Torvaria.Define.UIPath.FieldBossHP })
                 Resources.RegisterPrefab(bar, go =>
@@ -356,7 +362,7 @@ namespace Player
                 {
                     if (scene == First && Torvaria.StringTable.Inst == null) SetupStringTable(SceneTable.CreateRoot("StringTable"));   // kept across scenes
                     if (scene == "Lobby") SetupLobbyMenus();
-                    if (scene.StartsWith("Stage_") || scene.StartsWith("Guild_")) SetupWorld();
+                    if (scene.StartsWith("Stage_") || scene.StartsWith("Guild_") || scene.StartsWith("WorldBoss_")) SetupWorld();
                     foreach (var (name, comps) in roots)
                         SceneTable.CreateRoot(name, comps);
                     if (scene == First) SetupLauncher();
@@ -408,6 +414,12 @@ namespace Player
         {
             var root = new GameObject("LobbySceneLogic");
             var logic = root.AddComponent<Torvaria.LobbySceneLogic>();
+            // the characters' stand (LobbySlots, made in Awake) under the lobby's own parentCharPos, not under an object kept across scenes
+            var charPos = new GameObject("parentCharPos");
+            charPos.transform.parent = root.transform;
+            Transform slots = logic.parentCharPos != null ? logic.parentCharPos.Find("LobbySlots(Clone)") : null;
+            if (slots != null) slots.parent = charPos.transform;
+            logic.parentCharPos = charPos.transform;
             // the world object as the scene held it: its screens not set, WorldUpperObject.LoadUI loads them from their prefabs
             var world = new GameObject("worldUpperObject");
             world.transform.parent = logic.transform;
@@ -919,6 +931,8 @@ namespace Player
         {
             var r2d = Torvaria.References2D.Inst;
             var ui = r2d.refInGameUI;
+            // the in-game UI's place is its UI camera's, away from the battle field (its buttons' colliders out of the fight's reach)
+            r2d.transform.position = new Vector3(0f, 10000f, 0f);
             foreach (GameObject end in new[] { ui.gameClear, ui.gameOver })
             {
                 end.transform.parent = r2d.transform;
@@ -1002,6 +1016,26 @@ namespace Player
                 if (group > 1) g.SetActive(false);
                 next = g;
             }
+        }
+
+        /// A world boss's level: the stage's level (its boss the first wave) and the score race (ScoreRaceSetup), which starts
+        /// when the boss is on the field: its target the boss's spawn point (the boss under it).
+        static void SetupBossLevel(GameObject _go, int _stage)
+        {
+            SetupLevel(_go, _stage);
+            GameObject wave = _go.transform.Find("1").gameObject;
+            foreach (Transform t in wave.transform.Cast<Transform>().ToArray()) UnityEngine.Object.DestroyImmediate(t.gameObject);
+            var point = new GameObject("sp0");                              // the boss's one spawn point, a plain object of the level
+            point.transform.parent = wave.transform;
+            point.transform.localPosition = new Vector3(0f, 0f, 4f);
+            GameObject race = Template(_go, "ScoreRace");
+            race.SetActive(false);
+            race.AddComponent<Torvaria.ScoreRaceSetup>().target = point;
+            var on = wave.AddComponent<Torvaria.TSetActive>();
+            on.targets = new UnityEngine.Object[] { race };
+            on.delay = 1f;                                                  // once the boss has come out of its spawn effect
+            var info = wave.GetComponent<Torvaria.SpawnInfo>();
+            info.creatureEvent = new Torvaria.SpawnInfo.CreatureEvent { funcOnSpawn = new[] { new Torvaria.SpawnInfo.CreatureEvent.Info { func = on } } };
         }
 
         static GameObject Template(GameObject _parent, string _name)

@@ -418,7 +418,7 @@ namespace Torvaria.GameServer
             return new JsonObject { ["guilds"] = reply };
         }
 
-        /// The week's world boss (ServerDataScheme.WorldBoss): the boss of the week (week % 2), the guild's total and each
+        /// The week's world boss (ServerDataScheme.WorldBoss): the boss of the week (its stage), the guild's total and each
         /// member's fights, until the week's end.
         static JsonObject WorldBossInfo(Request r)
         {
@@ -437,7 +437,7 @@ namespace Torvaria.GameServer
             {
                 ["gboss"] = new JsonObject
                 {
-                    ["score_no"] = total, ["boss_no"] = Boss(r.Now), ["appear_no"] = week / (7 * 86400), ["e_time"] = day + 86400,
+                    ["score_no"] = total, ["boss_no"] = Boss(r.Now), ["appear_no"] = week / (7 * 86400), ["e_time"] = 0,   // no wait to enter
                     ["end_time"] = week + 7 * 86400, ["members"] = members, ["stage"] = new JsonObject(),
                 },
             };

@@ -364,6 +364,39 @@ namespace Tests.Game
         }
 
         [Fact]
+        public void WorldBossFightLastWeekAndTheDailyReward()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                var a = Play.Account(server);
+                var g = MyGuild(server, a);
+                a.TeamLevel = 30;                                                    // ContentsInfo 24: the world boss opens at 25
+                if (GuildHandlers.Boss(server.Now) != 99801) server.ClockOffset = 7 * 86400;     // a week of Eden's
+                a.WorldBossPast[GuildHandlers.WeekStart(server.Now) - 7 * 86400] = 3300;       // last week's points
+                int mails = a.Mails.Count;
+                string screen = Play.InLobby(server, Play.Script("guild-worldboss-fight"));
+                Assert.True(Play.Errors.IndexOf("[Exception]") < 0, Play.Errors);
+                Assert.DoesNotContain("\n! ", screen);
+                Assert.Contains("mBossName label=\"에덴\"", screen);
+                Assert.Contains("mEnterCount label=\"1/1\"", screen);
+                Assert.Matches("mName label=\"Mine\"\n(    .*\n)*    mPoint label=\"3300 포인트\"", screen);   // last week
+                Assert.Contains("label label=\"영웅이 없습니다.\"", screen);
+                Assert.Contains("WorldBoss_Eden(Clone)", screen);                           // the boss on the field
+                Assert.Contains("scoreLabel label=\"1250\"", screen);
+                Assert.Contains("mResult label=\"1250 Point\"", screen);                 // the fight's points, sent with its end
+                Assert.Equal(new[] { 1250 }, a.WorldBossScores.ToArray());
+                Assert.Contains("mMyPoint label=\"1250\"", screen);
+                Assert.Contains("mEnterCount label=\"0/1\"", screen);
+                Assert.Contains("label label=\"우편 보상\"", screen);                     // the day's reward by mail
+                Assert.Equal(mails + 1, a.Mails.Count);
+                Assert.Equal(5000, a.Mails.Last().Gold);                                     // StageStatus 99801's gold
+                Assert.Contains("label label=\"횟수가 부족합니다.\"", screen);              // no second fight today
+            }
+            finally { server.Stop(); }
+        }
+
+        [Fact]
         public void DungeonAreasOpenForTheMastersPoints()
         {
             var server = Play.StartServer();
