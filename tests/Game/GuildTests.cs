@@ -397,6 +397,43 @@ namespace Tests.Game
         }
 
         [Fact]
+        public void DungeonStagesAndWorldBossFightsKeepTheirEntriesAndRuns()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                var a = Play.Account(server);
+                var g = MyGuild(server, a);
+                g.Point = 500;
+                Assert.Equal("ERR_FAILED", Ask(server, a, "Guild/GuildDungeon/begin", ("guild_no", g.No), ("area", 1), ("stage", 50001)));   // not open
+                Assert.Equal("ERR_SUCCEED", Ask(server, a, "Guild/Admin/Menu/Area", ("guild_no", g.No), ("area", 1)));
+                Assert.Equal("ERR_FAILED", Ask(server, a, "Guild/GuildDungeon/begin", ("guild_no", g.No), ("area", 1), ("stage", 50002)));   // not the area's
+                for (int i = 0; i < 3; i++)                                                                                               // ContentsInfo 25: 3 a day
+                    Assert.Equal("ERR_SUCCEED", Ask(server, a, "Guild/GuildDungeon/begin", ("guild_no", g.No), ("area", 1), ("stage", 50001)));
+                Assert.Equal("ERR_FAILED", Ask(server, a, "Guild/GuildDungeon/begin", ("guild_no", g.No), ("area", 1), ("stage", 50001)));
+                Assert.Equal("ERR_FAILED", Ask(server, a, "Guild/GuildDungeon/end", ("guild_no", g.No), ("area", 1), ("uuid", "none")));
+                Assert.Equal(400, g.Point);
+
+                int boss = GuildHandlers.Boss(server.Now), week = GuildHandlers.WeekStart(server.Now);
+                Assert.Equal("ERR_FAILED", Ask(server, a, "Guild/WorldBoss/reward", ("guild_no", g.No), ("boss_no", boss)));        // no fight yet
+                Assert.Equal("ERR_FAILED", Ask(server, a, "Guild/WorldBoss/begin", ("guild_no", g.No), ("area", boss == 99801 ? 99802 : 99801)));  // not this week's
+                var req = new Request { Server = server, Path = "/Guild/WorldBoss/begin", Now = server.Now, Session = new Session { Account = a } };
+                req.Form["guild_no"] = g.No.ToString();
+                req.Form["area"] = boss.ToString();
+                string uuid = (string)server.Answer(req)["gboss"]["stage"]["uuid"];
+                Assert.Equal("ERR_FAILED", Ask(server, a, "Guild/WorldBoss/begin", ("guild_no", g.No), ("area", boss)));            // one a day
+                Assert.Equal("ERR_SUCCEED", Ask(server, a, "Guild/WorldBoss/end", ("guild_no", g.No), ("area", boss), ("uuid", uuid), ("point", 700)));
+                Assert.Equal("ERR_FAILED", Ask(server, a, "Guild/WorldBoss/end", ("guild_no", g.No), ("area", boss), ("uuid", uuid), ("point", 700)));   // once
+                Assert.Equal("ERR_SUCCEED", Ask(server, a, "Guild/WorldBoss/reward", ("guild_no", g.No), ("boss_no", boss)));
+                Assert.Equal("ERR_FAILED_ALREADY_REWARD", Ask(server, a, "Guild/WorldBoss/reward", ("guild_no", g.No), ("boss_no", boss)));
+                server.ClockOffset = 7 * 86400;                                                                                      // a week on: last week's
+                Assert.Equal(0, GuildHandlers.ThisWeek(a, server.Now));
+                Assert.Equal(700, a.WorldBossPast[week]);
+            }
+            finally { server.Stop(); }
+        }
+
+        [Fact]
         public void DungeonAreasOpenForTheMastersPoints()
         {
             var server = Play.StartServer();
