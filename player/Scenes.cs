@@ -63,6 +63,16 @@ namespace Player
                 R("SceneEnvLoader", typeof(Torvaria.SceneEnvLoader)),
                 R("InGameUILayout", typeof(InGameUILayout)),
             }),
+            // 길드 던전 씬 (Guild_Stage 의 SceneFile): 스테이지 씬과 같다
+            ("Guild_01", new[] {
+                R("SceneEnvLoader", typeof(Torvaria.SceneEnvLoader)),
+                R("InGameUILayout", typeof(InGameUILayout)),
+            }),
+            // 월드 보스 씬 (에덴): 스테이지 씬과 같고, 레벨 프리팹이 점수 경쟁(ScoreRaceSetup)을 든다
+            ("WorldBoss_Eden", new[] {
+                R("SceneEnvLoader", typeof(Torvaria.SceneEnvLoader)),
+                R("InGameUILayout", typeof(InGameUILayout)),
+            }),
             // 개발 도구 씬: 표에서 캐릭터 능력치(Start)와 전투력 곡선([Inspect] Export)을 CSV 로 (--save 폴더에)
             ("ToolExport", new[] {
                 R("ExportCharacterStat", typeof(Torvaria.ExportCharacterStat)),
@@ -381,11 +391,13 @@ namespace Player
             // the characters (Character table: reference_path/prefab_name): a model with its setup, navigation and collider
             foreach (string name in new[] { "Hero_Leon", "Hero_Kaia", "Hero_Mireu", "Hero_Seren", "Guardian_IronGolem", "Guardian_RuneWarden",
                 "Guardian_BladeWolf", "Guardian_StormArcher", "Guardian_FlameWitch", "Guardian_MoonPriest", "Mob_Goblin", "Mob_OrcArcher",
-                "Mob_DarkShaman", "Boss_OgreChief" })
+                "Mob_DarkShaman", "Boss_OgreChief", "WorldBoss_Eden" })
                 Resources.RegisterPrefab("Characters/" + name + "/" + name, typeof(Torvaria.ObjectSetup), typeof(NavMeshAgent), typeof(CapsuleCollider));
             foreach (int stage in new[] { 1, 2 })
                 Resources.RegisterPrefab("Level_Stage_01_0" + stage, go => SetupLevel(go, stage));
             Resources.RegisterPrefab("World/Prefabs/ArenaSimul", go => SetupArenaSimul(go.AddComponent<Torvaria.ArenaSimulator>()));
+            Resources.RegisterPrefab("Level_Guild_01", go => SetupLevel(go, 50001));
+            Resources.RegisterPrefab("Level_WorldBoss_Eden", go => SetupBossLevel(go, 99801));
             // the HP bars over the characters: the gauge's gradation marks, one fewer than the HP bar table's most (5), off until set
             foreach (string bar in new[] { Torvaria.Define.UIPath.HeroHP, Torvaria.Define.UIPath.GuardianHP, Torvaria.Define.UIPath.EnemyGuardianHP,
                 Torvaria.Define.UIPath.MobHP, Torvaria.Define.UIPath.FieldBossHP })
@@ -453,6 +465,12 @@ namespace Player
         {
             var root = new GameObject("LobbySceneLogic");
             var logic = root.AddComponent<Torvaria.LobbySceneLogic>();
+            // the characters' stand (LobbySlots, made in Awake) under the lobby's own parentCharPos, not under an object kept across scenes
+            var charPos = new GameObject("parentCharPos");
+            charPos.transform.parent = root.transform;
+            Transform slots = logic.parentCharPos != null ? logic.parentCharPos.Find("LobbySlots(Clone)") : null;
+            if (slots != null) slots.parent = charPos.transform;
+            logic.parentCharPos = charPos.transform;
             // the world object as the scene held it: its screens not set, WorldUpperObject.LoadUI loads them from their prefabs
             var world = new GameObject("worldUpperObject");
             world.transform.parent = logic.transform;
@@ -1083,6 +1101,8 @@ namespace Player
         {
             var r2d = Torvaria.References2D.Inst;
             var ui = r2d.refInGameUI;
+            // the in-game UI's place is its UI camera's, away from the battle field (its buttons' colliders out of the fight's reach)
+            r2d.transform.position = new Vector3(0f, 10000f, 0f);
             foreach (GameObject end in new[] { ui.gameClear, ui.gameOver })
             {
                 end.transform.parent = r2d.transform;
@@ -1096,22 +1116,26 @@ namespace Player
             GameObject itemIcon = Placeholders.Template("ItemIcon");
             itemIcon.AddComponent<Torvaria.ItemAnimtion>();
             clear.mNormalStageEndUI.mItemIcons = itemIcon;
-            // the party's slots on the result (a slot a party member)
-            var partySlots = new Torvaria.ServantSlotUI[Torvaria.ContentsInfoTableKey.slot_id_type_count];
-            GameObject slotHolder = clear.mNormalStageEndUI.transform.Find("mGuardianSlots").gameObject;
-            for (int i = 0; i < partySlots.Length; i++)
+            // the party's slots on the results (a slot a party member): the stage's, the guild dungeon's, the world boss's
+            clear.mGuildDungeonEndUI.mItemIcons = itemIcon;
+            foreach (Component end in new Component[] { clear.mNormalStageEndUI, clear.mGuildDungeonEndUI, clear.mWorldBossEndUI })
             {
-                GameObject slot = Placeholders.Template("slot" + (i + 1));
-                slot.AddComponent<Torvaria.ServantSlotUI>().ExpBar.name = "100";     // an EXP bar's object is named after its full width
-                partySlots[i] = ((GameObject)UnityEngine.Object.Instantiate(slot, slotHolder.transform)).GetComponent<Torvaria.ServantSlotUI>();
+                var partySlots = new Torvaria.ServantSlotUI[Torvaria.ContentsInfoTableKey.slot_id_type_count];
+                GameObject slotHolder = end.transform.Find("mGuardianSlots").gameObject;
+                for (int i = 0; i < partySlots.Length; i++)
+                {
+                    GameObject slot = Placeholders.Template("slot" + (i + 1));
+                    slot.AddComponent<Torvaria.ServantSlotUI>().ExpBar.name = "100";     // an EXP bar's object is named after its full width
+                    partySlots[i] = ((GameObject)UnityEngine.Object.Instantiate(slot, slotHolder.transform)).GetComponent<Torvaria.ServantSlotUI>();
+                }
+                end.GetType().GetField("mGuardianSlots").SetValue(end, partySlots);
             }
-            clear.mNormalStageEndUI.mGuardianSlots = partySlots;
             // the PvP result: the player's and the opponent's team (a slot a party member), the superior league's team buttons
             var pvp = clear.mPvPEndUI;
-            if (pvp.mGuardianSlots.Length < partySlots.Length)
+            if (pvp.mGuardianSlots.Length < Torvaria.ContentsInfoTableKey.slot_id_type_count)
             {
-                Many(pvp, "mGuardianSlots", partySlots.Length, pvp.gameObject);
-                Many(pvp, "mPvPGuardianSlots", partySlots.Length, pvp.gameObject);
+                Many(pvp, "mGuardianSlots", Torvaria.ContentsInfoTableKey.slot_id_type_count, pvp.gameObject);
+                Many(pvp, "mPvPGuardianSlots", Torvaria.ContentsInfoTableKey.slot_id_type_count, pvp.gameObject);
                 Many(pvp, "mTeamBtns", Torvaria.ContentsInfoTableKey.superpvp_party_count, pvp.mTeamBtn);
                 Many(pvp, "mMyTeamBtns", Torvaria.ContentsInfoTableKey.superpvp_party_count, pvp.mMyTeamBtn);
             }
@@ -1171,6 +1195,26 @@ namespace Player
                 if (group > 1) g.SetActive(false);
                 next = g;
             }
+        }
+
+        /// A world boss's level: the stage's level (its boss the first wave) and the score race (ScoreRaceSetup), which starts
+        /// when the boss is on the field: its target the boss's spawn point (the boss under it).
+        static void SetupBossLevel(GameObject _go, int _stage)
+        {
+            SetupLevel(_go, _stage);
+            GameObject wave = _go.transform.Find("1").gameObject;
+            foreach (Transform t in wave.transform.Cast<Transform>().ToArray()) UnityEngine.Object.DestroyImmediate(t.gameObject);
+            var point = new GameObject("sp0");                              // the boss's one spawn point, a plain object of the level
+            point.transform.parent = wave.transform;
+            point.transform.localPosition = new Vector3(0f, 0f, 4f);
+            GameObject race = Template(_go, "ScoreRace");
+            race.SetActive(false);
+            race.AddComponent<Torvaria.ScoreRaceSetup>().target = point;
+            var on = wave.AddComponent<Torvaria.TSetActive>();
+            on.targets = new UnityEngine.Object[] { race };
+            on.delay = 1f;                                                  // once the boss has come out of its spawn effect
+            var info = wave.GetComponent<Torvaria.SpawnInfo>();
+            info.creatureEvent = new Torvaria.SpawnInfo.CreatureEvent { funcOnSpawn = new[] { new Torvaria.SpawnInfo.CreatureEvent.Info { func = on } } };
         }
 
         static GameObject Template(GameObject _parent, string _name)

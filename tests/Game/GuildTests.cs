@@ -299,6 +299,141 @@ namespace Tests.Game
         }
 
         [Fact]
+        public void GuildShopAndGuildChatFromTheGuildScreen()
+        {
+            var server = Play.StartServer();
+            // a member answers the player's message on the guild's channel
+            server.Log = s =>
+            {
+                if (!s.Contains(" guildBroadcast ")) return;
+                var me = server.Chat.Clients.First(c => s.Contains(c.Sid));
+                server.Chat.Emit(me, "guildreceive", new System.Text.Json.Nodes.JsonObject { ["data"] = "count me in", ["nick"] = "Echo" }).Wait();
+            };
+            try
+            {
+                var a = Play.Account(server);
+                MyGuild(server, a);
+                a.GCoin = 100;
+                string screen = Play.InLobby(server, Play.Script("guild-shop-chat"));
+                Assert.True(GuildErrors().Length == 0, string.Join("\n", GuildErrors()));
+                Assert.DoesNotContain("\n! ", screen);
+                Assert.Contains("mPoint label=\"30\"", screen);                          // the third good's price
+                Assert.Equal(70, a.GCoin);
+                Assert.Equal(0, a.Shops["g_shop"].Slots[3].count);                          // bought: sold out
+                Assert.Contains("mMyShopPoint label=\"70\"", screen);
+                Assert.Contains("label label=\"길드 상점 포인트가 부족합니다.\"", screen);   // the first one dearer than the rest
+                Assert.Contains("mChannelDesc label=\"길드 채팅\"", screen);
+                Assert.Contains("mMsg label=\"Newbie: raid tonight?\"", screen);
+                Assert.Contains("mMsg label=\"Echo: count me in\"", screen);
+            }
+            finally { server.Stop(); }
+        }
+
+        [Fact]
+        public void DungeonAreaOpenedEnteredFoughtAndEnded()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                var a = Play.Account(server);
+                var g = MyGuild(server, a);
+                a.TeamLevel = 30;                                                    // ContentsInfo 25: the guild dungeon opens at 20
+                g.Point = 250;
+                int gold = a.Gold;
+                string screen = Play.InLobby(server, Play.Script("guild-dungeon"));
+                Assert.True(Play.Errors.IndexOf("[Exception]") < 0, Play.Errors);
+                Assert.DoesNotContain("\n! ", screen);
+                Assert.Contains("mName label=\"바위 전초기지\"", screen);               // the three areas (Guild_Area)
+                Assert.Contains("mName label=\"용의 첨탑\"", screen);
+                Assert.Contains("mNeedPointAmount label=\"300\"", screen);
+                Assert.Contains("label label=\"길드 포인트가 부족합니다.\"", screen);    // the third area's 300 of 250
+                Assert.Contains("mStageName label=\"길드 요새 1\"", screen);
+                Assert.Contains("mEnterCount label=\"0/3\"", screen);
+                Assert.Contains("label label=\"영웅이 없습니다.\"", screen);             // a team without its hero
+                Assert.Contains("Mob_OrcArcher(Clone)", screen);                          // Table_021_040's first wave
+                Assert.Equal(1, a.GuildDungeonCount);
+                Assert.Equal(1, g.Areas[1][50001]);                                       // the stage cleared once
+                Assert.Contains("mGold label=\"2,000\"", screen);                       // Guild_Stage 50001: gold, guild and shop points
+                Assert.Contains("mGuildPoint label=\"10\"", screen);
+                Assert.Contains("mGuildShopPoint label=\"20\"", screen);
+                Assert.Equal((gold + 2000, 20), (a.Gold, a.GCoin));
+                Assert.Equal(160, g.Point);                                               // 250 - 100 + 10
+                Assert.Contains("mPoint label=\"160\"", screen);
+            }
+            finally { server.Stop(); }
+        }
+
+        [Fact]
+        public void WorldBossFightLastWeekAndTheDailyReward()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                var a = Play.Account(server);
+                var g = MyGuild(server, a);
+                a.TeamLevel = 30;                                                    // ContentsInfo 24: the world boss opens at 25
+                if (GuildHandlers.Boss(server.Now) != 99801) server.ClockOffset = 7 * 86400;     // a week of Eden's
+                a.WorldBossPast[GuildHandlers.WeekStart(server.Now) - 7 * 86400] = 3300;       // last week's points
+                int mails = a.Mails.Count;
+                string screen = Play.InLobby(server, Play.Script("guild-worldboss-fight"));
+                Assert.True(Play.Errors.IndexOf("[Exception]") < 0, Play.Errors);
+                Assert.DoesNotContain("\n! ", screen);
+                Assert.Contains("mBossName label=\"에덴\"", screen);
+                Assert.Contains("mEnterCount label=\"1/1\"", screen);
+                Assert.Matches("mName label=\"Mine\"\n(    .*\n)*    mPoint label=\"3300 포인트\"", screen);   // last week
+                Assert.Contains("label label=\"영웅이 없습니다.\"", screen);
+                Assert.Contains("WorldBoss_Eden(Clone)", screen);                           // the boss on the field
+                Assert.Contains("scoreLabel label=\"1250\"", screen);
+                Assert.Contains("mResult label=\"1250 Point\"", screen);                 // the fight's points, sent with its end
+                Assert.Equal(new[] { 1250 }, a.WorldBossScores.ToArray());
+                Assert.Contains("mMyPoint label=\"1250\"", screen);
+                Assert.Contains("mEnterCount label=\"0/1\"", screen);
+                Assert.Contains("label label=\"우편 보상\"", screen);                     // the day's reward by mail
+                Assert.Equal(mails + 1, a.Mails.Count);
+                Assert.Equal(5000, a.Mails.Last().Gold);                                     // StageStatus 99801's gold
+                Assert.Contains("label label=\"횟수가 부족합니다.\"", screen);              // no second fight today
+            }
+            finally { server.Stop(); }
+        }
+
+        [Fact]
+        public void DungeonStagesAndWorldBossFightsKeepTheirEntriesAndRuns()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                var a = Play.Account(server);
+                var g = MyGuild(server, a);
+                g.Point = 500;
+                Assert.Equal("ERR_FAILED", Ask(server, a, "Guild/GuildDungeon/begin", ("guild_no", g.No), ("area", 1), ("stage", 50001)));   // not open
+                Assert.Equal("ERR_SUCCEED", Ask(server, a, "Guild/Admin/Menu/Area", ("guild_no", g.No), ("area", 1)));
+                Assert.Equal("ERR_FAILED", Ask(server, a, "Guild/GuildDungeon/begin", ("guild_no", g.No), ("area", 1), ("stage", 50002)));   // not the area's
+                for (int i = 0; i < 3; i++)                                                                                               // ContentsInfo 25: 3 a day
+                    Assert.Equal("ERR_SUCCEED", Ask(server, a, "Guild/GuildDungeon/begin", ("guild_no", g.No), ("area", 1), ("stage", 50001)));
+                Assert.Equal("ERR_FAILED", Ask(server, a, "Guild/GuildDungeon/begin", ("guild_no", g.No), ("area", 1), ("stage", 50001)));
+                Assert.Equal("ERR_FAILED", Ask(server, a, "Guild/GuildDungeon/end", ("guild_no", g.No), ("area", 1), ("uuid", "none")));
+                Assert.Equal(400, g.Point);
+
+                int boss = GuildHandlers.Boss(server.Now), week = GuildHandlers.WeekStart(server.Now);
+                Assert.Equal("ERR_FAILED", Ask(server, a, "Guild/WorldBoss/reward", ("guild_no", g.No), ("boss_no", boss)));        // no fight yet
+                Assert.Equal("ERR_FAILED", Ask(server, a, "Guild/WorldBoss/begin", ("guild_no", g.No), ("area", boss == 99801 ? 99802 : 99801)));  // not this week's
+                var req = new Request { Server = server, Path = "/Guild/WorldBoss/begin", Now = server.Now, Session = new Session { Account = a } };
+                req.Form["guild_no"] = g.No.ToString();
+                req.Form["area"] = boss.ToString();
+                string uuid = (string)server.Answer(req)["gboss"]["stage"]["uuid"];
+                Assert.Equal("ERR_FAILED", Ask(server, a, "Guild/WorldBoss/begin", ("guild_no", g.No), ("area", boss)));            // one a day
+                Assert.Equal("ERR_SUCCEED", Ask(server, a, "Guild/WorldBoss/end", ("guild_no", g.No), ("area", boss), ("uuid", uuid), ("point", 700)));
+                Assert.Equal("ERR_FAILED", Ask(server, a, "Guild/WorldBoss/end", ("guild_no", g.No), ("area", boss), ("uuid", uuid), ("point", 700)));   // once
+                Assert.Equal("ERR_SUCCEED", Ask(server, a, "Guild/WorldBoss/reward", ("guild_no", g.No), ("boss_no", boss)));
+                Assert.Equal("ERR_FAILED_ALREADY_REWARD", Ask(server, a, "Guild/WorldBoss/reward", ("guild_no", g.No), ("boss_no", boss)));
+                server.ClockOffset = 7 * 86400;                                                                                      // a week on: last week's
+                Assert.Equal(0, GuildHandlers.ThisWeek(a, server.Now));
+                Assert.Equal(700, a.WorldBossPast[week]);
+            }
+            finally { server.Stop(); }
+        }
+
+        [Fact]
         public void DungeonAreasOpenForTheMastersPoints()
         {
             var server = Play.StartServer();
