@@ -52,6 +52,15 @@ namespace Player
                 R("SceneEnvLoader", typeof(Torvaria.SceneEnvLoader)),
                 R("InGameUILayout", typeof(InGameUILayout)),
             }),
+            ("Stage_01_05", new[] {
+                R("SceneEnvLoader", typeof(Torvaria.SceneEnvLoader)),
+                R("InGameUILayout", typeof(InGameUILayout)),
+            }),
+            // 컨텐츠 전투 씬 (보너스, 요일 훈련): 스테이지 씬과 같은 시작 객체
+            ("Bonus_01", new[] {
+                R("SceneEnvLoader", typeof(Torvaria.SceneEnvLoader)),
+                R("InGameUILayout", typeof(InGameUILayout)),
+            }),
             // 개발 도구 씬: 표에서 캐릭터 능력치(Start)와 전투력 곡선([Inspect] Export)을 CSV 로 (--save 폴더에)
             ("ToolExport", new[] {
                 R("ExportCharacterStat", typeof(Torvaria.ExportCharacterStat)),
@@ -335,15 +344,16 @@ namespace Player
                 "Guardian_BladeWolf", "Guardian_StormArcher", "Guardian_FlameWitch", "Guardian_MoonPriest", "Mob_Goblin", "Mob_OrcArcher",
                 "Mob_DarkShaman", "Boss_OgreChief" })
                 Resources.RegisterPrefab("Characters/" + name + "/" + name, typeof(Torvaria.ObjectSetup), typeof(NavMeshAgent), typeof(CapsuleCollider));
-            foreach (int stage in new[] { 1, 2 })
+            foreach (int stage in new[] { 1, 2, 5 })
                 Resources.RegisterPrefab("Level_Stage_01_0" + stage, go => SetupLevel(go, stage));
+            Resources.RegisterPrefab("Level_Bonus_01", go => SetupLevel(go, 22001));
 
             foreach (var (scene, roots) in table)
                 SceneTable.Register(scene, () =>
                 {
                     if (scene == First && Torvaria.StringTable.Inst == null) SetupStringTable(SceneTable.CreateRoot("StringTable"));   // kept across scenes
                     if (scene == "Lobby") SetupLobbyMenus();
-                    if (scene.StartsWith("Stage_")) SetupWorld();
+                    if (roots.Any(r => r.name == "SceneEnvLoader")) SetupWorld();
                     foreach (var (name, comps) in roots)
                         SceneTable.CreateRoot(name, comps);
                     if (scene == First) SetupLauncher();
@@ -969,6 +979,15 @@ namespace Player
             exec.funcs = new[] { new Torvaria.TorvariaFuncData(exec) { function = "GameClear", args = arg } };
             clear.SetActive(false);
 
+            if (_stage == 2)
+            {
+                // stage 1-2's story at its start: the village elder's call and the hero's answer (scenario groups 1, 2)
+                var story = Template(_go, "Story").AddComponent<Torvaria.ExecuteYF>();
+                var id = story.gameObject.AddComponent<Torvaria.ArgInt32>();
+                id.value = 1;
+                story.funcs = new[] { new Torvaria.TorvariaFuncData(story) { function = "ShowScenario", args = id } };
+                story.delay = 1f;
+            }
             GameObject next = clear;
             for (int group = 2; group >= 1; group--)
             {

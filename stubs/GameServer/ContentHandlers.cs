@@ -328,8 +328,8 @@ namespace Torvaria.GameServer
         /// Today's mission limit: task_max of the player's VIP rank (a player here has rank 0).
         static int MissionMax(Request r) { return Table.Int(r.Server.Tables["Vip"].Row(0), "task_max"); }
 
-        /// A sweep: type 2 pays the row's clean_cash crystals, type 1 its item_value sweep tickets (clean_Item); then the gold
-        /// and reward items of the mission, which counts as done.
+        /// A sweep: type 2 pays the row's clean_cash crystals, type 1 its item_value sweep tickets (clean_Item); type 0 is the
+        /// mission's stage won in battle (GameEndUI); then the gold and reward items of the mission, which counts as done.
         static JsonObject MissionClear(Request r)
         {
             Account a = r.Account;
@@ -343,7 +343,7 @@ namespace Torvaria.GameServer
                 if (a.Jewel < Table.Int(row, "clean_cash")) throw new ResultException(Results.FAILED);
                 a.Jewel -= Table.Int(row, "clean_cash");
             }
-            else
+            else if (r.Int("type") == 1)
             {
                 int ticket = Table.Int(row, "clean_Item"), need = Table.Int(row, "item_value"), have;
                 a.Items.TryGetValue(ticket, out have);

@@ -54,7 +54,7 @@ namespace Torvaria
         {
             string uuid = References._GamerData.StageData.BeginStage.uuID;
 
-            if (References._GamerData.stageType == GamerData.StageType.EpicStage)
+            if (References._GamerData.stageType == GamerData.StageType.Bonus)
             {
                 NetworkProcessor.Inst.Request(new BounsStageFail(uuid), OnResponseFailStage);
             }

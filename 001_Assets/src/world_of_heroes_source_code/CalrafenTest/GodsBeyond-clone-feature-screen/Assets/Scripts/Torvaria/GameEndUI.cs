@@ -442,7 +442,7 @@ namespace Torvaria
 			}
 			else if (References._GamerData.selectPartyID >= 6 && References._GamerData.selectPartyID <= 15)
 			{
-				if ((GamerData.StageType)(References._GamerData.stageType) == GamerData.StageType.Bounty)
+				if ((GamerData.StageType)(References._GamerData.stageType) == GamerData.StageType.Bonus)
 				{
 					NetworkProcessor.Inst.Request(new Torvaria.Net.Request.Daily.BounsStageEnd(References._GamerData.selectPartyID, References._GamerData.contentSlot, StageuuID), OnResponseEndContentStage);
 				}
@@ -613,7 +613,7 @@ namespace Torvaria
 			SetEffect();
 			mNormalStageEndUI.ShowContents(_msg, CurStageTable, mBtns, SetTime());
 			
-			if ((GamerData.StageType)(References._GamerData.stageType) == GamerData.StageType.Bounty)
+			if ((GamerData.StageType)(References._GamerData.stageType) == GamerData.StageType.Bonus)
 			{
 				References._GamerData.SetContentsEnter(_msg);
 			}

@@ -1,0 +1,44 @@
+using System.Linq;
+using System.Text.Json.Nodes;
+using Torvaria.GameServer;
+using Xunit;
+
+namespace Tests.Game
+{
+    // Around the battle, through the start program (player/battle-*.txt): the story dialogue in battle, the pause menu's
+    // give-up and lobby buttons, and the end and fail requests of each content from the result and game-over screens.
+    public class BattleEndTests
+    {
+        static string Run(Server _server, string _script)
+        {
+            string screen = Play.InLobby(_server, Play.Script(_script)).Replace("\r", "");
+            System.IO.File.WriteAllText("/tmp/w15b/" + _script + ".out", screen + "\n----\n" + Play.Errors);
+            return screen;
+        }
+
+        [Fact]
+        public void AStageStoryHoldsTheBattleAdvancesByTapsAndIsSkippedOnceCleared()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                Account a = Play.Account(server);
+                a.StageStars[1] = 3;
+                a.Ticket = 30;
+                string screen = Run(server, "battle-story");
+                string[] parts = screen.Split("scenarioSceneSystem\n");
+                Assert.Equal(4, parts.Length);                                  // three dumps while it shows, none once cleared
+                Assert.Contains("charName label=\"마을 장로\"", parts[1]);       // scenario group 1
+                Assert.Contains("scriptLabels0 label=\"숲에서\"", parts[1]);
+                Assert.Matches("timer label=\"2:59\"\n\ntimer label=\"2:59\"", parts[1]);   // the battle's time held
+                Assert.Contains("scriptLabels4 label=\"도와주세요!\"", parts[2]);   // a tap: the line's next page
+                Assert.Contains("charName label=\"레온\"", parts[3]);           // the next group (2), the hero's answer
+                Assert.Contains("portrait texture=Portrait_101", parts[3]);
+                Assert.Matches("timer label=\"2:5[0-7]\"\n\ntimer label=\"2:5[0-7]\"", parts[3]);   // ended: time runs, and again once cleared
+                Assert.Equal(3, a.StageStars[2]);
+                Assert.Equal(2, Play.Errors.Split('\n').Count(l => l.Contains("/Stage/Begin")));
+            }
+            finally { server.Stop(); }
+        }
+    }
+}
