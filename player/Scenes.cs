@@ -170,6 +170,13 @@ namespace Player
                 Many(patch, "moviePrefabs", 2, go);
                 foreach (var movie in patch.moviePrefabs) movie.AddComponent<UIPanel>();
             });
+            // the HP bars: their gradation marks, one less than the most bars of the HP bar table (HPBar.InitGradation shows them)
+            foreach (string bar in new[] { Torvaria.Define.UIPath.HeroHP, Torvaria.Define.UIPath.GuardianHP, Torvaria.Define.UIPath.EnemyGuardianHP, Torvaria.Define.UIPath.MobHP })
+                Resources.RegisterPrefab(bar, go =>
+                {
+                    var hp = go.AddComponent<Torvaria.HPBar>();
+                    for (int i = 0; i < 4; i++) Child(hp.gradations.gameObject, "gradation" + i).AddComponent<UISprite>().gameObject.SetActive(false);
+                });
             Resources.RegisterPrefab("Management/References2D", go =>
             {
                 var skills = go.AddComponent<Torvaria.References2D>().refInGameUI.skillInfoView;
