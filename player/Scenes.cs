@@ -426,7 +426,7 @@ namespace Player
                 if (lobbyLoads.Contains(f.Name) || f.IsStatic || f.GetValue(logic) != null) continue;
                 bool go = f.FieldType == typeof(GameObject);
                 if (!go && !typeof(Component).IsAssignableFrom(f.FieldType)) continue;
-                UnityEngine.Object have = go ? null : UnityEngine.Object.FindObjectOfType(f.FieldType);
+                UnityEngine.Object have = go || f.FieldType == typeof(Transform) ? null : UnityEngine.Object.FindObjectOfType(f.FieldType);   // a place (parentCharPos) is its own
                 if (have == null)
                 {
                     GameObject part = SceneTable.CreateRoot(f.Name);
