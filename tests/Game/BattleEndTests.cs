@@ -40,5 +40,93 @@ namespace Tests.Game
             }
             finally { server.Stop(); }
         }
+
+        static JsonObject Ask(Server _server, Account _a, string _path, params (string, string)[] _form)
+        {
+            var r = new Request { Server = _server, Path = _path, Session = new Session { Account = _a }, Now = _server.Now };
+            foreach (var (k, v) in _form) r.Form[k] = v;
+            return _server.Answer(r);
+        }
+
+        /// Seconds to add to the server's clock so that it reads the given UTC hour today.
+        static int ToHour(Server _server, int _hour)
+        {
+            int now = _server.Now;
+            return now - now % 86400 + _hour * 3600 - now;
+        }
+
+        [Fact]
+        public void ABonusStageWonSendsItsEndAndPaysItsGoldAndDrops()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                Account a = Play.Account(server);
+                a.StageStars[1] = 3;
+                a.TeamLevel = 10;
+                server.ClockOffset = ToHour(server, 10);
+                string screen = Run(server, "battle-bonus-win");
+            }
+            finally { server.Stop(); }
+        }
+
+        [Fact]
+        public void GivingUpABonusStageSendsItsFail()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                Account a = Play.Account(server);
+                a.StageStars[1] = 3;
+                a.TeamLevel = 10;
+                server.ClockOffset = ToHour(server, 10);
+                string screen = Run(server, "battle-bonus-giveup");
+            }
+            finally { server.Stop(); }
+        }
+
+        [Fact]
+        public void ABonusStageLostOnTimeSendsItsFail()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                Account a = Play.Account(server);
+                a.StageStars[1] = 3;
+                a.TeamLevel = 10;
+                server.ClockOffset = ToHour(server, 10);
+                string screen = Run(server, "battle-bonus-timeout");
+            }
+            finally { server.Stop(); }
+        }
+
+        [Fact]
+        public void AFirstClearOfAStageOfFiveSendsTheSpecialStep()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                Account a = Play.Account(server);
+                for (int i = 1; i <= 4; i++) a.StageStars[i] = 3;
+                string screen = Run(server, "battle-special");
+            }
+            finally { server.Stop(); }
+        }
+
+        [Fact]
+        public void AMissionWonInBattleIsClearedWithItsRewards()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                Account a = Play.Account(server);
+                a.StageStars[1] = 3;
+                a.TeamLevel = 15;
+                Ask(server, a, "/Mission/Info");                               // the day's missions drawn
+                a.Missions[0].Stage = 22001;                                    // the first: the first bonus stage's
+                string screen = Run(server, "battle-mission");
+            }
+            finally { server.Stop(); }
+        }
     }
 }

@@ -26,8 +26,8 @@ namespace Torvaria
         /// 네트워크 요청 중인지
         public static bool IsRequet = false;
 
-        /// 전투 중 현재 스테이지, 레벨, 경험치
-        public static int CurrentStageID;
+        /// 전투 중 현재 스테이지 (고른 스테이지), 레벨, 경험치
+        public static int CurrentStageID { get { return _GamerData != null ? _GamerData.selectStageID : 0; } }
         public static int CurrentLevel;
         public static float CurrentExp;
 
