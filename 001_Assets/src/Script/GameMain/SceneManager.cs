@@ -72,6 +72,7 @@ namespace Torvaria
             curLevel = new Level(_sceneName, _levelName);
 
             Time.timeScale = 1f;
+            ABaseAttachedUI.Release();   // the scene's HP bars and names go with it (the in-game UI that holds them is kept)
             StartActivityIndicator();
             Application.LoadLevel(_levelName);
         }
