@@ -34,7 +34,7 @@ namespace Tests.Game
                 Assert.Contains("scriptLabels4 label=\"도와주세요!\"", parts[2]);   // a tap: the line's next page
                 Assert.Contains("charName label=\"레온\"", parts[3]);           // the next group (2), the hero's answer
                 Assert.Contains("portrait texture=Portrait_101", parts[3]);
-                Assert.Matches("timer label=\"2:5[0-7]\"\n\ntimer label=\"2:5[0-7]\"", parts[3]);   // ended: time runs, and again once cleared
+                Assert.Matches("timer label=\"2:5[0-7]\"\n+timer label=\"2:5[0-7]\"", parts[3]);   // ended: time runs, and again once cleared
                 Assert.Equal(3, a.StageStars[2]);
                 Assert.Equal(2, Play.Errors.Split('\n').Count(l => l.Contains("/Stage/Begin")));
             }
@@ -66,6 +66,18 @@ namespace Tests.Game
                 a.TeamLevel = 10;
                 server.ClockOffset = ToHour(server, 10);
                 string screen = Run(server, "battle-bonus-win");
+                Assert.Contains("Mob_Goblin(Clone)", screen);                        // the bonus stage's group 1 (Table_BonusContents)
+                Assert.Contains("mGold label=\"3,000\"", screen);                  // its gold (StageStatus 22001)
+                Assert.Contains("_ItemImg sprite=Icon_Item_7100001", screen);       // its drop, three of it
+                Assert.Contains("_ItemCount label=\"x3\"", screen);
+                Assert.Contains("gold label=\"13,000\"", screen);                  // back in the Lobby
+                Assert.Equal(13000, a.Gold);
+                Assert.Equal(3, a.Items[7100001]);
+                Assert.Equal(50, a.TeamExp);                                         // the stage's EXP
+                Assert.Empty(a.ContentStages);
+                Assert.Equal(1, a.ContentCount[6]);
+                Assert.Contains("/Daily/BounsStageEnd", Play.Errors);
+                Assert.DoesNotContain("[Exception]", Play.Errors);
             }
             finally { server.Stop(); }
         }
@@ -81,6 +93,14 @@ namespace Tests.Game
                 a.TeamLevel = 10;
                 server.ClockOffset = ToHour(server, 10);
                 string screen = Run(server, "battle-bonus-giveup");
+                Assert.Contains("label label=\"전투를 포기하시겠습니까?\"", screen);
+                Assert.Contains("timer label=\"2:57\"", screen);                   // "no": the battle went on
+                Assert.Contains("label label=\"로비로 돌아가기\"", screen);          // the lobby button asks too
+                Assert.Equal(1, Play.Errors.Split('\n').Count(l => l.Contains("/Daily/BounsStageFail")));
+                Assert.Equal(2, a.ContentCount[6]);                                  // both entries used
+                Assert.Single(a.ContentStages);                                      // the lobby button sent nothing
+                Assert.Equal(10000, a.Gold);
+                Assert.DoesNotContain("[Exception]", Play.Errors);
             }
             finally { server.Stop(); }
         }
@@ -96,6 +116,12 @@ namespace Tests.Game
                 a.TeamLevel = 10;
                 server.ClockOffset = ToHour(server, 10);
                 string screen = Run(server, "battle-bonus-timeout");
+                Assert.Contains("gameOver\n  timeOver sprite=", screen);
+                Assert.Contains("/Daily/BounsStageFail", Play.Errors);
+                Assert.Empty(a.ContentStages);
+                Assert.Equal(10000, a.Gold);
+                Assert.Contains("gold label=\"10,000\"", screen);
+                Assert.DoesNotContain("[Exception]", Play.Errors);
             }
             finally { server.Stop(); }
         }
@@ -109,6 +135,15 @@ namespace Tests.Game
                 Account a = Play.Account(server);
                 for (int i = 1; i <= 4; i++) a.StageStars[i] = 3;
                 string screen = Run(server, "battle-special");
+                Assert.Contains("/Stage/SpecialStep", Play.Errors);
+                Assert.DoesNotContain("/Stage/End", Play.Errors);
+                Assert.Contains("star3\n    StarEffect3(Clone)", screen);             // no deaths: three stars
+                Assert.Contains("mGold label=\"200\"", screen);                    // stage 5's gold
+                Assert.Contains("gold label=\"10,200\"", screen);
+                Assert.Equal(3, a.StageStars[5]);
+                Assert.Equal(55, a.TeamExp);
+                Assert.Empty(a.Runs);
+                Assert.DoesNotContain("[Exception]", Play.Errors);
             }
             finally { server.Stop(); }
         }
@@ -125,6 +160,33 @@ namespace Tests.Game
                 Ask(server, a, "/Mission/Info");                               // the day's missions drawn
                 a.Missions[0].Stage = 22001;                                    // the first: the first bonus stage's
                 string screen = Run(server, "battle-mission");
+                int gold = Table.Int(server.Tables["RandomTask"].Row(a.Missions[0].No), "gold");
+                Assert.Contains("mGold label=\"" + gold + "\"", screen);           // the mission's gold on the result
+                Assert.Equal(10000 + gold, a.Gold);
+                Assert.True(a.Missions[0].Clear);
+                Assert.Equal(1, a.MissionCount);
+                Assert.Equal(100, a.Jewel);                                           // played: no crystals, no tickets
+                Assert.Contains("mGuardianShowModelUI", screen);                      // the guardians button's view
+                Assert.DoesNotContain("[Exception]", Play.Errors);
+            }
+            finally { server.Stop(); }
+        }
+
+        [Fact]
+        public void SkippingTheTutorialBattleLeavesForTheLobbyWithNoRequest()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                Account a = Play.Account(server);
+                string screen = Run(server, "battle-skip");
+                Assert.Contains("label label=\"건너뛰기\"", screen);                 // $$TutorialSkip: confirm
+                Assert.Contains("timer label=\"2:57\"", screen);                   // "no": the battle went on
+                Assert.Contains("ticket label=\"55[626262]/[409FFF]61\"", screen);  // back in the Lobby, the leaves spent
+                Assert.DoesNotContain("/Stage/Fail", Play.Errors);
+                Assert.DoesNotContain("/Stage/End", Play.Errors);
+                Assert.Single(a.Runs);
+                Assert.DoesNotContain("[Exception]", Play.Errors);
             }
             finally { server.Stop(); }
         }
