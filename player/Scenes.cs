@@ -988,12 +988,29 @@ namespace Player
 
             if (_stage == 2)
             {
-                // stage 1-2's story at its start: the village elder's call and the hero's answer (scenario groups 1, 2)
+                // stage 1-2's story: the village elder's call and the hero's answer (scenario groups 1, 2), once its opening
+                // cutscene (5 s) has played; a tap skips the cutscene (SkipCutScene: the story at once)
                 var story = Template(_go, "Story").AddComponent<Torvaria.ExecuteYF>();
                 var id = story.gameObject.AddComponent<Torvaria.ArgInt32>();
                 id.value = 1;
                 story.funcs = new[] { new Torvaria.TorvariaFuncData(story) { function = "ShowScenario", args = id } };
-                story.delay = 1f;
+                story.gameObject.SetActive(false);
+                GameObject cut = Template(_go, "Cutscene");
+                var play = cut.AddComponent<Torvaria.ExecuteYF>();
+                var then = cut.AddComponent<Torvaria.ArgObjectBooleanSingle>();
+                then.targets = new UnityEngine.Object[] { story.gameObject };
+                then.check = true;
+                then.value = 5f;
+                play.funcs = new[] { new Torvaria.TorvariaFuncData(play) { function = "SetActiveDelayed", args = then } };
+                cut.AddComponent<Fensanix.UserInputProcessor>();
+                var skip = cut.AddComponent<Torvaria.SkipCutScene>();
+                skip.durCutScene = 5f;
+                skip.setActive = new[] { story.gameObject };
+                skip.eventsOnSpawn = new Torvaria.ABaseEventOnSpawn[0];
+                foreach (Component none in new Component[] { skip.camAnim, skip.camPathAnimator })   // no camera animation or path in this one
+                    if (none != null && none.transform.parent == cut.transform) UnityEngine.Object.DestroyImmediate(none.gameObject);
+                skip.camAnim = null;
+                skip.camPathAnimator = null;
             }
             GameObject next = clear;
             for (int group = 2; group >= 1; group--)

@@ -27,16 +27,18 @@ namespace Tests.Game
                 a.Ticket = 30;
                 string screen = Run(server, "battle-story");
                 string[] parts = screen.Split("scenarioSceneSystem\n");
-                Assert.Equal(4, parts.Length);                                  // three dumps while it shows, none once cleared
+                Assert.Equal(4, parts.Length);                                  // three dumps while it shows, none in the cutscene or once cleared
+                Assert.Equal(1, Play.Errors.Split('\n').Count(l => l.Contains("/Stage/End")));
                 Assert.Contains("charName label=\"마을 장로\"", parts[1]);       // scenario group 1
                 Assert.Contains("scriptLabels0 label=\"숲에서\"", parts[1]);
-                Assert.Matches("timer label=\"2:59\"\n\ntimer label=\"2:59\"", parts[1]);   // the battle's time held
+                Assert.Matches("timer label=\"(2:5[89])\"\n\ntimer label=\"\\1\"", parts[1]);   // the battle's time held
                 Assert.Contains("scriptLabels4 label=\"도와주세요!\"", parts[2]);   // a tap: the line's next page
                 Assert.Contains("charName label=\"레온\"", parts[3]);           // the next group (2), the hero's answer
                 Assert.Contains("portrait texture=Portrait_101", parts[3]);
                 Assert.Matches("timer label=\"2:5[0-7]\"\n+timer label=\"2:5[0-7]\"", parts[3]);   // ended: time runs, and again once cleared
                 Assert.Equal(3, a.StageStars[2]);
                 Assert.Equal(2, Play.Errors.Split('\n').Count(l => l.Contains("/Stage/Begin")));
+                Assert.DoesNotContain("[Exception]", Play.Errors);
             }
             finally { server.Stop(); }
         }
