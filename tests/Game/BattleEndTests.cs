@@ -11,9 +11,7 @@ namespace Tests.Game
     {
         static string Run(Server _server, string _script)
         {
-            string screen = Play.InLobby(_server, Play.Script(_script)).Replace("\r", "");
-            System.IO.File.WriteAllText("/tmp/w15b/" + _script + ".out", screen + "\n----\n" + Play.Errors);
-            return screen;
+            return Play.InLobby(_server, Play.Script(_script)).Replace("\r", "");
         }
 
         [Fact]
@@ -191,6 +189,66 @@ namespace Tests.Game
                 Assert.DoesNotContain("[Exception]", Play.Errors);
             }
             finally { server.Stop(); }
+        }
+
+        [Fact]
+        public void TheSpecialStepEndsTheOpenRunOfItsStageOnlyOnAFirstClear()
+        {
+            var server = new Server(System.IO.Path.Combine(System.AppContext.BaseDirectory, "Datas"));
+            Account a = server.Accounts.Create("rules", null, server.Tables, server.Now);
+            a.Ticket = 60;
+            for (int i = 1; i <= 4; i++) a.StageStars[i] = 3;
+            Assert.Equal("ERR_FAILED", (string)Ask(server, a, "/Stage/SpecialStep", ("stage_no", "5"), ("die_count", "0"))["result"]);   // not begun
+            Assert.Equal("ERR_SUCCEED", (string)Ask(server, a, "/Stage/Begin", ("stage_no", "5"), ("guardians", "[101]"))["result"]);
+            JsonObject end = Ask(server, a, "/Stage/SpecialStep", ("stage_no", "5"), ("die_count", "3"));
+            Assert.Equal(1, (int)end["user"]["stage"]["5"]["complete"]);    // three deaths: one star
+            Assert.Equal(10000 + 200, a.Gold);
+            Assert.Empty(a.Runs);
+            Ask(server, a, "/Stage/Begin", ("stage_no", "5"), ("guardians", "[101]"));
+            Assert.Equal("ERR_FAILED", (string)Ask(server, a, "/Stage/SpecialStep", ("stage_no", "5"), ("die_count", "0"))["result"]);   // cleared: Stage.End's
+            Assert.Single(a.Runs);
+        }
+
+        [Fact]
+        public void AContentEntryEndsOnceWithItsStagesRewardsOrFailsWithNothing()
+        {
+            var server = new Server(System.IO.Path.Combine(System.AppContext.BaseDirectory, "Datas"));
+            Account a = server.Accounts.Create("rules", null, server.Tables, server.Now);
+            a.TeamLevel = 10;
+            server.ClockOffset = ToHour(server, 10);
+            int today = (int)System.DateTimeOffset.FromUnixTimeSeconds(server.Now).UtcDateTime.DayOfWeek;
+            string Begin(string _path, int _party) => (string)Ask(server, a, "/Daily/" + _path, ("party_id", _party.ToString()), ("slot", "1"), ("guardians", "[101]"))["user"]["stage"]["1"]["uuid"];
+
+            string bonus = Begin("BounsStageBegin", 6);
+            JsonObject end = Ask(server, a, "/Daily/BounsStageEnd", ("party_id", "6"), ("slot", "1"), ("uuid", bonus));
+            Assert.Equal(13000, (int)end["user"]["gold"]);
+            Assert.Equal(3, (int)end["items"]["7100001"]["count"]);
+            Assert.Equal("ERR_FAILED", (string)Ask(server, a, "/Daily/BounsStageEnd", ("party_id", "6"), ("slot", "1"), ("uuid", bonus))["result"]);   // once
+
+            string training = Begin("TrainingStageBegin", 9 + today);
+            Assert.Equal("ERR_SUCCEED", (string)Ask(server, a, "/Daily/TrainingStageFail", ("uuid", training))["result"]);
+            Assert.Equal("ERR_FAILED", (string)Ask(server, a, "/Daily/TrainingStageEnd", ("party_id", (9 + today).ToString()), ("slot", "1"), ("uuid", training))["result"]);
+            Assert.Equal(13000, a.Gold);
+            string again = Begin("TrainingStageBegin", 9 + today);
+            Ask(server, a, "/Daily/TrainingStageEnd", ("party_id", (9 + today).ToString()), ("slot", "1"), ("uuid", again));
+            Assert.Equal(13500, a.Gold);                                        // a training stage's 500 gold
+            Assert.Equal(2, a.Items[3000002]);
+            Assert.Empty(a.ContentStages);
+        }
+
+        [Fact]
+        public void AMissionPlayedCostsNothingAndASweepStillPays()
+        {
+            var server = new Server(System.IO.Path.Combine(System.AppContext.BaseDirectory, "Datas"));
+            Account a = server.Accounts.Create("rules", null, server.Tables, server.Now);
+            a.Items[StageHandlers.CleanTicket] = 0;
+            Ask(server, a, "/Mission/Info");
+            string no = a.Missions[0].No.ToString();
+            Assert.Equal("ERR_FAILED", (string)Ask(server, a, "/Mission/Clear", ("mission_no", no), ("type", "1"))["result"]);    // a sweep: no tickets
+            Assert.Equal("ERR_SUCCEED", (string)Ask(server, a, "/Mission/Clear", ("mission_no", no), ("type", "0"))["result"]);   // played
+            Assert.Equal(100, a.Jewel);
+            Assert.Equal(1, a.MissionCount);
+            Assert.True(a.Missions[0].Clear);
         }
     }
 }
