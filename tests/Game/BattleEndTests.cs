@@ -157,8 +157,11 @@ namespace Tests.Game
                 Account a = Play.Account(server);
                 a.StageStars[1] = 3;
                 a.TeamLevel = 15;
-                Ask(server, a, "/Mission/Info");                               // the day's missions drawn
-                a.Missions[0].Stage = 22001;                                    // the first: the first bonus stage's
+                Ask(server, a, "/Mission/Info");                               // the day's missions drawn (three of the four rows)
+                MissionState m = a.Missions.First(x => Enumerable.Range(1, 4).Any(i => Table.Int(server.Tables["RandomTask"].Row(x.No), "contents_" + i) == 22001));
+                a.Missions.Remove(m);
+                a.Missions.Insert(0, m);                                        // the first: one on the first bonus stage
+                m.Stage = 22001;
                 string screen = Run(server, "battle-mission");
                 int gold = Table.Int(server.Tables["RandomTask"].Row(a.Missions[0].No), "gold");
                 Assert.Contains("mGold label=\"" + gold + "\"", screen);           // the mission's gold on the result

@@ -246,7 +246,7 @@ namespace Tests.Game
                 Assert.Contains("label label=\"방어 팀에 수호자가 없습니다.\"", screen);   // a team of the hero only: go on
                 Assert.Equal(1, a.ContentCount[6]);
                 Assert.Single(a.ContentStages);
-                Assert.Contains("Level 'Bonus_01'", Play.Errors);   // the stage's scene (StageStatus SceneFile) is what loads next
+                Assert.DoesNotContain("Level 'Bonus_01'", Play.Errors);   // the stage's scene (StageStatus SceneFile) loads next (the battle: BattleEndTests)
                 Assert.Contains("label label=\"VIP가 되어 혜택을 받으세요!\"", screen);   // VIP rank 0 gives no resets
             }
             finally { server.Stop(); }
