@@ -63,6 +63,10 @@ namespace Player
                 R("SceneEnvLoader", typeof(Torvaria.SceneEnvLoader)),
                 R("InGameUILayout", typeof(InGameUILayout)),
             }),
+            ("Stage_01_05", new[] {
+                R("SceneEnvLoader", typeof(Torvaria.SceneEnvLoader)),
+                R("InGameUILayout", typeof(InGameUILayout)),
+            }),
             // 길드 던전 씬 (Guild_Stage 의 SceneFile): 스테이지 씬과 같다
             ("Guild_01", new[] {
                 R("SceneEnvLoader", typeof(Torvaria.SceneEnvLoader)),
@@ -70,6 +74,11 @@ namespace Player
             }),
             // 월드 보스 씬 (에덴): 스테이지 씬과 같고, 레벨 프리팹이 점수 경쟁(ScoreRaceSetup)을 든다
             ("WorldBoss_Eden", new[] {
+                R("SceneEnvLoader", typeof(Torvaria.SceneEnvLoader)),
+                R("InGameUILayout", typeof(InGameUILayout)),
+            }),
+            // 컨텐츠 전투 씬 (보너스, 요일 훈련): 스테이지 씬과 같은 시작 객체
+            ("Bonus_01", new[] {
                 R("SceneEnvLoader", typeof(Torvaria.SceneEnvLoader)),
                 R("InGameUILayout", typeof(InGameUILayout)),
             }),
@@ -393,9 +402,10 @@ namespace Player
                 "Guardian_BladeWolf", "Guardian_StormArcher", "Guardian_FlameWitch", "Guardian_MoonPriest", "Mob_Goblin", "Mob_OrcArcher",
                 "Mob_DarkShaman", "Boss_OgreChief", "WorldBoss_Eden" })
                 Resources.RegisterPrefab("Characters/" + name + "/" + name, typeof(Torvaria.ObjectSetup), typeof(NavMeshAgent), typeof(CapsuleCollider));
-            foreach (int stage in new[] { 1, 2 })
+            foreach (int stage in new[] { 1, 2, 5 })
                 Resources.RegisterPrefab("Level_Stage_01_0" + stage, go => SetupLevel(go, stage));
             Resources.RegisterPrefab("World/Prefabs/ArenaSimul", go => SetupArenaSimul(go.AddComponent<Torvaria.ArenaSimulator>()));
+            Resources.RegisterPrefab("Level_Bonus_01", go => SetupLevel(go, 22001));
             Resources.RegisterPrefab("Level_Guild_01", go => SetupLevel(go, 50001));
             Resources.RegisterPrefab("Level_WorldBoss_Eden", go => SetupBossLevel(go, 99801));
             // the HP bars over the characters: the gauge's gradation marks, one fewer than the HP bar table's most (5), off until set
@@ -1179,6 +1189,32 @@ namespace Player
             exec.funcs = new[] { new Torvaria.TorvariaFuncData(exec) { function = "GameClear", args = arg } };
             clear.SetActive(false);
 
+            if (_stage == 2)
+            {
+                // stage 1-2's story: the village elder's call and the hero's answer (scenario groups 1, 2), once its opening
+                // cutscene (5 s) has played; a tap skips the cutscene (SkipCutScene: the story at once)
+                var story = Template(_go, "Story").AddComponent<Torvaria.ExecuteYF>();
+                var id = story.gameObject.AddComponent<Torvaria.ArgInt32>();
+                id.value = 1;
+                story.funcs = new[] { new Torvaria.TorvariaFuncData(story) { function = "ShowScenario", args = id } };
+                story.gameObject.SetActive(false);
+                GameObject cut = Template(_go, "Cutscene");
+                var play = cut.AddComponent<Torvaria.ExecuteYF>();
+                var then = cut.AddComponent<Torvaria.ArgObjectBooleanSingle>();
+                then.targets = new UnityEngine.Object[] { story.gameObject };
+                then.check = true;
+                then.value = 5f;
+                play.funcs = new[] { new Torvaria.TorvariaFuncData(play) { function = "SetActiveDelayed", args = then } };
+                cut.AddComponent<Fensanix.UserInputProcessor>();
+                var skip = cut.AddComponent<Torvaria.SkipCutScene>();
+                skip.durCutScene = 5f;
+                skip.setActive = new[] { story.gameObject };
+                skip.eventsOnSpawn = new Torvaria.ABaseEventOnSpawn[0];
+                foreach (Component none in new Component[] { skip.camAnim, skip.camPathAnimator })   // no camera animation or path in this one
+                    if (none != null && none.transform.parent == cut.transform) UnityEngine.Object.DestroyImmediate(none.gameObject);
+                skip.camAnim = null;
+                skip.camPathAnimator = null;
+            }
             GameObject next = clear;
             for (int group = 2; group >= 1; group--)
             {
