@@ -95,6 +95,7 @@ namespace Torvaria.GameServer
         public readonly Dictionary<int, Guardian> Guardians = new Dictionary<int, Guardian>();
         public readonly Dictionary<int, int> Items = new Dictionary<int, int>();
         public readonly List<MailItem> Mails = new List<MailItem>();
+        public readonly Dictionary<int, int> GachaTickets = new Dictionary<int, int>();    // user.gacha: gacha ticket id -> count (each a mail)
         public readonly Dictionary<int, int> Quests = new Dictionary<int, int>();          // normal achievement -> count
         public readonly Dictionary<int, DailyState> Dailys = new Dictionary<int, DailyState>();
         public readonly HashSet<int> QuestRewards = new HashSet<int>();                     // normal achievements rewarded

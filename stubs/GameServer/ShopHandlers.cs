@@ -346,15 +346,43 @@ namespace Torvaria.GameServer
             return reply;
         }
 
-        /// A gacha ticket sent by mail: one crystal-box draw, the mail taken away.
+        /// user.gacha: ticket id -> count.
+        public static JsonObject GachaJson(Account a)
+        {
+            var o = new JsonObject();
+            foreach (var t in a.GachaTickets.OrderBy(x => x.Key)) o[t.Key.ToString()] = t.Value;
+            return o;
+        }
+
+        /// A mail taken (GachaSubstanceUI sends Box.TicketOne for each mail of the gifts tab, the only request that takes
+        /// one, and reads a box draw back): a mail of Mail.Load opens as a ticket, one crystal-box draw (or one per gacha
+        /// ticket it carries), with its gold, crystals, tickets, coins and items; a mail_id naming a ticket of user.gacha
+        /// is one draw of it. The mail or the ticket is gone; one taken already is refused (already rewarded).
         static JsonObject TicketOne(Request r)
         {
             Account a = r.Account;
-            MailItem m = a.Mails.FirstOrDefault(x => x.Id == r.Str("mail_id"));
-            if (m == null || m.Gacha <= 0) throw new ResultException(Results.FAILED);
-            a.Mails.Remove(m);
-            var reply = Draw(r, a, Pool(r, true), 1, new JsonObject());
+            string id = r.Str("mail_id");
+            MailItem m = a.Mails.FirstOrDefault(x => x.Id == id);
+            int ticket = 0, have = 0;
+            if (m == null && !(int.TryParse(id, out ticket) && a.GachaTickets.TryGetValue(ticket, out have) && have > 0)) throw new ResultException("ERR_FAILED_ALREADY_REWARD");
+            var reply = Draw(r, a, Pool(r, true), m == null ? 1 : Math.Max(1, m.Gacha), new JsonObject());
+            if (m == null)
+            {
+                if (have > 1) a.GachaTickets[ticket] = have - 1; else a.GachaTickets.Remove(ticket);
+            }
+            else
+            {
+                a.Mails.Remove(m);
+                a.Gold += m.Gold; a.Jewel += m.Jewel; a.Ticket += m.Ticket; a.LCoin += m.LCoin; a.UCoin += m.UCoin;
+                foreach (var i in m.Items)
+                {
+                    AddItem(a, i.Key, i.Value);
+                    reply["dice"].AsArray().Add(new JsonArray(i.Key, i.Value));
+                    reply["items"][i.Key.ToString()] = new JsonObject { ["item_no"] = i.Key, ["count"] = a.Items[i.Key] };
+                }
+            }
             reply["user"] = BoxUser(r, a);
+            reply["user"]["gacha"] = GachaJson(a);
             return reply;
         }
     

@@ -185,7 +185,7 @@ namespace Tests.Game
         }
 
         [Fact]
-        public void TheMailboxListsTheAccountsMailsAndOpensOne()
+        public void TheMailboxListsTheAccountsMailsAndEachMailsRewardIsTaken()
         {
             var server = Play.StartServer();
             try
@@ -193,13 +193,28 @@ namespace Tests.Game
                 var a = Play.Account(server);
                 a.Mails.Add(new MailItem { Id = "m1", Title = "Welcome", Body = "Gold to start with.", Time = server.Now - 7200, Gold = 3000 });
                 a.Mails.Add(new MailItem { Id = "m2", Title = "Event", Body = "Crystals for the event.", Time = server.Now - 60, Jewel = 20 });
+                var gift = new MailItem { Id = "m3", Title = "Gift", Body = "Potions from the team.", Time = server.Now - 86400, Ticket = 5 };
+                gift.Items[3000002] = 3;
+                a.Mails.Add(gift);
+                a.GachaTickets[1] = 1;
                 string screen = Play.InLobby(server, Play.Script("lobby-mail"));
                 Assert.DoesNotContain("[Exception]", Play.Errors);
                 Assert.DoesNotContain("\n! ", screen);                                      // every command found its object
-                int ev = screen.IndexOf("mTitle label=\"Event\""), wel = screen.IndexOf("mTitle label=\"Welcome\"");
-                Assert.True(ev >= 0 && wel > ev);                                         // newest first
-                Assert.Contains("mRewardCount label=\"x3000\"", screen);
+                string[] grids = screen.Split("mMailGrid\n");
+                int ev = grids[1].IndexOf("mTitle label=\"Event\""), wel = grids[1].IndexOf("mTitle label=\"Welcome\"");
+                Assert.True(ev >= 0 && wel > ev && grids[1].IndexOf("mTitle label=\"소환권\"") > wel);   // newest first, the ticket after
+                Assert.Contains("mRewardCount label=\"x3000\"", grids[1]);
                 Assert.Contains("mBoby label=\"Gold to start with.\"", screen);          // the second mail opened
+                Assert.Contains("_ItemCount label=", screen);                              // the draw's card
+                Assert.DoesNotContain("Welcome", grids[2]);                                 // taken: gone
+                Assert.Contains("mBoby label=\"Potions from the team.\"", screen);
+                Assert.Contains("mBoby label=\"소환권을 사용하시겠습니까?\"", screen);      // the gacha ticket opened
+                Assert.Equal(2, grids[3].Split("m_CellPrefab").Length);                   // the Event mail left
+                Assert.Contains("gold label=\"13,000\"", screen);                        // Welcome's gold, once
+                Assert.Contains("ticket label=\"66[626262]", screen);                     // the gift's leaves
+                Assert.Equal(new[] { "m2" }, a.Mails.Select(m => m.Id).ToArray());
+                Assert.Empty(a.GachaTickets);
+                Assert.True(a.Items[3000002] >= 3);
                 Assert.Contains("mEmptyLabel label=\"받은 우편이 없습니다.\"", screen);     // no notices
             }
             finally { server.Stop(); }

@@ -148,6 +148,28 @@ namespace Tests.Game
         }
 
         [Fact]
+        public void AMailIsTakenOnceAsItsTicketsDrawsWithItsRewardsAndAGachaTicketIsOneDraw()
+        {
+            var server = new Server(System.IO.Path.Combine(System.AppContext.BaseDirectory, "Datas"));
+            var a = Play.Account(server);
+            var m = new MailItem { Id = "gm7", Gold = 100, Jewel = 7, Gacha = 2 };
+            m.Items[7000001] = 4;
+            a.Mails.Add(m);
+            a.GachaTickets[2] = 2;
+            int gold = a.Gold, jewel = a.Jewel;
+            var reply = Ask(server, a, "Box/TicketOne", ("mail_id", "gm7"));
+            Assert.Equal("ERR_SUCCEED", (string)reply["result"]);
+            Assert.Equal(3, reply["dice"].AsArray().Count);                  // two draws, then the mail's item
+            Assert.Equal(4, (int)reply["items"]["7000001"]["count"]);
+            Assert.Equal((gold + 100, jewel + 7), (a.Gold, a.Jewel));
+            Assert.Equal("ERR_FAILED_ALREADY_REWARD", (string)Ask(server, a, "Box/TicketOne", ("mail_id", "gm7"))["result"]);
+            reply = Ask(server, a, "Box/TicketOne", ("mail_id", "2"));
+            Assert.Single(reply["dice"].AsArray());
+            Assert.Equal(1, (int)reply["user"]["gacha"]["2"]);
+            Assert.Equal("ERR_FAILED_ALREADY_REWARD", (string)Ask(server, a, "Box/TicketOne", ("mail_id", "3"))["result"]);
+        }
+
+        [Fact]
         public void FiveFreeGoldDrawsADayEachAfterItsCoolTimeThenTheBoxIsPaid()
         {
             var server = new Server(System.IO.Path.Combine(System.AppContext.BaseDirectory, "Datas"));
