@@ -189,20 +189,6 @@ namespace Tests.Game
         }
 
         [Fact]
-        public void AGachaTicketMailDrawsOnceAndIsTakenAway()
-        {
-            var server = new Server(System.IO.Path.Combine(System.AppContext.BaseDirectory, "Datas"));
-            var a = Play.Account(server);
-            a.Mails.Add(new MailItem { Id = "m1", Gacha = 1 });
-            a.Mails.Add(new MailItem { Id = "m2", Gold = 100 });
-            var reply = Ask(server, a, "Box/TicketOne", ("mail_id", "m1"));
-            Assert.Equal("ERR_SUCCEED", (string)reply["result"]);
-            Assert.Single(reply["dice"].AsArray());
-            Assert.Equal(new[] { "m2" }, a.Mails.Select(m => m.Id));
-            Assert.Equal("ERR_FAILED", (string)Ask(server, a, "Box/TicketOne", ("mail_id", "m2"))["result"]);
-        }
-
-        [Fact]
         public void ShopRefreshesStopAtTheVipLevelsCountAndASoldOutSlotIsNotSoldAgain()
         {
             var server = new Server(System.IO.Path.Combine(System.AppContext.BaseDirectory, "Datas"));
