@@ -749,6 +749,8 @@ namespace Player
             // the VIP package pages: a package (its rewards as attendance reward cells) and a level tab each
             VipPages(ref _shop.mSpecialEvent.mVipOnceEvent.mPackageObj, ref _shop.mSpecialEvent.mVipOnceEvent.mTab);
             VipPages(ref _shop.mSpecialEvent.mVipWeekEvent.mPackageObj, ref _shop.mSpecialEvent.mVipWeekEvent.mTab);
+            // the crystal events' reward tier: its own reward icons (attendance reward cells)
+            _shop.mSpecialEvent.mCrystalEvent.mRewardObj = Cell<Torvaria.CrystalEventSlot>("CrystalEventSlot", s => s.mReward = Cell<Torvaria.AttendRewardSlot>("AttendRewardSlot"));
             // the gacha's result cards: one item card, or eleven cards each with its own animation
             foreach (var fx in new[] { _shop.mShopEffectUI, _shop.mShopEventEffect.mShopEffectUI })
             {

@@ -90,6 +90,8 @@ namespace Torvaria.GameServer
         public bool AttendOpen;                            // the day reached is not claimed yet
         public readonly Dictionary<string, ShopState> Shops = new Dictionary<string, ShopState>();   // rotating and point shops by reply key
         public int GoldBuys, TicketBuys, BuyEnd;   // gold (Midas) and leaves bought with crystals today, and the day's end
+        public int JewelUsed;                                                                // crystals spent (the crystal use event counts them)
+        public readonly List<int> JewelUseTaken = new List<int>(), JewelBuyTaken = new List<int>();   // crystal use / buy event tiers taken
         public int StorePaid, JewelBought;   // crystals a store confirmed paid and not yet granted (only a test sets it); crystals bought
         public int GBoxCount, GBoxNext, GBoxEnd, JBoxNext, JBoxBonus;   // gacha: free gold draws left, next free gold draw, their day's end, next free crystal draw, crystal draws toward the bonus
         public readonly Dictionary<int, Guardian> Guardians = new Dictionary<int, Guardian>();

@@ -110,11 +110,12 @@ namespace Torvaria.GameServer
             var user = new JsonObject
             {
                 ["user_no"] = a.UserNo, ["user_id"] = a.Id, ["uuid"] = a.Uuid, ["nick"] = a.Nick ?? "", ["icon"] = a.Icon,
-                ["gold"] = a.Gold, ["jewel"] = a.Jewel, ["ticket"] = LobbyHandlers.Ticket(a, r.Server.Tables, r.Now), ["level"] = a.TeamLevel, ["exp"] = a.TeamExp,
+                ["gold"] = a.Gold, ["jewel"] = EventHandlers.JewelJson(a), ["ticket"] = LobbyHandlers.Ticket(a, r.Server.Tables, r.Now), ["level"] = a.TeamLevel, ["exp"] = a.TeamExp,
                 ["guild_no"] = a.GuildNo, ["g_coin"] = a.GCoin,
                 ["guild_leave"] = a.GuildLeave,
                 ["league_no"] = a.LeagueNo, ["l_coin"] = a.LCoin, ["leagueup_no"] = a.LeagueUpNo, ["u_coin"] = a.UCoin,
                 ["daily_ticket"] = EnterTime(a, 0), ["daily_item"] = EnterTime(a, 1), ["daily_gold"] = EnterTime(a, 2),
+                ["jewel_use_reward"] = EventHandlers.Taken(a.JewelUseTaken, EventHandlers.UseEventNo), ["jewel_buy_reward"] = EventHandlers.Taken(a.JewelBuyTaken, EventHandlers.BuyEventNo),
                 ["event_n_server"] = ContentHandlers.AttendJson(r, a, true), ["event_n_serial"] = ContentHandlers.AttendJson(r, a, false),
                 ["hunt"] = ContentHandlers.HuntJson(a), ["quest"] = a.QuestJson(), ["daily"] = a.DailyJson(), ["chapter"] = a.ChapterJson(),
                 ["gbox"] = new JsonObject { ["count"] = 0, ["n_time"] = r.Now, ["e_time"] = r.Now },
@@ -141,7 +142,7 @@ namespace Torvaria.GameServer
         static JsonObject EventInfo(Request r)
         {
             r.Account.GetType();
-            return ContentHandlers.AttendEvents(r, new JsonObject { ["events"] = new JsonObject() });
+            return EventHandlers.Events(r, ContentHandlers.AttendEvents(r, new JsonObject { ["events"] = new JsonObject() }));
         }
 
         static JsonObject DailyList(Request r)

@@ -194,7 +194,7 @@ namespace Torvaria.GameServer
             });
         }
 
-        static byte[] Write(Action<XmlWriter> body)
+        public static byte[] Write(Action<XmlWriter> body)
         {
             using (var ms = new MemoryStream())
             {

@@ -107,6 +107,7 @@ namespace Torvaria.GameServer
         {
             Tables = new Tables(dataFolder);
             LoginHandlers.Register(this);
+            EventHandlers.Register(this);
             CheatHandlers.Register(this);
             LobbyHandlers.Register(this);
             GearHandlers.Register(this);
@@ -235,7 +236,10 @@ namespace Torvaria.GameServer
                     Log("no handler for " + req.Path);
                     throw new ResultException(Results.FAILED);
                 }
+                Account spender = req.Session?.Account;
+                int jewel = spender?.Jewel ?? 0;
                 data = h(req) ?? new JsonObject();
+                if (spender != null && spender.Jewel < jewel) spender.JewelUsed += jewel - spender.Jewel;   // crystals spent, whatever bought them
                 data["result"] = Results.SUCCEED;
             }
             catch (ResultException e)

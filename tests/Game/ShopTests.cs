@@ -415,6 +415,50 @@ namespace Tests.Game
         }
 
         [Fact]
+        public void TheSpecialEventsShowTheServersEventsAndAReachedCrystalUseTierIsTaken()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                var a = Play.Account(server);
+                a.JewelUsed = 150;                                                       // crystals used earlier this month
+                string screen = Play.InLobby(server, Play.Script("special-events"));
+                Assert.DoesNotContain("[Exception]", Play.Errors);
+                Assert.DoesNotContain("\n! ", screen);
+                Assert.Contains("mLabel label=\"크리스탈 사용 이벤트\"", screen);           // Event.Info's events open their tabs
+                Assert.Contains("mLabel label=\"크리스탈 구매 이벤트\"", screen);
+                Assert.Contains("mCost label=\"33000\"", screen);                         // month_pay.xml
+                Assert.Contains("mDailyCrystal label=\"100\"", screen);
+                Assert.Contains("mCrysytalValue label=\"150/300\"", screen);
+                string[] grids = screen.Split("mRewardGrid\n");
+                Assert.Contains("label=\"150/100\"\n    mComplete\n", grids[2].Replace("\r", ""));   // the reached tier taken
+                Assert.Contains("label=\"0/60\"", grids[3]);                                 // nothing bought
+                Assert.Equal(new[] { 1 }, a.JewelUseTaken);                                      // the tier not reached sent nothing
+                Assert.Equal(20000, a.Gold);
+                Assert.Contains("gold label=\"20,000\"", screen);
+            }
+            finally { server.Stop(); }
+        }
+
+        [Fact]
+        public void CrystalsSpentCountTowardTheUseEventWhoseTiersAreTakenOnceWhenReached()
+        {
+            var server = new Server(System.IO.Path.Combine(System.AppContext.BaseDirectory, "Datas"));
+            var a = Play.Account(server);
+            a.Jewel = 1000;
+            a.JBoxNext = server.Now + 3600;                                                // no free crystal draw: paid
+            Assert.Equal("ERR_SUCCEED", (string)Ask(server, a, "Box/JewelOne")["result"]);
+            Assert.Equal(1000 - a.Jewel, a.JewelUsed);
+            Assert.Equal("ERR_FAILED", (string)Ask(server, a, "Own/JewelUse", ("event_id", "11"), ("reward_id", "3"))["result"]);
+            int gold = a.Gold;
+            var reply = Ask(server, a, "Own/JewelUse", ("event_id", "11"), ("reward_id", "1"));
+            Assert.Equal(gold + 10000, (int)reply["user"]["gold"]);
+            Assert.Equal(-a.JewelUsed, (int)reply["user"]["jewel"]["n_use"]["count"]);
+            Assert.Equal("ERR_FAILED_ALREADY_REWARD", (string)Ask(server, a, "Own/JewelUse", ("event_id", "11"), ("reward_id", "1"))["result"]);
+            Assert.Equal("ERR_FAILED", (string)Ask(server, a, "Payment/JewelBuy", ("event_id", "12"), ("reward_id", "1"))["result"]);
+        }
+
+        [Fact]
         public void ADailyClaimOutsideItsHoursIsRefusedAndEachHoursClaimIsOnce()
         {
             var server = new Server(System.IO.Path.Combine(System.AppContext.BaseDirectory, "Datas"));

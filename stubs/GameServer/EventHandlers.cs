@@ -1,0 +1,120 @@
+// Stand-in for the game's server: the special events window's event data (not the game's server code) - the daily
+// bonus switch of version.xml (the leaf, raid ticket and gold-time tabs), month_pay.xml of each group (MonthPayView),
+// Event.Info's crystal use / buy events ("GID:group|jewel_use_reward", "...|jewel_buy_reward": CrystalEvent, CrystalEventSlot)
+// and their reward claims (Own.JewelUse, Payment.JewelBuy), the player's crystals used and bought in user.jewel
+// (n_use, n_buy) and the tiers taken (user.jewel_use_reward, user.jewel_buy_reward).
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.Json.Nodes;
+
+namespace Torvaria.GameServer
+{
+    public static class EventHandlers
+    {
+        /// The month pass this server sells (month_pay.xml PAY): price in won, crystals at once, crystals a day, days.
+        public static (int id, int cost, int bonus, int daily, int days) MonthPay = (1, 33000, 300, 100, 30);
+
+        /// The crystal events: tier no -> crystals used (or bought) while the event runs, and its gold and items.
+        public const int UseEventNo = 11, BuyEventNo = 12;
+        public static readonly (int no, int need, int gold, int item, int count)[] UseTiers =
+            { (1, 100, 10000, 0, 0), (2, 300, 20000, 3000002, 5), (3, 1000, 0, 7400002, 3) };
+        public static readonly (int no, int need, int gold, int item, int count)[] BuyTiers =
+            { (1, 60, 5000, 0, 0), (2, 300, 0, 7400001, 5) };
+
+        public static void Register(Server s)
+        {
+            s.Patch.DailyBonus = 1;
+            s.Patch.Events["month_pay.xml"] = () => MonthPayXml();
+            s.On("Own/JewelUse", r => Claim(r, true));
+            s.On("Payment/JewelBuy", r => Claim(r, false));
+        }
+
+        static byte[] MonthPayXml()
+        {
+            return PatchFiles.Write(w =>
+            {
+                w.WriteStartElement("DATA");
+                w.WriteStartElement("ACTIVE");
+                w.WriteAttributeString("VERSION", "1");
+                w.WriteStartElement("PAY");
+                w.WriteAttributeString("ID", MonthPay.id.ToString());
+                w.WriteAttributeString("cost", MonthPay.cost.ToString());
+                w.WriteAttributeString("bonus_pay", MonthPay.bonus.ToString());
+                w.WriteAttributeString("daily_pay", MonthPay.daily.ToString());
+                w.WriteAttributeString("count", MonthPay.days.ToString());
+                w.WriteEndElement();
+                w.WriteEndElement();
+                w.WriteEndElement();
+            });
+        }
+
+        /// Both crystal events run the month they are asked in.
+        static (int begin, int end) Month(int now)
+        {
+            var d = DateTimeOffset.FromUnixTimeSeconds(now).UtcDateTime;
+            var first = new DateTime(d.Year, d.Month, 1, 0, 0, 0, DateTimeKind.Utc);
+            return ((int)new DateTimeOffset(first).ToUnixTimeSeconds(), (int)new DateTimeOffset(first.AddMonths(1)).ToUnixTimeSeconds());
+        }
+
+        /// Event.Info's crystal events: sub_N = { no, use|buy, reward { gold, items { n: { item_no, item_count } } } }.
+        public static JsonObject Events(Request r, JsonObject reply)
+        {
+            var (begin, end) = Month(r.Now);
+            foreach (bool use in new[] { true, false })
+            {
+                var ev = new JsonObject { ["event_no"] = use ? UseEventNo : BuyEventNo, ["begin_time"] = begin, ["end_time"] = end };
+                int n = 0;
+                foreach (var t in use ? UseTiers : BuyTiers)
+                {
+                    var items = new JsonObject();
+                    if (t.item > 0) items["1"] = new JsonObject { ["item_no"] = t.item, ["item_count"] = t.count };
+                    ev["sub_" + ++n] = new JsonObject { ["no"] = t.no, [use ? "use" : "buy"] = t.need, ["reward"] = new JsonObject { ["gold"] = t.gold, ["items"] = items } }.ToJsonString();
+                }
+                ev["sub_count"] = n;
+                reply["GID:" + Math.Max(1, r.Session.Gid) + "|" + (use ? "jewel_use_reward" : "jewel_buy_reward")] = ev;
+            }
+            return reply;
+        }
+
+        /// user.jewel: the crystals, those used (n_use, counted negative) and bought (n_buy) in the events.
+        public static JsonObject JewelJson(Account a)
+        {
+            return new JsonObject
+            {
+                ["count"] = a.Jewel, ["n_use"] = new JsonObject { ["count"] = -a.JewelUsed, ["event_no"] = UseEventNo },
+                ["n_buy"] = new JsonObject { ["count"] = a.JewelBought, ["event_no"] = BuyEventNo },
+            };
+        }
+
+        /// user.jewel_use_reward / jewel_buy_reward: event no -> the tiers taken.
+        public static JsonObject Taken(List<int> tiers, int eventNo)
+        {
+            return new JsonObject { [eventNo.ToString()] = new JsonArray(tiers.Select(x => (JsonNode)x).ToArray()) };
+        }
+
+        /// A tier's reward, once, while the event runs, when the crystals used (bought) reach it.
+        static JsonObject Claim(Request r, bool use)
+        {
+            Account a = r.Account;
+            var (begin, end) = Month(r.Now);
+            var taken = use ? a.JewelUseTaken : a.JewelBuyTaken;
+            if (r.Int("event_id") != (use ? UseEventNo : BuyEventNo) || r.Now < begin || r.Now >= end) throw new ResultException("ERR_FAILED_EVENT_NOT_OPEN");
+            var tier = (use ? UseTiers : BuyTiers).FirstOrDefault(t => t.no == r.Int("reward_id"));
+            if (tier.no == 0 || (use ? a.JewelUsed : a.JewelBought) < tier.need) throw new ResultException(Results.FAILED);
+            if (taken.Contains(tier.no)) throw new ResultException("ERR_FAILED_ALREADY_REWARD");
+            taken.Add(tier.no);
+            a.Gold += tier.gold;
+            var items = new JsonObject();
+            if (tier.item > 0)
+            {
+                ShopHandlers.AddItem(a, tier.item, tier.count);
+                items = ShopHandlers.ItemsJson(a, tier.item);
+            }
+            JsonObject user = ShopHandlers.Wallet(a);
+            user["jewel"] = JewelJson(a);
+            user[use ? "jewel_use_reward" : "jewel_buy_reward"] = Taken(taken, use ? UseEventNo : BuyEventNo);
+            return new JsonObject { ["user"] = user, ["items"] = items };
+        }
+    }
+}
