@@ -2,7 +2,8 @@
 // bonus switch of version.xml (the leaf, raid ticket and gold-time tabs), month_pay.xml of each group (MonthPayView),
 // Event.Info's crystal use / buy events ("GID:group|jewel_use_reward", "...|jewel_buy_reward": CrystalEvent, CrystalEventSlot)
 // and their reward claims (Own.JewelUse, Payment.JewelBuy), the player's crystals used and bought in user.jewel
-// (n_use, n_buy) and the tiers taken (user.jewel_use_reward, user.jewel_buy_reward).
+// (n_use, n_buy) and the tiers taken (user.jewel_use_reward, user.jewel_buy_reward), and Event.Info's hot time
+// ("...|hot_time_reward": its hours and each weekday's gold/exp bonus, HotTimeEvent, HotTimeInfoUI).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -21,6 +22,10 @@ namespace Torvaria.GameServer
             { (1, 100, 10000, 0, 0), (2, 300, 20000, 3000002, 5), (3, 1000, 0, 7400002, 3) };
         public static readonly (int no, int need, int gold, int item, int count)[] BuyTiers =
             { (1, 60, 5000, 0, 0), (2, 300, 0, 7400001, 5) };
+
+        /// The hot time: its hours each day, and the gold and exp bonus in percent of each weekday (1 Monday .. 7 Sunday).
+        public static readonly int[][] HotHours = { new[] { 12, 14 }, new[] { 19, 21 } };
+        public static readonly (int gold, int exp)[] HotBonus = { (50, 0), (0, 50), (50, 0), (0, 50), (50, 0), (100, 100), (100, 100) };
 
         public static void Register(Server s)
         {
@@ -74,6 +79,11 @@ namespace Torvaria.GameServer
                 ev["sub_count"] = n;
                 reply["GID:" + Math.Max(1, r.Session.Gid) + "|" + (use ? "jewel_use_reward" : "jewel_buy_reward")] = ev;
             }
+            var hot = new JsonObject { ["event_no"] = 13, ["begin_time"] = begin, ["end_time"] = end, ["sub_count"] = HotBonus.Length };
+            for (int d = 0; d < HotBonus.Length; d++)
+                hot["sub_" + (d + 1)] = new JsonObject { ["no"] = d + 1, ["gold"] = HotBonus[d].gold, ["exp"] = HotBonus[d].exp }.ToJsonString();
+            hot["time"] = System.Text.Json.JsonSerializer.Serialize(HotHours);
+            reply["GID:" + Math.Max(1, r.Session.Gid) + "|hot_time_reward"] = hot;
             return reply;
         }
 

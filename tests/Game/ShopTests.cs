@@ -420,6 +420,7 @@ namespace Tests.Game
             var server = Play.StartServer();
             try
             {
+                server.ClockOffset = 12 * 3600 + 1800 - server.Now % 86400;              // half past twelve: in the hot time
                 var a = Play.Account(server);
                 a.JewelUsed = 150;                                                       // crystals used earlier this month
                 string screen = Play.InLobby(server, Play.Script("special-events"));
@@ -436,6 +437,8 @@ namespace Tests.Game
                 Assert.Equal(new[] { 1 }, a.JewelUseTaken);                                      // the tier not reached sent nothing
                 Assert.Equal(20000, a.Gold);
                 Assert.Contains("gold label=\"20,000\"", screen);
+                Assert.Contains("mTime label=\"12:00 ~ 14:00\"", screen);                 // the hot time's hours
+                Assert.Contains("mDesc label=\"지금은 핫타임입니다! 전투 보상이 늘어납니다.\"", screen);
             }
             finally { server.Stop(); }
         }
