@@ -749,6 +749,8 @@ namespace Player
             // the VIP package pages: a package (its rewards as attendance reward cells) and a level tab each
             VipPages(ref _shop.mSpecialEvent.mVipOnceEvent.mPackageObj, ref _shop.mSpecialEvent.mVipOnceEvent.mTab);
             VipPages(ref _shop.mSpecialEvent.mVipWeekEvent.mPackageObj, ref _shop.mSpecialEvent.mVipWeekEvent.mTab);
+            // a package event's page: a button image for each of its packages (Define.Value.PacakgeEventCount)
+            Many(_shop.mSpecialEvent.mPackageEvent, "mPackageBtnTextrues", Torvaria.Define.Value.PacakgeEventCount, _shop.mSpecialEvent.mPackageEvent.gameObject);
             // the crystal events' reward tier: its own reward icons (attendance reward cells)
             _shop.mSpecialEvent.mCrystalEvent.mRewardObj = Cell<Torvaria.CrystalEventSlot>("CrystalEventSlot", s => s.mReward = Cell<Torvaria.AttendRewardSlot>("AttendRewardSlot"));
             // the gacha's result cards: one item card, or eleven cards each with its own animation

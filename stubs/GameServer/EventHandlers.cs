@@ -1,5 +1,6 @@
 // Stand-in for the game's server: the special events window's event data (not the game's server code) - the daily
 // bonus switch of version.xml (the leaf, raid ticket and gold-time tabs), month_pay.xml of each group (MonthPayView),
+// open_package_data.xml's package events (their tabs; PackageEvent, whose buying the code disables),
 // Event.Info's crystal use / buy events ("GID:group|jewel_use_reward", "...|jewel_buy_reward": CrystalEvent, CrystalEventSlot)
 // and their reward claims (Own.JewelUse, Payment.JewelBuy), the player's crystals used and bought in user.jewel
 // (n_use, n_buy) and the tiers taken (user.jewel_use_reward, user.jewel_buy_reward), and Event.Info's hot time
@@ -16,6 +17,9 @@ namespace Torvaria.GameServer
         /// The month pass this server sells (month_pay.xml PAY): price in won, crystals at once, crystals a day, days.
         public static (int id, int cost, int bonus, int daily, int days) MonthPay = (1, 33000, 300, 100, 30);
 
+        /// The package events (open_package_data.xml EVENT): id, name and the ids of its packages (SUB), this month.
+        public static readonly (int id, string name, int[] subs)[] Packages = { (30001, "Starter Package", new[] { 1 }), (30002, "Growth Packages", new[] { 1, 2, 3 }) };
+
         /// The crystal events: tier no -> crystals used (or bought) while the event runs, and its gold and items.
         public const int UseEventNo = 11, BuyEventNo = 12;
         public static readonly (int no, int need, int gold, int item, int count)[] UseTiers =
@@ -31,6 +35,7 @@ namespace Torvaria.GameServer
         {
             s.Patch.DailyBonus = 1;
             s.Patch.Events["month_pay.xml"] = () => MonthPayXml();
+            s.Patch.Events["open_package_data.xml"] = () => PackageXml(s.Now);
             s.On("Own/JewelUse", r => Claim(r, true));
             s.On("Payment/JewelBuy", r => Claim(r, false));
         }
@@ -49,6 +54,38 @@ namespace Torvaria.GameServer
                 w.WriteAttributeString("daily_pay", MonthPay.daily.ToString());
                 w.WriteAttributeString("count", MonthPay.days.ToString());
                 w.WriteEndElement();
+                w.WriteEndElement();
+                w.WriteEndElement();
+            });
+        }
+
+        /// The package events, the month they are asked in (times as the client reads them: yyyy-MM-dd-HH:mm:ss, its clock).
+        static byte[] PackageXml(int now)
+        {
+            var (begin, end) = Month(now);
+            Func<int, string> time = t => DateTimeOffset.FromUnixTimeSeconds(t).LocalDateTime.ToString("yyyy-MM-dd-HH:mm:ss");
+            return PatchFiles.Write(w =>
+            {
+                w.WriteStartElement("DATA");
+                w.WriteStartElement("ACTIVE");
+                w.WriteAttributeString("VERSION", "1");
+                foreach (var p in Packages)
+                {
+                    w.WriteStartElement("EVENT");
+                    w.WriteAttributeString("ID", p.id.ToString());
+                    w.WriteAttributeString("name", p.name);
+                    w.WriteAttributeString("begin_time", time(begin));
+                    w.WriteAttributeString("end_time", time(end));
+                    foreach (int sub in p.subs)
+                    {
+                        w.WriteStartElement("SUB");
+                        w.WriteAttributeString("ID", sub.ToString());
+                        w.WriteAttributeString("google", "com.torvaria.package" + p.id + "_" + sub);
+                        w.WriteAttributeString("onestore", "package" + p.id + "_" + sub);
+                        w.WriteEndElement();
+                    }
+                    w.WriteEndElement();
+                }
                 w.WriteEndElement();
                 w.WriteEndElement();
             });

@@ -428,6 +428,10 @@ namespace Tests.Game
                 Assert.DoesNotContain("\n! ", screen);
                 Assert.Contains("mLabel label=\"크리스탈 사용 이벤트\"", screen);           // Event.Info's events open their tabs
                 Assert.Contains("mLabel label=\"크리스탈 구매 이벤트\"", screen);
+                Assert.Contains("mLabel label=\"Growth Packages\"", screen);                 // open_package_data.xml's events
+                Assert.Contains("mPackageBtnTextrues2", screen);                                // a button for each of its three packages
+                Assert.Contains("label label=\"구매하시겠습니까?\"", screen);
+                Assert.Contains("구매불가", Play.Errors);                                        // buying disabled, as the code has it
                 Assert.Contains("mCost label=\"33000\"", screen);                         // month_pay.xml
                 Assert.Contains("mDailyCrystal label=\"100\"", screen);
                 Assert.Contains("mCrysytalValue label=\"150/300\"", screen);

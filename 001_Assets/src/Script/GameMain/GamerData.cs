@@ -1089,9 +1089,11 @@ namespace Torvaria
             }
         }
 
-        /// 이벤트 XML 에서 읽는 것들 (월정액 알림, 핫타임)
+        /// 이벤트 XML 에서 읽는 것들 (패키지 이벤트, 월정액 알림, 핫타임)
         public void SetXmlData()
         {
+            System.Xml.XmlNode package = (References.Inst != null && References.Inst.eventXmls != null) ? References.Inst.eventXmls.GetEventNode(EventXmls.FileName.open_package_data) : null;
+            if (package != null) mPackageEventInfo = EventXmls.GetEventPackageInfo(package);
             mNewData.IsMonthPay = monthPayTime > 0;
             mNewData.mMonthPayTime = monthPayTime;
             SetEventInfo();
