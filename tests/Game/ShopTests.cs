@@ -148,6 +148,28 @@ namespace Tests.Game
         }
 
         [Fact]
+        public void AMailIsTakenOnceAsItsTicketsDrawsWithItsRewardsAndAGachaTicketIsOneDraw()
+        {
+            var server = new Server(System.IO.Path.Combine(System.AppContext.BaseDirectory, "Datas"));
+            var a = Play.Account(server);
+            var m = new MailItem { Id = "gm7", Gold = 100, Jewel = 7, Gacha = 2 };
+            m.Items[7000001] = 4;
+            a.Mails.Add(m);
+            a.GachaTickets[2] = 2;
+            int gold = a.Gold, jewel = a.Jewel;
+            var reply = Ask(server, a, "Box/TicketOne", ("mail_id", "gm7"));
+            Assert.Equal("ERR_SUCCEED", (string)reply["result"]);
+            Assert.Equal(3, reply["dice"].AsArray().Count);                  // two draws, then the mail's item
+            Assert.Equal(4, (int)reply["items"]["7000001"]["count"]);
+            Assert.Equal((gold + 100, jewel + 7), (a.Gold, a.Jewel));
+            Assert.Equal("ERR_FAILED_ALREADY_REWARD", (string)Ask(server, a, "Box/TicketOne", ("mail_id", "gm7"))["result"]);
+            reply = Ask(server, a, "Box/TicketOne", ("mail_id", "2"));
+            Assert.Single(reply["dice"].AsArray());
+            Assert.Equal(1, (int)reply["user"]["gacha"]["2"]);
+            Assert.Equal("ERR_FAILED_ALREADY_REWARD", (string)Ask(server, a, "Box/TicketOne", ("mail_id", "3"))["result"]);
+        }
+
+        [Fact]
         public void FiveFreeGoldDrawsADayEachAfterItsCoolTimeThenTheBoxIsPaid()
         {
             var server = new Server(System.IO.Path.Combine(System.AppContext.BaseDirectory, "Datas"));
@@ -165,20 +187,6 @@ namespace Tests.Game
             Assert.Equal(0, a.Gold);
             Assert.Equal("ERR_FAILED", (string)Ask(server, a, "Box/GoldOne")["result"]);
             Assert.Equal(0, a.Gold);
-        }
-
-        [Fact]
-        public void AGachaTicketMailDrawsOnceAndIsTakenAway()
-        {
-            var server = new Server(System.IO.Path.Combine(System.AppContext.BaseDirectory, "Datas"));
-            var a = Play.Account(server);
-            a.Mails.Add(new MailItem { Id = "m1", Gacha = 1 });
-            a.Mails.Add(new MailItem { Id = "m2", Gold = 100 });
-            var reply = Ask(server, a, "Box/TicketOne", ("mail_id", "m1"));
-            Assert.Equal("ERR_SUCCEED", (string)reply["result"]);
-            Assert.Single(reply["dice"].AsArray());
-            Assert.Equal(new[] { "m2" }, a.Mails.Select(m => m.Id));
-            Assert.Equal("ERR_FAILED", (string)Ask(server, a, "Box/TicketOne", ("mail_id", "m2"))["result"]);
         }
 
         [Fact]
@@ -405,6 +413,57 @@ namespace Tests.Game
                 Assert.DoesNotContain("[Exception]", Play.Errors.Substring(Play.Errors.IndexOf("Daily/Ticket")));
             }
             finally { server.Stop(); }
+        }
+
+        [Fact]
+        public void TheSpecialEventsShowTheServersEventsAndAReachedCrystalUseTierIsTaken()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                server.ClockOffset = 12 * 3600 + 1800 - server.Now % 86400;              // half past twelve: in the hot time
+                var a = Play.Account(server);
+                a.JewelUsed = 150;                                                       // crystals used earlier this month
+                string screen = Play.InLobby(server, Play.Script("special-events"));
+                Assert.DoesNotContain("[Exception]", Play.Errors);
+                Assert.DoesNotContain("\n! ", screen);
+                Assert.Contains("mLabel label=\"크리스탈 사용 이벤트\"", screen);           // Event.Info's events open their tabs
+                Assert.Contains("mLabel label=\"크리스탈 구매 이벤트\"", screen);
+                Assert.Contains("mLabel label=\"Growth Packages\"", screen);                 // open_package_data.xml's events
+                Assert.Contains("mPackageBtnTextrues2", screen);                                // a button for each of its three packages
+                Assert.Contains("label label=\"구매하시겠습니까?\"", screen);
+                Assert.Contains("구매불가", Play.Errors);                                        // buying disabled, as the code has it
+                Assert.Contains("mCost label=\"33000\"", screen);                         // month_pay.xml
+                Assert.Contains("mDailyCrystal label=\"100\"", screen);
+                Assert.Contains("mCrysytalValue label=\"150/300\"", screen);
+                string[] grids = screen.Split("mRewardGrid\n");
+                Assert.Contains("label=\"150/100\"\n    mComplete\n", grids[2].Replace("\r", ""));   // the reached tier taken
+                Assert.Contains("label=\"0/60\"", grids[3]);                                 // nothing bought
+                Assert.Equal(new[] { 1 }, a.JewelUseTaken);                                      // the tier not reached sent nothing
+                Assert.Equal(20000, a.Gold);
+                Assert.Contains("gold label=\"20,000\"", screen);
+                Assert.Contains("mTime label=\"12:00 ~ 14:00\"", screen);                 // the hot time's hours
+                Assert.Contains("mDesc label=\"지금은 핫타임입니다! 전투 보상이 늘어납니다.\"", screen);
+            }
+            finally { server.Stop(); }
+        }
+
+        [Fact]
+        public void CrystalsSpentCountTowardTheUseEventWhoseTiersAreTakenOnceWhenReached()
+        {
+            var server = new Server(System.IO.Path.Combine(System.AppContext.BaseDirectory, "Datas"));
+            var a = Play.Account(server);
+            a.Jewel = 1000;
+            a.JBoxNext = server.Now + 3600;                                                // no free crystal draw: paid
+            Assert.Equal("ERR_SUCCEED", (string)Ask(server, a, "Box/JewelOne")["result"]);
+            Assert.Equal(1000 - a.Jewel, a.JewelUsed);
+            Assert.Equal("ERR_FAILED", (string)Ask(server, a, "Own/JewelUse", ("event_id", "11"), ("reward_id", "3"))["result"]);
+            int gold = a.Gold;
+            var reply = Ask(server, a, "Own/JewelUse", ("event_id", "11"), ("reward_id", "1"));
+            Assert.Equal(gold + 10000, (int)reply["user"]["gold"]);
+            Assert.Equal(-a.JewelUsed, (int)reply["user"]["jewel"]["n_use"]["count"]);
+            Assert.Equal("ERR_FAILED_ALREADY_REWARD", (string)Ask(server, a, "Own/JewelUse", ("event_id", "11"), ("reward_id", "1"))["result"]);
+            Assert.Equal("ERR_FAILED", (string)Ask(server, a, "Payment/JewelBuy", ("event_id", "12"), ("reward_id", "1"))["result"]);
         }
 
         [Fact]
