@@ -20,6 +20,7 @@ namespace Tests.Game
         static (Server, Account) Registered()
         {
             var server = new Server(System.IO.Path.Combine(System.AppContext.BaseDirectory, "Datas"));
+            if (System.DateTimeOffset.FromUnixTimeSeconds(server.Now).ToLocalTime().Hour == 0) server.ClockOffset = 3600;   // out of the closed hour
             var a = server.Accounts.Create("p1", "pw", server.Tables, server.Now);
             a.Guardians[101].Level = 20;
             Assert.Equal(Results.SUCCEED, Result(Ask(server, a, "League/Register", ("guardians", "[101]"))));
@@ -70,7 +71,7 @@ namespace Tests.Game
             var (server, a) = Registered();
             var fight = FightLow(server, a);
             var local = System.DateTimeOffset.FromUnixTimeSeconds(server.Now).ToLocalTime();
-            server.ClockOffset = (int)(local.Date.AddDays(1).AddMinutes(30) - local.DateTime).TotalSeconds;
+            server.ClockOffset += (int)(local.Date.AddDays(1).AddMinutes(30) - local.DateTime).TotalSeconds;
             Assert.Equal(Results.FAILED, Result(Ask(server, a, "League/Fight", fight)));
         }
 
