@@ -165,6 +165,7 @@ namespace Player
             {
                 var skills = go.AddComponent<Torvaria.References2D>().refInGameUI.skillInfoView;
                 Many(skills, "items", 3, skills.gameObject);
+                SetupTextFX(Child(go, "textFX").AddComponent<Torvaria.TextFX>());
             });
             Resources.RegisterPrefab("UIPrefabs/MainUI/01_LobbyUI", go =>
             {
@@ -334,7 +335,7 @@ namespace Player
             foreach (string name in new[] { "Hero_Leon", "Hero_Kaia", "Hero_Mireu", "Hero_Seren", "Guardian_IronGolem", "Guardian_RuneWarden",
                 "Guardian_BladeWolf", "Guardian_StormArcher", "Guardian_FlameWitch", "Guardian_MoonPriest", "Mob_Goblin", "Mob_OrcArcher",
                 "Mob_DarkShaman", "Boss_OgreChief" })
-                Resources.RegisterPrefab("Characters/" + name + "/" + name, typeof(Torvaria.ObjectSetup), typeof(NavMeshAgent), typeof(CapsuleCollider));
+                Resources.RegisterPrefab("Characters/" + name + "/" + name, go => SetupCharacter(go, name));
             foreach (int stage in new[] { 1, 2 })
                 Resources.RegisterPrefab("Level_Stage_01_0" + stage, go => SetupLevel(go, stage));
 
@@ -885,6 +886,38 @@ namespace Player
             refs.prefab2D.transform.Find("buffIcons").gameObject.AddComponent<Torvaria.BuffIconSorter>();
             // the story dialogue plays its voice lines through an AudioSource on its object
             refs.scenarioSceneSystem.gameObject.AddComponent<AudioSource>();
+            // the battle's global effects: colour blending and the camera shakes (a critical hit's)
+            refs.gameObject.AddComponent<Torvaria.ChangeColorBlending>();
+            var global = refs.gameObject.AddComponent<Torvaria.GlobalFunctions>();
+            global.colorBlendingInfos = new Torvaria.ColorBlendingInfo[0];
+            global.cameraShakeOptions = new Torvaria.GlobalFunctions.CameraShakeOptions
+            {
+                criticalHit = new Torvaria.CameraShakeOption { key = "criticalHit", time = 0.2f, amount = new Vector3(0.1f, 0.1f, 0f) },
+                overPoweredHit = new Torvaria.CameraShakeOption { key = "overPoweredHit", time = 0.3f, amount = new Vector3(0.2f, 0.2f, 0f) },
+            };
+        }
+
+        /// The battle's floating texts (damage numbers, dodge, stun...): each kind a label prefab that rises for a second.
+        static void SetupTextFX(Torvaria.TextFX _fx)
+        {
+            object Info(Type _t, string _name)
+            {
+                var info = Activator.CreateInstance(_t);
+                foreach (var f in _t.GetFields().Where(f => typeof(Torvaria.TextFX.Info).IsAssignableFrom(f.FieldType)))
+                    f.SetValue(info, Info(f.FieldType, _name + "_" + f.Name));
+                if (info is Torvaria.TextFX.Info i)
+                {
+                    i.prefab = Placeholders.Template(_name);
+                    i.prefab.AddComponent<UILabel>();
+                    i.duration = 1f;
+                    i.speed = 50f;
+                }
+                return info;
+            }
+            foreach (var f in typeof(Torvaria.TextFX).GetFields().Where(f => f.FieldType.IsClass && f.FieldType.DeclaringType == typeof(Torvaria.TextFX)))
+                f.SetValue(_fx, Info(f.FieldType, f.Name));
+            _fx.hpUIInterval = 0.1f;
+            _fx.infoUIInterval = 0.3f;
         }
 
         /// A battle scene: its main camera (first, as the level's loader looks for it).
@@ -955,6 +988,51 @@ namespace Player
                 }
                 f.SetValue(si, slots);
             }
+        }
+
+        /// The characters' skill clips (the Skill table's animation_name) and the ones that shoot from afar (attack type 2).
+        static readonly string[] skillClips = { "Attack01", "Attack02", "Skill01", "Skill02", "Skill03", "Skill04", "Ultimate", "Support", "Passive" };
+        static readonly string[] ranged = { "Hero_Mireu", "Hero_Seren", "Guardian_StormArcher", "Guardian_FlameWitch", "Guardian_MoonPriest",
+            "Mob_OrcArcher", "Mob_DarkShaman" };
+
+        /// A character's prefab: its model with setup, navigation and collider, its skill clips, each carrying the hit event
+        /// (AE_Hit "CLIP_Hit", as AnimEventTrigger.GetHitEffectInfo names it), and the AnimEventTrigger's hit data for each key
+        /// (a combo hits its target, a skill the area); a clip's art stays blank.
+        static void SetupCharacter(GameObject _go, string _name)
+        {
+            _go.AddComponent<Torvaria.ObjectSetup>();
+            _go.AddComponent<NavMeshAgent>();
+            _go.AddComponent<CapsuleCollider>();
+            _go.AddComponent<Torvaria.CustomTarget>().target = _go;   // texts and effects stand on the character itself
+            var anim = _go.AddComponent<Animation>();
+            foreach (string clip in skillClips)
+            {
+                var c = new AnimationClip { name = clip };
+                c.SetCurve("", typeof(Transform), "localPosition.x", AnimationCurve.Linear(0f, 0f, 1f, 0f));
+                c.AddEvent(new AnimationEvent { time = 0.4f, functionName = "AE_Hit", stringParameter = clip + "_Hit" });
+                anim.AddClip(c, clip);
+            }
+            var aet = _go.AddComponent<Torvaria.AnimEventTrigger>();
+            float range = ranged.Contains(_name) ? 9f : 3f;
+            aet.hitEffects = skillClips.Select(clip => new Torvaria.AnimEventTrigger.HitEffectInfo
+            {
+                key = clip + "_Hit",
+                info = new Torvaria.EffectData.HitEffectInfo
+                {
+                    knockBackKey = "", prefabPath = "", customPrefabPath = "", audioPath = "", colorBlendingKey = "",
+                    targeting = clip.StartsWith("Attack"), areaRange1 = range, areaRange2 = range,
+                    projectile = new Torvaria.EffectData.ProjectileInfo[0],
+                },
+            }).ToArray();
+            aet.playSoundDatas = new Torvaria.AnimEventTrigger.PlaySoundData[0];
+            aet.instantiateDatas = new Torvaria.AnimEventTrigger.InstantiateData[0];
+            aet.cameraShakeOptions = new Torvaria.CameraShakeOption[0];
+            aet.trailOptions = new Torvaria.AnimEventTrigger.TrailOption[0];
+            aet.attackMoveOptions = new Torvaria.AnimEventTrigger.AttackMoveOption[0];
+            aet.signals = new Torvaria.AnimEventTrigger.SignalInfo[0];
+            aet.playAnimInfos = new Torvaria.AnimEventTrigger.PlayAnimInfo[0];
+            aet.animLoopInfos = new Torvaria.AnimEventTrigger.AnimLoopInfo[0];
+            aet.substituteInfos = new Torvaria.AnimEventTrigger.SubstituteInfo[0];
         }
 
         /// A stage's level prefab: the environment (the party's starting point), the spawn groups "1" and "2" of the stage's
