@@ -1004,6 +1004,7 @@ namespace Player
             _go.AddComponent<NavMeshAgent>();
             _go.AddComponent<CapsuleCollider>();
             _go.AddComponent<Torvaria.CustomTarget>().target = _go;   // texts and effects stand on the character itself
+            UnityEngine.Object.DestroyImmediate(_go.transform.Find("target").gameObject);
             var anim = _go.AddComponent<Animation>();
             foreach (string clip in skillClips)
             {

@@ -9,7 +9,7 @@ namespace Tests.Game
     public class BattleTests
     {
         [Fact]
-        public void AStageStartsWithItsWaveAndTimeLimitAndAWinPaysItsGoldAndExp()
+        public void AStageIsWonByFightingItsWavesAndTheWinPaysItsGoldAndExp()
         {
             var server = Play.StartServer();
             try
@@ -22,7 +22,9 @@ namespace Tests.Game
                 Assert.Contains("timer label=\"2:59\"", screen);
                 Assert.Contains("Hero_Leon(Clone)", screen);
                 Assert.Contains("Mob_Goblin(Clone)", screen);          // wave 1 (spawn group 1 of stage 1)
-                Assert.Contains("Mob_OrcArcher(Clone)", screen);       // wave 2
+                Assert.Matches("_damage\\(Clone\\) label=\"\\d+\"", screen);   // the hits' damage numbers
+                Assert.Matches("gauge sprite=- fill=0\\.\\d+", screen);         // a mob's HP bar down
+                Assert.Contains("Mob_OrcArcher(Clone)", screen);       // wave 2, once wave 1 has died
                 Assert.Contains("mGold label=\"120\"", screen);         // the stage's gold on the result
                 Assert.Contains("Exp label=\"EXP 35\"", screen);        // the hero's EXP from the stage
                 Assert.Contains("gold label=\"620\"", screen);          // back in the Lobby
