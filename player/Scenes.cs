@@ -1020,7 +1020,7 @@ namespace Player
                 key = clip + "_Hit",
                 info = new Torvaria.EffectData.HitEffectInfo
                 {
-                    knockBackKey = "", prefabPath = "", customPrefabPath = "", audioPath = "", colorBlendingKey = "",
+                    knockBackKey = "", prefabPath = "", customPrefabPath = null, audioPath = "", colorBlendingKey = "",   // no custom effect
                     targeting = clip.StartsWith("Attack"), areaRange1 = range, areaRange2 = range,
                     projectile = new Torvaria.EffectData.ProjectileInfo[0],
                 },

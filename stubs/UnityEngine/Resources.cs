@@ -77,7 +77,7 @@ namespace UnityEngine
         public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
         public static Object Load(string path, Type systemTypeInstance)
         {
-            if (string.IsNullOrEmpty(path)) return null;   // no asset at an empty path
+            if (path == null) return null;
             Type type = systemTypeInstance ?? typeof(Object);
             string key = type.FullName + "|" + path.Replace('\\', '/');
             Object o;
