@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using System.Linq;
 using System.Text.Json.Nodes;
 using Torvaria.GameServer;
@@ -40,19 +42,29 @@ namespace Tests.Game
         public void RunningOutOfTimeShowsTheGameOverAndFailsTheStage()
         {
             var server = Play.StartServer();
+            string data = Directory.CreateTempSubdirectory("torvaria-data").FullName;
             try
             {
                 Account a = Play.Account(server);
-                string screen = Play.InLobby(server, Play.Script("battle-timeout"));
+                foreach (string dir in new[] { "Datas", "Resources" })
+                    foreach (string f in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, dir), "*", SearchOption.AllDirectories))
+                    {
+                        string to = Path.Combine(data, Path.GetRelativePath(AppContext.BaseDirectory, f));
+                        Directory.CreateDirectory(Path.GetDirectoryName(to));
+                        File.Copy(f, to);
+                    }
+                string stages = Path.Combine(data, "Datas", "Table_StageStatus.txt");   // stage 1's time limit shorter than its fight
+                File.WriteAllText(stages, File.ReadAllText(stages).Replace("\t180\tLevel_Stage_01_01", "\t8\tLevel_Stage_01_01"), System.Text.Encoding.Unicode);
+                string screen = Play.Run(server, Play.Script("login") + "\n" + Play.Script("battle-timeout"), null, data);
 
-                Assert.Contains("timer label=\"2:58\"", screen);
+                Assert.Contains("timer label=\"0:06\"", screen);
                 Assert.Contains("gameOver\n  timeOver sprite=", screen.Replace("\r", ""));
                 Assert.Contains("MoveLobbyLabel label=\"로비로 이동\"", screen);
                 Assert.Contains("ticket label=\"55[626262]/[409FFF]61\"", screen);   // 6 leaves spent, none back
                 Assert.Empty(a.Runs);
                 Assert.False(a.StageStars.ContainsKey(1));
             }
-            finally { server.Stop(); }
+            finally { server.Stop(); Directory.Delete(data, true); }
         }
 
         [Fact]
