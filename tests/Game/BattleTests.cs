@@ -105,6 +105,27 @@ namespace Tests.Game
             finally { server.Stop(); }
         }
 
+        [Fact]
+        public void TheHerosSkillAndDevilTriggerFromItsPortraitOnceTheGaugeIsFull()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                Play.Account(server);
+                string screen = Play.InLobby(server, Play.Script("battle-devil")).Replace("\r", "");
+                string[] pc = screen.Split("\npc\n");
+                Assert.Equal(3, pc.Length);
+                Assert.Matches("focusEnemyAmount_(damage|cri)\\(Clone\\) label=\"\\d+\"", pc[0]);   // Power Blow's hits
+                Assert.DoesNotContain("DevilTrigger_01(Clone)", pc[1]);                          // refused: the gauge is filling
+                Assert.Matches("devilGauge sprite=- fill=0\\.[1-8]", pc[1]);
+                Assert.Contains("DevilTrigger_01(Clone)", pc[2]);                                // the devil's FX on the hero
+                Assert.Contains("UI_UltimateHeroGauge(Clone)", pc[2]);
+                Assert.Contains("stun(Clone) label=\"기절\"", pc[2]);                           // Awakening stuns
+                Assert.DoesNotContain("[Exception]", Play.Errors);
+            }
+            finally { server.Stop(); }
+        }
+
         static JsonObject Ask(Server _server, Account _a, string _path, params (string, string)[] _form)
         {
             var r = new Request { Server = _server, Path = _path, Session = new Session { Account = _a }, Now = _server.Now };
