@@ -151,6 +151,11 @@ namespace Player
                 Many(refs.scenarioSceneSystem, "scriptLabels", 5, refs.scenarioSceneSystem.gameObject);   // three lines, or two
                 SetupReferences(refs);
                 var summoner = refs.summoner;
+                if (summoner.info.pc != refs.pc)   // the guardians are summoned beside the References' player (one player)
+                {
+                    UnityEngine.Object.DestroyImmediate(summoner.info.pc.gameObject);
+                    summoner.info.pc = refs.pc;
+                }
                 foreach (var f in typeof(Torvaria.BaseSummoner.Info).GetFields().Where(f => f.FieldType.IsArray))
                     Many(summoner.info, f.Name, Torvaria.Define.Value.SummonCreatureCount, summoner.gameObject);
             });
@@ -166,6 +171,27 @@ namespace Player
                 var skills = go.AddComponent<Torvaria.References2D>().refInGameUI.skillInfoView;
                 Many(skills, "items", 3, skills.gameObject);
                 SetupTextFX(Child(go, "textFX").AddComponent<Torvaria.TextFX>());
+                // the party's portraits (the hero's, then the guardians'): their info, parents and selection FX
+                var ui = go.GetComponent<Torvaria.References2D>().refInGameUI;
+                foreach (string name in new[] { "portraitParents", "portraitEffectParents", "selectFXs", "allyHPs" })
+                    Many(ui, name, 1 + Torvaria.Define.Value.SummonCreatureCount, ui.gameObject);
+                var infos = Array.CreateInstance(ui.characterInfos.GetType().GetElementType(), 1 + Torvaria.Define.Value.SummonCreatureCount);
+                for (int i = 0; i < infos.Length; i++)
+                {
+                    object info = Activator.CreateInstance(infos.GetType().GetElementType());
+                    GameObject holder = Template(ui.gameObject, "characterInfo" + i);
+                    foreach (var f in info.GetType().GetFields())
+                    {
+                        Type et = f.FieldType.IsArray ? f.FieldType.GetElementType() : f.FieldType;
+                        var parts = Enumerable.Range(0, f.FieldType.IsArray ? 3 : 1).Select(k => Template(holder, f.Name + k).AddComponent(et)).ToArray();
+                        if (!f.FieldType.IsArray) { f.SetValue(info, parts[0]); continue; }
+                        var a = Array.CreateInstance(et, parts.Length);
+                        Array.Copy(parts, a, parts.Length);
+                        f.SetValue(info, a);
+                    }
+                    infos.SetValue(info, i);
+                }
+                ui.GetType().GetField("characterInfos").SetValue(ui, infos);
             });
             Resources.RegisterPrefab("UIPrefabs/MainUI/01_LobbyUI", go =>
             {

@@ -126,6 +126,26 @@ namespace Tests.Game
             finally { server.Stop(); }
         }
 
+        [Fact]
+        public void AGuardiansUltimateIsSummonedFromItsPortrait()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                Account a = Play.Account(server);
+                a.Guardians[203] = new Guardian { No = 203 };
+                a.Guardians[203].Skills["20311"] = 1;                  // its ultimate and first skill, as a summon gives them
+                a.Guardians[203].Skills["20321"] = 1;
+                string screen = Play.InLobby(server, Play.Script("battle-guardian")).Replace("\r", "");
+                Assert.Equal(new[] { 101, 203 }, a.BegunStages.Values.Single().Guardians);
+                Assert.Matches("Summoned Creatures\n    1\n      Guardian_BladeWolf\\(Clone\\)", screen);   // summoned beside the hero
+                Assert.Matches("portraits0 sprite=Icon_Guardian_BladeWolf fill=0\\.\\d+", screen);         // its portrait comes in
+                Assert.Matches("skillGauges0 sprite=-( fill=0\\.[5-9]\\d*)?\n\nportraits0", screen);            // its gauge filled from its hits
+                Assert.DoesNotContain("[Exception]", Play.Errors);
+            }
+            finally { server.Stop(); }
+        }
+
         static JsonObject Ask(Server _server, Account _a, string _path, params (string, string)[] _form)
         {
             var r = new Request { Server = _server, Path = _path, Session = new Session { Account = _a }, Now = _server.Now };

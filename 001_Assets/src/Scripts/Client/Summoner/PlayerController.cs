@@ -186,6 +186,19 @@ namespace Torvaria
                 ai.SightRange = data.heroSight;
             }
 
+            // 파티의 수호자들은 영웅 곁에 소환된다 (초상화와 궁극기 게이지)
+            ArrayList ids = new ArrayList();
+            ArrayList lvs = new ArrayList();
+            foreach (Servant sv in References._GamerData.GetParty(References._GamerData.selectPartyID))
+            {
+                if (sv != null && sv != hero)
+                {
+                    ids.Add(sv.tableID);
+                    lvs.Add(sv.level);
+                }
+            }
+            References.Inst.summoner.Init((int[])ids.ToArray(typeof(int)), (int[])lvs.ToArray(typeof(int)), hero.grade);
+
             devilTrigger = new AutoDevilTrigger();
             devilTrigger.disable = !App2DButtonFunction.Auto;
             if (devilGauge != null)
