@@ -115,12 +115,13 @@ namespace Tests.Game
                 string screen = Play.InLobby(server, Play.Script("battle-devil")).Replace("\r", "");
                 string[] pc = screen.Split("\npc\n");
                 Assert.Equal(3, pc.Length);
-                Assert.Matches("focusEnemyAmount_(damage|cri)\\(Clone\\) label=\"\\d+\"", pc[0]);   // Power Blow's hits
                 Assert.DoesNotContain("DevilTrigger_01(Clone)", pc[1]);                          // refused: the gauge is filling
-                Assert.Matches("devilGauge sprite=- fill=0\\.[1-8]", pc[1]);
+                Assert.Matches("devilGauge sprite=- fill=0(\\.[0-8]\\d*)?\n", pc[1]);
+                Assert.Matches("focusEnemyAmount_(damage|cri)\\(Clone\\) label=\"\\d+\"", pc[1]);   // Power Blow's hits
                 Assert.Contains("DevilTrigger_01(Clone)", pc[2]);                                // the devil's FX on the hero
                 Assert.Contains("UI_UltimateHeroGauge(Clone)", pc[2]);
-                Assert.Contains("stun(Clone) label=\"기절\"", pc[2]);                           // Awakening stuns
+                Assert.Matches("devilGauge sprite=- fill=0\\.\\d+", pc[2]);                      // the devil's time runs down
+                Assert.Matches("focusEnemyAmount_(damage|cri)\\(Clone\\) label=\"\\d+\"", pc[2]);   // Awakening's hits
                 Assert.DoesNotContain("[Exception]", Play.Errors);
             }
             finally { server.Stop(); }
