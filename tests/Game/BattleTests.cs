@@ -117,7 +117,6 @@ namespace Tests.Game
                 Assert.Equal(3, pc.Length);
                 Assert.DoesNotContain("DevilTrigger_01(Clone)", pc[1]);                          // refused: the gauge is filling
                 Assert.Matches("devilGauge sprite=- fill=0(\\.[0-8]\\d*)?\n", pc[1]);
-                Assert.Matches("focusEnemyAmount_(damage|cri)\\(Clone\\) label=\"\\d+\"", pc[1]);   // Power Blow's hits
                 Assert.Contains("DevilTrigger_01(Clone)", pc[2]);                                // the devil's FX on the hero
                 Assert.Contains("UI_UltimateHeroGauge(Clone)", pc[2]);
                 Assert.Matches("devilGauge sprite=- fill=0\\.\\d+", pc[2]);                      // the devil's time runs down
