@@ -200,6 +200,11 @@ namespace Player
                 Many(refs.scenarioSceneSystem, "scriptLabels", 5, refs.scenarioSceneSystem.gameObject);   // three lines, or two
                 SetupReferences(refs);
                 var summoner = refs.summoner;
+                if (summoner.info.pc != refs.pc)   // the guardians are summoned beside the References' player (one player)
+                {
+                    UnityEngine.Object.DestroyImmediate(summoner.info.pc.gameObject);
+                    summoner.info.pc = refs.pc;
+                }
                 foreach (var f in typeof(Torvaria.BaseSummoner.Info).GetFields().Where(f => f.FieldType.IsArray))
                     Many(summoner.info, f.Name, Torvaria.Define.Value.SummonCreatureCount, summoner.gameObject);
             });
@@ -214,6 +219,10 @@ namespace Player
             {
                 var inGame = go.AddComponent<Torvaria.References2D>().refInGameUI;
                 Many(inGame.skillInfoView, "items", 3, inGame.skillInfoView.gameObject);
+                SetupTextFX(Child(go, "textFX").AddComponent<Torvaria.TextFX>());
+                // the party's portraits (the hero's, then the guardians'): their parents, selection FX and HP
+                foreach (string name in new[] { "portraitParents", "portraitEffectParents", "selectFXs", "allyHPs" })
+                    Many(inGame, name, 1 + Torvaria.Define.Value.SummonCreatureCount, inGame.gameObject);
                 // the characters' infos by the portraits (the hero's and each guardian's): star grid, level, buff and debuff counts
                 inGame.characterInfos = Enumerable.Range(0, Torvaria.Define.Value.SummonCreatureCount + 1).Select(i =>
                 {
@@ -401,7 +410,7 @@ namespace Player
             foreach (string name in new[] { "Hero_Leon", "Hero_Kaia", "Hero_Mireu", "Hero_Seren", "Guardian_IronGolem", "Guardian_RuneWarden",
                 "Guardian_BladeWolf", "Guardian_StormArcher", "Guardian_FlameWitch", "Guardian_MoonPriest", "Mob_Goblin", "Mob_OrcArcher",
                 "Mob_DarkShaman", "Boss_OgreChief", "WorldBoss_Eden" })
-                Resources.RegisterPrefab("Characters/" + name + "/" + name, typeof(Torvaria.ObjectSetup), typeof(NavMeshAgent), typeof(CapsuleCollider));
+                Resources.RegisterPrefab("Characters/" + name + "/" + name, go => SetupCharacter(go, name));
             foreach (int stage in new[] { 1, 2, 5 })
                 Resources.RegisterPrefab("Level_Stage_01_0" + stage, go => SetupLevel(go, stage));
             Resources.RegisterPrefab("World/Prefabs/ArenaSimul", go => SetupArenaSimul(go.AddComponent<Torvaria.ArenaSimulator>()));
@@ -1076,6 +1085,38 @@ namespace Player
             refs.prefab2D.transform.Find("buffIcons").gameObject.AddComponent<Torvaria.BuffIconSorter>();
             // the story dialogue plays its voice lines through an AudioSource on its object
             refs.scenarioSceneSystem.gameObject.AddComponent<AudioSource>();
+            // the battle's global effects: colour blending and the camera shakes (a critical hit's)
+            refs.gameObject.AddComponent<Torvaria.ChangeColorBlending>();
+            var global = refs.gameObject.AddComponent<Torvaria.GlobalFunctions>();
+            global.colorBlendingInfos = new Torvaria.ColorBlendingInfo[0];
+            global.cameraShakeOptions = new Torvaria.GlobalFunctions.CameraShakeOptions
+            {
+                criticalHit = new Torvaria.CameraShakeOption { key = "criticalHit", time = 0.2f, amount = new Vector3(0.1f, 0.1f, 0f) },
+                overPoweredHit = new Torvaria.CameraShakeOption { key = "overPoweredHit", time = 0.3f, amount = new Vector3(0.2f, 0.2f, 0f) },
+            };
+        }
+
+        /// The battle's floating texts (damage numbers, dodge, stun...): each kind a label prefab that rises for a second.
+        static void SetupTextFX(Torvaria.TextFX _fx)
+        {
+            object Info(Type _t, string _name)
+            {
+                var info = Activator.CreateInstance(_t);
+                foreach (var f in _t.GetFields().Where(f => typeof(Torvaria.TextFX.Info).IsAssignableFrom(f.FieldType)))
+                    f.SetValue(info, Info(f.FieldType, _name + "_" + f.Name));
+                if (info is Torvaria.TextFX.Info i)
+                {
+                    i.prefab = Placeholders.Template(_name);
+                    i.prefab.AddComponent<UILabel>();
+                    i.duration = 1f;
+                    i.speed = 50f;
+                }
+                return info;
+            }
+            foreach (var f in typeof(Torvaria.TextFX).GetFields().Where(f => f.FieldType.IsClass && f.FieldType.DeclaringType == typeof(Torvaria.TextFX)))
+                f.SetValue(_fx, Info(f.FieldType, f.Name));
+            _fx.hpUIInterval = 0.1f;
+            _fx.infoUIInterval = 0.3f;
         }
 
         /// A battle scene: its main camera (first, as the level's loader looks for it).
@@ -1179,6 +1220,52 @@ namespace Player
                 }
                 f.SetValue(si, slots);
             }
+        }
+
+        /// The characters' skill clips (the Skill table's animation_name) and the ones that shoot from afar (attack type 2).
+        static readonly string[] skillClips = { "Attack01", "Attack02", "Skill01", "Skill02", "Skill03", "Skill04", "Ultimate", "Support", "Passive" };
+        static readonly string[] ranged = { "Hero_Mireu", "Hero_Seren", "Guardian_StormArcher", "Guardian_FlameWitch", "Guardian_MoonPriest",
+            "Mob_OrcArcher", "Mob_DarkShaman" };
+
+        /// A character's prefab: its model with setup, navigation and collider, its skill clips, each carrying the hit event
+        /// (AE_Hit "CLIP_Hit", as AnimEventTrigger.GetHitEffectInfo names it), and the AnimEventTrigger's hit data for each key
+        /// (a combo hits its target, a skill the area); a clip's art stays blank.
+        static void SetupCharacter(GameObject _go, string _name)
+        {
+            _go.AddComponent<Torvaria.ObjectSetup>();
+            _go.AddComponent<NavMeshAgent>();
+            _go.AddComponent<CapsuleCollider>();
+            _go.AddComponent<Torvaria.CustomTarget>().target = _go;   // texts and effects stand on the character itself
+            UnityEngine.Object.DestroyImmediate(_go.transform.Find("target").gameObject);
+            var anim = _go.AddComponent<Animation>();
+            foreach (string clip in skillClips)
+            {
+                var c = new AnimationClip { name = clip };
+                c.SetCurve("", typeof(Transform), "localPosition.x", AnimationCurve.Linear(0f, 0f, 1f, 0f));
+                c.AddEvent(new AnimationEvent { time = 0.4f, functionName = "AE_Hit", stringParameter = clip + "_Hit" });
+                anim.AddClip(c, clip);
+            }
+            var aet = _go.AddComponent<Torvaria.AnimEventTrigger>();
+            float range = ranged.Contains(_name) ? 9f : 3f;
+            aet.hitEffects = skillClips.Select(clip => new Torvaria.AnimEventTrigger.HitEffectInfo
+            {
+                key = clip + "_Hit",
+                info = new Torvaria.EffectData.HitEffectInfo
+                {
+                    knockBackKey = "", prefabPath = "", customPrefabPath = null, audioPath = "", colorBlendingKey = "",   // no custom effect
+                    targeting = clip.StartsWith("Attack"), areaRange1 = range, areaRange2 = range,
+                    projectile = new Torvaria.EffectData.ProjectileInfo[0],
+                },
+            }).ToArray();
+            aet.playSoundDatas = new Torvaria.AnimEventTrigger.PlaySoundData[0];
+            aet.instantiateDatas = new Torvaria.AnimEventTrigger.InstantiateData[0];
+            aet.cameraShakeOptions = new Torvaria.CameraShakeOption[0];
+            aet.trailOptions = new Torvaria.AnimEventTrigger.TrailOption[0];
+            aet.attackMoveOptions = new Torvaria.AnimEventTrigger.AttackMoveOption[0];
+            aet.signals = new Torvaria.AnimEventTrigger.SignalInfo[0];
+            aet.playAnimInfos = new Torvaria.AnimEventTrigger.PlayAnimInfo[0];
+            aet.animLoopInfos = new Torvaria.AnimEventTrigger.AnimLoopInfo[0];
+            aet.substituteInfos = new Torvaria.AnimEventTrigger.SubstituteInfo[0];
         }
 
         /// A stage's level prefab: the environment (the party's starting point), the spawn groups "1" and "2" of the stage's

@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using System.Linq;
 using System.Text.Json.Nodes;
 using Torvaria.GameServer;
@@ -9,7 +11,7 @@ namespace Tests.Game
     public class BattleTests
     {
         [Fact]
-        public void AStageStartsWithItsWaveAndTimeLimitAndAWinPaysItsGoldAndExp()
+        public void AStageIsWonByFightingItsWavesAndTheWinPaysItsGoldAndExp()
         {
             var server = Play.StartServer();
             try
@@ -22,7 +24,9 @@ namespace Tests.Game
                 Assert.Contains("timer label=\"2:59\"", screen);
                 Assert.Contains("Hero_Leon(Clone)", screen);
                 Assert.Contains("Mob_Goblin(Clone)", screen);          // wave 1 (spawn group 1 of stage 1)
-                Assert.Contains("Mob_OrcArcher(Clone)", screen);       // wave 2
+                Assert.Matches("_damage\\(Clone\\) label=\"\\d+\"", screen);   // the hits' damage numbers
+                Assert.Matches("gauge sprite=- fill=0\\.\\d+", screen);         // a mob's HP bar down
+                Assert.Contains("Mob_OrcArcher(Clone)", screen);       // wave 2, once wave 1 has died
                 Assert.Contains("mGold label=\"120\"", screen);         // the stage's gold on the result
                 Assert.Contains("Exp label=\"EXP 35\"", screen);        // the hero's EXP from the stage
                 Assert.Contains("gold label=\"620\"", screen);          // back in the Lobby
@@ -38,19 +42,29 @@ namespace Tests.Game
         public void RunningOutOfTimeShowsTheGameOverAndFailsTheStage()
         {
             var server = Play.StartServer();
+            string data = Directory.CreateTempSubdirectory("torvaria-data").FullName;
             try
             {
                 Account a = Play.Account(server);
-                string screen = Play.InLobby(server, Play.Script("battle-timeout"));
+                foreach (string dir in new[] { "Datas", "Resources" })
+                    foreach (string f in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, dir), "*", SearchOption.AllDirectories))
+                    {
+                        string to = Path.Combine(data, Path.GetRelativePath(AppContext.BaseDirectory, f));
+                        Directory.CreateDirectory(Path.GetDirectoryName(to));
+                        File.Copy(f, to);
+                    }
+                string stages = Path.Combine(data, "Datas", "Table_StageStatus.txt");   // stage 1's time limit shorter than its fight
+                File.WriteAllText(stages, File.ReadAllText(stages).Replace("\t180\tLevel_Stage_01_01", "\t8\tLevel_Stage_01_01"), System.Text.Encoding.Unicode);
+                string screen = Play.Run(server, Play.Script("login") + "\n" + Play.Script("battle-timeout"), null, data);
 
-                Assert.Contains("timer label=\"2:58\"", screen);
+                Assert.Contains("timer label=\"0:06\"", screen);
                 Assert.Contains("gameOver\n  timeOver sprite=", screen.Replace("\r", ""));
                 Assert.Contains("MoveLobbyLabel label=\"로비로 이동\"", screen);
                 Assert.Contains("ticket label=\"55[626262]/[409FFF]61\"", screen);   // 6 leaves spent, none back
                 Assert.Empty(a.Runs);
                 Assert.False(a.StageStars.ContainsKey(1));
             }
-            finally { server.Stop(); }
+            finally { server.Stop(); Directory.Delete(data, true); }
         }
 
         [Fact]
@@ -87,6 +101,47 @@ namespace Tests.Game
                 string battle = screen.Substring(at);
                 Assert.Matches("icon2X sprite=Battle_Off\\s+icon2X sprite=Battle_On", battle);
                 Assert.Matches("autoBattle sprite=Battle_On\\s+autoBattle sprite=Battle_Off\\s+icon2X sprite=Battle_Off", battle);
+            }
+            finally { server.Stop(); }
+        }
+
+        [Fact]
+        public void TheHerosSkillAndDevilTriggerFromItsPortraitOnceTheGaugeIsFull()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                Play.Account(server);
+                string screen = Play.InLobby(server, Play.Script("battle-devil")).Replace("\r", "");
+                string[] pc = screen.Split("\npc\n");
+                Assert.Equal(3, pc.Length);
+                Assert.DoesNotContain("DevilTrigger_01(Clone)", pc[1]);                          // refused: the gauge is filling
+                Assert.Matches("devilGauge sprite=- fill=0(\\.[0-8]\\d*)?\n", pc[1]);
+                Assert.Contains("DevilTrigger_01(Clone)", pc[2]);                                // the devil's FX on the hero
+                Assert.Contains("UI_UltimateHeroGauge(Clone)", pc[2]);
+                Assert.Matches("devilGauge sprite=- fill=0\\.\\d+", pc[2]);                      // the devil's time runs down
+                Assert.Matches("focusEnemyAmount_(damage|cri)\\(Clone\\) label=\"\\d+\"", pc[2]);   // Awakening's hits
+                Assert.DoesNotContain("[Exception]", Play.Errors);
+            }
+            finally { server.Stop(); }
+        }
+
+        [Fact]
+        public void AGuardiansUltimateIsSummonedFromItsPortrait()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                Account a = Play.Account(server);
+                a.Guardians[203] = new Guardian { No = 203 };
+                a.Guardians[203].Skills["20311"] = 1;                  // its ultimate and first skill, as a summon gives them
+                a.Guardians[203].Skills["20321"] = 1;
+                string screen = Play.InLobby(server, Play.Script("battle-guardian")).Replace("\r", "");
+                Assert.Equal(new[] { 101, 203 }, a.BegunStages.Values.Single().Guardians);
+                Assert.Matches("Summoned Creatures\n    1\n      Guardian_BladeWolf\\(Clone\\)", screen);   // summoned beside the hero
+                Assert.Matches("portraits0 sprite=Icon_Guardian_BladeWolf fill=0\\.\\d+", screen);         // its portrait comes in
+                Assert.Matches("skillGauges0 sprite=-( fill=0\\.[5-9]\\d*)?\n\nportraits0", screen);            // its gauge filled from its hits
+                Assert.DoesNotContain("[Exception]", Play.Errors);
             }
             finally { server.Stop(); }
         }
