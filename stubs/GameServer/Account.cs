@@ -19,6 +19,13 @@ namespace Torvaria.GameServer
         public readonly Dictionary<int, int> HeroItems = new Dictionary<int, int>();      // hero slot 7 (necklace) / 8 (ring) -> item_no worn
         public readonly Dictionary<string, int[]> SlotUpgrades = new Dictionary<string, int[]>();   // p_equips slot -> { grade, exp } of its item
 
+        /// The skills of the first rarity: the ultimate and the first skill (Character table).
+        public Guardian FirstSkills(Tables t)
+        {
+            foreach (string s in new[] { "ultimate_skill_id", "skill_id_1" }) Skills[Table.Str(t["Character"].Row(No), s)] = 1;
+            return this;
+        }
+
         /// The gear at a slot (A-F normal, G-H superior, I-J hero): level 1 up to 10, grade 0 (superior gear sealed) until raised.
         public Gear GearOf(string slot)
         {
@@ -247,8 +254,7 @@ namespace Torvaria.GameServer
                 foreach (var row in tables["Character"].Rows)
                     if (Table.Int(row, "character_type") == 0)
                         a.Guardians[Table.Int(row, "id")] = new Guardian { No = Table.Int(row, "id"), Grade = Math.Max(1, Table.Int(row, "grade")) };
-                foreach (var g in a.Guardians.Values)   // the skills of the first rarity: the ultimate and the first skill
-                    foreach (string s in new[] { "ultimate_skill_id", "skill_id_1" }) g.Skills[Table.Str(tables["Character"].Row(g.No), s)] = 1;
+                foreach (var g in a.Guardians.Values) g.FirstSkills(tables);
                 a.Ticket = Table.Int(tables["TeamLevel"].Row(1), "max_ticket");
                 foreach (var row in tables["Daily_Achievement"].Rows)
                     a.Dailys[Table.Int(row, "ID")] = new DailyState();

@@ -94,7 +94,7 @@ namespace Torvaria.GameServer
                 var team = new List<int> { heroes[(rank + li) % heroes.Count] };
                 for (int i = 1; i < members; i++) team.Add(guardians[(rank + li + i) % guardians.Count]);
                 foreach (int no in team.Where(no => e.Guardians.All(g => g.No != no)))
-                    e.Guardians.Add(new Guardian { No = no, Level = e.Level, Rare = 1 + strength / 7 });
+                    e.Guardians.Add(new Guardian { No = no, Level = e.Level, Rare = 1 + strength / 7 }.FirstSkills(t));
                 if (up) e.Teams[lines[li]] = team; else e.Team = team;
             }
             return e;

@@ -215,7 +215,7 @@ namespace Tests.Game
                     f.Friends.Add(a.UserNo);
                 }
                 var pal = server.Accounts.Find("pal02");
-                pal.Guardians[202] = new Guardian { No = 202, Level = 7 };
+                pal.Guardians[202] = new Guardian { No = 202, Level = 7 }.FirstSkills(server.Tables);
                 pal.LeagueTeam = new List<int> { 103, 202 };                      // only the second friend is in the league
                 string screen = Play.InLobby(server, Play.Script("friend-battle"));
 
