@@ -928,6 +928,8 @@ namespace Player
             Many(_shop.mSpecialEvent.mPackageEvent, "mPackageBtnTextrues", Torvaria.Define.Value.PacakgeEventCount, _shop.mSpecialEvent.mPackageEvent.gameObject);
             // the crystal events' reward tier: its own reward icons (attendance reward cells)
             _shop.mSpecialEvent.mCrystalEvent.mRewardObj = Cell<Torvaria.CrystalEventSlot>("CrystalEventSlot", s => s.mReward = Cell<Torvaria.AttendRewardSlot>("AttendRewardSlot"));
+            // the special goods deal: its three goods slots (EventShopTableKey.slot_count)
+            Many(_shop.mSpecialEvent.mSpecialGoodsEvent, "mSlots", Torvaria.EventShopTableKey.slot_count, _shop.mSpecialEvent.mSpecialGoodsEvent.gameObject);
             // the gacha's result cards: one item card, or eleven cards each with its own animation
             foreach (var fx in new[] { _shop.mShopEffectUI, _shop.mShopEventEffect.mShopEffectUI })
             {

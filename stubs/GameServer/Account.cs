@@ -90,6 +90,7 @@ namespace Torvaria.GameServer
         public bool AttendOpen;                            // the day reached is not claimed yet
         public readonly Dictionary<string, ShopState> Shops = new Dictionary<string, ShopState>();   // rotating and point shops by reply key
         public int GoldBuys, TicketBuys, BuyEnd;   // gold (Midas) and leaves bought with crystals today, and the day's end
+        public int EShopNo, EShopEnd; public readonly int[] EShopBought = new int[3];   // user.e_shop: the special goods deal (EventShop row), its end, each slot bought
         public int JewelUsed;                                                                // crystals spent (the crystal use event counts them)
         public readonly List<int> JewelUseTaken = new List<int>(), JewelBuyTaken = new List<int>();   // crystal use / buy event tiers taken
         public int StorePaid, JewelBought;   // crystals a store confirmed paid and not yet granted (only a test sets it); crystals bought

@@ -4,7 +4,8 @@
 // Event.Info's crystal use / buy events ("GID:group|jewel_use_reward", "...|jewel_buy_reward": CrystalEvent, CrystalEventSlot)
 // and their reward claims (Own.JewelUse, Payment.JewelBuy), the player's crystals used and bought in user.jewel
 // (n_use, n_buy) and the tiers taken (user.jewel_use_reward, user.jewel_buy_reward), and Event.Info's hot time
-// ("...|hot_time_reward": its hours and each weekday's gold/exp bonus, HotTimeEvent, HotTimeInfoUI).
+// ("...|hot_time_reward": its hours and each weekday's gold/exp bonus, HotTimeEvent, HotTimeInfoUI); the special goods deal
+// (user.e_shop: a Table_EventShop row for the day, SpecialGoodsEvent) and its buying (Shop.EventShop.Buy, SpecialGoodsSlot).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -38,6 +39,7 @@ namespace Torvaria.GameServer
             s.Patch.Events["open_package_data.xml"] = () => PackageXml(s.Now);
             s.On("Own/JewelUse", r => Claim(r, true));
             s.On("Payment/JewelBuy", r => Claim(r, false));
+            s.On("Shop/EventShop/Buy", BuyGoods);
         }
 
         static byte[] MonthPayXml()
@@ -161,6 +163,46 @@ namespace Torvaria.GameServer
             JsonObject user = ShopHandlers.Wallet(a);
             user["jewel"] = JewelJson(a);
             user[use ? "jewel_use_reward" : "jewel_buy_reward"] = Taken(taken, use ? UseEventNo : BuyEventNo);
+            return new JsonObject { ["user"] = user, ["items"] = items };
+        }
+
+        /// user.e_shop: the day's deal, a Table_EventShop row (the next row when the last one ended), ending with the day.
+        public static JsonObject EShop(Request r, Account a)
+        {
+            if (a.EShopEnd <= r.Now)
+            {
+                var rows = r.Server.Tables["EventShop"].Rows;
+                int next = rows.FindIndex(row => Table.Int(row, "id") == a.EShopNo) + 1;
+                a.EShopNo = Table.Int(rows[next % rows.Count], "id");
+                a.EShopEnd = r.Now - r.Now % 86400 + 86400;
+                Array.Clear(a.EShopBought, 0, 3);
+            }
+            return new JsonObject { ["no"] = a.EShopNo, ["e_time"] = a.EShopEnd, ["first"] = a.EShopBought[0], ["second"] = a.EShopBought[1], ["third"] = a.EShopBought[2] };
+        }
+
+        /// A slot of the deal (index 0..2), once: its price (buy_type 0 gold, 1 crystals) taken, its goods given
+        /// (type 0 gold, 1 crystals, 2 leaves, 3/4 items).
+        static JsonObject BuyGoods(Request r)
+        {
+            Account a = r.Account;
+            int i = r.Int("index");
+            if (a.EShopEnd <= r.Now) throw new ResultException("ERR_FAILED_ALREADY_TIMEOUT");
+            var row = r.Server.Tables["EventShop"].Row(a.EShopNo);
+            if (row == null || i < 0 || i > 2) throw new ResultException(Results.FAILED);
+            if (a.EShopBought[i] > 0) throw new ResultException("ERR_FAILED_ALREADY_REWARD");
+            string slot = "slot" + (i + 1) + "_";
+            if (!ShopHandlers.Take(a, Table.Int(row, slot + "buy_type") == 1 ? "jewel" : "gold", Table.Int(row, slot + "buy_value"))) throw new ResultException(Results.FAILED);
+            a.EShopBought[i] = r.Now;
+            int type = Table.Int(row, slot + "type"), value = Table.Int(row, slot + "value"), item = Table.Int(row, slot + "id");
+            var items = new JsonObject();
+            if (type == 0) a.Gold += value;
+            else if (type == 1) a.Jewel += value;
+            else if (type == 2) a.Ticket += value;
+            else { ShopHandlers.AddItem(a, item, value); items = ShopHandlers.ItemsJson(a, item); }
+            JsonObject user = ShopHandlers.Wallet(a);
+            user["jewel"] = JewelJson(a);
+            user["e_shop"] = EShop(r, a);
+            user["ticket"] = LobbyHandlers.Ticket(a, r.Server.Tables, r.Now);   // SpecialGoodsSlot reads its count and u_time
             return new JsonObject { ["user"] = user, ["items"] = items };
         }
     }

@@ -129,6 +129,7 @@ namespace Torvaria.GameServer
                 ["package"] = new JsonObject(), ["refresh"] = new JsonObject(),
                 ["vip"] = ShopHandlers.VipJson(a, r.Now),
                 ["attend"] = ShopHandlers.AttendJson(r, a),
+                ["e_shop"] = EventHandlers.EShop(r, a),
             };
             return new JsonObject
             {

@@ -481,5 +481,29 @@ namespace Tests.Game
             Assert.True((int)reply["user"]["daily_gold"]["second"] > 0 && (int)reply["user"]["daily_gold"]["third"] > 0);
             Assert.Equal(20000, a.Gold);
         }
+
+        [Fact]
+        public void ASpecialGoodIsBoughtOnceItsSlotSoldOutAndTheSameSlotAgainRefused()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                var a = Play.Account(server);
+                a.Jewel = 400;
+                string screen = Play.InLobby(server, Play.Script("special-goods"));
+                Assert.DoesNotContain("[Exception]", Play.Errors);
+                Assert.Contains("mName label=\"골드 보상 50000\"", screen);                 // the day's deal: Table_EventShop row 1
+                Assert.Contains("mBuyValue label=\"150\"", screen);
+                Assert.Contains("mSoldOut", screen);                                          // the bought slot sold out
+                Assert.Contains("cash label=\"250\"", screen);
+                Assert.Contains("label label=\"크리스탈이 부족합니다.\"", screen);              // the third (300) beyond the crystals left
+                Assert.Contains("EventShop/Buy\nERR_FAILED_ALREADY_REWARD", Play.Errors.Replace("\r", ""));   // the same slot again
+                Assert.Equal(1, a.EShopNo);
+                Assert.Equal(250, a.Jewel);                                                   // the second buy of the slot refused
+                Assert.Equal(20, a.Items[5000001]);
+                Assert.True(a.EShopBought[1] > 0 && a.EShopBought[0] == 0 && a.EShopBought[2] == 0);
+            }
+            finally { server.Stop(); }
+        }
     }
 }

@@ -489,6 +489,9 @@ namespace Torvaria
             if (userInfo.Keys.Contains("daily_gold") == true)
                 References._GamerData.mGoldEnterTime.Set(LitJson.JsonMapper.ToObject<Torvaria.ServerDataScheme.EnterTime>(userInfo["daily_gold"].ToJson()));
 
+            if (userInfo.Keys.Contains("e_shop") == true)
+                References._GamerData.mSpecialGoodsEvent.Set(LitJson.JsonMapper.ToObject<Torvaria.ServerDataScheme.EventShop>(userInfo["e_shop"].ToJson()));
+
             References._GamerData.SetContentsEnter(_msg);
 
             References._GamerData.StageData = new Stage();
