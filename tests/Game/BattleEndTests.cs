@@ -64,6 +64,7 @@ namespace Tests.Game
                 Account a = Play.Account(server);
                 a.StageStars[1] = 3;
                 a.TeamLevel = 10;
+                a.Guardians[101].Level = 15;                                         // a hero who lives through the bonus stage's fight
                 server.ClockOffset = ToHour(server, 10);
                 string screen = Run(server, "battle-bonus-win");
                 Assert.Contains("Mob_Goblin(Clone)", screen);                        // the bonus stage's group 1 (Table_BonusContents)
@@ -109,13 +110,15 @@ namespace Tests.Game
         public void ABonusStageLostOnTimeSendsItsFail()
         {
             var server = Play.StartServer();
+            string data = Play.DataWith("StageStatus", "\t180\tLevel_B", "\t8\tLevel_B");   // the bonus stage's time limit shorter than its fight
             try
             {
                 Account a = Play.Account(server);
                 a.StageStars[1] = 3;
                 a.TeamLevel = 10;
+                a.Guardians[101].Level = 15;                                         // a hero who lives until the time runs out
                 server.ClockOffset = ToHour(server, 10);
-                string screen = Run(server, "battle-bonus-timeout");
+                string screen = Play.Run(server, Play.Script("login") + "\n" + Play.Script("battle-bonus-timeout"), null, data).Replace("\r", "");
                 Assert.Contains("gameOver\n  timeOver sprite=", screen);
                 Assert.Contains("/Daily/BounsStageFail", Play.Errors);
                 Assert.Empty(a.ContentStages);
@@ -123,7 +126,7 @@ namespace Tests.Game
                 Assert.Contains("gold label=\"10,000\"", screen);
                 Assert.DoesNotContain("[Exception]", Play.Errors);
             }
-            finally { server.Stop(); }
+            finally { server.Stop(); System.IO.Directory.Delete(data, true); }
         }
 
         [Fact]

@@ -42,19 +42,10 @@ namespace Tests.Game
         public void RunningOutOfTimeShowsTheGameOverAndFailsTheStage()
         {
             var server = Play.StartServer();
-            string data = Directory.CreateTempSubdirectory("torvaria-data").FullName;
+            string data = Play.DataWith("StageStatus", "\t180\tLevel_Stage_01_01", "\t8\tLevel_Stage_01_01");   // stage 1's time limit shorter than its fight
             try
             {
                 Account a = Play.Account(server);
-                foreach (string dir in new[] { "Datas", "Resources" })
-                    foreach (string f in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, dir), "*", SearchOption.AllDirectories))
-                    {
-                        string to = Path.Combine(data, Path.GetRelativePath(AppContext.BaseDirectory, f));
-                        Directory.CreateDirectory(Path.GetDirectoryName(to));
-                        File.Copy(f, to);
-                    }
-                string stages = Path.Combine(data, "Datas", "Table_StageStatus.txt");   // stage 1's time limit shorter than its fight
-                File.WriteAllText(stages, File.ReadAllText(stages).Replace("\t180\tLevel_Stage_01_01", "\t8\tLevel_Stage_01_01"), System.Text.Encoding.Unicode);
                 string screen = Play.Run(server, Play.Script("login") + "\n" + Play.Script("battle-timeout"), null, data);
 
                 Assert.Contains("timer label=\"0:06\"", screen);

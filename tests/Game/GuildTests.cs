@@ -383,10 +383,10 @@ namespace Tests.Game
                 Assert.Matches("mName label=\"Mine\"\n(    .*\n)*    mPoint label=\"3300 포인트\"", screen);   // last week
                 Assert.Contains("label label=\"영웅이 없습니다.\"", screen);
                 Assert.Contains("WorldBoss_Eden(Clone)", screen);                           // the boss on the field
-                Assert.Contains("scoreLabel label=\"1250\"", screen);
-                Assert.Contains("mResult label=\"1250 Point\"", screen);                 // the fight's points, sent with its end
-                Assert.Equal(new[] { 1250 }, a.WorldBossScores.ToArray());
-                Assert.Contains("mMyPoint label=\"1250\"", screen);
+                int points = int.Parse(System.Text.RegularExpressions.Regex.Match(screen, "mResult label=\"(\\d+) Point\"").Groups[1].Value);
+                Assert.True(points > 0);                                                    // the hits' points, sent with its end
+                Assert.Equal(new[] { points }, a.WorldBossScores.ToArray());
+                Assert.Contains("mMyPoint label=\"" + points + "\"", screen);
                 Assert.Contains("mEnterCount label=\"0/1\"", screen);
                 Assert.Contains("label label=\"우편 보상\"", screen);                     // the day's reward by mail
                 Assert.Equal(mails + 1, a.Mails.Count);

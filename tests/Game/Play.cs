@@ -20,6 +20,22 @@ namespace Tests.Game
             return server;
         }
 
+        /// A copy of the shipped data (--data) with one replacement in a table (a stage's time limit shorter than its fight).
+        public static string DataWith(string _table, string _from, string _to)
+        {
+            string data = Directory.CreateTempSubdirectory("torvaria-data").FullName;
+            foreach (string dir in new[] { "Datas", "Resources" })
+                foreach (string f in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, dir), "*", SearchOption.AllDirectories))
+                {
+                    string to = Path.Combine(data, Path.GetRelativePath(AppContext.BaseDirectory, f));
+                    Directory.CreateDirectory(Path.GetDirectoryName(to));
+                    File.Copy(f, to);
+                }
+            string table = Path.Combine(data, "Datas", "Table_" + _table + ".txt");
+            File.WriteAllText(table, File.ReadAllText(table).Replace(_from, _to), System.Text.Encoding.Unicode);
+            return data;
+        }
+
         /// A script of player/ (NAME, or NAME.txt).
         public static string Script(string _name)
         {

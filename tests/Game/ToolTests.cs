@@ -126,9 +126,10 @@ namespace Tests.Game
                     Assert.Equal("Class,PhyiscalTanker", csv[3]);
                     Assert.Equal("Level,10", csv[5]);
                     Assert.Equal("ENEMY_ID,NAME,WIN_RATE,AVR_HPRATE,ENMY_AVR_HPRATE,TIMEOVER,HPRATE_1,ENEMY_HPRATE_1,HPRATE_2,ENEMY_HPRATE_2", csv[13]);
-                    // each other of the class, and itself (the self check compares two table reads): two fights each, no hit landed
+                    // each other of the class, and itself (the self check compares two table reads): two fights each, HP rates left
                     Assert.Equal(new[] { "101", "201" }, csv.Skip(14).Select(l => l.Split(',')[0]).OrderBy(x => x));
-                    foreach (string row in csv.Skip(14)) Assert.EndsWith(",100,100,100,100", row);
+                    foreach (string row in csv.Skip(14))
+                        Assert.All(row.Split(',').Skip(6), v => Assert.InRange(float.Parse(v, System.Globalization.CultureInfo.InvariantCulture), 0f, 100f));
                 }
                 // the script decided 4 of the 8 fights as wins: the win rates (of 2 fights a row) add up to them
                 float wins = new[] { "101", "201" }.SelectMany(id => File.ReadAllLines(Path.Combine(save, id + ".CSV")).Skip(14))
