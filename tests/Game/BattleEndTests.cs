@@ -158,6 +158,7 @@ namespace Tests.Game
             try
             {
                 Account a = Play.Account(server);
+                a.Guardians[101].Level = 15;                                         // a hero who lives through the mission's fight
                 a.StageStars[1] = 3;
                 a.TeamLevel = 15;
                 Ask(server, a, "/Mission/Info");                               // the day's missions drawn (three of the four rows)

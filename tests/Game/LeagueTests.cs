@@ -214,7 +214,6 @@ namespace Tests.Game
                     a.Friends.Add(f.UserNo);
                     f.Friends.Add(a.UserNo);
                 }
-                a.Guardians[101].Level = 15;                                       // strong enough for the friend's team
                 var pal = server.Accounts.Find("pal02");
                 pal.Guardians[202] = new Guardian { No = 202, Level = 7 }.FirstSkills(server.Tables);
                 pal.LeagueTeam = new List<int> { 103, 202 };                      // only the second friend is in the league
