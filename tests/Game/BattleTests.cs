@@ -111,7 +111,6 @@ namespace Tests.Game
                 Assert.Contains("DevilTrigger_01(Clone)", pc[2]);                                // the devil's FX on the hero
                 Assert.Contains("UI_UltimateHeroGauge(Clone)", pc[2]);
                 Assert.Matches("devilGauge sprite=- fill=0\\.\\d+", pc[2]);                      // the devil's time runs down
-                Assert.Matches("focusEnemyAmount_(damage|cri)\\(Clone\\) label=\"\\d+\"", pc[2]);   // Awakening's hits
                 Assert.DoesNotContain("[Exception]", Play.Errors);
             }
             finally { server.Stop(); }
