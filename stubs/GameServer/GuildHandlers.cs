@@ -447,6 +447,13 @@ namespace Torvaria.GameServer
         /// guild's total of its members' points.
         static JsonObject WorldBossRank(Request r)
         {
+            return GuildRanking(r, m => ThisWeek(m, r.Now), false);
+        }
+
+        /// A guild ranking: "info" the guilds (as the search's text), then each guild's total of its members' points (only the
+        /// guilds that scored, where asked).
+        static JsonObject GuildRanking(Request r, Func<Account, int> points, bool scoredOnly)
+        {
             var o = new JsonObject();
             var info = new JsonArray();
             o["info"] = info;
@@ -454,8 +461,9 @@ namespace Torvaria.GameServer
             lock (list)
                 foreach (var g in list)
                 {
+                    int total = g.Members.Select(no => r.Server.Accounts.Find(no)).Where(m => m != null).Sum(points);
+                    if (scoredOnly && total == 0) continue;
                     info.Add(SearchText(r.Server, g));
-                    int total = g.Members.Select(no => r.Server.Accounts.Find(no)).Where(m => m != null).Sum(m => ThisWeek(m, r.Now));
                     o[(info.Count).ToString()] = new JsonObject { ["guild_no"] = g.No.ToString(), ["score"] = total };
                 }
             return new JsonObject { ["gboss"] = new JsonObject { ["guilds"] = o } };
@@ -494,26 +502,13 @@ namespace Torvaria.GameServer
         static JsonObject WorldBossBefore(Request r)
         {
             Mine(r, false);
-            int last = WeekStart(r.Now) - 7 * 86400, n = 0;
-            var o = new JsonObject();
-            var info = new JsonArray();
-            o["info"] = info;
-            List<GuildData> list = Guilds(r.Server);
-            lock (list)
-                foreach (var g in list)
-                {
-                    int total = 0;
-                    foreach (Account m in g.Members.Select(no => r.Server.Accounts.Find(no)).Where(m => m != null))
-                    {
-                        ThisWeek(m, r.Now);
-                        int p;
-                        if (m.WorldBossPast.TryGetValue(last, out p)) total += p;
-                    }
-                    if (total == 0) continue;
-                    info.Add(SearchText(r.Server, g));
-                    o[(++n).ToString()] = new JsonObject { ["guild_no"] = g.No.ToString(), ["score"] = total };
-                }
-            return new JsonObject { ["gboss"] = new JsonObject { ["guilds"] = o } };
+            int last = WeekStart(r.Now) - 7 * 86400;
+            return GuildRanking(r, m =>
+            {
+                ThisWeek(m, r.Now);
+                int p;
+                return m.WorldBossPast.TryGetValue(last, out p) ? p : 0;
+            }, true);
         }
 
         /// A world boss fight: today's entries (ContentsInfo 24 enter_limit) counted; the fight's uuid for its end.
