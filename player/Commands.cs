@@ -7,7 +7,7 @@ namespace Player
 {
     /// <summary>
     /// Typed commands, one a line, as a person would give them to the running game:
-    ///   tap PATH | fire PATH METHOD [ARG...] | type PATH TEXT | submit PATH TEXT
+    ///   tap PATH | fire PATH METHOD [ARG...] | type PATH TEXT | submit PATH TEXT | touch X Y | touch PATH
     ///   key KEY | hold KEY SECONDS | frames N | seconds S | dump [PATH] | quit
     /// PATH is a GameObject path from a root ("UIRoot/Login/Guest"), or a name found anywhere; "PARENT/NAME#2" is the second
     /// active child of PARENT named NAME, "PARENT/NAME~TEXT" the one showing a label that reads TEXT; a part of a path may
@@ -33,6 +33,11 @@ namespace Player
                 case "tap":
                     if (!UICamera.Tap(Find(rest(1)))) _out.WriteLine("! not tappable: " + rest(1));
                     Engine.Frames(1);
+                    break;
+                case "touch":   // a finger on the screen itself (the battle's ground or a unit): at X Y, or where the camera shows PATH
+                    float x;
+                    Input.SetMousePosition(w.Length == 3 && float.TryParse(w[1], out x) ? new Vector3(x, float.Parse(w[2]), 0f) : Camera.main.WorldToScreenPoint(Find(rest(1)).transform.position));
+                    Input.PressMouse(); Engine.Frames(1); Input.ReleaseMouse(); Engine.Frames(1);
                     break;
                 case "fire":
                     if (!EventDelegate.Fire(Find(w[1]), w[2], w.Skip(3).Select(Arg).ToArray())) _out.WriteLine("! no method " + w[2] + " on " + w[1]);
