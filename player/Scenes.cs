@@ -1421,12 +1421,12 @@ namespace Player
         }
 
         /// The arena simulator as the developers set it in its prefab: the heroes and guardians of one class (physical tankers)
-        /// at grade 1, level 10 (rarity 1), two fights with each other of the class, one CSV per tested character in the save folder.
+        /// at grade 1, level 10 (rarity 1), one fight with each other of the class, one CSV per tested character in the save folder.
         static void SetupArenaSimul(Torvaria.ArenaSimulator _simul)
         {
             _simul.simulationInfo = new Torvaria.ArenaSimulator.SimulationInfo
             {
-                grade = 1, rarityType = 0, battleCount = 2, speed = 2f, resultCSV = Application.persistentDataPath, skipExistingFile = true,
+                grade = 1, rarityType = 0, battleCount = 1, speed = 2f, resultCSV = Application.persistentDataPath, skipExistingFile = true,
                 ignoreClasses = new[] { Torvaria.ClassType.MagicTanker, Torvaria.ClassType.PhyiscalShortDealer, Torvaria.ClassType.PhyiscalLongDealer, Torvaria.ClassType.MagicDealer, Torvaria.ClassType.Supporter },
                 rarityInfos = new[] { new Torvaria.ArenaSimulator.SimulationInfo.RarityInfo { rarityID = 1, level = 10 }, new Torvaria.ArenaSimulator.SimulationInfo.RarityInfo { rarityID = 2, level = 20 } },
             };

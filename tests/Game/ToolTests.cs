@@ -110,7 +110,7 @@ namespace Tests.Game
         }
 
         [Fact]
-        public void TheArenaSimulatorFightsEachTankerOfTheClassAndWritesACsvPerTestedCharacter()
+        public void TheArenaSimulatorFightsEachTankerOfTheClassToItsEndAndWritesACsvPerTestedCharacter()
         {
             var server = Play.StartServer();
             string save = Directory.CreateTempSubdirectory("torvaria-save").FullName;
@@ -119,22 +119,25 @@ namespace Tests.Game
                 string screen = Play.Run(server, Play.Script("tools-arena"), save);   // the arena scene played alone: no login
                 NoExceptionIn("Arena|HPBar|RefInGameUI|ExportCharacterStat");
                 Assert.Matches("allyPos0\\n    (Hero_Leon|Guardian_IronGolem)\\(Clone\\)", screen);
+                Assert.Matches("allyTeamInfo\\n(.*\\n)*?    hpGauge sprite=- fill=0\\.\\d+", screen);     // 30 s in: the first fight's hits land
                 foreach (string id in new[] { "101", "201" })
                 {
                     string[] csv = File.ReadAllLines(Path.Combine(save, id + ".CSV"));
                     Assert.Equal("TestID," + id, csv[0]);
                     Assert.Equal("Class,PhyiscalTanker", csv[3]);
                     Assert.Equal("Level,10", csv[5]);
-                    Assert.Equal("ENEMY_ID,NAME,WIN_RATE,AVR_HPRATE,ENMY_AVR_HPRATE,TIMEOVER,HPRATE_1,ENEMY_HPRATE_1,HPRATE_2,ENEMY_HPRATE_2", csv[13]);
-                    // each other of the class, and itself (the self check compares two table reads): two fights each, HP rates left
+                    Assert.Equal("ENEMY_ID,NAME,WIN_RATE,AVR_HPRATE,ENMY_AVR_HPRATE,TIMEOVER,HPRATE_1,ENEMY_HPRATE_1", csv[13]);
+                    // each other of the class, and itself (the self check compares two table reads): each fight ended on its own,
+                    // one side wiped out and the other left with HP (no time-over in the arena)
                     Assert.Equal(new[] { "101", "201" }, csv.Skip(14).Select(l => l.Split(',')[0]).OrderBy(x => x));
                     foreach (string row in csv.Skip(14))
-                        Assert.All(row.Split(',').Skip(6), v => Assert.InRange(float.Parse(v, System.Globalization.CultureInfo.InvariantCulture), 0f, 100f));
+                    {
+                        float[] rates = row.Split(',').Skip(6).Select(v => float.Parse(v, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
+                        Assert.Equal(0f, rates.Min());
+                        Assert.InRange(rates.Max(), 0.1f, 100f);
+                        Assert.Equal("0", row.Split(',')[5]);
+                    }
                 }
-                // the script decided 4 of the 8 fights as wins: the win rates (of 2 fights a row) add up to them
-                float wins = new[] { "101", "201" }.SelectMany(id => File.ReadAllLines(Path.Combine(save, id + ".CSV")).Skip(14))
-                    .Sum(l => float.Parse(l.Split(',')[2], System.Globalization.CultureInfo.InvariantCulture) * 2 / 100);
-                Assert.Equal(4f, wins);
             }
             finally { server.Stop(); Directory.Delete(save, true); }
         }
