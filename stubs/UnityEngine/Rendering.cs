@@ -489,23 +489,49 @@ namespace UnityEngine
         public Material material { get; set; }
     }
 
-    /// <summary>Gizmos draw nothing (no renderer); the state is kept.</summary>
+    /// <summary>Gizmos: what scripts draw in OnDrawGizmos, which the editor's Scene view calls on each enabled script when it
+    /// repaints. No renderer: a repaint of an object (Drawn) records each shape as a line of text, its centre through
+    /// Gizmos.matrix in world space; outside a repaint the calls draw nothing.</summary>
     public static class Gizmos
     {
         public static Color color { get; set; } = Color.white;
         public static Matrix4x4 matrix { get; set; } = Matrix4x4.identity;
-        public static void DrawLine(Vector3 from, Vector3 to) { }
-        public static void DrawRay(Vector3 from, Vector3 direction) { }
-        public static void DrawRay(Ray r) { }
-        public static void DrawWireCube(Vector3 center, Vector3 size) { }
-        public static void DrawCube(Vector3 center, Vector3 size) { }
-        public static void DrawSphere(Vector3 center, float radius) { }
-        public static void DrawWireSphere(Vector3 center, float radius) { }
-        public static void DrawIcon(Vector3 center, string name) { }
-        public static void DrawIcon(Vector3 center, string name, bool allowScaling) { }
-        public static void DrawFrustum(Vector3 center, float fov, float maxRange, float minRange, float aspect) { }
+        static List<string> s_Drawn;
+        static string F(float v) { return v.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture); }
+        static string V(Vector3 v) { return "(" + F(v.x) + ", " + F(v.y) + ", " + F(v.z) + ")"; }
+        static void Draw(string shape, Vector3 at, string size)
+        {
+            if (s_Drawn != null) s_Drawn.Add(shape + " at " + V(matrix.MultiplyPoint(at)) + " " + size + " " + color);
+        }
+        /// <summary>The Scene view's repaint of one object: OnDrawGizmos of each enabled script on it (color white and matrix
+        /// identity before each), the shapes drawn.</summary>
+        public static List<string> Drawn(GameObject go)
+        {
+            var drawn = new List<string>();
+            foreach (Component c in go.GetComponents<Component>())
+            {
+                MonoBehaviour mb = c as MonoBehaviour;
+                if (mb == null || !mb.enabled) continue;
+                System.Reflection.MethodInfo m = Messages.Find(mb.GetType(), "OnDrawGizmos", null);
+                if (m == null || m.GetParameters().Length != 0) continue;
+                color = Color.white; matrix = Matrix4x4.identity; s_Drawn = drawn;
+                try { Messages.Invoke(mb, m, null); } finally { s_Drawn = null; }
+            }
+            color = Color.white; matrix = Matrix4x4.identity;
+            return drawn;
+        }
+        public static void DrawLine(Vector3 from, Vector3 to) { Draw("Line", from, "to " + V(matrix.MultiplyPoint(to))); }
+        public static void DrawRay(Vector3 from, Vector3 direction) { Draw("Ray", from, "direction " + V(direction)); }
+        public static void DrawRay(Ray r) { DrawRay(r.origin, r.direction); }
+        public static void DrawWireCube(Vector3 center, Vector3 size) { Draw("WireCube", center, "size " + V(size)); }
+        public static void DrawCube(Vector3 center, Vector3 size) { Draw("Cube", center, "size " + V(size)); }
+        public static void DrawSphere(Vector3 center, float radius) { Draw("Sphere", center, "radius " + F(radius)); }
+        public static void DrawWireSphere(Vector3 center, float radius) { Draw("WireSphere", center, "radius " + F(radius)); }
+        public static void DrawIcon(Vector3 center, string name) { Draw("Icon", center, name); }
+        public static void DrawIcon(Vector3 center, string name, bool allowScaling) { Draw("Icon", center, name); }
+        public static void DrawFrustum(Vector3 center, float fov, float maxRange, float minRange, float aspect) { Draw("Frustum", center, "fov " + F(fov)); }
         public static void DrawGUITexture(Rect screenRect, Texture texture) { }
-        public static void DrawMesh(Mesh mesh, Vector3 position = default(Vector3), Quaternion rotation = default(Quaternion), Vector3 scale = default(Vector3)) { }
+        public static void DrawMesh(Mesh mesh, Vector3 position = default(Vector3), Quaternion rotation = default(Quaternion), Vector3 scale = default(Vector3)) { Draw("Mesh", position, "scale " + V(scale)); }
     }
 
     public static class RenderSettings

@@ -385,7 +385,7 @@ public class UICamera : MonoBehaviour
     public static void Reset() { End(); s_Pressed = null; s_Selected = null; hoveredObject = null; isDragging = false; }
 }
 
-/// <summary>Headless screen: a text dump of the active hierarchy with each widget's state.</summary>
+/// <summary>Headless screen: a text dump of the active hierarchy with each widget's state (and the gizmos its scripts draw).</summary>
 public static class NGUIDump
 {
     /// <summary>Every active root object, in scene order.</summary>
@@ -410,6 +410,7 @@ public static class NGUIDump
         string st = State(go);
         if (st.Length > 0) sb.Append(' ').Append(st);
         sb.Append('\n');
+        foreach (string g in Gizmos.Drawn(go)) sb.Append(' ', depth * 2 + 2).Append("gizmo ").Append(g).Append('\n');   // the Scene view's gizmos
         foreach (Transform c in go.transform) Walk(c.gameObject, depth + 1, sb);
     }
     static string F(float v) { return v.ToString("0.##", CultureInfo.InvariantCulture); }
