@@ -108,6 +108,7 @@ namespace Player
                 R("StageTest", typeof(StageTest)),
                 R("SceneEnvLoader", typeof(Torvaria.SceneEnvLoader)),
                 R("InGameUILayout", typeof(InGameUILayout)),
+                R("DrawEffectArea", typeof(Test.DrawEffectArea)), R("AutoDrawEffectArea", typeof(Test.AutoDrawEffectArea)),
                 R("SkillHotKey", typeof(Test.SkillHotKey)),
                 R("ManualSkillHotKey", typeof(Test.ManualSkillHotKey)),
                 R("HeroTools", typeof(HeroTools)),
@@ -1363,6 +1364,9 @@ namespace Player
             var manual = UnityEngine.Object.FindObjectOfType<Test.ManualSkillHotKey>();
             manual.playerController = Torvaria.References.Inst.pc;
             manual.hotKeys = new[] { HotKey(KeyCode.Q, "10121"), HotKey(KeyCode.W, "10131") };
+            // the effect-area drawers (the Scene view's gizmos): the player's hero's last effect, and the selected hero's in green
+            UnityEngine.Object.FindObjectOfType<Test.DrawEffectArea>().autoTargetPC = true;
+            UnityEngine.Object.FindObjectOfType<Test.AutoDrawEffectArea>().drawColor = Color.green;
         }
 
         static Test.AHotKeyController.HotKey HotKey(KeyCode _key, string _semantic)

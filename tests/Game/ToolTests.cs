@@ -203,6 +203,25 @@ namespace Tests.Game
         }
 
         [Fact]
+        public void TheEffectAreaDrawersDrawTheHerosLastEffectAsTheEditorsGizmos()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                string screen = Play.InLobby(server, Play.Script("tools-effectarea"));
+                NoExceptionIn("DrawEffectArea|AutoDrawEffectArea|ActionEffectManager");
+                Assert.StartsWith("DrawEffectArea\n  target\n\n", screen.Substring(screen.IndexOf("DrawEffectArea")));   // no effect yet
+                // the hero's blow: its circle around the forward point, the auto drawer's twice as wide in green, a targeting sphere
+                var area = System.Text.RegularExpressions.Regex.Match(screen, "DrawEffectArea\n  gizmo WireSphere at (\\(.*\\)) radius ([\\d.]+) RGBA\\(1.000, 1.000, 1.000, 1.000\\)\n");
+                Assert.True(area.Success);
+                float r = float.Parse(area.Groups[2].Value, System.Globalization.CultureInfo.InvariantCulture);
+                Assert.Contains("AutoDrawEffectArea\n  gizmo WireSphere at " + area.Groups[1].Value + " radius " + (r * 2).ToString(System.Globalization.CultureInfo.InvariantCulture)
+                    + " RGBA(0.000, 1.000, 0.000, 1.000)\n  gizmo Sphere at " + area.Groups[1].Value + " radius 1 RGBA(0.000, 1.000, 1.000, 1.000)", screen);
+            }
+            finally { server.Stop(); }
+        }
+
+        [Fact]
         public void TheItemSheetListsTheItemsShopsSellWithAnIconEach()
         {
             var server = Play.StartServer();
