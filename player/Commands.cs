@@ -30,6 +30,11 @@ namespace Player
                 case "dump":
                     _out.WriteLine(w.Length > 1 ? NGUIDump.Dump(Find(rest(1))) : NGUIDump.Dump());
                     break;
+                case "inspect":     // the object's scripts as the editor's inspector shows them: their public fields of plain values
+                    foreach (MonoBehaviour mb in Find(rest(1)).GetComponents<MonoBehaviour>())
+                        _out.WriteLine(mb.GetType().Name + string.Concat(mb.GetType().GetFields().Where(f => f.FieldType.IsPrimitive || f.FieldType.IsEnum || f.FieldType == typeof(string))
+                            .Select(f => " " + f.Name + "=" + Convert.ToString(f.GetValue(mb), System.Globalization.CultureInfo.InvariantCulture))));
+                    break;
                 case "tap":
                     if (!UICamera.Tap(Find(rest(1)))) _out.WriteLine("! not tappable: " + rest(1));
                     Engine.Frames(1);
