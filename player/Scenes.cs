@@ -109,6 +109,7 @@ namespace Player
                 R("SceneEnvLoader", typeof(Torvaria.SceneEnvLoader)),
                 R("InGameUILayout", typeof(InGameUILayout)),
                 R("DrawEffectArea", typeof(Test.DrawEffectArea)), R("AutoDrawEffectArea", typeof(Test.AutoDrawEffectArea)),
+                R("CreatureCounter", typeof(CounterSpawner), typeof(Test.CreatureCounter)),
                 R("SkillHotKey", typeof(Test.SkillHotKey)),
                 R("ManualSkillHotKey", typeof(Test.ManualSkillHotKey)),
                 R("HeroTools", typeof(HeroTools)),
@@ -1382,6 +1383,34 @@ namespace Player
             {
                 Torvaria.References._GamerData.selectStageID = 1;
                 Torvaria.References._GamerData.selectPartyID = 1;
+            }
+        }
+
+        /// The battle test scene's creature counter as the scene held it: the spawners it counts are its children, of the kind
+        /// hand-placed in a scene (Spawner: spawn points with a table id each, no stage table; the stage's own waves are SpawnInfo,
+        /// which it does not count): one of two goblins (3001) at level 1 beside the stage's first wave, 2 s in. Its serialized
+        /// signal lists empty, as the inspector leaves them.
+        class CounterSpawner : MonoBehaviour
+        {
+            void Awake()
+            {
+                var go = new GameObject("Spawner");
+                go.SetActive(false);
+                go.transform.parent = transform;
+                go.transform.position = new Vector3(3f, 0f, 4f);
+                var spawner = go.AddComponent<Torvaria.Spawner>();
+                spawner.manualDirection = true;
+                spawner.signalOnDestroy = Signal();
+                spawner.signalOnTime = Signal();
+                spawner.signalOnChangeHP = new Torvaria.ASpawner.SignalOnChangeHP[0];
+                spawner.spawnPoints = new[] { new Torvaria.Spawner.SpawnPoint { point = go.transform, tableID = 3001, num = 2, level = 1, delay = 2f,
+                    signalOnSpawn = Signal(), signalOnDie = Signal(), killThemAll = new Torvaria.ASpawner[0] } };
+                go.SetActive(true);
+            }
+
+            static Torvaria.FCHelperEX Signal()
+            {
+                return new Torvaria.FCHelperEX { functions = new Torvaria.FCHelperEX.HelperEX[0] };
             }
         }
 

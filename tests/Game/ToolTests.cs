@@ -222,6 +222,24 @@ namespace Tests.Game
         }
 
         [Fact]
+        public void TheCreatureCounterCountsTheCreaturesOfTheSpawnersUnderIt()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                string screen = Play.InLobby(server, Play.Script("tools-creaturecounter"));
+                NoExceptionIn("CreatureCounter|ASpawner|ABaseSpawner|Spawner");
+                int[] counts = System.Text.RegularExpressions.Regex.Matches(screen, "CreatureCounter num=(\\d+)").Select(m => int.Parse(m.Groups[1].Value)).ToArray();
+                Assert.Equal(7, counts.Length);
+                Assert.Equal(new[] { 0, 2 }, counts.Take(2));                  // before the spawner's delay, then its two goblins
+                Assert.Matches("CreatureCounter\n  Spawner\n    Mob_Goblin\\(Clone\\)\\d+\n(    .*\n)*    Mob_Goblin\\(Clone\\)", screen);
+                for (int i = 2; i < counts.Length; i++) Assert.True(counts[i] <= counts[i - 1]);   // the hero kills them: never more
+                Assert.Equal(0, counts[6]);                                     // both dead
+            }
+            finally { server.Stop(); }
+        }
+
+        [Fact]
         public void TheItemSheetListsTheItemsShopsSellWithAnIconEach()
         {
             var server = Play.StartServer();
