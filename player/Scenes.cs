@@ -77,6 +77,11 @@ namespace Player
                 R("SceneEnvLoader", typeof(Torvaria.SceneEnvLoader)),
                 R("InGameUILayout", typeof(InGameUILayout)),
             }),
+            // 월드 보스 씬 (마망): 시작 객체(MamanSceneStart)가 시작 객체(MamanSceneLauncher)를 붙이고 레벨(bossstage/MamanLevel)을 만든다
+            ("WorldBoss_Maman", new[] {
+                R("MamanSceneStart", typeof(MamanSceneLayout), typeof(Torvaria.MamanSceneStart)),
+                R("InGameUILayout", typeof(InGameUILayout)),
+            }),
             // 컨텐츠 전투 씬 (보너스, 요일 훈련): 스테이지 씬과 같은 시작 객체
             ("Bonus_01", new[] {
                 R("SceneEnvLoader", typeof(Torvaria.SceneEnvLoader)),
@@ -417,6 +422,8 @@ namespace Player
             Resources.RegisterPrefab("Level_Bonus_01", go => SetupLevel(go, 22001));
             Resources.RegisterPrefab("Level_Guild_01", go => SetupLevel(go, 50001));
             Resources.RegisterPrefab("Level_WorldBoss_Eden", go => SetupBossLevel(go, 99801));
+            Resources.RegisterPrefab("bossstage/MamanLevel", go => SetupMamanLevel(go));
+            Resources.RegisterPrefab("Characters/WorldBoss_Maman/WorldBoss_Maman", go => SetupMaman(go));
             // the HP bars over the characters: the gauge's gradation marks, one fewer than the HP bar table's most (5), off until set
             foreach (string bar in new[] { Torvaria.Define.UIPath.HeroHP, Torvaria.Define.UIPath.GuardianHP, Torvaria.Define.UIPath.EnemyGuardianHP,
                 Torvaria.Define.UIPath.MobHP, Torvaria.Define.UIPath.FieldBossHP })
@@ -431,7 +438,7 @@ namespace Player
                 {
                     if (scene == First && Torvaria.StringTable.Inst == null) SetupStringTable(SceneTable.CreateRoot("StringTable"));   // kept across scenes
                     if (scene == "Lobby") SetupLobbyMenus();
-                    if (roots.Any(r => r.name == "SceneEnvLoader") || scene.StartsWith("Area_") || scene == "ToolArena") SetupWorld();
+                    if (roots.Any(r => r.name == "SceneEnvLoader" || r.name == "MamanSceneStart") || scene.StartsWith("Area_") || scene == "ToolArena") SetupWorld();
                     foreach (var (name, comps) in roots)
                         SceneTable.CreateRoot(name, comps);
                     if (scene == First) SetupLauncher();
@@ -1344,6 +1351,48 @@ namespace Player
             on.delay = 1f;                                                  // once the boss has come out of its spawn effect
             var info = wave.GetComponent<Torvaria.SpawnInfo>();
             info.creatureEvent = new Torvaria.SpawnInfo.CreatureEvent { funcOnSpawn = new[] { new Torvaria.SpawnInfo.CreatureEvent.Info { func = on } } };
+        }
+
+        /// Maman's level (MamanLevel, as MamanSceneStart makes it): Maman (mamanPath, the character's prefab) under its place,
+        /// facing the party, and the world boss's settings (ScoreRaceSetup: the score race on Maman, the one under its place),
+        /// off until Maman is ready; the settings before it and the spawner Maman's death empties, plain objects of the level.
+        static void SetupMamanLevel(GameObject _go)
+        {
+            new GameObject("mamanParent").transform.parent = _go.transform;   // Maman's place, a plain object of the level
+            var level = _go.AddComponent<Torvaria.MamanLevel>();
+            level.mamanPath = "Characters/WorldBoss_Maman/WorldBoss_Maman";
+            level.mamanParent.localPosition = new Vector3(0f, 0f, 6f);
+            level.mamanParent.localRotation = Quaternion.Euler(0f, 180f, 0f);
+            level.preWorldBossSettings.SetActive(false);
+            level.worldBossSettings.SetActive(false);
+            level.worldBossSettings.AddComponent<Torvaria.ScoreRaceSetup>().target = level.mamanParent.gameObject;
+        }
+
+        /// The boss Maman (Character 3952): the character's prefab (SetupCharacter; no target of its own, its hits are areas
+        /// around it) with its controller (MamanController at the world boss stages' boss level: its actions by the MamanAI
+        /// table, turning to its target; one madness, the Awakening, once half the fight's time has run).
+        static void SetupMaman(GameObject _go)
+        {
+            SetupCharacter(_go, "WorldBoss_Maman");
+            foreach (var hit in _go.GetComponent<Torvaria.AnimEventTrigger>().hitEffects) hit.info.targeting = false;
+            _go.AddComponent<Fensanix.Action.ActionAgentContainer>();
+            var mc = _go.AddComponent<Torvaria.MamanController>();
+            mc.tableID = 3952;
+            mc.level = 30;
+            mc.angleSpeed = 90f;
+            mc.threeStepAnims = new string[0];
+            mc.madness = new[] { new Torvaria.MamanController.Madness { hpPercentage = 50f, skillTableID = 395211 } };
+        }
+
+        /// The Maman scene's entry object as the scene had it (before MamanSceneStart wakes): the party's starting point and the
+        /// madness's function target (off until Maman's madness sets it).
+        class MamanSceneLayout : MonoBehaviour
+        {
+            void Awake()
+            {
+                Child(gameObject, "startPos").transform.localPosition = new Vector3(0f, 0f, -2f);
+                Child(gameObject, "madFuncs").SetActive(false);
+            }
         }
 
         static GameObject Template(GameObject _parent, string _name)

@@ -397,6 +397,37 @@ namespace Tests.Game
         }
 
         [Fact]
+        public void WorldBossFightInAWeekOfMaman()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                var a = Play.Account(server);
+                var g = MyGuild(server, a);
+                a.TeamLevel = 30;
+                if (GuildHandlers.Boss(server.Now) != 99802) server.ClockOffset = 7 * 86400;     // a week of Maman's
+                int mails = a.Mails.Count;
+                string screen = Play.InLobby(server, Play.Script("guild-worldboss-maman"));
+                Assert.True(Play.Errors.IndexOf("[Exception]") < 0, Play.Errors);
+                Assert.DoesNotContain("\n! ", screen);
+                Assert.Contains("mBossName label=\"마망\"", screen);
+                Assert.Contains("mEnterCount label=\"1/1\"", screen);
+                Assert.Contains("label label=\"영웅이 없습니다.\"", screen);
+                Assert.Matches("MamanLevel\\(Clone\\)\n  mamanParent\n    WorldBoss_Maman\\(Clone\\)\n", screen);   // Maman on the field
+                int points = int.Parse(System.Text.RegularExpressions.Regex.Match(screen, "mResult label=\"(\\d+) Point\"").Groups[1].Value);
+                Assert.True(points > 0);                                                    // the hero's hits on Maman
+                Assert.Contains("scoreLabel label=\"" + points + "\"", screen);           // the race's score
+                Assert.Contains("mClearTime label=\"00 : ", screen);                       // felled by Maman before the time limit
+                Assert.Equal(new[] { points }, a.WorldBossScores.ToArray());
+                Assert.Contains("mMyPoint label=\"" + points + "\"", screen);
+                Assert.Contains("mEnterCount label=\"0/1\"", screen);
+                Assert.Equal(mails + 1, a.Mails.Count);                                     // the day's reward by mail
+                Assert.Contains("label label=\"횟수가 부족합니다.\"", screen);
+            }
+            finally { server.Stop(); }
+        }
+
+        [Fact]
         public void DungeonStagesAndWorldBossFightsKeepTheirEntriesAndRuns()
         {
             var server = Play.StartServer();
