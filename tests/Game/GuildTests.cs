@@ -428,6 +428,24 @@ namespace Tests.Game
         }
 
         [Fact]
+        public void MamansActionsFollowItsHpAndItsSkillsReplayAtItsOwnPace()
+        {
+            GameData.Load();
+            var repo = new UnityEngine.GameObject("Maman").AddComponent<Torvaria.SequentialActionDataRepository>();
+            repo.Load();
+            Assert.Equal(new[] { 50, 100 }, repo.Actions.Keys.ToArray());                  // MamanAI: at or under 50 % HP, at or under 100 %
+            int[] Acts(int _hp) => repo.Actions[_hp].Cast<global::Fensanix.ANewGDR.AData>()
+                .SelectMany(row => Enumerable.Range(1, Torvaria.SequentialActionDataRepository.Key.count_act)
+                    .Select(i => row.GetValueInt(Torvaria.SequentialActionDataRepository.Key.act + Torvaria.Define.String.ArraySep + i)))
+                .Where(id => id != 0).ToArray();
+            Assert.Equal(new[] { 395201, 395202, 395221 }, Acts(100));                       // strike, follow-up, power blow
+            Assert.Equal(new[] { 395221, 395211 }, Acts(50));                                // power blow, awakening
+            var acts = Acts(100).Concat(Acts(50)).Distinct();
+            foreach (int id in acts)                                                          // its controller plays them (ForceAnim), no cool time checked
+                Assert.Equal(0f, Torvaria.GameDataRepository.Inst.GetSkillTableData(id).GetValueSingle(Torvaria.SkillTableKey.group_cool_time));
+        }
+
+        [Fact]
         public void DungeonStagesAndWorldBossFightsKeepTheirEntriesAndRuns()
         {
             var server = Play.StartServer();
