@@ -406,12 +406,14 @@ namespace Tests.Game
                 var g = MyGuild(server, a);
                 a.TeamLevel = 30;
                 if (GuildHandlers.Boss(server.Now) != 99802) server.ClockOffset = 7 * 86400;     // a week of Maman's
+                a.WorldBossPast[GuildHandlers.WeekStart(server.Now) - 7 * 86400] = 1200;       // last week's points (Eden's week)
                 int mails = a.Mails.Count;
                 string screen = Play.InLobby(server, Play.Script("guild-worldboss-maman"));
                 Assert.True(Play.Errors.IndexOf("[Exception]") < 0, Play.Errors);
                 Assert.DoesNotContain("\n! ", screen);
                 Assert.Contains("mBossName label=\"마망\"", screen);
                 Assert.Contains("mEnterCount label=\"1/1\"", screen);
+                Assert.Matches("mName label=\"Mine\"\n(    .*\n)*    mPoint label=\"1200 포인트\"", screen);   // last week
                 Assert.Contains("label label=\"영웅이 없습니다.\"", screen);
                 Assert.Matches("MamanLevel\\(Clone\\)\n  mamanParent\n    WorldBoss_Maman\\(Clone\\)\n", screen);   // Maman on the field
                 int points = int.Parse(System.Text.RegularExpressions.Regex.Match(screen, "mResult label=\"(\\d+) Point\"").Groups[1].Value);
