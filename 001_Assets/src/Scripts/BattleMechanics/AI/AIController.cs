@@ -636,6 +636,12 @@ namespace Torvaria
                     continue;
                 }
 
+                // 파티(영웅/가디언)는 서번트가 배운 스킬만 쓴다 (스킬 레벨을 서번트에서 읽는다).
+                if (CharacterTable.IsParty(agent.gameObject, agent.TableData) && agent._Servant.GetSkill(skill.GetValueInt(SkillTableKey.act_id)) == null)
+                {
+                    continue;
+                }
+
                 if (!ac.CheckCoolTime(skill))
                 {
                     continue;
