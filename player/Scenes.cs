@@ -425,6 +425,18 @@ namespace Player
                     var hp = go.AddComponent<Torvaria.HPBar>();
                     for (int i = 1; i < 5; i++) Child(hp.gradations.gameObject, "gradation" + i).AddComponent<UISprite>().gameObject.SetActive(false);
                 });
+            // the arena's team bars (ArenaLauncher's PvPExtUI): a portrait place for each member a team can bring, and each side's
+            // score marks of the superior league's best of three (two rounds won), off until a round is won
+            Resources.RegisterPrefab("UIPrefabs/Battle/PvPExtUI", go =>
+            {
+                var ext = go.AddComponent<Torvaria.ArenaUIExt>();
+                Many(ext, "portParents", Torvaria.Define.Value.SummonCreatureCount + 1, go);
+                foreach (var side in new[] { ext.allyTeamInfo, ext.enemyTeamInfo })
+                {
+                    Many(side, "scoreMark", 2, side.scoreMarkRoot);
+                    side.InitScoreMarkFXs();
+                }
+            });
 
             foreach (var (scene, roots) in table)
                 SceneTable.Register(scene, () =>
