@@ -168,11 +168,21 @@ namespace Tests.Game
                 var a = Play.Account(server);
                 a.TeamLevel = 40;
                 a.StageStars[1] = 3;
-                foreach (int hero in new[] { 101, 102, 103 }) a.Guardians[hero].Level = 15;
+                // the attack teams A (Leon: iron, no hit stops him) and C (with an iron guardian) far stronger than any defender's,
+                // B (Kaia) far weaker: each defender's A and C a level-1 hero, its B Leon at 30
+                foreach (int hero in new[] { 101, 103 }) a.Guardians[hero].Level = 30;
+                a.Guardians[201] = new Guardian { No = 201, Level = 30 }.FirstSkills(server.Tables);
                 a.LeagueDay = server.Now - server.Now % 86400;
                 a.LeagueUpCount = LeagueHandlers.MaxFights(server.Tables, true);    // the day's fights are used
-                foreach (var robot in LeagueHandlers.Of(server, true).Ranks)             // the opponents' team B beats the player's
-                    foreach (var g in robot.Guardians.Where(g => robot.Teams["B"].Contains(g.No))) g.Level = 20;
+                foreach (var robot in LeagueHandlers.Of(server, true).Ranks)
+                {
+                    robot.Guardians.Clear();
+                    foreach (var (line, no, level) in new[] { ("A", 104, 1), ("B", 101, 30), ("C", 102, 1) })
+                    {
+                        robot.Teams[line] = new List<int> { no };
+                        robot.Guardians.Add(new Guardian { No = no, Level = level }.FirstSkills(server.Tables));
+                    }
+                }
                 string screen = Play.InLobby(server, Play.Script("league-superior"));
 
                 var league = LeagueHandlers.Of(server, true);
@@ -189,8 +199,9 @@ namespace Tests.Game
                 int rank = league.Rank(a.UserNo);
                 Assert.True(rank < 21);                                                 // and won (two rounds of three)
                 Assert.Contains("ArenaLauncher\n  allyPos", screen);
-                Assert.Contains("startMsg label=\"Round 2 / 3\\nWin: 1, Lose: 0\"", screen);   // the arena's rounds
+                Assert.Contains("startMsg label=\"Round 2 / 3\\nWin: 1, Lose: 0\"", screen);   // the arena's rounds, fought out
                 Assert.Contains("startMsg label=\"Round 3 / 3\\nWin: 1, Lose: 1\"", screen);
+                Assert.Contains("scoreMarkRoot\n  scoreMark0\n  scoreMark1\n\nscoreMarkRoot\n  scoreMark0\n\n", screen);   // two to one
                 Assert.Contains("mRanking label=\"[FFBB00]다음 순위: [FFFFFF]" + rank + "\"", screen);
                 Assert.Contains("mRankPlus label=\"(▲" + (21 - rank) + ")\"", screen);
                 Assert.Contains("mCount label=\"[FFBB00]남은 횟수: [FFFFFF]4/5\"", screen);
