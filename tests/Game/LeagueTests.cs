@@ -225,13 +225,15 @@ namespace Tests.Game
                     a.Friends.Add(f.UserNo);
                     f.Friends.Add(a.UserNo);
                 }
+                a.Guardians[101].Level = 60;                                       // Leon (iron: no hit stops him) far above the friend's team
                 var pal = server.Accounts.Find("pal02");
-                pal.Guardians[202] = new Guardian { No = 202, Level = 7 }.FirstSkills(server.Tables);
+                pal.Guardians[202] = new Guardian { No = 202, Level = 1 }.FirstSkills(server.Tables);
                 pal.LeagueTeam = new List<int> { 103, 202 };                      // only the second friend is in the league
                 string screen = Play.InLobby(server, Play.Script("friend-battle"));
 
                 Assert.Contains("label label=\"친선전 팀이 등록되지 않았습니다.\"", screen);
                 Assert.Contains("ArenaLauncher\n  allyPos", screen);             // the friendly match's arena
+                Assert.Matches("mClearTime label=\"00 : [1-5]\\d\"", screen);       // fought out (no call of the arena's win)
                 Assert.Contains("mPvPGuardianSlots1\n    Icon sprite=Icon_", screen); // the result: the friend's team of two
                 Assert.DoesNotContain("mRanking label=\"[FFBB00]", screen);        // no rank, no fights counted
                 Assert.Equal(0, a.LeagueCount);
