@@ -461,7 +461,7 @@ namespace UnityEngine
         public static void ShowLeaderboardUI() { Active.ShowLeaderboardUI(); }
     }
 
-    // ---- immediate-mode GUI: nothing is drawn (OnGUI is never called) ----
+    // ---- immediate-mode GUI: nothing is drawn; the player loop calls OnGUI once a frame, a button answers a press ----
     public sealed class GUILayoutOption { internal GUILayoutOption() { } }
     public class GUIContent
     {
@@ -482,7 +482,21 @@ namespace UnityEngine
         public static GUILayoutOption MaxHeight(float maxHeight) { return new GUILayoutOption(); }
         public static GUILayoutOption ExpandWidth(bool expand) { return new GUILayoutOption(); }
         public static GUILayoutOption ExpandHeight(bool expand) { return new GUILayoutOption(); }
-        public static bool Button(string text, params GUILayoutOption[] options) { return false; }
+        static string s_Pressed;
+        static int s_DrawFrame = -1;
+        static List<string> s_Drawn = new List<string>();
+        /// <summary>Headless driver: a click on the button reading text, answered by the next Button of that text drawn.</summary>
+        public static void Press(string text) { s_Pressed = text; }
+        /// <summary>The buttons drawn in the last OnGUI pass, in order.</summary>
+        public static string[] Drawn { get { return s_Drawn.ToArray(); } }
+        public static bool Button(string text, params GUILayoutOption[] options)
+        {
+            if (s_DrawFrame != Time.frameCount) { s_DrawFrame = Time.frameCount; s_Drawn = new List<string>(); }
+            s_Drawn.Add(text);
+            if (text != s_Pressed) return false;
+            s_Pressed = null;
+            return true;
+        }
         public static bool Button(Texture image, params GUILayoutOption[] options) { return false; }
         public static void Label(string text, params GUILayoutOption[] options) { }
         public static void Label(Texture image, params GUILayoutOption[] options) { }

@@ -10,7 +10,7 @@ namespace UnityEngine
 {
     /// <summary>
     /// Drives the headless player: each frame runs pending Starts, FixedUpdate steps, Update, coroutines,
-    /// Invoke/InvokeRepeating, built-in components (animation, audio, particles, navigation), LateUpdate,
+    /// Invoke/InvokeRepeating, built-in components (animation, audio, particles, navigation), LateUpdate, OnGUI,
     /// destroys, WaitForEndOfFrame coroutines and a pending level load. Time advances FrameStep per frame.
     /// </summary>
     public static class Engine
@@ -74,6 +74,7 @@ namespace UnityEngine
                     Lifecycle.Safe(c.EngineUpdate);
                 }
                 CallScripts("LateUpdate");
+                CallScripts("OnGUI");
                 World.ProcessDestroyQueue();
                 s_InEndOfFrame = true;
                 try { Scheduler.RunCoroutines(Scheduler.Wait.EndOfFrame); } finally { s_InEndOfFrame = false; }
