@@ -9,6 +9,7 @@ namespace Player
     /// Typed commands, one a line, as a person would give them to the running game:
     ///   tap PATH | fire PATH METHOD [ARG...] | type PATH TEXT | submit PATH TEXT | touch X Y | touch PATH
     ///   key KEY | hold KEY SECONDS | frames N | seconds S | dump [PATH] | quit
+    ///   drag X1 Y1 X2 Y2 | tilt X Y Z | gui [BUTTON] | transform PATH   (the developers' test scenes)
     /// PATH is a GameObject path from a root ("UIRoot/Login/Guest"), or a name found anywhere; "PARENT/NAME#2" is the second
     /// active child of PARENT named NAME, "PARENT/NAME~TEXT" the one showing a label that reads TEXT; a part of a path may
     /// also name a field of the object's scripts that holds an object (as the scene's references do: "LobbySceneLogic/shopUpperObject").
@@ -38,6 +39,23 @@ namespace Player
                     float x;
                     Input.SetMousePosition(w.Length == 3 && float.TryParse(w[1], out x) ? new Vector3(x, float.Parse(w[2]), 0f) : Camera.main.WorldToScreenPoint(Find(rest(1)).transform.position));
                     Input.PressMouse(); Engine.Frames(1); Input.ReleaseMouse(); Engine.Frames(1);
+                    break;
+                case "drag":    // a finger pressed at X1 Y1, moved to X2 Y2 over a few frames, lifted there
+                    float[] d = w.Skip(1).Select(v => float.Parse(v, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
+                    Input.SetMousePosition(new Vector3(d[0], d[1], 0f)); Input.PressMouse(); Engine.Frames(1);
+                    for (int i = 1; i <= 5; i++) { Input.SetMousePosition(new Vector3(d[0] + (d[2] - d[0]) * i / 5f, d[1] + (d[3] - d[1]) * i / 5f, 0f)); Engine.Frames(1); }
+                    Input.ReleaseMouse(); Engine.Frames(1);
+                    break;
+                case "tilt":    // the device tilted: Input.acceleration (in g) until the next tilt
+                    Input.SetAcceleration(new Vector3(float.Parse(w[1], System.Globalization.CultureInfo.InvariantCulture), float.Parse(w[2], System.Globalization.CultureInfo.InvariantCulture), float.Parse(w[3], System.Globalization.CultureInfo.InvariantCulture)));
+                    break;
+                case "gui":     // the OnGUI buttons drawn, or a click on the one reading BUTTON
+                    if (w.Length > 1) { GUILayout.Press(rest(1)); Engine.Frames(1); }
+                    else _out.WriteLine("GUI: " + string.Join(" | ", GUILayout.Drawn));
+                    break;
+                case "transform":   // the object's Transform as the editor's inspector shows it
+                    Transform t = Find(rest(1)).transform;
+                    _out.WriteLine(rest(1) + " position=" + t.position + " rotation=" + t.eulerAngles + (t.gameObject.activeInHierarchy ? "" : " (off)"));
                     break;
                 case "fire":
                     if (!EventDelegate.Fire(Find(w[1]), w[2], w.Skip(3).Select(Arg).ToArray())) _out.WriteLine("! no method " + w[2] + " on " + w[1]);

@@ -103,6 +103,23 @@ namespace Player
                 R("TestPatchUI", typeof(Torvaria.TestPatchUI)),
                 R("TestLoadingCanvas", typeof(Torvaria.TestLoadingCanvas)),
             }),
+            // 기기 시험 씬: 기울기로 도는 카드(GyroTest), 중력을 바꾸고 공을 떨어뜨리는 시작 함수(SetGravity), 늦게 나타나는 대상과 3D 점 위의 2D 표시(TestWithBob)
+            ("ToolDevice", new[] {
+                R("GyroTest", typeof(GyroTest)),
+                R("SetGravity", typeof(Test.SetGravity)),
+                R("TestWithBob", typeof(TestWithBob)),
+            }),
+            // 카드 선택 씬 (캐릭터 생성 씬의 시험판): 시작 객체(CreateCharacterLauncher)가 씬의 시험 항목(SceneTestPlay)을 초기화하고, 끌어 돌리는 카드 회전판(TestCardRotation2)
+            ("ToolCard", new[] {
+                R("CreateCharacterLauncher", typeof(Test.SceneTestPlay), typeof(Torvaria.CreateCharacterLauncher)),
+                R("TestCardRotation2", typeof(Fensanix.UserInputProcessor), typeof(Test.TestCardRotation2)),
+            }),
+            // 네트워크 시험 씬 (로그인 없이): 샘플 앱(게스트 로그인, 영웅 목록)과 에셋 번들 시험(OnGUI 버튼), 그 로그를 보여 주는 개발 빌드의 로그 창
+            ("ToolNetwork", new[] {
+                R("LogInGameUI", typeof(LogInGameUI)),
+                R("NetworkSample", typeof(Test.NetworkSample_Torvaria2_5)),
+                R("NewBehaviourScript", typeof(NewBehaviourScript)),
+            }),
             // 전투 시험 씬: 스테이지 씬(SceneEnvLoader)에 개발자의 단축키(스킬, 스킬 ID)와 영웅의 행동 뷰어/기록기를 더한 것
             ("ToolBattle", new[] {
                 R("StageTest", typeof(StageTest)),
@@ -440,6 +457,9 @@ namespace Player
                     if (scene == "ToolExport") SetupToolExport();
                     if (scene == "ToolVerify") SetupToolVerify();
                     if (scene == "ToolPreview") SetupToolPreview();
+                    if (scene == "ToolDevice") SetupToolDevice();
+                    if (scene == "ToolCard") SetupToolCard();
+                    if (scene == "ToolNetwork") Debug.isDebugBuild = true;
                     if (scene == "ToolBattle") SetupToolBattle();
                 });
         }
@@ -1438,6 +1458,58 @@ namespace Player
             UnityEngine.Object.FindObjectOfType<Torvaria.TestScenarioScene>().groupID = 1;
             var loading = UnityEngine.Object.FindObjectOfType<Torvaria.TestLoadingCanvas>();
             loading.testPrefab = Child(loading.gameObject, "LoadingImageTest");
+        }
+
+        /// The device test scene as the developers set it: its camera; a card turned by the tilt up to 30 degrees
+        /// either way; the moon's gravity, and the start function that lets a ball drop (a scene without ground: it falls freely);
+        /// two objects shown one and two seconds in, and a marker kept over a point of the world.
+        static void SetupToolDevice()
+        {
+            SetupWorld();
+            Camera.main.transform.position = new Vector3(0f, 1f, -10f);
+            var gyro = UnityEngine.Object.FindObjectOfType<GyroTest>();
+            gyro.target = Child(gyro.gameObject, "Card").transform;
+            gyro.speed = 20f;
+            gyro.limitEulerY = 30f;
+            var gravity = UnityEngine.Object.FindObjectOfType<Test.SetGravity>();
+            gravity.gravity = new Vector3(0f, -1.62f, 0f);
+            GameObject ball = Child(gravity.gameObject, "Ball");
+            ball.transform.position = new Vector3(0f, 10f, 0f);
+            ball.AddComponent<Rigidbody>();
+            ball.SetActive(false);
+            gravity.functionsOnStart = Functions(("SetActive", ball, "1"));
+            Physics.simulateGravity = true;
+            var bob = UnityEngine.Object.FindObjectOfType<TestWithBob>();
+            bob.delay = 1f;
+            (bob.target = Child(bob.gameObject, "Bob").transform).gameObject.SetActive(false);
+            (bob.target2 = Child(bob.gameObject, "Bob2").transform).gameObject.SetActive(false);
+            bob.target2D = Child(bob.gameObject, "Marker").transform;
+            bob.test3DPos = new Vector3(2f, 1f, 0f);
+        }
+
+        /// The card scene as the developers set it: four cards a quarter turn apart (Leon, Kaia, Mireu, and one to come), turned
+        /// by a drag (half a degree a pixel) that settles on the nearest card; a valid card shows the kick button.
+        static void SetupToolCard()
+        {
+            var cards = UnityEngine.Object.FindObjectOfType<Test.TestCardRotation2>();
+            cards.characterTableIDs = new[] { 101, 102, 103, 0 };
+            cards.boundaryAngle = 90f;
+            cards.rotationSpeed = 0.5f;
+            cards.minForce = 0.5f;
+            cards.checkStopForce = 1f;
+            cards.stop = 0.5f;
+            cards.rotationPivot = Child(cards.gameObject, "Pivot").transform;
+            cards.sysMsgUI = Torvaria.References.Inst.sysMsgUI;
+            GameObject kick = Child(cards.gameObject, "KickButton");
+            cards.functionsOnSelectCard = Functions();
+            cards.functionsOnSelectValidCard = Functions(("SetActive", kick, "1"));
+            cards.functionsOnSelectInvalidCard = Functions(("SetActive", kick, "0"));
+        }
+
+        /// A scene's function list (FCHelperEX): each (function of FunctionCollection, the object, its parameter).
+        static Torvaria.FCHelperEX Functions(params (string function, GameObject go, string param)[] _calls)
+        {
+            return new Torvaria.FCHelperEX { functions = _calls.Select(c => new Torvaria.FCHelperEX.HelperEX { function = c.function, param1 = new UnityEngine.Object[] { c.go }, param2 = c.param }).ToArray() };
         }
 
         static GameObject Child(GameObject _parent, string _name)
