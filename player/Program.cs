@@ -6,7 +6,7 @@ namespace Player
 {
     /// <summary>
     /// The Unity player's part: settings, the scene table, the first scene, then typed commands from standard input.
-    ///   dotnet run --project player -- [--server http://127.0.0.1:PORT] [--data DIR] [--save DIR] [--development]
+    ///   dotnet run --project player -- [--server http://127.0.0.1:PORT] [--data DIR] [--save DIR] [--development] [--scene NAME]
     /// </summary>
     public static class Program
     {
@@ -20,7 +20,7 @@ namespace Player
             Resources.rootFolder = Path.Combine(Application.dataPath, "Resources");
             Placeholders.MaxDepth = 8;   // list cells made from placeholder cells sit one level deeper than a scene's widgets
             Scenes.Register();
-            Application.LoadLevel(Scenes.First);
+            Application.LoadLevel(Arg(_args, "--scene", Scenes.First));   // a test scene played on its own, as the editor's play button
             Engine.Frames(2);
             Commands.Settle();
 

@@ -114,10 +114,12 @@ namespace Player
                 R("CreateCharacterLauncher", typeof(Test.SceneTestPlay), typeof(Torvaria.CreateCharacterLauncher)),
                 R("TestCardRotation2", typeof(Fensanix.UserInputProcessor), typeof(Test.TestCardRotation2)),
             }),
-            // 네트워크 시험 씬 (로그인 없이): 샘플 앱(게스트 로그인, 영웅 목록)과 에셋 번들 시험(OnGUI 버튼), 그 로그를 보여 주는 개발 빌드의 로그 창
-            ("ToolNetwork", new[] {
-                R("LogInGameUI", typeof(LogInGameUI)),
+            // 네트워크 샘플 씬 (그 씬만 플레이: --scene ToolSample): 샘플 앱이 씬의 앱이 되어 게스트 로그인, 영웅 목록을 콘솔에
+            ("ToolSample", new[] {
                 R("NetworkSample", typeof(Test.NetworkSample_Torvaria2_5)),
+            }),
+            // 에셋 번들 시험 씬 (시작 씬이 패치 주소를 정한 뒤): NewBehaviourScript 의 OnGUI 버튼으로 패치를 받고 불러 본다
+            ("ToolBundle", new[] {
                 R("NewBehaviourScript", typeof(NewBehaviourScript)),
             }),
             // 전투 시험 씬: 스테이지 씬(SceneEnvLoader)에 개발자의 단축키(스킬, 스킬 ID)와 영웅의 행동 뷰어/기록기를 더한 것
@@ -459,7 +461,6 @@ namespace Player
                     if (scene == "ToolPreview") SetupToolPreview();
                     if (scene == "ToolDevice") SetupToolDevice();
                     if (scene == "ToolCard") SetupToolCard();
-                    if (scene == "ToolNetwork") Debug.isDebugBuild = true;
                     if (scene == "ToolBattle") SetupToolBattle();
                 });
         }
