@@ -107,6 +107,7 @@ namespace Torvaria.GameServer
         {
             Tables = new Tables(dataFolder);
             LoginHandlers.Register(this);
+            SampleHandlers.Register(this);
             EventHandlers.Register(this);
             CheatHandlers.Register(this);
             LobbyHandlers.Register(this);
