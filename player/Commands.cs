@@ -11,7 +11,7 @@ namespace Player
     ///   key KEY | hold KEY SECONDS | frames N | seconds S | dump [PATH] | quit
     ///   drag X1 Y1 X2 Y2 | tilt X Y Z | gui [BUTTON] | transform PATH   (the developers' test scenes)
     /// PATH is a GameObject path from a root ("UIRoot/Login/Guest"), or a name found anywhere; "PARENT/NAME#2" is the second
-    /// active child of PARENT named NAME, "PARENT/NAME~TEXT" the one showing a label that reads TEXT; a part of a path may
+    /// active child of PARENT named NAME ("PARENT/*#2" of any name), "PARENT/NAME~TEXT" the one showing a label that reads TEXT; a part of a path may
     /// also name a field of the object's scripts that holds an object (as the scene's references do: "LobbySceneLogic/shopUpperObject").
     /// </summary>
     public static class Commands
@@ -128,13 +128,13 @@ namespace Player
                 if (cell == null) throw new ArgumentException("no object " + _path);
                 return cell;
             }
-            // "PARENT/NAME#N": the N-th active child named NAME (list cells made from one prefab share a name)
+            // "PARENT/NAME#N": the N-th active child named NAME (list cells made from one prefab share a name), "PARENT/*#N" whatever its name
             int hash = _path.LastIndexOf('#');
             if (hash > slash && slash > 0)
             {
                 Transform parent = Find(_path.Substring(0, slash)).transform;
                 string name = _path.Substring(slash + 1, hash - slash - 1);
-                GameObject nth = parent.Cast<Transform>().Select(t => t.gameObject).Where(g => g.name == name && g.activeSelf)
+                GameObject nth = parent.Cast<Transform>().Select(t => t.gameObject).Where(g => (g.name == name || name == "*") && g.activeSelf)
                     .Skip(int.Parse(_path.Substring(hash + 1)) - 1).FirstOrDefault();
                 if (nth == null) throw new ArgumentException("no object " + _path);
                 return nth;
