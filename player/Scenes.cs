@@ -131,12 +131,13 @@ namespace Player
                 R("ManualSkillHotKey", typeof(Test.ManualSkillHotKey)),
                 R("HeroTools", typeof(HeroTools)),
             }),
-            // 터치 시험 씬: 스테이지 1-1 의 시험판에 개발자의 터치 도구 - 영웅을 누르면 머리 위 UI 를 끄고 켜고, 아군을 누르면 영웅 곁으로 부른다 (ViewTest)
+            // 터치 시험 씬: 스테이지 1-1 의 시험판에 개발자의 터치 도구 - 영웅을 누르면 머리 위 UI 를 끄고 켜고, 아군을 누르면 영웅 곁으로 부른다 (ViewTest),
+            // 땅을 누르면 카메라가 따라가는 캐릭터가 그리로 간다 (SimpleController)
             ("ToolTap", new[] {
                 R("StageTest", typeof(StageTest)),
                 R("SceneEnvLoader", typeof(Torvaria.SceneEnvLoader)),
                 R("InGameUILayout", typeof(InGameUILayout)),
-                R("ViewTest", typeof(Fensanix.UserInputProcessor), typeof(Test.ViewTest)),
+                R("TapTools", typeof(Fensanix.UserInputProcessor), typeof(Test.ViewTest), typeof(Torvaria.SimpleController)),
             }),
             // 결투장 밸런스 씬: 결투장 씬을 로그인 없이 (test 체크) 열면 ArenaLauncher 가 ArenaSimul 프리팹의 시뮬레이터로 1:1 전투를 돌린다
             ("ToolArena", new[] {
@@ -468,7 +469,7 @@ namespace Player
                     if (scene == "ToolPreview") SetupToolPreview();
                     if (scene == "ToolDevice") SetupToolDevice();
                     if (scene == "ToolCard") SetupToolCard();
-                    if (scene == "ToolTap") GameObject.Find("ViewTest").GetComponent<Fensanix.UserInputProcessor>().listeners = new Fensanix.UserInputProcessor.MonoBehaviourListener[0];   // the tools listen by AddListener
+                    if (scene == "ToolTap") GameObject.Find("TapTools").GetComponent<Fensanix.UserInputProcessor>().listeners = new Fensanix.UserInputProcessor.MonoBehaviourListener[0];   // the tools listen by AddListener
                     if (scene == "ToolBattle") SetupToolBattle();
                 });
         }
