@@ -137,7 +137,7 @@ namespace Player
                 R("StageTest", typeof(StageTest)),
                 R("SceneEnvLoader", typeof(Torvaria.SceneEnvLoader)),
                 R("InGameUILayout", typeof(InGameUILayout)),
-                R("TapTools", typeof(Fensanix.UserInputProcessor), typeof(Test.ViewTest), typeof(Torvaria.SimpleController)),
+                R("TapTools", typeof(Fensanix.UserInputProcessor), typeof(Test.ViewTest), typeof(Torvaria.SimpleController), typeof(TapTarget)),
             }),
             // 결투장 밸런스 씬: 결투장 씬을 로그인 없이 (test 체크) 열면 ArenaLauncher 가 ArenaSimul 프리팹의 시뮬레이터로 1:1 전투를 돌린다
             ("ToolArena", new[] {
@@ -1436,6 +1436,16 @@ namespace Player
                 actions.comboInfos = new[] { new Test.TestActionSystem.SkillInfo { keycode = KeyCode.A, skillIndex = 1 }, new Test.TestActionSystem.SkillInfo { keycode = KeyCode.S, skillIndex = 2 } };
                 actions.animController = new[] { new Test.TestActionSystem.AnimControlInfo { keycode = KeyCode.D, anim = "Idle" } };
                 keys.SetActive(true);
+            }
+        }
+
+        /// The tap tools' character as the developers set it in the scene: the hero (once the level has spawned it).
+        class TapTarget : MonoBehaviour
+        {
+            IEnumerator Start()
+            {
+                while (Torvaria.References.Inst.pc.PlayerGameObject == null) yield return null;
+                GetComponent<Torvaria.SimpleController>().target = Torvaria.References.Inst.pc.PlayerGameObject.transform;
             }
         }
 
