@@ -199,6 +199,9 @@ namespace Player
                 refs.scenarioSceneSystem.gameObject.SetActive(false);
                 Many(refs.scenarioSceneSystem, "scriptLabels", 5, refs.scenarioSceneSystem.gameObject);   // three lines, or two
                 SetupReferences(refs);
+                // the follow camera's pivot: the angle it looks down on the battlefield at (its own object: the follow camera turns to it)
+                refs.ftc.pivot.parent = refs.transform;
+                refs.ftc.pivot.rotation = Quaternion.Euler(45f, 0f, 0f);
                 var summoner = refs.summoner;
                 if (summoner.info.pc != refs.pc)   // the guardians are summoned beside the References' player (one player)
                 {
@@ -1121,10 +1124,28 @@ namespace Player
             _fx.infoUIInterval = 0.3f;
         }
 
-        /// A battle scene: its main camera (first, as the level's loader looks for it).
+        /// A battle scene: its main camera (first, as the level's loader looks for it) and the level's ground, the battlefield's
+        /// terrain on the Terrain layer (where a touch lands, where a unit may back off to), its top at the units' feet: from behind
+        /// the party's start, where the camera looks down from, to just past the waves' spawn points.
         static void SetupWorld()
         {
-            SceneTable.CreateRoot("Main Camera", typeof(Camera)).tag = "MainCamera";
+            SceneTable.CreateRoot("Main Camera", typeof(Camera), typeof(UnderFollowCamera)).tag = "MainCamera";
+            GameObject ground = SceneTable.CreateRoot("Terrain", typeof(BoxCollider));
+            ground.layer = LayerMask.NameToLayer(Torvaria.Define.LayerName.Terrain);
+            var box = ground.GetComponent<BoxCollider>();
+            box.size = new Vector3(20f, 1f, 16f);
+            box.center = new Vector3(0f, -0.5f, -2f);
+        }
+
+        /// The battle's main camera as it sat under the References' follow camera (FollowTargetCamera puts it at its own place and
+        /// angle, at local zero): where the follow camera is, each frame.
+        class UnderFollowCamera : MonoBehaviour
+        {
+            void LateUpdate()
+            {
+                Transform ftc = Torvaria.References.Inst != null && Torvaria.References.Inst.ftc != null ? Torvaria.References.Inst.ftc.transform : null;
+                if (ftc != null) transform.SetPositionAndRotation(ftc.position, ftc.rotation);
+            }
         }
 
         /// Wakes after the level's loader (whose launcher makes the in-game UI), or in the arena before its launcher (the UI the

@@ -74,6 +74,7 @@ namespace Torvaria
 
             if(SetAction()!=null)
             {
+                SetDevil();
                 agent.GetComponent<AIController>().ForceActionState();
                 devil = true;
             }
