@@ -103,11 +103,13 @@ namespace Player
                 R("TestPatchUI", typeof(Torvaria.TestPatchUI)),
                 R("TestLoadingCanvas", typeof(Torvaria.TestLoadingCanvas)),
             }),
-            // 기기 시험 씬: 기울기로 도는 카드(GyroTest), 중력을 바꾸고 공을 떨어뜨리는 시작 함수(SetGravity), 늦게 나타나는 대상과 3D 점 위의 2D 표시(TestWithBob)
+            // 기기 시험 씬: 기울기로 도는 카드(GyroTest), 중력을 바꾸고 공을 떨어뜨리는 시작 함수(SetGravity), 늦게 나타나는 대상과 3D 점 위의 2D 표시(TestWithBob),
+            // 땅을 누르면 그리로 걸어가는 캐릭터(SimpleController)
             ("ToolDevice", new[] {
                 R("GyroTest", typeof(GyroTest)),
                 R("SetGravity", typeof(Test.SetGravity)),
                 R("TestWithBob", typeof(TestWithBob)),
+                R("SimpleController", typeof(Fensanix.UserInputProcessor), typeof(Torvaria.SimpleController)),
             }),
             // 카드 선택 씬 (캐릭터 생성 씬의 시험판): 시작 객체(CreateCharacterLauncher)가 씬의 시험 항목(SceneTestPlay)을 초기화하고, 끌어 돌리는 카드 회전판(TestCardRotation2)
             ("ToolCard", new[] {
@@ -131,13 +133,12 @@ namespace Player
                 R("ManualSkillHotKey", typeof(Test.ManualSkillHotKey)),
                 R("HeroTools", typeof(HeroTools)),
             }),
-            // 터치 시험 씬: 스테이지 1-1 의 시험판에 개발자의 터치 도구 - 영웅을 누르면 머리 위 UI 를 끄고 켜고, 아군을 누르면 영웅 곁으로 부른다 (ViewTest),
-            // 땅을 누르면 카메라가 따라가는 캐릭터가 그리로 간다 (SimpleController)
+            // 터치 시험 씬: 스테이지 1-1 의 시험판에 개발자의 터치 도구 - 영웅을 누르면 머리 위 UI 를 끄고 켜고, 아군을 누르면 영웅 곁으로 부른다 (ViewTest)
             ("ToolTap", new[] {
                 R("StageTest", typeof(StageTest)),
                 R("SceneEnvLoader", typeof(Torvaria.SceneEnvLoader)),
                 R("InGameUILayout", typeof(InGameUILayout)),
-                R("TapTools", typeof(Fensanix.UserInputProcessor), typeof(Test.ViewTest), typeof(Torvaria.SimpleController), typeof(TapTarget)),
+                R("ViewTest", typeof(Fensanix.UserInputProcessor), typeof(Test.ViewTest)),
             }),
             // 결투장 밸런스 씬: 결투장 씬을 로그인 없이 (test 체크) 열면 ArenaLauncher 가 ArenaSimul 프리팹의 시뮬레이터로 1:1 전투를 돌린다
             ("ToolArena", new[] {
@@ -472,7 +473,7 @@ namespace Player
                     if (scene == "ToolPreview") SetupToolPreview();
                     if (scene == "ToolDevice") SetupToolDevice();
                     if (scene == "ToolCard") SetupToolCard();
-                    if (scene == "ToolTap") GameObject.Find("TapTools").GetComponent<Fensanix.UserInputProcessor>().listeners = new Fensanix.UserInputProcessor.MonoBehaviourListener[0];   // the tools listen by AddListener
+                    if (scene == "ToolTap") GameObject.Find("ViewTest").GetComponent<Fensanix.UserInputProcessor>().listeners = new Fensanix.UserInputProcessor.MonoBehaviourListener[0];   // the tools listen by AddListener
                     if (scene == "ToolBattle") SetupToolBattle();
                 });
         }
@@ -1460,16 +1461,6 @@ namespace Player
             }
         }
 
-        /// The tap tools' character as the developers set it in the scene: the hero (once the level has spawned it).
-        class TapTarget : MonoBehaviour
-        {
-            IEnumerator Start()
-            {
-                while (Torvaria.References.Inst.pc.PlayerGameObject == null) yield return null;
-                GetComponent<Torvaria.SimpleController>().target = Torvaria.References.Inst.pc.PlayerGameObject.transform;
-            }
-        }
-
         /// The arena scene's positions with their test box ticked (the balance simulation), set before the launcher wakes; the
         /// scene is played on its own as in the editor, with no player's data (the launcher's test for the simulation).
         class ArenaTest : MonoBehaviour
@@ -1503,11 +1494,10 @@ namespace Player
 
         /// The device test scene as the developers set it: its camera; a card turned by the tilt up to 30 degrees
         /// either way; the moon's gravity, and the start function that lets a ball drop (a scene without ground: it falls freely);
-        /// two objects shown one and two seconds in, and a marker kept over a point of the world.
+        /// two objects shown one and two seconds in, and a marker kept over a point of the world; a walker on a flat ground.
         static void SetupToolDevice()
         {
-            SetupWorld();
-            Camera.main.transform.position = new Vector3(0f, 1f, -10f);
+            SceneTable.CreateRoot("Main Camera", typeof(Camera), typeof(DeviceCamera)).tag = "MainCamera";
             var gyro = UnityEngine.Object.FindObjectOfType<GyroTest>();
             gyro.target = Child(gyro.gameObject, "Card").transform;
             gyro.speed = 20f;
@@ -1526,6 +1516,21 @@ namespace Player
             (bob.target2 = Child(bob.gameObject, "Bob2").transform).gameObject.SetActive(false);
             bob.target2D = Child(bob.gameObject, "Marker").transform;
             bob.test3DPos = new Vector3(2f, 1f, 0f);
+            var walk = UnityEngine.Object.FindObjectOfType<Torvaria.SimpleController>();
+            walk.GetComponent<Fensanix.UserInputProcessor>().listeners = new Fensanix.UserInputProcessor.MonoBehaviourListener[0];   // it listens by AddListener
+            GameObject ground = Child(walk.gameObject, "Ground");
+            ground.layer = LayerMask.NameToLayer(Torvaria.Define.LayerName.Terrain);
+            ground.AddComponent<BoxCollider>().size = new Vector3(20f, 0f, 20f);
+            walk.target = Child(walk.gameObject, "Walker").transform;
+            walk.target.position = new Vector3(0f, 0f, -3f);
+            walk.target.gameObject.AddComponent<NavMeshAgent>();
+        }
+
+        /// The device test scene's camera, 10 m back and 1 m up, looking ahead (placed as the scene starts: the References' follow
+        /// camera, kept from the Lobby, puts the main camera at local zero when it wakes).
+        class DeviceCamera : MonoBehaviour
+        {
+            void Start() { transform.position = new Vector3(0f, 1f, -10f); }
         }
 
         /// The card scene as the developers set it: four cards a quarter turn apart (Leon, Kaia, Mireu, and one to come), turned

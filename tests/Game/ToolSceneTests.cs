@@ -20,7 +20,7 @@ namespace Tests.Game
         }
 
         [Fact]
-        public void TheDeviceSceneTurnsTheCardByTheTiltToItsLimitDropsTheBallAtTheMoonsGravityAndShowsBobLater()
+        public void TheDeviceSceneTurnsTheCardByTheTiltDropsTheBallAtTheMoonsGravityShowsBobLaterAndWalksToATouch()
         {
             var server = Play.StartServer();
             try
@@ -41,6 +41,8 @@ namespace Tests.Game
                 Assert.StartsWith("  Bob\n  Marker", bob[1]);
                 Assert.StartsWith("  Bob\n  Bob2\n  Marker", bob[2]);
                 Assert.Contains("TestWithBob/Marker position=(124.7, 0.0, 10.0)", screen);   // over (2, 1, 0) seen from 10 m
+                Assert.Contains("SimpleController/Walker position=(0.0, 0.0, -3.0)", screen);
+                Assert.Matches("Walker position=\\(-?0\\.0, -?0\\.0, -6\\.1\\).*\n.*Walker position=\\(-?0\\.0, -?0\\.0, -6\\.1\\).*\n.*Walker position=\\(2\\.2, -?0\\.0, -6\\.1\\)", screen);   // the sky: it stays
             }
             finally { server.Stop(); }
         }
