@@ -1526,8 +1526,8 @@ namespace Player
             walk.target.gameObject.AddComponent<NavMeshAgent>();
         }
 
-        /// The device test scene's camera, 10 m back and 1 m up, looking ahead (placed as the scene starts: the References' follow
-        /// camera, kept from the Lobby, puts the main camera at local zero when it wakes).
+        /// The device test scene's camera, 10 m back and 1 m up, looking ahead (placed as the scene starts: a place given while
+        /// the scene is built is back at zero when it wakes).
         class DeviceCamera : MonoBehaviour
         {
             void Start() { transform.position = new Vector3(0f, 1f, -10f); }
