@@ -108,6 +108,27 @@ namespace Player
                 R("TestPatchUI", typeof(Torvaria.TestPatchUI)),
                 R("TestLoadingCanvas", typeof(Torvaria.TestLoadingCanvas)),
             }),
+            // 기기 시험 씬: 기울기로 도는 카드(GyroTest), 중력을 바꾸고 공을 떨어뜨리는 시작 함수(SetGravity), 늦게 나타나는 대상과 3D 점 위의 2D 표시(TestWithBob),
+            // 땅을 누르면 그리로 걸어가는 캐릭터(SimpleController)
+            ("ToolDevice", new[] {
+                R("GyroTest", typeof(GyroTest)),
+                R("SetGravity", typeof(Test.SetGravity)),
+                R("TestWithBob", typeof(TestWithBob)),
+                R("SimpleController", typeof(Fensanix.UserInputProcessor), typeof(Torvaria.SimpleController)),
+            }),
+            // 카드 선택 씬 (캐릭터 생성 씬의 시험판): 시작 객체(CreateCharacterLauncher)가 씬의 시험 항목(SceneTestPlay)을 초기화하고, 끌어 돌리는 카드 회전판(TestCardRotation2)
+            ("ToolCard", new[] {
+                R("CreateCharacterLauncher", typeof(Test.SceneTestPlay), typeof(Torvaria.CreateCharacterLauncher)),
+                R("TestCardRotation2", typeof(Fensanix.UserInputProcessor), typeof(Test.TestCardRotation2)),
+            }),
+            // 네트워크 샘플 씬 (그 씬만 플레이: --scene ToolSample): 샘플 앱이 씬의 앱이 되어 게스트 로그인, 영웅 목록을 콘솔에
+            ("ToolSample", new[] {
+                R("NetworkSample", typeof(Test.NetworkSample_Torvaria2_5)),
+            }),
+            // 에셋 번들 시험 씬 (시작 씬이 패치 주소를 정한 뒤): NewBehaviourScript 의 OnGUI 버튼으로 패치를 받고 불러 본다
+            ("ToolBundle", new[] {
+                R("NewBehaviourScript", typeof(NewBehaviourScript)),
+            }),
             // 전투 시험 씬: 스테이지 씬(SceneEnvLoader)에 개발자의 단축키(스킬, 스킬 ID)와 영웅의 행동 뷰어/기록기를 더한 것
             ("ToolBattle", new[] {
                 R("StageTest", typeof(StageTest)),
@@ -118,6 +139,13 @@ namespace Player
                 R("SkillHotKey", typeof(Test.SkillHotKey)),
                 R("ManualSkillHotKey", typeof(Test.ManualSkillHotKey)),
                 R("HeroTools", typeof(HeroTools)),
+            }),
+            // 터치 시험 씬: 스테이지 1-1 의 시험판에 개발자의 터치 도구 - 영웅을 누르면 머리 위 UI 를 끄고 켜고, 아군을 누르면 영웅 곁으로 부른다 (ViewTest)
+            ("ToolTap", new[] {
+                R("StageTest", typeof(StageTest)),
+                R("SceneEnvLoader", typeof(Torvaria.SceneEnvLoader)),
+                R("InGameUILayout", typeof(InGameUILayout)),
+                R("ViewTest", typeof(Fensanix.UserInputProcessor), typeof(Test.ViewTest)),
             }),
             // 결투장 밸런스 씬: 결투장 씬을 로그인 없이 (test 체크) 열면 ArenaLauncher 가 ArenaSimul 프리팹의 시뮬레이터로 1:1 전투를 돌린다
             ("ToolArena", new[] {
@@ -206,6 +234,9 @@ namespace Player
                 refs.scenarioSceneSystem.gameObject.SetActive(false);
                 Many(refs.scenarioSceneSystem, "scriptLabels", 5, refs.scenarioSceneSystem.gameObject);   // three lines, or two
                 SetupReferences(refs);
+                // the follow camera's pivot: the angle it looks down on the battlefield at (its own object: the follow camera turns to it)
+                refs.ftc.pivot.parent = refs.transform;
+                refs.ftc.pivot.rotation = Quaternion.Euler(45f, 0f, 0f);
                 var summoner = refs.summoner;
                 if (summoner.info.pc != refs.pc)   // the guardians are summoned beside the References' player (one player)
                 {
@@ -461,6 +492,9 @@ namespace Player
                     if (scene == "ToolExport") SetupToolExport();
                     if (scene == "ToolVerify") SetupToolVerify();
                     if (scene == "ToolPreview") SetupToolPreview();
+                    if (scene == "ToolDevice") SetupToolDevice();
+                    if (scene == "ToolCard") SetupToolCard();
+                    if (scene == "ToolTap") GameObject.Find("ViewTest").GetComponent<Fensanix.UserInputProcessor>().listeners = new Fensanix.UserInputProcessor.MonoBehaviourListener[0];   // the tools listen by AddListener
                     if (scene == "ToolBattle") SetupToolBattle();
                 });
         }
@@ -1142,10 +1176,28 @@ namespace Player
             _fx.infoUIInterval = 0.3f;
         }
 
-        /// A battle scene: its main camera (first, as the level's loader looks for it).
+        /// A battle scene: its main camera (first, as the level's loader looks for it) and the level's ground, the battlefield's
+        /// terrain on the Terrain layer (where a touch lands, where a unit may back off to), its top at the units' feet: from behind
+        /// the party's start, where the camera looks down from, to just past the waves' spawn points.
         static void SetupWorld()
         {
-            SceneTable.CreateRoot("Main Camera", typeof(Camera)).tag = "MainCamera";
+            SceneTable.CreateRoot("Main Camera", typeof(Camera), typeof(UnderFollowCamera)).tag = "MainCamera";
+            GameObject ground = SceneTable.CreateRoot("Terrain", typeof(BoxCollider));
+            ground.layer = LayerMask.NameToLayer(Torvaria.Define.LayerName.Terrain);
+            var box = ground.GetComponent<BoxCollider>();
+            box.size = new Vector3(20f, 1f, 16f);
+            box.center = new Vector3(0f, -0.5f, -2f);
+        }
+
+        /// The battle's main camera as it sat under the References' follow camera (FollowTargetCamera puts it at its own place and
+        /// angle, at local zero): where the follow camera is, each frame.
+        class UnderFollowCamera : MonoBehaviour
+        {
+            void LateUpdate()
+            {
+                Transform ftc = Torvaria.References.Inst != null && Torvaria.References.Inst.ftc != null ? Torvaria.References.Inst.ftc.transform : null;
+                if (ftc != null) transform.SetPositionAndRotation(ftc.position, ftc.rotation);
+            }
         }
 
         /// Wakes after the level's loader (whose launcher makes the in-game UI), or in the arena before its launcher (the UI the
@@ -1532,6 +1584,72 @@ namespace Player
             UnityEngine.Object.FindObjectOfType<Torvaria.TestScenarioScene>().groupID = 1;
             var loading = UnityEngine.Object.FindObjectOfType<Torvaria.TestLoadingCanvas>();
             loading.testPrefab = Child(loading.gameObject, "LoadingImageTest");
+        }
+
+        /// The device test scene as the developers set it: its camera; a card turned by the tilt up to 30 degrees
+        /// either way; the moon's gravity, and the start function that lets a ball drop (a scene without ground: it falls freely);
+        /// two objects shown one and two seconds in, and a marker kept over a point of the world; a walker on a flat ground.
+        static void SetupToolDevice()
+        {
+            SceneTable.CreateRoot("Main Camera", typeof(Camera), typeof(DeviceCamera)).tag = "MainCamera";
+            var gyro = UnityEngine.Object.FindObjectOfType<GyroTest>();
+            gyro.target = Child(gyro.gameObject, "Card").transform;
+            gyro.speed = 20f;
+            gyro.limitEulerY = 30f;
+            var gravity = UnityEngine.Object.FindObjectOfType<Test.SetGravity>();
+            gravity.gravity = new Vector3(0f, -1.62f, 0f);
+            GameObject ball = Child(gravity.gameObject, "Ball");
+            ball.transform.position = new Vector3(0f, 10f, 0f);
+            ball.AddComponent<Rigidbody>();
+            ball.SetActive(false);
+            gravity.functionsOnStart = Functions(("SetActive", ball, "1"));
+            Physics.simulateGravity = true;
+            var bob = UnityEngine.Object.FindObjectOfType<TestWithBob>();
+            bob.delay = 1f;
+            (bob.target = Child(bob.gameObject, "Bob").transform).gameObject.SetActive(false);
+            (bob.target2 = Child(bob.gameObject, "Bob2").transform).gameObject.SetActive(false);
+            bob.target2D = Child(bob.gameObject, "Marker").transform;
+            bob.test3DPos = new Vector3(2f, 1f, 0f);
+            var walk = UnityEngine.Object.FindObjectOfType<Torvaria.SimpleController>();
+            walk.GetComponent<Fensanix.UserInputProcessor>().listeners = new Fensanix.UserInputProcessor.MonoBehaviourListener[0];   // it listens by AddListener
+            GameObject ground = Child(walk.gameObject, "Ground");
+            ground.layer = LayerMask.NameToLayer(Torvaria.Define.LayerName.Terrain);
+            ground.AddComponent<BoxCollider>().size = new Vector3(20f, 0f, 20f);
+            walk.target = Child(walk.gameObject, "Walker").transform;
+            walk.target.position = new Vector3(0f, 0f, -3f);
+            walk.target.gameObject.AddComponent<NavMeshAgent>();
+        }
+
+        /// The device test scene's camera, 10 m back and 1 m up, looking ahead (placed as the scene starts: a place given while
+        /// the scene is built is back at zero when it wakes).
+        class DeviceCamera : MonoBehaviour
+        {
+            void Start() { transform.position = new Vector3(0f, 1f, -10f); }
+        }
+
+        /// The card scene as the developers set it: four cards a quarter turn apart (Leon, Kaia, Mireu, and one to come), turned
+        /// by a drag (half a degree a pixel) that settles on the nearest card; a valid card shows the kick button.
+        static void SetupToolCard()
+        {
+            var cards = UnityEngine.Object.FindObjectOfType<Test.TestCardRotation2>();
+            cards.characterTableIDs = new[] { 101, 102, 103, 0 };
+            cards.boundaryAngle = 90f;
+            cards.rotationSpeed = 0.5f;
+            cards.minForce = 0.5f;
+            cards.checkStopForce = 1f;
+            cards.stop = 0.5f;
+            cards.rotationPivot = Child(cards.gameObject, "Pivot").transform;
+            cards.sysMsgUI = Torvaria.References.Inst.sysMsgUI;
+            GameObject kick = Child(cards.gameObject, "KickButton");
+            cards.functionsOnSelectCard = Functions();
+            cards.functionsOnSelectValidCard = Functions(("SetActive", kick, "1"));
+            cards.functionsOnSelectInvalidCard = Functions(("SetActive", kick, "0"));
+        }
+
+        /// A scene's function list (FCHelperEX): each (function of FunctionCollection, the object, its parameter).
+        static Torvaria.FCHelperEX Functions(params (string function, GameObject go, string param)[] _calls)
+        {
+            return new Torvaria.FCHelperEX { functions = _calls.Select(c => new Torvaria.FCHelperEX.HelperEX { function = c.function, param1 = new UnityEngine.Object[] { c.go }, param2 = c.param }).ToArray() };
         }
 
         static GameObject Child(GameObject _parent, string _name)
