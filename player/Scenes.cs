@@ -239,6 +239,9 @@ namespace Player
                 inGame.scenarioSceneSystem.gameObject.SetActive(false);
                 // the endless dungeon's floor end: its first-victory banner tweens in (the end waits for the tween)
                 Child(go.GetComponent<Torvaria.References2D>().gameUDEndUI.mFirstVictory, "banner").AddComponent<TweenScale>();
+                // the 2x speed's and the ultimates' group cool time's overlays: off until their effect (the class commands and the portraits check them)
+                go.GetComponent<Torvaria.References2D>().doubleSpeed.SetActive(false);
+                go.GetComponent<Torvaria.References2D>().ultimateSkillBlock.SetActive(false);
             });
             Resources.RegisterPrefab("UIPrefabs/MainUI/01_LobbyUI", go =>
             {
@@ -1082,6 +1085,8 @@ namespace Player
                 bis.commands[i] = Child(cmd, "icon").AddComponent<UISprite>();
                 bis.commandBacks[i] = Child(cmd, "back").AddComponent<UISprite>();
             }
+            // the in-game UI's class skill buttons (where a command's use plays its FX) are these five
+            refs.prefab2D.GetComponent<Torvaria.References2D>().refInGameUI.classSkills = bis.commands.Select(c => c.transform.parent).ToArray();
             // the in-game UI's buff icons (BuffIconSorter)
             Placeholders.Template("buffIcons").transform.parent = refs.prefab2D.transform;
             refs.prefab2D.transform.Find("buffIcons").gameObject.AddComponent<Torvaria.BuffIconSorter>();

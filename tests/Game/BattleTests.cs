@@ -136,6 +136,55 @@ namespace Tests.Game
             finally { server.Stop(); }
         }
 
+        [Fact]
+        public void AClassCommandWorksAndTheSharedCooldownRefusesTheNextUntilItRunsOut()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                Account a = Play.Account(server);
+                a.Guardians[206] = new Guardian { No = 206 }.FirstSkills(server.Tables);   // Moon Priest, a supporter
+                string screen = Play.InLobby(server, Play.Script("battle-commands")).Replace("\r", "");
+                string[] cmds = screen.Split("\ncommandParent\n");
+                Assert.Equal(6, cmds.Length);
+                Assert.Matches("^  command1\n    icon sprite=Icon_Command_Tanker\n(.*\n){2}    icon sprite=Icon_Command_Supporter\n", cmds[1]);   // the party's classes, ready
+                Assert.Matches("skillGauges0 sprite=- fill=0\n\nskillGauges0 sprite=- fill=0\\.[2-9]", screen);   // the supporter command: a fifth of the gauge
+                Assert.Contains("Common_Supporter_Back(Clone)", cmds[1]);
+                Assert.Matches("Icon_Command_Tanker fill=0\\.0\\d", cmds[2]);                 // every button cooling
+                Assert.Matches("Icon_Command_Tanker fill=0\\.[1-3]\\d", cmds[3]);             // still cooling...
+                Assert.DoesNotContain("Common_Tanker_Provoke", cmds[2] + cmds[3]);             // ...and the tanker command refused
+                Assert.DoesNotContain("fill=", cmds[4].Split("\n\n")[0]);                    // the cooldown over: ready
+                Assert.Contains("Common_Tanker_Provoke(Clone)", cmds[4]);                      // the tanker command provokes
+                Assert.Matches("Icon_Command_Tanker fill=0\\.0\\d", cmds[5]);                 // and cools the buttons again
+                Assert.DoesNotContain("[Exception]", Play.Errors);
+            }
+            finally { server.Stop(); }
+        }
+
+        [Fact]
+        public void AGuardiansUltimateIsCastFromItsPortraitOnceItsGaugeIsFull()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                Account a = Play.Account(server);
+                for (int stage = 1; stage <= 4; stage++) a.StageStars[stage] = 3;
+                a.Guardians[201] = new Guardian { No = 201, Level = 5 }.FirstSkills(server.Tables);   // Iron Golem: its ultimate needs no aim
+                a.Guardians[101].Level = 5;                                    // a party that lives through stage 1-5 well past the cast
+                string screen = Play.InLobby(server, Play.Script("battle-ultimate")).Replace("\r", "");
+                Assert.Contains("autoBattle sprite=Battle_Off", screen);
+                Assert.Matches("portraits0 sprite=Icon_Guardian_IronGolem fill=0\\.\\d+\n\nskillGauges0 sprite=- fill=0(\\.[0-8]\\d*)?\n", screen);   // refused: too early
+                Assert.Matches("portraits0 sprite=Icon_Guardian_IronGolem\n\nskillGauges0 sprite=-\n\npostEffectPos\n  UI_UltimateHeroGauge", screen);   // both full
+                string after = screen.Substring(screen.IndexOf("\npostEffectPos\n"));
+                Assert.Contains("stun(Clone) label=\"기절\"", after);         // Awakening's hits stun the enemies
+                Assert.Matches("skillGauges0 sprite=- fill=0(\\.[0-7]\\d*)?\n", after);   // used up (filling again from the hits since)
+                Assert.Contains("Common_Ultimate_Glyph00(Clone)", after);     // the ultimate's glyph on the guardian
+                Assert.Contains("Mob_DarkShaman(Clone)", after);               // cast while the second wave fights
+                Assert.DoesNotContain("[Exception]", Play.Errors);
+            }
+            finally { server.Stop(); }
+        }
+
         static JsonObject Ask(Server _server, Account _a, string _path, params (string, string)[] _form)
         {
             var r = new Request { Server = _server, Path = _path, Session = new Session { Account = _a }, Now = _server.Now };
