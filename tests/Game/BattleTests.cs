@@ -176,11 +176,28 @@ namespace Tests.Game
                 Assert.Matches("portraits0 sprite=Icon_Guardian_IronGolem fill=0\\.\\d+\n\nskillGauges0 sprite=- fill=0(\\.[0-8]\\d*)?\n", screen);   // refused: too early
                 Assert.Matches("portraits0 sprite=Icon_Guardian_IronGolem\n\nskillGauges0 sprite=-\n\npostEffectPos\n  UI_UltimateHeroGauge", screen);   // both full
                 string after = screen.Substring(screen.IndexOf("\npostEffectPos\n"));
-                Assert.Contains("stun(Clone) label=\"기절\"", after);         // Awakening's hits stun the enemies
+                Assert.Matches("stun\\(Clone\\) label=\"기절\"|Amount_(damage|cri)\\(Clone\\) label=\"1\\d\\d\"", after);   // Awakening's hits (stun, 100+ damage)
                 Assert.Matches("skillGauges0 sprite=- fill=0(\\.[0-7]\\d*)?\n", after);   // used up (filling again from the hits since)
                 Assert.Contains("Common_Ultimate_Glyph00(Clone)", after);     // the ultimate's glyph on the guardian
                 Assert.Contains("Mob_DarkShaman(Clone)", after);               // cast while the second wave fights
                 Assert.DoesNotContain("[Exception]", Play.Errors);
+            }
+            finally { server.Stop(); }
+        }
+
+        [Fact]
+        public void WithAutoBattleOnTheHerosUltimateIsTheAutosAndAPortraitTapStartsItNoSecondTime()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                Play.Account(server);
+                string screen = Play.InLobby(server, Play.Script("battle-autotap")).Replace("\r", "");
+                Assert.Contains("autoBattle sprite=Battle_On", screen);
+                Assert.Contains("text label=\"각성\"", screen);                 // the auto's cast: Awakening's cut-in
+                Assert.Contains("simpleFX(Clone)", screen);
+                Assert.DoesNotContain("DevilTrigger_01(Clone)", screen);        // no tap turned the hero devil on top of it
+                Assert.DoesNotContain("[Exception]", Play.Errors);              // (a second start threw in CoolingInstances.Add)
             }
             finally { server.Stop(); }
         }

@@ -235,6 +235,7 @@ namespace Torvaria
 
         /// <summary>
         /// 영웅 초상화를 눌렀을 때 : 게이지가 가득 찼으면 궁극기(마인화).
+        /// 자동 전투 중에는 게이지가 찰 때 AutoDevilTrigger 가 쓴다 (여기서 또 쓰면 같은 궁극기가 두 번 걸린다).
         /// </summary>
         public void OnClickDevilTrigger()
         {
@@ -243,7 +244,7 @@ namespace Torvaria
                 return;
             }
 
-            if (!devilTrigger.FullGauge || devilTrigger.Devil)
+            if (!devilTrigger.FullGauge || devilTrigger.Devil || !devilTrigger.disable)
             {
                 return;
             }
