@@ -196,7 +196,7 @@ namespace Tests.Game
                 Assert.Contains("autoBattle sprite=Battle_On", screen);
                 Assert.Contains("text label=\"각성\"", screen);                 // the auto's cast: Awakening's cut-in
                 Assert.Contains("simpleFX(Clone)", screen);
-                Assert.DoesNotContain("DevilTrigger_01(Clone)", screen);        // no tap turned the hero devil on top of it
+                Assert.Single(screen.Split("DevilTrigger_01(Clone)").Skip(1));   // the auto's devil, no tap's on top of it
                 Assert.DoesNotContain("[Exception]", Play.Errors);              // (a second start threw in CoolingInstances.Add)
             }
             finally { server.Stop(); }
