@@ -233,7 +233,7 @@ namespace Torvaria
             }
 
             AData data = CharacterTable.GetUltimateSkill(agent.TableData);
-            if (data == null)
+            if (data == null || !(agent.GetAC() as ActionController).CheckCoolTime(data))   // cooling: started already (a second start would only stop the first)
             {
                 return;
             }
