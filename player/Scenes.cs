@@ -1144,7 +1144,10 @@ namespace Player
             refs.prefab2D.GetComponent<Torvaria.References2D>().refInGameUI.classSkills = bis.commands.Select(c => c.transform.parent).ToArray();
             // the in-game UI's buff icons (BuffIconSorter)
             Placeholders.Template("buffIcons").transform.parent = refs.prefab2D.transform;
-            refs.prefab2D.transform.Find("buffIcons").gameObject.AddComponent<Torvaria.BuffIconSorter>();
+            var sorter = refs.prefab2D.transform.Find("buffIcons").gameObject.AddComponent<Torvaria.BuffIconSorter>();
+            sorter.prefab = Placeholders.Template("buffIcon");   // an icon beside a unit's HP bar: the buff's sprite
+            sorter.prefab.AddComponent<UISprite>();
+            sorter.num = 4; sorter.next = new Vector2(20f, 20f); sorter.offset = new Vector3(-30f, 15f, 0f);   // four a row above the bar
             // the story dialogue plays its voice lines through an AudioSource on its object
             refs.scenarioSceneSystem.gameObject.AddComponent<AudioSource>();
             // the battle's global effects: colour blending and the camera shakes (a critical hit's)
