@@ -8,10 +8,10 @@ namespace Player
     /// <summary>
     /// Typed commands, one a line, as a person would give them to the running game:
     ///   tap PATH | fire PATH METHOD [ARG...] | type PATH TEXT | submit PATH TEXT | touch X Y | touch PATH
-    ///   key KEY | hold KEY SECONDS | frames N | seconds S | dump [PATH] | quit
+    ///   drag X Y X2 Y2 | key KEY | hold KEY SECONDS | frames N | seconds S | dump [PATH] | where PATH | quit
     /// PATH is a GameObject path from a root ("UIRoot/Login/Guest"), or a name found anywhere; "PARENT/NAME#2" is the second
-    /// active child of PARENT named NAME, "PARENT/NAME~TEXT" the one showing a label that reads TEXT; a part of a path may
-    /// also name a field of the object's scripts that holds an object (as the scene's references do: "LobbySceneLogic/shopUpperObject").
+    /// active child of PARENT named NAME ("PARENT/#1" its first of any name), "PARENT/NAME~TEXT" the one showing a label that
+    /// reads TEXT; a part of a path may also name a field of the object's scripts that holds an object (as the scene's references do: "LobbySceneLogic/shopUpperObject").
     /// </summary>
     public static class Commands
     {
@@ -30,6 +30,11 @@ namespace Player
                 case "dump":
                     _out.WriteLine(w.Length > 1 ? NGUIDump.Dump(Find(rest(1))) : NGUIDump.Dump());
                     break;
+                case "where":   // where an object and its children stand in the world and face (the units under a parent, after a touch)
+                    Transform at = Find(rest(1)).transform;
+                    _out.WriteLine(rest(1) + " at " + at.position + " facing " + at.forward);
+                    foreach (Transform c in at) _out.WriteLine("  " + c.name + " at " + c.position + " facing " + c.forward);
+                    break;
                 case "tap":
                     if (!UICamera.Tap(Find(rest(1)))) _out.WriteLine("! not tappable: " + rest(1));
                     Engine.Frames(1);
@@ -38,6 +43,12 @@ namespace Player
                     float x;
                     Input.SetMousePosition(w.Length == 3 && float.TryParse(w[1], out x) ? new Vector3(x, float.Parse(w[2]), 0f) : Camera.main.WorldToScreenPoint(Find(rest(1)).transform.position));
                     Input.PressMouse(); Engine.Frames(1); Input.ReleaseMouse(); Engine.Frames(1);
+                    break;
+                case "drag":    // a finger put down at X Y, drawn across the screen to X2 Y2 and lifted there
+                    Vector3 from = new Vector3(float.Parse(w[1]), float.Parse(w[2]), 0f), to = new Vector3(float.Parse(w[3]), float.Parse(w[4]), 0f);
+                    Input.SetMousePosition(from); Input.PressMouse(); Engine.Frames(1);
+                    for (int i = 1; i <= 5; i++) { Input.SetMousePosition(Vector3.Lerp(from, to, i / 5f)); Engine.Frames(1); }
+                    Input.ReleaseMouse(); Engine.Frames(1);
                     break;
                 case "fire":
                     if (!EventDelegate.Fire(Find(w[1]), w[2], w.Skip(3).Select(Arg).ToArray())) _out.WriteLine("! no method " + w[2] + " on " + w[1]);
@@ -110,13 +121,13 @@ namespace Player
                 if (cell == null) throw new ArgumentException("no object " + _path);
                 return cell;
             }
-            // "PARENT/NAME#N": the N-th active child named NAME (list cells made from one prefab share a name)
+            // "PARENT/NAME#N": the N-th active child named NAME (list cells made from one prefab share a name), of any name if none
             int hash = _path.LastIndexOf('#');
             if (hash > slash && slash > 0)
             {
                 Transform parent = Find(_path.Substring(0, slash)).transform;
                 string name = _path.Substring(slash + 1, hash - slash - 1);
-                GameObject nth = parent.Cast<Transform>().Select(t => t.gameObject).Where(g => g.name == name && g.activeSelf)
+                GameObject nth = parent.Cast<Transform>().Select(t => t.gameObject).Where(g => (name == "" || g.name == name) && g.activeSelf)
                     .Skip(int.Parse(_path.Substring(hash + 1)) - 1).FirstOrDefault();
                 if (nth == null) throw new ArgumentException("no object " + _path);
                 return nth;

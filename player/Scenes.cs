@@ -221,11 +221,34 @@ namespace Player
             Resources.RegisterPrefab("Management/References2D", go =>
             {
                 var inGame = go.AddComponent<Torvaria.References2D>().refInGameUI;
+                // the 2x speed mark and the ultimates' block (their group cooldown) are off until shown
+                go.GetComponent<Torvaria.References2D>().doubleSpeed.SetActive(false);
+                go.GetComponent<Torvaria.References2D>().ultimateSkillBlock.SetActive(false);
                 Many(inGame.skillInfoView, "items", 3, inGame.skillInfoView.gameObject);
                 SetupTextFX(Child(go, "textFX").AddComponent<Torvaria.TextFX>());
                 // the party's portraits (the hero's, then the guardians'): their parents, selection FX and HP
                 foreach (string name in new[] { "portraitParents", "portraitEffectParents", "selectFXs", "allyHPs" })
                     Many(inGame, name, 1 + Torvaria.Define.Value.SummonCreatureCount, inGame.gameObject);
+                // the portrait bar: one of each for the guardians' slots (the summoner fills them as the level's loader starts the party)
+                var si = inGame.summonerinfo;
+                foreach (var f in si.GetType().GetFields())
+                {
+                    var have = (Array)f.GetValue(si);
+                    Type et = f.FieldType.GetElementType();
+                    var slots = Array.CreateInstance(et, Torvaria.Define.Value.SummonCreatureCount);
+                    for (int i = 0; i < slots.Length; i++)
+                    {
+                        object e = i < have.Length ? have.GetValue(i) : null;
+                        if (e == null)
+                        {
+                            var slot = new GameObject(f.Name + i);
+                            slot.transform.parent = inGame.transform;
+                            e = et == typeof(GameObject) ? (object)slot : slot.AddComponent(et);
+                        }
+                        slots.SetValue(e, i);
+                    }
+                    f.SetValue(si, slots);
+                }
                 // the characters' infos by the portraits (the hero's and each guardian's): star grid, level, buff and debuff counts
                 inGame.characterInfos = Enumerable.Range(0, Torvaria.Define.Value.SummonCreatureCount + 1).Select(i =>
                 {
@@ -427,6 +450,7 @@ namespace Player
                 {
                     var hp = go.AddComponent<Torvaria.HPBar>();
                     for (int i = 1; i < 5; i++) Child(hp.gradations.gameObject, "gradation" + i).AddComponent<UISprite>().gameObject.SetActive(false);
+                    hp.highlight.SetActive(false);      // shown on the unit an ultimate is aimed at
                 });
 
             foreach (var (scene, roots) in table)
@@ -1222,26 +1246,6 @@ namespace Player
             {
                 UnityEngine.Object.DestroyImmediate(ui.scenarioSceneSystem.gameObject);
                 ui.scenarioSceneSystem = Torvaria.References.Inst.scenarioSceneSystem;
-            }
-            // the portrait bar: one of each for the guardians' slots
-            var si = ui.summonerinfo;
-            foreach (var f in si.GetType().GetFields())
-            {
-                var have = (Array)f.GetValue(si);
-                Type et = f.FieldType.GetElementType();
-                var slots = Array.CreateInstance(et, Torvaria.Define.Value.SummonCreatureCount);
-                for (int i = 0; i < slots.Length; i++)
-                {
-                    object e = i < have.Length ? have.GetValue(i) : null;
-                    if (e == null)
-                    {
-                        var go = new GameObject(f.Name + i);
-                        go.transform.parent = ui.transform;
-                        e = et == typeof(GameObject) ? (object)go : go.AddComponent(et);
-                    }
-                    slots.SetValue(e, i);
-                }
-                f.SetValue(si, slots);
             }
         }
 
