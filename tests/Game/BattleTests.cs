@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Text.Json.Nodes;
+using System.Text.RegularExpressions;
 using Torvaria.GameServer;
 using Xunit;
 
@@ -159,6 +160,52 @@ namespace Tests.Game
             }
             finally { server.Stop(); }
         }
+
+        [Fact]
+        public void AGuardiansUltimateIsAimedOnTheGroundOrAtAnEnemyWithTheFinger()
+        {
+            string screen = Aim("battle-aim");
+            var mark = Regex.Match(screen, "Common_Area_Circle_Glyph\\(Clone\\) at (\\([^)]*\\))");
+            Assert.True(mark.Success);                                                                      // the range mark...
+            Assert.Matches("Guardian_FlameWitch\\(Clone\\)\\d+ at " + Regex.Escape(mark.Groups[1].Value), screen);   // ...at her feet
+            var turned = Regex.Matches(screen, "Guardian_FlameWitch\\(Clone\\)\\d+ at \\([^)]*\\) facing \\((-?[\\d.]+),").Last();
+            Assert.True(Num(turned.Groups[1].Value) > 0.7f);                                                // facing where the finger was lifted (right)
+            Assert.Matches("skillGauges0 sprite=- fill=0(\\.[0-4]\\d*)?\n\n! no object Common_Area_Circle_Glyph\\(Clone\\)", screen);   // gauge spent (refilling from the hits), mark gone
+
+            screen = Aim("battle-aim-target");
+            Assert.Contains("\n    highlight\n", screen);                                                  // its target's HP bar highlighted
+            var archers = Regex.Matches(screen.Substring(screen.IndexOf("/2/sp0 at")), "Mob_OrcArcher\\(Clone\\)\\d+ at \\((-?[\\d.]+), -?[\\d.]+, (-?[\\d.]+)\\)")
+                .Select(m => new UnityEngine.Vector3(Num(m.Groups[1].Value), 0f, Num(m.Groups[2].Value))).ToArray();
+            var picked = archers.OrderBy(p => (p - new UnityEngine.Vector3(-2f, 0f, 5f)).sqrMagnitude).First();   // nearest to the touch
+            var wolf = Regex.Match(screen, "Guardian_BladeWolf\\(Clone\\)\\d+ at \\((-?[\\d.]+), -?[\\d.]+, (-?[\\d.]+)\\) facing \\((-?[\\d.]+), -?[\\d.]+, (-?[\\d.]+)\\)");
+            var to = (picked - new UnityEngine.Vector3(Num(wolf.Groups[1].Value), 0f, Num(wolf.Groups[2].Value))).normalized;
+            if ((picked - new UnityEngine.Vector3(-2f, 0f, 5f)).magnitude < 4.5f)                          // within the picking radius (5)
+                Assert.True(to.x * Num(wolf.Groups[3].Value) + to.z * Num(wolf.Groups[4].Value) > 0.9f);    // the wolf turned to it
+            Assert.Matches("Summoned Creatures/2 at .*\n.*\nskillGauges1 sprite=- fill=0(\\.[0-4]\\d*)?\n", screen);    // its gauge spent
+        }
+
+        /// A new player with Flame Witch and Blade Wolf runs an aiming script; stage 1-1's wave 2 outlasts the gauges.
+        static string Aim(string _script)
+        {
+            var server = Play.StartServer();
+            string data = Play.DataWith("001_020", "\n1\t2\t3002\t0.5\t1\t3\t3\t1\t", "\n1\t2\t3002\t0.5\t1\t3\t3\t10\t");   // ten times the archers' HP
+            try
+            {
+                Account a = Play.Account(server);
+                foreach (int g in new[] { 203, 205 })
+                {
+                    a.Guardians[g] = new Guardian { No = g };
+                    a.Guardians[g].Skills[g + "11"] = 1;                  // its ultimate and first skill, as a summon gives them
+                    a.Guardians[g].Skills[g + "21"] = 1;
+                }
+                string screen = Play.Run(server, Play.Script("login") + "\n" + Play.Script(_script), null, data).Replace("\r", "");
+                Assert.DoesNotContain("[Exception]", Play.Errors);
+                return screen;
+            }
+            finally { server.Stop(); Directory.Delete(data, true); }
+        }
+
+        static float Num(string _s) { return float.Parse(_s, System.Globalization.CultureInfo.InvariantCulture); }
 
         static JsonObject Ask(Server _server, Account _a, string _path, params (string, string)[] _form)
         {
