@@ -77,6 +77,11 @@ namespace Player
                 R("SceneEnvLoader", typeof(Torvaria.SceneEnvLoader)),
                 R("InGameUILayout", typeof(InGameUILayout)),
             }),
+            // 월드 보스 씬 (마망): 시작 객체(MamanSceneStart)가 시작 객체(MamanSceneLauncher)를 붙이고 레벨(bossstage/MamanLevel)을 만든다
+            ("WorldBoss_Maman", new[] {
+                R("MamanSceneStart", typeof(MamanSceneLayout), typeof(Torvaria.MamanSceneStart)),
+                R("InGameUILayout", typeof(InGameUILayout)),
+            }),
             // 컨텐츠 전투 씬 (보너스, 요일 훈련): 스테이지 씬과 같은 시작 객체
             ("Bonus_01", new[] {
                 R("SceneEnvLoader", typeof(Torvaria.SceneEnvLoader)),
@@ -103,14 +108,44 @@ namespace Player
                 R("TestPatchUI", typeof(Torvaria.TestPatchUI)),
                 R("TestLoadingCanvas", typeof(Torvaria.TestLoadingCanvas)),
             }),
+            // 기기 시험 씬: 기울기로 도는 카드(GyroTest), 중력을 바꾸고 공을 떨어뜨리는 시작 함수(SetGravity), 늦게 나타나는 대상과 3D 점 위의 2D 표시(TestWithBob),
+            // 땅을 누르면 그리로 걸어가는 캐릭터(SimpleController)
+            ("ToolDevice", new[] {
+                R("GyroTest", typeof(GyroTest)),
+                R("SetGravity", typeof(Test.SetGravity)),
+                R("TestWithBob", typeof(TestWithBob)),
+                R("SimpleController", typeof(Fensanix.UserInputProcessor), typeof(Torvaria.SimpleController)),
+            }),
+            // 카드 선택 씬 (캐릭터 생성 씬의 시험판): 시작 객체(CreateCharacterLauncher)가 씬의 시험 항목(SceneTestPlay)을 초기화하고, 끌어 돌리는 카드 회전판(TestCardRotation2)
+            ("ToolCard", new[] {
+                R("CreateCharacterLauncher", typeof(Test.SceneTestPlay), typeof(Torvaria.CreateCharacterLauncher)),
+                R("TestCardRotation2", typeof(Fensanix.UserInputProcessor), typeof(Test.TestCardRotation2)),
+            }),
+            // 네트워크 샘플 씬 (그 씬만 플레이: --scene ToolSample): 샘플 앱이 씬의 앱이 되어 게스트 로그인, 영웅 목록을 콘솔에
+            ("ToolSample", new[] {
+                R("NetworkSample", typeof(Test.NetworkSample_Torvaria2_5)),
+            }),
+            // 에셋 번들 시험 씬 (시작 씬이 패치 주소를 정한 뒤): NewBehaviourScript 의 OnGUI 버튼으로 패치를 받고 불러 본다
+            ("ToolBundle", new[] {
+                R("NewBehaviourScript", typeof(NewBehaviourScript)),
+            }),
             // 전투 시험 씬: 스테이지 씬(SceneEnvLoader)에 개발자의 단축키(스킬, 스킬 ID)와 영웅의 행동 뷰어/기록기를 더한 것
             ("ToolBattle", new[] {
                 R("StageTest", typeof(StageTest)),
                 R("SceneEnvLoader", typeof(Torvaria.SceneEnvLoader)),
                 R("InGameUILayout", typeof(InGameUILayout)),
+                R("DrawEffectArea", typeof(Test.DrawEffectArea)), R("AutoDrawEffectArea", typeof(Test.AutoDrawEffectArea)),
+                R("CreatureCounter", typeof(CounterSpawner), typeof(Test.CreatureCounter)),
                 R("SkillHotKey", typeof(Test.SkillHotKey)),
                 R("ManualSkillHotKey", typeof(Test.ManualSkillHotKey)),
                 R("HeroTools", typeof(HeroTools)),
+            }),
+            // 터치 시험 씬: 스테이지 1-1 의 시험판에 개발자의 터치 도구 - 영웅을 누르면 머리 위 UI 를 끄고 켜고, 아군을 누르면 영웅 곁으로 부른다 (ViewTest)
+            ("ToolTap", new[] {
+                R("StageTest", typeof(StageTest)),
+                R("SceneEnvLoader", typeof(Torvaria.SceneEnvLoader)),
+                R("InGameUILayout", typeof(InGameUILayout)),
+                R("ViewTest", typeof(Fensanix.UserInputProcessor), typeof(Test.ViewTest)),
             }),
             // 결투장 밸런스 씬: 결투장 씬을 로그인 없이 (test 체크) 열면 ArenaLauncher 가 ArenaSimul 프리팹의 시뮬레이터로 1:1 전투를 돌린다
             ("ToolArena", new[] {
@@ -221,9 +256,6 @@ namespace Player
             Resources.RegisterPrefab("Management/References2D", go =>
             {
                 var inGame = go.AddComponent<Torvaria.References2D>().refInGameUI;
-                // the 2x speed mark and the ultimates' block (their group cooldown) are off until shown
-                go.GetComponent<Torvaria.References2D>().doubleSpeed.SetActive(false);
-                go.GetComponent<Torvaria.References2D>().ultimateSkillBlock.SetActive(false);
                 Many(inGame.skillInfoView, "items", 3, inGame.skillInfoView.gameObject);
                 SetupTextFX(Child(go, "textFX").AddComponent<Torvaria.TextFX>());
                 // the party's portraits (the hero's, then the guardians'): their parents, selection FX and HP
@@ -265,6 +297,9 @@ namespace Player
                 inGame.scenarioSceneSystem.gameObject.SetActive(false);
                 // the endless dungeon's floor end: its first-victory banner tweens in (the end waits for the tween)
                 Child(go.GetComponent<Torvaria.References2D>().gameUDEndUI.mFirstVictory, "banner").AddComponent<TweenScale>();
+                // the 2x speed's and the ultimates' group cool time's overlays: off until their effect (the class commands and the portraits check them)
+                go.GetComponent<Torvaria.References2D>().doubleSpeed.SetActive(false);
+                go.GetComponent<Torvaria.References2D>().ultimateSkillBlock.SetActive(false);
             });
             Resources.RegisterPrefab("UIPrefabs/MainUI/01_LobbyUI", go =>
             {
@@ -443,6 +478,8 @@ namespace Player
             Resources.RegisterPrefab("Level_Bonus_01", go => SetupLevel(go, 22001));
             Resources.RegisterPrefab("Level_Guild_01", go => SetupLevel(go, 50001));
             Resources.RegisterPrefab("Level_WorldBoss_Eden", go => SetupBossLevel(go, 99801));
+            Resources.RegisterPrefab("bossstage/MamanLevel", go => SetupMamanLevel(go));
+            Resources.RegisterPrefab("Characters/WorldBoss_Maman/WorldBoss_Maman", go => SetupMaman(go));
             // the HP bars over the characters: the gauge's gradation marks, one fewer than the HP bar table's most (5), off until set
             foreach (string bar in new[] { Torvaria.Define.UIPath.HeroHP, Torvaria.Define.UIPath.GuardianHP, Torvaria.Define.UIPath.EnemyGuardianHP,
                 Torvaria.Define.UIPath.MobHP, Torvaria.Define.UIPath.FieldBossHP })
@@ -452,13 +489,25 @@ namespace Player
                     for (int i = 1; i < 5; i++) Child(hp.gradations.gameObject, "gradation" + i).AddComponent<UISprite>().gameObject.SetActive(false);
                     hp.highlight.SetActive(false);      // shown on the unit an ultimate is aimed at
                 });
+            // the arena's team bars (ArenaLauncher's PvPExtUI): a portrait place for each member a team can bring, and each side's
+            // score marks of the superior league's best of three (two rounds won), off until a round is won
+            Resources.RegisterPrefab("UIPrefabs/Battle/PvPExtUI", go =>
+            {
+                var ext = go.AddComponent<Torvaria.ArenaUIExt>();
+                Many(ext, "portParents", Torvaria.Define.Value.SummonCreatureCount + 1, go);
+                foreach (var side in new[] { ext.allyTeamInfo, ext.enemyTeamInfo })
+                {
+                    Many(side, "scoreMark", 2, side.scoreMarkRoot);
+                    side.InitScoreMarkFXs();
+                }
+            });
 
             foreach (var (scene, roots) in table)
                 SceneTable.Register(scene, () =>
                 {
                     if (scene == First && Torvaria.StringTable.Inst == null) SetupStringTable(SceneTable.CreateRoot("StringTable"));   // kept across scenes
                     if (scene == "Lobby") SetupLobbyMenus();
-                    if (roots.Any(r => r.name == "SceneEnvLoader") || scene.StartsWith("Area_") || scene == "ToolArena") SetupWorld();
+                    if (roots.Any(r => r.name == "SceneEnvLoader" || r.name == "MamanSceneStart") || scene.StartsWith("Area_") || scene == "ToolArena") SetupWorld();
                     foreach (var (name, comps) in roots)
                         SceneTable.CreateRoot(name, comps);
                     if (scene == First) SetupLauncher();
@@ -467,6 +516,9 @@ namespace Player
                     if (scene == "ToolExport") SetupToolExport();
                     if (scene == "ToolVerify") SetupToolVerify();
                     if (scene == "ToolPreview") SetupToolPreview();
+                    if (scene == "ToolDevice") SetupToolDevice();
+                    if (scene == "ToolCard") SetupToolCard();
+                    if (scene == "ToolTap") GameObject.Find("ViewTest").GetComponent<Fensanix.UserInputProcessor>().listeners = new Fensanix.UserInputProcessor.MonoBehaviourListener[0];   // the tools listen by AddListener
                     if (scene == "ToolBattle") SetupToolBattle();
                 });
         }
@@ -1109,6 +1161,8 @@ namespace Player
                 bis.commands[i] = Child(cmd, "icon").AddComponent<UISprite>();
                 bis.commandBacks[i] = Child(cmd, "back").AddComponent<UISprite>();
             }
+            // the in-game UI's class skill buttons (where a command's use plays its FX) are these five
+            refs.prefab2D.GetComponent<Torvaria.References2D>().refInGameUI.classSkills = bis.commands.Select(c => c.transform.parent).ToArray();
             // the in-game UI's buff icons (BuffIconSorter)
             Placeholders.Template("buffIcons").transform.parent = refs.prefab2D.transform;
             refs.prefab2D.transform.Find("buffIcons").gameObject.AddComponent<Torvaria.BuffIconSorter>();
@@ -1371,6 +1425,48 @@ namespace Player
             info.creatureEvent = new Torvaria.SpawnInfo.CreatureEvent { funcOnSpawn = new[] { new Torvaria.SpawnInfo.CreatureEvent.Info { func = on } } };
         }
 
+        /// Maman's level (MamanLevel, as MamanSceneStart makes it): Maman (mamanPath, the character's prefab) under its place,
+        /// facing the party, and the world boss's settings (ScoreRaceSetup: the score race on Maman, the one under its place),
+        /// off until Maman is ready; the settings before it and the spawner Maman's death empties, plain objects of the level.
+        static void SetupMamanLevel(GameObject _go)
+        {
+            new GameObject("mamanParent").transform.parent = _go.transform;   // Maman's place, a plain object of the level
+            var level = _go.AddComponent<Torvaria.MamanLevel>();
+            level.mamanPath = "Characters/WorldBoss_Maman/WorldBoss_Maman";
+            level.mamanParent.localPosition = new Vector3(0f, 0f, 6f);
+            level.mamanParent.localRotation = Quaternion.Euler(0f, 180f, 0f);
+            level.preWorldBossSettings.SetActive(false);
+            level.worldBossSettings.SetActive(false);
+            level.worldBossSettings.AddComponent<Torvaria.ScoreRaceSetup>().target = level.mamanParent.gameObject;
+        }
+
+        /// The boss Maman (Character 3952): the character's prefab (SetupCharacter; no target of its own, its hits are areas
+        /// around it) with its controller (MamanController at the world boss stages' boss level: its actions by the MamanAI
+        /// table, turning to its target; one madness, the Awakening, once half the fight's time has run).
+        static void SetupMaman(GameObject _go)
+        {
+            SetupCharacter(_go, "WorldBoss_Maman");
+            foreach (var hit in _go.GetComponent<Torvaria.AnimEventTrigger>().hitEffects) hit.info.targeting = false;
+            _go.AddComponent<Fensanix.Action.ActionAgentContainer>();
+            var mc = _go.AddComponent<Torvaria.MamanController>();
+            mc.tableID = 3952;
+            mc.level = 30;
+            mc.angleSpeed = 90f;
+            mc.threeStepAnims = new string[0];
+            mc.madness = new[] { new Torvaria.MamanController.Madness { hpPercentage = 50f, skillTableID = 395211 } };
+        }
+
+        /// The Maman scene's entry object as the scene had it (before MamanSceneStart wakes): the party's starting point and the
+        /// madness's function target (off until Maman's madness sets it).
+        class MamanSceneLayout : MonoBehaviour
+        {
+            void Awake()
+            {
+                Child(gameObject, "startPos").transform.localPosition = new Vector3(0f, 0f, -2f);
+                Child(gameObject, "madFuncs").SetActive(false);
+            }
+        }
+
         static GameObject Template(GameObject _parent, string _name)
         {
             GameObject go = Placeholders.Template(_name);
@@ -1388,6 +1484,9 @@ namespace Player
             var manual = UnityEngine.Object.FindObjectOfType<Test.ManualSkillHotKey>();
             manual.playerController = Torvaria.References.Inst.pc;
             manual.hotKeys = new[] { HotKey(KeyCode.Q, "10121"), HotKey(KeyCode.W, "10131") };
+            // the effect-area drawers (the Scene view's gizmos): the player's hero's last effect, and the selected hero's in green
+            UnityEngine.Object.FindObjectOfType<Test.DrawEffectArea>().autoTargetPC = true;
+            UnityEngine.Object.FindObjectOfType<Test.AutoDrawEffectArea>().drawColor = Color.green;
         }
 
         static Test.AHotKeyController.HotKey HotKey(KeyCode _key, string _semantic)
@@ -1403,6 +1502,34 @@ namespace Player
             {
                 Torvaria.References._GamerData.selectStageID = 1;
                 Torvaria.References._GamerData.selectPartyID = 1;
+            }
+        }
+
+        /// The battle test scene's creature counter as the scene held it: the spawners it counts are its children, of the kind
+        /// hand-placed in a scene (Spawner: spawn points with a table id each, no stage table; the stage's own waves are SpawnInfo,
+        /// which it does not count): one of two goblins (3001) at level 1 beside the stage's first wave, 2 s in. Its serialized
+        /// signal lists empty, as the inspector leaves them.
+        class CounterSpawner : MonoBehaviour
+        {
+            void Awake()
+            {
+                var go = new GameObject("Spawner");
+                go.SetActive(false);
+                go.transform.parent = transform;
+                go.transform.position = new Vector3(3f, 0f, 4f);
+                var spawner = go.AddComponent<Torvaria.Spawner>();
+                spawner.manualDirection = true;
+                spawner.signalOnDestroy = Signal();
+                spawner.signalOnTime = Signal();
+                spawner.signalOnChangeHP = new Torvaria.ASpawner.SignalOnChangeHP[0];
+                spawner.spawnPoints = new[] { new Torvaria.Spawner.SpawnPoint { point = go.transform, tableID = 3001, num = 2, level = 1, delay = 2f,
+                    signalOnSpawn = Signal(), signalOnDie = Signal(), killThemAll = new Torvaria.ASpawner[0] } };
+                go.SetActive(true);
+            }
+
+            static Torvaria.FCHelperEX Signal()
+            {
+                return new Torvaria.FCHelperEX { functions = new Torvaria.FCHelperEX.HelperEX[0] };
             }
         }
 
@@ -1446,12 +1573,12 @@ namespace Player
         }
 
         /// The arena simulator as the developers set it in its prefab: the heroes and guardians of one class (physical tankers)
-        /// at grade 1, level 10 (rarity 1), two fights with each other of the class, one CSV per tested character in the save folder.
+        /// at grade 1, level 10 (rarity 1), one fight with each other of the class, one CSV per tested character in the save folder.
         static void SetupArenaSimul(Torvaria.ArenaSimulator _simul)
         {
             _simul.simulationInfo = new Torvaria.ArenaSimulator.SimulationInfo
             {
-                grade = 1, rarityType = 0, battleCount = 2, speed = 2f, resultCSV = Application.persistentDataPath, skipExistingFile = true,
+                grade = 1, rarityType = 0, battleCount = 1, speed = 2f, resultCSV = Application.persistentDataPath, skipExistingFile = true,
                 ignoreClasses = new[] { Torvaria.ClassType.MagicTanker, Torvaria.ClassType.PhyiscalShortDealer, Torvaria.ClassType.PhyiscalLongDealer, Torvaria.ClassType.MagicDealer, Torvaria.ClassType.Supporter },
                 rarityInfos = new[] { new Torvaria.ArenaSimulator.SimulationInfo.RarityInfo { rarityID = 1, level = 10 }, new Torvaria.ArenaSimulator.SimulationInfo.RarityInfo { rarityID = 2, level = 20 } },
             };
@@ -1463,6 +1590,72 @@ namespace Player
             UnityEngine.Object.FindObjectOfType<Torvaria.TestScenarioScene>().groupID = 1;
             var loading = UnityEngine.Object.FindObjectOfType<Torvaria.TestLoadingCanvas>();
             loading.testPrefab = Child(loading.gameObject, "LoadingImageTest");
+        }
+
+        /// The device test scene as the developers set it: its camera; a card turned by the tilt up to 30 degrees
+        /// either way; the moon's gravity, and the start function that lets a ball drop (a scene without ground: it falls freely);
+        /// two objects shown one and two seconds in, and a marker kept over a point of the world; a walker on a flat ground.
+        static void SetupToolDevice()
+        {
+            SceneTable.CreateRoot("Main Camera", typeof(Camera), typeof(DeviceCamera)).tag = "MainCamera";
+            var gyro = UnityEngine.Object.FindObjectOfType<GyroTest>();
+            gyro.target = Child(gyro.gameObject, "Card").transform;
+            gyro.speed = 20f;
+            gyro.limitEulerY = 30f;
+            var gravity = UnityEngine.Object.FindObjectOfType<Test.SetGravity>();
+            gravity.gravity = new Vector3(0f, -1.62f, 0f);
+            GameObject ball = Child(gravity.gameObject, "Ball");
+            ball.transform.position = new Vector3(0f, 10f, 0f);
+            ball.AddComponent<Rigidbody>();
+            ball.SetActive(false);
+            gravity.functionsOnStart = Functions(("SetActive", ball, "1"));
+            Physics.simulateGravity = true;
+            var bob = UnityEngine.Object.FindObjectOfType<TestWithBob>();
+            bob.delay = 1f;
+            (bob.target = Child(bob.gameObject, "Bob").transform).gameObject.SetActive(false);
+            (bob.target2 = Child(bob.gameObject, "Bob2").transform).gameObject.SetActive(false);
+            bob.target2D = Child(bob.gameObject, "Marker").transform;
+            bob.test3DPos = new Vector3(2f, 1f, 0f);
+            var walk = UnityEngine.Object.FindObjectOfType<Torvaria.SimpleController>();
+            walk.GetComponent<Fensanix.UserInputProcessor>().listeners = new Fensanix.UserInputProcessor.MonoBehaviourListener[0];   // it listens by AddListener
+            GameObject ground = Child(walk.gameObject, "Ground");
+            ground.layer = LayerMask.NameToLayer(Torvaria.Define.LayerName.Terrain);
+            ground.AddComponent<BoxCollider>().size = new Vector3(20f, 0f, 20f);
+            walk.target = Child(walk.gameObject, "Walker").transform;
+            walk.target.position = new Vector3(0f, 0f, -3f);
+            walk.target.gameObject.AddComponent<NavMeshAgent>();
+        }
+
+        /// The device test scene's camera, 10 m back and 1 m up, looking ahead (placed as the scene starts: a place given while
+        /// the scene is built is back at zero when it wakes).
+        class DeviceCamera : MonoBehaviour
+        {
+            void Start() { transform.position = new Vector3(0f, 1f, -10f); }
+        }
+
+        /// The card scene as the developers set it: four cards a quarter turn apart (Leon, Kaia, Mireu, and one to come), turned
+        /// by a drag (half a degree a pixel) that settles on the nearest card; a valid card shows the kick button.
+        static void SetupToolCard()
+        {
+            var cards = UnityEngine.Object.FindObjectOfType<Test.TestCardRotation2>();
+            cards.characterTableIDs = new[] { 101, 102, 103, 0 };
+            cards.boundaryAngle = 90f;
+            cards.rotationSpeed = 0.5f;
+            cards.minForce = 0.5f;
+            cards.checkStopForce = 1f;
+            cards.stop = 0.5f;
+            cards.rotationPivot = Child(cards.gameObject, "Pivot").transform;
+            cards.sysMsgUI = Torvaria.References.Inst.sysMsgUI;
+            GameObject kick = Child(cards.gameObject, "KickButton");
+            cards.functionsOnSelectCard = Functions();
+            cards.functionsOnSelectValidCard = Functions(("SetActive", kick, "1"));
+            cards.functionsOnSelectInvalidCard = Functions(("SetActive", kick, "0"));
+        }
+
+        /// A scene's function list (FCHelperEX): each (function of FunctionCollection, the object, its parameter).
+        static Torvaria.FCHelperEX Functions(params (string function, GameObject go, string param)[] _calls)
+        {
+            return new Torvaria.FCHelperEX { functions = _calls.Select(c => new Torvaria.FCHelperEX.HelperEX { function = c.function, param1 = new UnityEngine.Object[] { c.go }, param2 = c.param }).ToArray() };
         }
 
         static GameObject Child(GameObject _parent, string _name)

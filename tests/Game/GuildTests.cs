@@ -397,6 +397,57 @@ namespace Tests.Game
         }
 
         [Fact]
+        public void WorldBossFightInAWeekOfMaman()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                var a = Play.Account(server);
+                var g = MyGuild(server, a);
+                a.TeamLevel = 30;
+                if (GuildHandlers.Boss(server.Now) != 99802) server.ClockOffset = 7 * 86400;     // a week of Maman's
+                a.WorldBossPast[GuildHandlers.WeekStart(server.Now) - 7 * 86400] = 1200;       // last week's points (Eden's week)
+                int mails = a.Mails.Count;
+                string screen = Play.InLobby(server, Play.Script("guild-worldboss-maman"));
+                Assert.True(Play.Errors.IndexOf("[Exception]") < 0, Play.Errors);
+                Assert.DoesNotContain("\n! ", screen);
+                Assert.Contains("mBossName label=\"마망\"", screen);
+                Assert.Contains("mEnterCount label=\"1/1\"", screen);
+                Assert.Matches("mName label=\"Mine\"\n(    .*\n)*    mPoint label=\"1200 포인트\"", screen);   // last week
+                Assert.Contains("label label=\"영웅이 없습니다.\"", screen);
+                Assert.Matches("MamanLevel\\(Clone\\)\n  mamanParent\n    WorldBoss_Maman\\(Clone\\)\n", screen);   // Maman on the field
+                int points = int.Parse(System.Text.RegularExpressions.Regex.Match(screen, "mResult label=\"(\\d+) Point\"").Groups[1].Value);
+                Assert.True(points > 0);                                                    // the hero's hits on Maman
+                Assert.Contains("scoreLabel label=\"" + points + "\"", screen);           // the race's score
+                Assert.Contains("mClearTime label=\"00 : ", screen);                       // felled by Maman before the time limit
+                Assert.Equal(new[] { points }, a.WorldBossScores.ToArray());
+                Assert.Contains("mMyPoint label=\"" + points + "\"", screen);
+                Assert.Contains("mEnterCount label=\"0/1\"", screen);
+                Assert.Equal(mails + 1, a.Mails.Count);                                     // the day's reward by mail
+                Assert.Contains("label label=\"횟수가 부족합니다.\"", screen);
+            }
+            finally { server.Stop(); }
+        }
+
+        [Fact]
+        public void MamansActionsFollowItsHpAndItsSkillsReplayAtItsOwnPace()
+        {
+            GameData.Load();
+            var repo = new UnityEngine.GameObject("Maman").AddComponent<Torvaria.SequentialActionDataRepository>();
+            repo.Load();
+            Assert.Equal(new[] { 50, 100 }, repo.Actions.Keys.ToArray());                  // MamanAI: at or under 50 % HP, at or under 100 %
+            int[] Acts(int _hp) => repo.Actions[_hp].Cast<global::Fensanix.ANewGDR.AData>()
+                .SelectMany(row => Enumerable.Range(1, Torvaria.SequentialActionDataRepository.Key.count_act)
+                    .Select(i => row.GetValueInt(Torvaria.SequentialActionDataRepository.Key.act + Torvaria.Define.String.ArraySep + i)))
+                .Where(id => id != 0).ToArray();
+            Assert.Equal(new[] { 395201, 395202, 395221 }, Acts(100));                       // strike, follow-up, power blow
+            Assert.Equal(new[] { 395221, 395211 }, Acts(50));                                // power blow, awakening
+            var acts = Acts(100).Concat(Acts(50)).Distinct();
+            foreach (int id in acts)                                                          // its controller plays them (ForceAnim), no cool time checked
+                Assert.Equal(0f, Torvaria.GameDataRepository.Inst.GetSkillTableData(id).GetValueSingle(Torvaria.SkillTableKey.group_cool_time));
+        }
+
+        [Fact]
         public void DungeonStagesAndWorldBossFightsKeepTheirEntriesAndRuns()
         {
             var server = Play.StartServer();

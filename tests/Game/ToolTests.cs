@@ -110,7 +110,7 @@ namespace Tests.Game
         }
 
         [Fact]
-        public void TheArenaSimulatorFightsEachTankerOfTheClassAndWritesACsvPerTestedCharacter()
+        public void TheArenaSimulatorFightsEachTankerOfTheClassToItsEndAndWritesACsvPerTestedCharacter()
         {
             var server = Play.StartServer();
             string save = Directory.CreateTempSubdirectory("torvaria-save").FullName;
@@ -119,22 +119,25 @@ namespace Tests.Game
                 string screen = Play.Run(server, Play.Script("tools-arena"), save);   // the arena scene played alone: no login
                 NoExceptionIn("Arena|HPBar|RefInGameUI|ExportCharacterStat");
                 Assert.Matches("allyPos0\\n    (Hero_Leon|Guardian_IronGolem)\\(Clone\\)", screen);
+                Assert.Matches("allyTeamInfo\\n(.*\\n)*?    hpGauge sprite=- fill=0\\.\\d+", screen);     // 30 s in: the first fight's hits land
                 foreach (string id in new[] { "101", "201" })
                 {
                     string[] csv = File.ReadAllLines(Path.Combine(save, id + ".CSV"));
                     Assert.Equal("TestID," + id, csv[0]);
                     Assert.Equal("Class,PhyiscalTanker", csv[3]);
                     Assert.Equal("Level,10", csv[5]);
-                    Assert.Equal("ENEMY_ID,NAME,WIN_RATE,AVR_HPRATE,ENMY_AVR_HPRATE,TIMEOVER,HPRATE_1,ENEMY_HPRATE_1,HPRATE_2,ENEMY_HPRATE_2", csv[13]);
-                    // each other of the class, and itself (the self check compares two table reads): two fights each, HP rates left
+                    Assert.Equal("ENEMY_ID,NAME,WIN_RATE,AVR_HPRATE,ENMY_AVR_HPRATE,TIMEOVER,HPRATE_1,ENEMY_HPRATE_1", csv[13]);
+                    // each other of the class, and itself (the self check compares two table reads): each fight ended on its own,
+                    // one side wiped out and the other left with HP (no time-over in the arena)
                     Assert.Equal(new[] { "101", "201" }, csv.Skip(14).Select(l => l.Split(',')[0]).OrderBy(x => x));
                     foreach (string row in csv.Skip(14))
-                        Assert.All(row.Split(',').Skip(6), v => Assert.InRange(float.Parse(v, System.Globalization.CultureInfo.InvariantCulture), 0f, 100f));
+                    {
+                        float[] rates = row.Split(',').Skip(6).Select(v => float.Parse(v, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
+                        Assert.Equal(0f, rates.Min());
+                        Assert.InRange(rates.Max(), 0.1f, 100f);
+                        Assert.Equal("0", row.Split(',')[5]);
+                    }
                 }
-                // the script decided 4 of the 8 fights as wins: the win rates (of 2 fights a row) add up to them
-                float wins = new[] { "101", "201" }.SelectMany(id => File.ReadAllLines(Path.Combine(save, id + ".CSV")).Skip(14))
-                    .Sum(l => float.Parse(l.Split(',')[2], System.Globalization.CultureInfo.InvariantCulture) * 2 / 100);
-                Assert.Equal(4f, wins);
             }
             finally { server.Stop(); Directory.Delete(save, true); }
         }
@@ -195,6 +198,43 @@ namespace Tests.Game
                 NoExceptionIn("SkillHotKey|ManualSkillHotKey|AHotKeyController|ActionAgentViewer|ActionHistoryLogger|AIController|ActionController");
                 Assert.Matches("parent\\n  Hero_Leon\\(Clone\\)", screen);                    // stage 1-1's level, the party's hero
                 Assert.Matches("OnStartAction: Hero_Leon\\(Clone\\)\\d+, Mob_Goblin\\(Clone\\)", Play.Errors);   // the viewer's console
+            }
+            finally { server.Stop(); }
+        }
+
+        [Fact]
+        public void TheEffectAreaDrawersDrawTheHerosLastEffectAsTheEditorsGizmos()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                string screen = Play.InLobby(server, Play.Script("tools-effectarea"));
+                NoExceptionIn("DrawEffectArea|AutoDrawEffectArea|ActionEffectManager");
+                Assert.StartsWith("DrawEffectArea\n  target\n\n", screen.Substring(screen.IndexOf("DrawEffectArea")));   // no effect yet
+                // the hero's blow: its circle around the forward point, the auto drawer's twice as wide in green, a targeting sphere
+                var area = System.Text.RegularExpressions.Regex.Match(screen, "DrawEffectArea\n  gizmo WireSphere at (\\(.*\\)) radius ([\\d.]+) RGBA\\(1.000, 1.000, 1.000, 1.000\\)\n");
+                Assert.True(area.Success);
+                float r = float.Parse(area.Groups[2].Value, System.Globalization.CultureInfo.InvariantCulture);
+                Assert.Contains("AutoDrawEffectArea\n  gizmo WireSphere at " + area.Groups[1].Value + " radius " + (r * 2).ToString(System.Globalization.CultureInfo.InvariantCulture)
+                    + " RGBA(0.000, 1.000, 0.000, 1.000)\n  gizmo Sphere at " + area.Groups[1].Value + " radius 1 RGBA(0.000, 1.000, 1.000, 1.000)", screen);
+            }
+            finally { server.Stop(); }
+        }
+
+        [Fact]
+        public void TheCreatureCounterCountsTheCreaturesOfTheSpawnersUnderIt()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                string screen = Play.InLobby(server, Play.Script("tools-creaturecounter"));
+                NoExceptionIn("CreatureCounter|ASpawner|ABaseSpawner|Spawner");
+                int[] counts = System.Text.RegularExpressions.Regex.Matches(screen, "CreatureCounter num=(\\d+)").Select(m => int.Parse(m.Groups[1].Value)).ToArray();
+                Assert.Equal(7, counts.Length);
+                Assert.Equal(new[] { 0, 2 }, counts.Take(2));                  // before the spawner's delay, then its two goblins
+                Assert.Matches("CreatureCounter\n  Spawner\n    Mob_Goblin\\(Clone\\)\\d+\n(    .*\n)*    Mob_Goblin\\(Clone\\)", screen);
+                for (int i = 2; i < counts.Length; i++) Assert.True(counts[i] <= counts[i - 1]);   // the hero kills them: never more
+                Assert.Equal(0, counts[6]);                                     // both dead
             }
             finally { server.Stop(); }
         }

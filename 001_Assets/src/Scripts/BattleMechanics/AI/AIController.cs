@@ -233,7 +233,7 @@ namespace Torvaria
             }
 
             AData data = CharacterTable.GetUltimateSkill(agent.TableData);
-            if (data == null)
+            if (data == null || !(agent.GetAC() as ActionController).CheckCoolTime(data))   // cooling: started already (a second start would only stop the first)
             {
                 return;
             }
@@ -632,6 +632,12 @@ namespace Torvaria
 
                 AData skill = CharacterTable.GetActiveSkill(agent.TableData, i);
                 if (skill == null)
+                {
+                    continue;
+                }
+
+                // 파티(영웅/가디언)는 서번트가 배운 스킬만 쓴다 (스킬 레벨을 서번트에서 읽는다).
+                if (CharacterTable.IsParty(agent.gameObject, agent.TableData) && agent._Servant.GetSkill(skill.GetValueInt(SkillTableKey.act_id)) == null)
                 {
                     continue;
                 }
