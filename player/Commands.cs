@@ -8,7 +8,7 @@ namespace Player
     /// <summary>
     /// Typed commands, one a line, as a person would give them to the running game:
     ///   tap PATH | fire PATH METHOD [ARG...] | type PATH TEXT | submit PATH TEXT | touch X Y | touch PATH
-    ///   key KEY | hold KEY SECONDS | frames N | seconds S | dump [PATH] | quit
+    ///   key KEY | hold KEY SECONDS | frames N | seconds S | dump [PATH] | where PATH | quit
     ///   drag X1 Y1 X2 Y2 | tilt X Y Z | gui [BUTTON] | transform PATH   (the developers' test scenes)
     /// PATH is a GameObject path from a root ("UIRoot/Login/Guest"), or a name found anywhere; "PARENT/NAME#2" is the second
     /// active child of PARENT named NAME ("PARENT/*#2" of any name), "PARENT/NAME~TEXT" the one showing a label that reads TEXT; a part of a path may
@@ -35,6 +35,11 @@ namespace Player
                     foreach (MonoBehaviour mb in Find(rest(1)).GetComponents<MonoBehaviour>())
                         _out.WriteLine(mb.GetType().Name + string.Concat(mb.GetType().GetFields().Where(f => f.FieldType.IsPrimitive || f.FieldType.IsEnum || f.FieldType == typeof(string))
                             .Select(f => " " + f.Name + "=" + Convert.ToString(f.GetValue(mb), System.Globalization.CultureInfo.InvariantCulture))));
+                    break;
+                case "where":   // where an object and its children stand in the world and face (the units under a parent, after a touch)
+                    Transform at = Find(rest(1)).transform;
+                    _out.WriteLine(rest(1) + " at " + at.position + " facing " + at.forward);
+                    foreach (Transform c in at) _out.WriteLine("  " + c.name + " at " + c.position + " facing " + c.forward);
                     break;
                 case "tap":
                     if (!UICamera.Tap(Find(rest(1)))) _out.WriteLine("! not tappable: " + rest(1));
