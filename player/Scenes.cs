@@ -157,7 +157,7 @@ namespace Player
         /// Prefabs loaded from Resources whose components the code uses.
         static readonly (string path, Type[] components)[] prefabs =
         {
-            ("Management/App", new[] { typeof(Torvaria.App), typeof(Fensanix.MonoBehaviourFunctions), typeof(Torvaria.InfoAgent), typeof(Torvaria.GameOverProcessor), typeof(Torvaria.TorvariaIdentifier), typeof(Extension.NCustomFunctions) }),
+            ("Management/App", new[] { typeof(Torvaria.App), typeof(Fensanix.MonoBehaviourFunctions), typeof(Torvaria.InfoAgent), typeof(Torvaria.GameOverProcessor), typeof(Torvaria.TorvariaIdentifier), typeof(Extension.NCustomFunctions), typeof(Torvaria.CustomFunctions) }),
         };
 
         /// The lobby's screens (LoadUI loads each from its path into a menu object, off until shown): the screen's own
@@ -1313,7 +1313,7 @@ namespace Player
 
         /// A character's prefab: its model with setup, navigation and collider, its skill clips, each carrying the hit event
         /// (AE_Hit "CLIP_Hit", as AnimEventTrigger.GetHitEffectInfo names it), and the AnimEventTrigger's hit data for each key
-        /// (a combo hits its target, a skill the area); a clip's art stays blank.
+        /// (a combo hits its target, a skill the area), a guardian's ultimate's end signal; a clip's art stays blank.
         static void SetupCharacter(GameObject _go, string _name)
         {
             _go.AddComponent<Torvaria.ObjectSetup>();
@@ -1327,6 +1327,7 @@ namespace Player
                 var c = new AnimationClip { name = clip };
                 c.SetCurve("", typeof(Transform), "localPosition.x", AnimationCurve.Linear(0f, 0f, 1f, 0f));
                 c.AddEvent(new AnimationEvent { time = 0.4f, functionName = "AE_Hit", stringParameter = clip + "_Hit" });
+                if (clip == "Ultimate" && _name.StartsWith("Guardian_")) c.AddEvent(new AnimationEvent { time = 0.45f, functionName = "AE_SendSignals", stringParameter = "Ultimate_End" });
                 anim.AddClip(c, clip);
             }
             var aet = _go.AddComponent<Torvaria.AnimEventTrigger>();
@@ -1346,7 +1347,8 @@ namespace Player
             aet.cameraShakeOptions = new Torvaria.CameraShakeOption[0];
             aet.trailOptions = new Torvaria.AnimEventTrigger.TrailOption[0];
             aet.attackMoveOptions = new Torvaria.AnimEventTrigger.AttackMoveOption[0];
-            aet.signals = new Torvaria.AnimEventTrigger.SignalInfo[0];
+            // a guardian's ultimate (the summoner's, with its camera effect) gives the battle back at its end (USkillCamFX_Release)
+            aet.signals = new[] { new Torvaria.AnimEventTrigger.SignalInfo { key = "Ultimate_End", info = Functions(("CustomFunction", _go, "USkillCamFX_Release")) } };
             aet.playAnimInfos = new Torvaria.AnimEventTrigger.PlayAnimInfo[0];
             aet.animLoopInfos = new Torvaria.AnimEventTrigger.AnimLoopInfo[0];
             aet.substituteInfos = new Torvaria.AnimEventTrigger.SubstituteInfo[0];

@@ -265,9 +265,7 @@ namespace Tests.Game
                     a.Guardians[g].Skills[g + "21"] = 1;
                 }
                 string screen = Play.Run(server, Play.Script("login") + "\n" + Play.Script(_script), null, data).Replace("\r", "");
-                // no check for exceptions: the ultimate's camera effect is never released here (the stand-in's ultimate clips lack
-                // its release signal), so the units it moved to its layer (30) can throw in their AI after the cast, now and then
-                // (TorvariaIdentifier.GetFriendLayerMask)
+                Assert.DoesNotContain("[Exception]", Play.Errors);   // the ultimate's end gives the units back their layers
                 return screen;
             }
             finally { server.Stop(); Directory.Delete(data, true); }
