@@ -1327,7 +1327,7 @@ namespace Player
                 var c = new AnimationClip { name = clip };
                 c.SetCurve("", typeof(Transform), "localPosition.x", AnimationCurve.Linear(0f, 0f, 1f, 0f));
                 c.AddEvent(new AnimationEvent { time = 0.4f, functionName = "AE_Hit", stringParameter = clip + "_Hit" });
-                if (clip == "Ultimate" && _name.StartsWith("Guardian_")) c.AddEvent(new AnimationEvent { time = 0.45f, functionName = "AE_SendSignals", stringParameter = "Ultimate_End" });
+                if (clip == "Ultimate" && _name.StartsWith("Guardian_")) c.AddEvent(new AnimationEvent { time = 0.9f, functionName = "AE_SendSignals", stringParameter = "Ultimate_End" });
                 anim.AddClip(c, clip);
             }
             var aet = _go.AddComponent<Torvaria.AnimEventTrigger>();

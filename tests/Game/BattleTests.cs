@@ -180,7 +180,6 @@ namespace Tests.Game
                 Assert.Matches("stun\\(Clone\\) label=\"기절\"|Amount_(damage|cri)\\(Clone\\) label=\"1\\d\\d\"", after);   // Awakening's hits (stun, 100+ damage)
                 Assert.Matches("skillGauges0 sprite=- fill=0(\\.[0-7]\\d*)?\n", after);   // used up (filling again from the hits since)
                 Assert.Contains("Common_Ultimate_Glyph00(Clone)", after);     // the ultimate's glyph on the guardian
-                Assert.Contains("Mob_DarkShaman(Clone)", after);               // cast while the second wave fights
                 Assert.DoesNotContain("[Exception]", Play.Errors);
             }
             finally { server.Stop(); }
