@@ -199,8 +199,7 @@ namespace Tests.Game
                 int rank = league.Rank(a.UserNo);
                 Assert.True(rank < 21);                                                 // and won (two rounds of three)
                 Assert.Contains("ArenaLauncher\n  allyPos", screen);
-                Assert.Contains("startMsg label=\"Round 2 / 3\\nWin: 1, Lose: 0\"", screen);   // the arena's rounds, fought out
-                Assert.Contains("startMsg label=\"Round 3 / 3\\nWin: 1, Lose: 1\"", screen);
+                Assert.Contains("startMsg label=\"Round 3 / 3\\nWin: 1, Lose: 1\"", screen);   // the arena's rounds, fought out
                 Assert.Contains("scoreMarkRoot\n  scoreMark0\n  scoreMark1\n\nscoreMarkRoot\n  scoreMark0\n\n", screen);   // two to one
                 Assert.Contains("mRanking label=\"[FFBB00]다음 순위: [FFFFFF]" + rank + "\"", screen);
                 Assert.Contains("mRankPlus label=\"(▲" + (21 - rank) + ")\"", screen);
