@@ -20,10 +20,10 @@ namespace Tests.Game
             return server;
         }
 
-        /// A copy of the shipped data (--data) with one replacement in a table (a stage's time limit shorter than its fight).
-        public static string DataWith(string _table, string _from, string _to)
+        /// A copy of the shipped data (--data): the tables and resources the start program reads (in _data, or a new folder).
+        public static string DataCopy(string _data = null)
         {
-            string data = Directory.CreateTempSubdirectory("torvaria-data").FullName;
+            string data = _data ?? Directory.CreateTempSubdirectory("torvaria-data").FullName;
             foreach (string dir in new[] { "Datas", "Resources" })
                 foreach (string f in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, dir), "*", SearchOption.AllDirectories))
                 {
@@ -31,6 +31,13 @@ namespace Tests.Game
                     Directory.CreateDirectory(Path.GetDirectoryName(to));
                     File.Copy(f, to);
                 }
+            return data;
+        }
+
+        /// A copy of the shipped data (--data) with one replacement in a table (a stage's time limit shorter than its fight).
+        public static string DataWith(string _table, string _from, string _to)
+        {
+            string data = DataCopy();
             string table = Path.Combine(data, "Datas", "Table_" + _table + ".txt");
             File.WriteAllText(table, File.ReadAllText(table).Replace(_from, _to), System.Text.Encoding.Unicode);
             return data;

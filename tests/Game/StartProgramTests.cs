@@ -37,14 +37,7 @@ namespace Tests.Game
         /// The game's files, with a version file that loads from asset bundles (its third line).
         static string BundleData()
         {
-            string data = Directory.CreateTempSubdirectory("torvaria-data").FullName;
-            foreach (string dir in new[] { "Datas", "Resources" })
-                foreach (string f in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, dir), "*", SearchOption.AllDirectories))
-                {
-                    string to = Path.Combine(data, Path.GetRelativePath(AppContext.BaseDirectory, f));
-                    Directory.CreateDirectory(Path.GetDirectoryName(to));
-                    File.Copy(f, to);
-                }
+            string data = Play.DataCopy();
             File.WriteAllText(Path.Combine(data, "Resources", "Version", "VersionData.txt"), "1.0.1\n1\n1\n0\n1\n0\n");
             return data;
         }

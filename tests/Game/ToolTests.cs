@@ -41,16 +41,9 @@ namespace Tests.Game
         public void TheTableCheckReportsARowBrokenOnPurposeInTheDebugLogWindow()
         {
             var server = Play.StartServer();
-            string data = Directory.CreateTempSubdirectory("torvaria-data").FullName;
+            string data = Play.DataCopy();
             try
             {
-                foreach (string dir in new[] { "Datas", "Resources" })
-                    foreach (string f in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, dir), "*", SearchOption.AllDirectories))
-                    {
-                        string to = Path.Combine(data, Path.GetRelativePath(AppContext.BaseDirectory, f));
-                        Directory.CreateDirectory(Path.GetDirectoryName(to));
-                        File.Copy(f, to);
-                    }
                 string stages = Path.Combine(data, "Datas", "Table_StageStatus.txt");   // stage 2 drops an item no table has
                 File.WriteAllText(stages, File.ReadAllText(stages).Replace("\t101002\t3000001\t2000202\t", "\t99999\t3000001\t2000202\t"), System.Text.Encoding.Unicode);
                 string screen = Play.Run(server, Play.Script("login") + "\n" + Play.Script("tools-verify"), null, data);
@@ -168,17 +161,10 @@ namespace Tests.Game
         public void TheGearCountReportsACellBrokenOnPurposeWithItsRowAndColumn()
         {
             var server = Play.StartServer();
-            string data = Directory.CreateTempSubdirectory("torvaria-data").FullName;
+            string data = Play.DataCopy();
             string save = Directory.CreateTempSubdirectory("torvaria-save").FullName;
             try
             {
-                foreach (string dir in new[] { "Datas", "Resources" })
-                    foreach (string f in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, dir), "*", SearchOption.AllDirectories))
-                    {
-                        string to = Path.Combine(data, Path.GetRelativePath(AppContext.BaseDirectory, f));
-                        Directory.CreateDirectory(Path.GetDirectoryName(to));
-                        File.Copy(f, to);
-                    }
                 string slots = Path.Combine(data, "Resources", "Verification", "ServantSlot.txt");   // the Golem's rarity 2: a letter O in an id
                 File.WriteAllText(slots, File.ReadAllText(slots).Replace("201\t2\t102003\t102004\t", "201\t2\t102003\t1O2004\t"));
                 string screen = Play.Run(server, Play.Script("login") + "\n" + Play.Script("tools-equipcount"), save, data);
@@ -247,13 +233,7 @@ namespace Tests.Game
             string data = Path.Combine(root, "proj", "Assets");
             try
             {
-                foreach (string dir in new[] { "Datas", "Resources" })
-                    foreach (string f in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, dir), "*", SearchOption.AllDirectories))
-                    {
-                        string to = Path.Combine(data, Path.GetRelativePath(AppContext.BaseDirectory, f));
-                        Directory.CreateDirectory(Path.GetDirectoryName(to));
-                        File.Copy(f, to);
-                    }
+                Play.DataCopy(data);
                 Directory.CreateDirectory(Path.Combine(root, "Test"));
                 // the shipped ores (upgrade materials 7000001, 7000002) are not in the id scheme its material descriptions
                 // decode ("Ivalid Material ID"): in this copy no shop sells them, so the sheet leaves them out
