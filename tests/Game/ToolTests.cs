@@ -235,20 +235,6 @@ namespace Tests.Game
             {
                 Play.DataCopy(data);
                 Directory.CreateDirectory(Path.Combine(root, "Test"));
-                // the shipped ores (upgrade materials 7000001, 7000002) are not in the id scheme its material descriptions
-                // decode ("Ivalid Material ID"): in this copy no shop sells them, so the sheet leaves them out
-                string table = Path.Combine(data, "Datas", "Table_Item.txt");
-                string[] lines = File.ReadAllText(table).Split('\n');
-                string[] columns = lines[4].TrimEnd('\r').Split('\t');
-                for (int i = 5; i < lines.Length; i++)
-                    if (lines[i].StartsWith("7000001\t") || lines[i].StartsWith("7000002\t"))
-                    {
-                        string[] cells = lines[i].TrimEnd('\r').Split('\t');
-                        foreach (string c in new[] { "none_random_shop_01", "none_random_shop_02", "none_random_shop_03", "none_pvp_01", "none_pvp_02", "none_guild_shop" })
-                            cells[Array.IndexOf(columns, c)] = "1";
-                        lines[i] = string.Join("\t", cells) + (lines[i].EndsWith("\r") ? "\r" : "");
-                    }
-                File.WriteAllText(table, string.Join("\n", lines), System.Text.Encoding.Unicode);
                 Play.Run(server, Play.Script("login") + "\n" + Play.Script("tools-itemsheet"), null, data);
                 NoExceptionIn("ExportItemInfo|ItemSlot");
                 string[] sheet = File.ReadAllLines(Path.Combine(root, "ItemList.txt"));
