@@ -236,6 +236,7 @@ namespace Tests.Game
             var turned = Regex.Matches(screen, "Guardian_FlameWitch\\(Clone\\)\\d+ at \\([^)]*\\) facing \\((-?[\\d.]+),").Last();
             Assert.True(Num(turned.Groups[1].Value) > 0.7f);                                                // facing where the finger was lifted (right)
             Assert.Matches("skillGauges0 sprite=- fill=0(\\.[0-4]\\d*)?\n\n! no object Common_Area_Circle_Glyph\\(Clone\\)", screen);   // gauge spent (refilling from the hits), mark gone
+            Assert.Contains("\nbattleInput\n  listeners\n", screen);                                  // the battle input shown again after the ultimate
 
             screen = Aim("battle-aim-target");
             Assert.Contains("\n    highlight\n", screen);                                                  // its target's HP bar highlighted
@@ -253,7 +254,7 @@ namespace Tests.Game
         static string Aim(string _script)
         {
             var server = Play.StartServer();
-            string data = Play.DataWith("001_020", "\n1\t2\t3002\t0.5\t1\t3\t3\t1\t", "\n1\t2\t3002\t0.5\t1\t3\t3\t10\t");   // ten times the archers' HP
+            string data = Play.DataWith("001_020", "\n1\t2\t3002\t0.5\t1\t3\t3\t1\t", "\n1\t2\t3002\t0.5\t1\t3\t3\t30\t");   // thirty times the archers' HP (at ten the cast's hit cleared the stage now and then: the clear stops her clip before its end)
             try
             {
                 Account a = Play.Account(server);
