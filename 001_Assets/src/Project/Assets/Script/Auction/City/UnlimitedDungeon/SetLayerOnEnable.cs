@@ -6,7 +6,7 @@ namespace Torvaria
 	/// <summary>
 	/// 궁극기 연출 카메라. 켜져 있는 동안 등록한 오브젝트들의 레이어를 바꾸고, 꺼지면 되돌린다.
 	/// Add* : 연출 중 가릴 것 (hideLayer), Insert* : 연출 중 보일 것 (showLayer).
-	/// 2D 는 UI 오브젝트, Renderer 는 3D 오브젝트(자식 포함).
+	/// 2D 는 UI 오브젝트, Renderer 는 3D 오브젝트(자식 포함)의 Renderer 가 있는 것만 (유닛 자신의 레이어는 편(TorvariaIdentifier)이라 그대로).
 	/// </summary>
 	public class SetLayerOnEnable : MonoBehaviour
 	{
@@ -23,10 +23,11 @@ namespace Torvaria
 		{
 			public GameObject go;
 			public int layer;
+			public bool renderers;
 		}
 
-		public void AddRenderer(GameObject _go) { Register(_go, hideLayer); }
-		public void InsertRenderer(GameObject _go) { Register(_go, showLayer); }
+		public void AddRenderer(GameObject _go) { Register(_go, hideLayer, true); }
+		public void InsertRenderer(GameObject _go) { Register(_go, showLayer, true); }
 		public void Add2D(GameObject _go) { Register(_go, hide2DLayer); }
 		public void Insert2D(GameObject _go) { Register(_go, show2DLayer); }
 		public void Add(GameObject _go) { Register(_go, hideLayer); }
@@ -42,7 +43,7 @@ namespace Torvaria
 			Register(go, hideLayer);
 		}
 
-		void Register(GameObject _go, int _layer)
+		void Register(GameObject _go, int _layer, bool _renderers = false)
 		{
 			if (_go == null)
 			{
@@ -52,6 +53,7 @@ namespace Torvaria
 			Entry e = new Entry();
 			e.go = _go;
 			e.layer = _layer;
+			e.renderers = _renderers;
 			entries.Add(e);
 
 			if (isActiveAndEnabled)
@@ -67,7 +69,8 @@ namespace Torvaria
 				return;
 			}
 
-			foreach (Transform t in _e.go.GetComponentsInChildren<Transform>(true))
+			Component[] parts = _e.renderers ? (Component[])_e.go.GetComponentsInChildren<Renderer>(true) : _e.go.GetComponentsInChildren<Transform>(true);
+			foreach (Component t in parts)
 			{
 				if (!orgLayers.Contains(t.gameObject))
 				{
