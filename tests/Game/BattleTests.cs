@@ -230,9 +230,10 @@ namespace Tests.Game
         public void AGuardiansUltimateIsAimedOnTheGroundOrAtAnEnemyWithTheFinger()
         {
             string screen = Aim("battle-aim");
-            var mark = Regex.Match(screen, "Common_Area_Circle_Glyph\\(Clone\\) at (\\([^)]*\\))");
+            var mark = Regex.Match(screen, "Common_Area_Circle_Glyph\\(Clone\\) at \\((-?[\\d.]+), -?[\\d.]+, (-?[\\d.]+)\\)");
             Assert.True(mark.Success);                                                                      // the range mark...
-            Assert.Matches("Guardian_FlameWitch\\(Clone\\)\\d+ at " + Regex.Escape(mark.Groups[1].Value), screen);   // ...at her feet
+            var feet = Regex.Match(screen.Substring(mark.Index), "Guardian_FlameWitch\\(Clone\\)\\d+ at \\((-?[\\d.]+), -?[\\d.]+, (-?[\\d.]+)\\)");
+            Assert.True((new UnityEngine.Vector3(Num(mark.Groups[1].Value), 0f, Num(mark.Groups[2].Value)) - new UnityEngine.Vector3(Num(feet.Groups[1].Value), 0f, Num(feet.Groups[2].Value))).magnitude < 0.5f);   // ...at her feet (seen a frame after the tap: she may be walking)
             var turned = Regex.Matches(screen, "Guardian_FlameWitch\\(Clone\\)\\d+ at \\([^)]*\\) facing \\((-?[\\d.]+),").Last();
             Assert.True(Num(turned.Groups[1].Value) > 0.7f);                                                // facing where the finger was lifted (right)
             Assert.Matches("skillGauges0 sprite=- fill=0(\\.[0-4]\\d*)?\n\n! no object Common_Area_Circle_Glyph\\(Clone\\)", screen);   // gauge spent (refilling from the hits), mark gone
