@@ -230,12 +230,14 @@ namespace Tests.Game
         public void AGuardiansUltimateIsAimedOnTheGroundOrAtAnEnemyWithTheFinger()
         {
             string screen = Aim("battle-aim");
-            var mark = Regex.Match(screen, "Common_Area_Circle_Glyph\\(Clone\\) at (\\([^)]*\\))");
+            var mark = Regex.Match(screen, "Common_Area_Circle_Glyph\\(Clone\\) at \\((-?[\\d.]+), -?[\\d.]+, (-?[\\d.]+)\\)");
             Assert.True(mark.Success);                                                                      // the range mark...
-            Assert.Matches("Guardian_FlameWitch\\(Clone\\)\\d+ at " + Regex.Escape(mark.Groups[1].Value), screen);   // ...at her feet
+            var feet = Regex.Match(screen.Substring(mark.Index), "Guardian_FlameWitch\\(Clone\\)\\d+ at \\((-?[\\d.]+), -?[\\d.]+, (-?[\\d.]+)\\)");
+            Assert.True((new UnityEngine.Vector3(Num(mark.Groups[1].Value), 0f, Num(mark.Groups[2].Value)) - new UnityEngine.Vector3(Num(feet.Groups[1].Value), 0f, Num(feet.Groups[2].Value))).magnitude < 0.5f);   // ...at her feet (seen a frame after the tap: she may be walking)
             var turned = Regex.Matches(screen, "Guardian_FlameWitch\\(Clone\\)\\d+ at \\([^)]*\\) facing \\((-?[\\d.]+),").Last();
             Assert.True(Num(turned.Groups[1].Value) > 0.7f);                                                // facing where the finger was lifted (right)
             Assert.Matches("skillGauges0 sprite=- fill=0(\\.[0-4]\\d*)?\n\n! no object Common_Area_Circle_Glyph\\(Clone\\)", screen);   // gauge spent (refilling from the hits), mark gone
+            Assert.Contains("\nbattleInput\n  listeners\n", screen);                                  // the battle input shown again after the ultimate
 
             screen = Aim("battle-aim-target");
             Assert.Contains("\n    highlight\n", screen);                                                  // its target's HP bar highlighted
@@ -253,7 +255,7 @@ namespace Tests.Game
         static string Aim(string _script)
         {
             var server = Play.StartServer();
-            string data = Play.DataWith("001_020", "\n1\t2\t3002\t0.5\t1\t3\t3\t1\t", "\n1\t2\t3002\t0.5\t1\t3\t3\t10\t");   // ten times the archers' HP
+            string data = Play.DataWith("001_020", "\n1\t2\t3002\t0.5\t1\t3\t3\t1\t", "\n1\t2\t3002\t0.5\t1\t3\t3\t30\t");   // thirty times the archers' HP (at ten the cast's hit cleared the stage now and then: the clear stops her clip before its end)
             try
             {
                 Account a = Play.Account(server);
