@@ -67,6 +67,10 @@ namespace Player
                 R("SceneEnvLoader", typeof(Torvaria.SceneEnvLoader)),
                 R("InGameUILayout", typeof(InGameUILayout)),
             }),
+            ("Stage_01_10", new[] {
+                R("SceneEnvLoader", typeof(Torvaria.SceneEnvLoader)),
+                R("InGameUILayout", typeof(InGameUILayout)),
+            }),
             // 길드 던전 씬 (Guild_Stage 의 SceneFile): 스테이지 씬과 같다
             ("Guild_01", new[] {
                 R("SceneEnvLoader", typeof(Torvaria.SceneEnvLoader)),
@@ -300,6 +304,9 @@ namespace Player
                 // the 2x speed's and the ultimates' group cool time's overlays: off until their effect (the class commands and the portraits check them)
                 go.GetComponent<Torvaria.References2D>().doubleSpeed.SetActive(false);
                 go.GetComponent<Torvaria.References2D>().ultimateSkillBlock.SetActive(false);
+                // the boss HP bar and the boss intro's name: off until a boss stage's script shows them (DetachHPBar, SetBossCamDirection)
+                inGame.bossHPBar.gameObject.SetActive(false);
+                inGame.bossCameraActionUI.mName.gameObject.SetActive(false);
             });
             Resources.RegisterPrefab("UIPrefabs/MainUI/01_LobbyUI", go =>
             {
@@ -474,6 +481,7 @@ namespace Player
                 Resources.RegisterPrefab("Characters/" + name + "/" + name, go => SetupCharacter(go, name));
             foreach (int stage in new[] { 1, 2, 5 })
                 Resources.RegisterPrefab("Level_Stage_01_0" + stage, go => SetupLevel(go, stage));
+            Resources.RegisterPrefab("Level_Stage_01_10", go => SetupBossStage(go, 10));
             Resources.RegisterPrefab("World/Prefabs/ArenaSimul", go => SetupArenaSimul(go.AddComponent<Torvaria.ArenaSimulator>()));
             Resources.RegisterPrefab("Level_Bonus_01", go => SetupLevel(go, 22001));
             Resources.RegisterPrefab("Level_Guild_01", go => SetupLevel(go, 50001));
@@ -1408,6 +1416,56 @@ namespace Player
                 if (group > 1) g.SetActive(false);
                 next = g;
             }
+        }
+
+        /// A boss stage's level (stage 1-10, its boss in spawn group 2): the stage's level and its script. When the boss comes,
+        /// its intro (SetBossCamDirection: the camera to it, its name, then the fight back), the boss HP bar (DetachHPBar) and an
+        /// HP event at half its HP (AddEventOnChangeHP: a message); the stage's time events (StageTimeLimitEventController, on the
+        /// stage's time limit): a message when a twentieth of the time has gone.
+        static void SetupBossStage(GameObject _go, int _stage)
+        {
+            SetupLevel(_go, _stage);
+            GameObject wave = _go.transform.Find("2").gameObject;
+            GameObject rage = Template(_go, "Rage");
+            var say = rage.AddComponent<Torvaria.ExecuteYF>();
+            var msg = rage.AddComponent<Torvaria.ArgString>();
+            msg.text = "오우거 족장이 분노했다!";
+            say.funcs = new[] { new Torvaria.TorvariaFuncData(say) { function = "SetStartMsg", args = msg } };
+            rage.SetActive(false);
+            GameObject intro = Template(_go, "BossIntro");
+            var exec = intro.AddComponent<Torvaria.ExecuteYF>();
+            var cam = intro.AddComponent<Torvaria.ArgObjectStringTransformObject>();
+            if (cam.pivot != null) UnityEngine.Object.DestroyImmediate(cam.pivot.gameObject);   // the camera's own pivot (SetPivot)
+            cam.targets = new UnityEngine.Object[] { wave };
+            cam.text = string.Empty;
+            cam.pivot = null;
+            cam.secondTargets = new UnityEngine.Object[0];
+            var bar = intro.AddComponent<Torvaria.ArgObjectBoolean>();
+            bar.targets = new UnityEngine.Object[] { wave };
+            bar.check = true;
+            var onHalf = intro.AddComponent<Torvaria.TSetActive>();
+            onHalf.targets = new UnityEngine.Object[] { rage };
+            var hp = intro.AddComponent<Torvaria.ArgObjectEventOnChangeHP>();
+            hp.targets = new UnityEngine.Object[] { wave };
+            hp.funcData = new[] { new Torvaria.EventOnChangeHP(exec) { hpRate = 0.5f, functions = new Torvaria.ATemplateBaseEvent[] { onHalf } } };
+            exec.funcs = new[] {
+                new Torvaria.TorvariaFuncData(exec) { function = "SetBossCamDirection", args = cam },
+                new Torvaria.TorvariaFuncData(exec) { function = "DetachHPBar", args = bar },
+                new Torvaria.TorvariaFuncData(exec) { function = "AddEventOnChangeHP", args = hp } };
+            intro.SetActive(false);
+            var on = wave.AddComponent<Torvaria.TSetActive>();
+            on.targets = new UnityEngine.Object[] { intro };
+            var info = wave.GetComponent<Torvaria.SpawnInfo>();
+            info.creatureEvent = new Torvaria.SpawnInfo.CreatureEvent { funcOnSpawn = new[] { new Torvaria.SpawnInfo.CreatureEvent.Info { func = on } } };
+
+            GameObject hurry = Template(_go, "Hurry");
+            var warn = hurry.AddComponent<Torvaria.ExecuteYF>();
+            var text = hurry.AddComponent<Torvaria.ArgString>();
+            text.text = "서둘러라!";
+            warn.funcs = new[] { new Torvaria.TorvariaFuncData(warn) { function = "SetStartMsg", args = text } };
+            hurry.SetActive(false);
+            var time = _go.AddComponent<Torvaria.StageTimeLimitEventController>();
+            time.signalOnEvent = new[] { new Torvaria.AEventController.SignalOnEvent { key = 0.95f, signals = Functions(("SetActive", hurry, "1")) } };
         }
 
         /// A world boss's level: the stage's level (its boss the first wave) and the score race (ScoreRaceSetup), which starts

@@ -270,6 +270,39 @@ namespace Tests.Game
             finally { server.Stop(); Directory.Delete(data, true); }
         }
 
+        [Fact]
+        public void ABossStagesScriptShowsTheBossIntroItsHPBarAndItsHPAndTimeEvents()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                Account a = Play.Account(server);
+                for (int stage = 1; stage <= 9; stage++) a.StageStars[stage] = 3;
+                a.TeamLevel = 60;
+                a.Guardians[101].Level = 60;                                   // a hero who fights stage 1-10 through its boss
+                string screen = Play.InLobby(server, Play.Script("battle-boss")).Replace("\r", "");
+                Assert.Contains("Mob_Goblin(Clone)", screen);                            // wave 1
+                Assert.Contains("startMsg label=\"서둘러라!\"", screen);                 // the time event
+                int named = screen.IndexOf("mName label=\"오우거 족장\"");                 // the intro: the boss's name
+                Assert.True(named > 0);
+                string intro = screen.Substring(0, screen.IndexOf("\ntimer", named));
+                intro = intro.Substring(intro.LastIndexOf("\nsp0\n"));
+                Assert.Contains("Boss_OgreChief(Clone)", intro);                          // the boss (spawn group 2) on the field
+                Assert.DoesNotContain("\nbattleInput\n", intro);                         // input hidden during the intro
+                string after = screen.Substring(named);
+                Assert.Contains("\nbattleInput\n", after);                               // and back after it
+                var fights = Regex.Matches(after, "bossHPBar\n  gauge sprite=-(?: fill=(0(?:\\.\\d+)?))?\n  highlight\n\nstartMsg label=\"([^\"]*)\"")
+                    .Select(m => (fill: m.Groups[1].Success ? Num(m.Groups[1].Value) : 1f, msg: m.Groups[2].Value)).ToArray();
+                Assert.True(fights.Length > 8);
+                Assert.True(fights.First().fill > fights.Last().fill && fights.Last().fill < 0.5f);   // the boss HP bar falls
+                int rage = Array.FindIndex(fights, f => f.msg == "오우거 족장이 분노했다!");   // the HP event at half the boss's HP:
+                Assert.True(rage > 0 && fights[rage].fill <= 0.55f);                      // once it came down to half (it heals a little)
+                Assert.All(fights.Take(rage), f => Assert.True(f.fill >= 0.5f));          // not before
+                Assert.DoesNotContain("[Exception]", Play.Errors);
+            }
+            finally { server.Stop(); }
+        }
+
         static float Num(string _s) { return float.Parse(_s, System.Globalization.CultureInfo.InvariantCulture); }
 
         static JsonObject Ask(Server _server, Account _a, string _path, params (string, string)[] _form)
