@@ -296,7 +296,7 @@ namespace Tests.Game
                 Assert.True(fights.Length > 8);
                 Assert.True(fights.First().fill > fights.Last().fill && fights.Last().fill < 0.5f);   // the boss HP bar falls
                 int rage = Array.FindIndex(fights, f => f.msg == "오우거 족장이 분노했다!");   // the HP event at half the boss's HP:
-                Assert.True(rage > 0 && fights[rage].fill <= 0.55f);                      // once it came down to half (it heals a little)
+                Assert.True(rage > 0 && fights[rage].fill <= 0.55f);                      // once it came down to half (the bar may be up a little again)
                 Assert.All(fights.Take(rage), f => Assert.True(f.fill >= 0.5f));          // not before
                 Assert.DoesNotContain("[Exception]", Play.Errors);
             }
