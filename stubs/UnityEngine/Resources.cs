@@ -210,6 +210,9 @@ namespace UnityEngine
             var go = new GameObject(name, false) { m_Placeholder = true, m_AutoFill = true };
             return go;
         }
+        /// <summary>The prefab's own object holds all its components (the prefab table added them): as on a real prefab,
+        /// GetComponent of a component it lacks gives null (its fields are still filled).</summary>
+        public static void Whole(GameObject go) { go.m_Placeholder = false; }
 
         static readonly string[] s_Audio = { "sound", "audio", "bgm", "sfx", "voice", "snd" };
         static readonly string[] s_Texture = { "texture", "tex/", "image", "portrait", "icon", "sprite", "img" };
