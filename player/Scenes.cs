@@ -497,6 +497,8 @@ namespace Player
                     for (int i = 1; i < 5; i++) Child(hp.gradations.gameObject, "gradation" + i).AddComponent<UISprite>().gameObject.SetActive(false);
                     hp.highlight.SetActive(false);      // shown on the unit an ultimate is aimed at
                 });
+            // a name over a character (a boss's, SetBossCamDirection): the name only, no HP bar (HPBar.Get looks through a unit's attached UIs)
+            Resources.RegisterPrefab(Torvaria.Define.UIPath.AttachedName, go => Placeholders.Whole(go.AddComponent<Torvaria.AttachedName>().gameObject));
             // the arena's team bars (ArenaLauncher's PvPExtUI): a portrait place for each member a team can bring, and each side's
             // score marks of the superior league's best of three (two rounds won), off until a round is won
             Resources.RegisterPrefab("UIPrefabs/Battle/PvPExtUI", go =>
