@@ -131,7 +131,7 @@ namespace Tests.Game
                 Assert.Equal(new[] { 101, 203 }, a.BegunStages.Values.Single().Guardians);
                 Assert.Matches("Summoned Creatures\n    1\n      Guardian_BladeWolf\\(Clone\\)", screen);   // summoned beside the hero
                 Assert.Matches("portraits0 sprite=Icon_Guardian_BladeWolf fill=0\\.\\d+", screen);         // its portrait comes in
-                Assert.Matches("skillGauges0 sprite=-( fill=0\\.[5-9]\\d*)?\n\nportraits0", screen);            // its gauge filled from its hits
+                Assert.Matches("skillGauges0 sprite=-( fill=(0\\.[5-9]\\d*|1))?\n\nportraits0", screen);    // its gauge filled from its hits (fill=1: 0.995 and up)
                 Assert.DoesNotContain("[Exception]", Play.Errors);
             }
             finally { server.Stop(); }
