@@ -19,6 +19,7 @@ namespace Tests.Game
             {
                 Account a = Play.Account(server);
                 a.Gold = 500;
+                a.Guardians[101].Level = 8;                 // a hero who lives through both waves (at level 1 the fight took a third to three quarters of his HP, and all of it in 3 runs of 77)
                 string screen = Play.InLobby(server, Play.Script("battle-win"));
 
                 Assert.Contains("startMsg label=\"전투 시작!\"", screen);
