@@ -19,6 +19,7 @@ namespace Tests.Game
             {
                 Account a = Play.Account(server);
                 a.Gold = 500;
+                a.Guardians[101].Level = 8;                 // a hero who lives through both waves (at level 1 the fight took a third to three quarters of his HP, and all of it in 3 runs of 77)
                 string screen = Play.InLobby(server, Play.Script("battle-win"));
 
                 Assert.Contains("startMsg label=\"전투 시작!\"", screen);
@@ -131,7 +132,7 @@ namespace Tests.Game
                 Assert.Equal(new[] { 101, 203 }, a.BegunStages.Values.Single().Guardians);
                 Assert.Matches("Summoned Creatures\n    1\n      Guardian_BladeWolf\\(Clone\\)", screen);   // summoned beside the hero
                 Assert.Matches("portraits0 sprite=Icon_Guardian_BladeWolf fill=0\\.\\d+", screen);         // its portrait comes in
-                Assert.Matches("skillGauges0 sprite=-( fill=0\\.[5-9]\\d*)?\n\nportraits0", screen);            // its gauge filled from its hits
+                Assert.Matches("skillGauges0 sprite=-( fill=(0\\.[5-9]\\d*|1))?\n\nportraits0", screen);    // its gauge filled from its hits (fill=1: 0.995 and up)
                 Assert.DoesNotContain("[Exception]", Play.Errors);
             }
             finally { server.Stop(); }
