@@ -197,12 +197,18 @@ namespace Tests.Game
                 string screen = Play.InLobby(server, Play.Script("tools-effectarea"));
                 NoExceptionIn("DrawEffectArea|AutoDrawEffectArea|ActionEffectManager");
                 Assert.StartsWith("DrawEffectArea\n  target\n\n", screen.Substring(screen.IndexOf("DrawEffectArea")));   // no effect yet
-                // the hero's blow: its circle around the forward point, the auto drawer's twice as wide in green, a targeting sphere
-                var area = System.Text.RegularExpressions.Regex.Match(screen, "DrawEffectArea\n  gizmo WireSphere at (\\(.*\\)) radius ([\\d.]+) RGBA\\(1.000, 1.000, 1.000, 1.000\\)\n");
-                Assert.True(area.Success);
-                float r = float.Parse(area.Groups[2].Value, System.Globalization.CultureInfo.InvariantCulture);
-                Assert.Contains("AutoDrawEffectArea\n  gizmo WireSphere at " + area.Groups[1].Value + " radius " + (r * 2).ToString(System.Globalization.CultureInfo.InvariantCulture)
-                    + " RGBA(0.000, 1.000, 0.000, 1.000)\n  gizmo Sphere at " + area.Groups[1].Value + " radius 1 RGBA(0.000, 1.000, 1.000, 1.000)", screen);
+                // the hero's blow: its circle around the forward point, the auto drawer's twice as wide in green, at each dump (4 s
+                // in, then after the skill's key), and the skill's targeting sphere (a targeting effect only)
+                var draws = System.Text.RegularExpressions.Regex.Matches(screen, "DrawEffectArea\n  gizmo WireSphere at (\\(.*\\)) radius ([\\d.]+) RGBA\\(1.000, 1.000, 1.000, 1.000\\)\n  target\n\n"
+                    + "AutoDrawEffectArea\n  gizmo WireSphere at (\\(.*\\)) radius ([\\d.]+) RGBA\\(0.000, 1.000, 0.000, 1.000\\)\n(  gizmo Sphere at (\\(.*\\)) radius 1 RGBA\\(0.000, 1.000, 1.000, 1.000\\)\n)?");
+                Assert.Equal(2, draws.Count);
+                foreach (System.Text.RegularExpressions.Match m in draws)
+                {
+                    Assert.Equal(m.Groups[1].Value, m.Groups[3].Value);
+                    Assert.Equal(2 * float.Parse(m.Groups[2].Value, System.Globalization.CultureInfo.InvariantCulture), float.Parse(m.Groups[4].Value, System.Globalization.CultureInfo.InvariantCulture));
+                    if (m.Groups[5].Success) Assert.Equal(m.Groups[1].Value, m.Groups[6].Value);
+                }
+                Assert.Contains(draws, m => m.Groups[5].Success);
             }
             finally { server.Stop(); }
         }
