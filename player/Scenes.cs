@@ -1428,12 +1428,7 @@ namespace Player
         {
             SetupLevel(_go, _stage);
             GameObject wave = _go.transform.Find("2").gameObject;
-            GameObject rage = Template(_go, "Rage");
-            var say = rage.AddComponent<Torvaria.ExecuteYF>();
-            var msg = rage.AddComponent<Torvaria.ArgString>();
-            msg.text = "오우거 족장이 분노했다!";
-            say.funcs = new[] { new Torvaria.TorvariaFuncData(say) { function = "SetStartMsg", args = msg } };
-            rage.SetActive(false);
+            GameObject rage = StartMsg(_go, "Rage", "오우거 족장이 분노했다!");
             GameObject intro = Template(_go, "BossIntro");
             var exec = intro.AddComponent<Torvaria.ExecuteYF>();
             var cam = intro.AddComponent<Torvaria.ArgObjectStringTransformObject>();
@@ -1460,14 +1455,21 @@ namespace Player
             var info = wave.GetComponent<Torvaria.SpawnInfo>();
             info.creatureEvent = new Torvaria.SpawnInfo.CreatureEvent { funcOnSpawn = new[] { new Torvaria.SpawnInfo.CreatureEvent.Info { func = on } } };
 
-            GameObject hurry = Template(_go, "Hurry");
-            var warn = hurry.AddComponent<Torvaria.ExecuteYF>();
-            var text = hurry.AddComponent<Torvaria.ArgString>();
-            text.text = "서둘러라!";
-            warn.funcs = new[] { new Torvaria.TorvariaFuncData(warn) { function = "SetStartMsg", args = text } };
-            hurry.SetActive(false);
+            GameObject hurry = StartMsg(_go, "Hurry", "서둘러라!");
             var time = _go.AddComponent<Torvaria.StageTimeLimitEventController>();
             time.signalOnEvent = new[] { new Torvaria.AEventController.SignalOnEvent { key = 0.95f, signals = Functions(("SetActive", hurry, "1")) } };
+        }
+
+        /// A level's script object that shows a message (SetStartMsg) when it is set active; off until then.
+        static GameObject StartMsg(GameObject _level, string _name, string _text)
+        {
+            GameObject go = Template(_level, _name);
+            var exec = go.AddComponent<Torvaria.ExecuteYF>();
+            var msg = go.AddComponent<Torvaria.ArgString>();
+            msg.text = _text;
+            exec.funcs = new[] { new Torvaria.TorvariaFuncData(exec) { function = "SetStartMsg", args = msg } };
+            go.SetActive(false);
+            return go;
         }
 
         /// A world boss's level: the stage's level (its boss the first wave) and the score race (ScoreRaceSetup), which starts
@@ -1584,17 +1586,12 @@ namespace Player
                 go.transform.position = new Vector3(3f, 0f, 4f);
                 var spawner = go.AddComponent<Torvaria.Spawner>();
                 spawner.manualDirection = true;
-                spawner.signalOnDestroy = Signal();
-                spawner.signalOnTime = Signal();
+                spawner.signalOnDestroy = Functions();
+                spawner.signalOnTime = Functions();
                 spawner.signalOnChangeHP = new Torvaria.ASpawner.SignalOnChangeHP[0];
                 spawner.spawnPoints = new[] { new Torvaria.Spawner.SpawnPoint { point = go.transform, tableID = 3001, num = 2, level = 1, delay = 2f,
-                    signalOnSpawn = Signal(), signalOnDie = Signal(), killThemAll = new Torvaria.ASpawner[0] } };
+                    signalOnSpawn = Functions(), signalOnDie = Functions(), killThemAll = new Torvaria.ASpawner[0] } };
                 go.SetActive(true);
-            }
-
-            static Torvaria.FCHelperEX Signal()
-            {
-                return new Torvaria.FCHelperEX { functions = new Torvaria.FCHelperEX.HelperEX[0] };
             }
         }
 

@@ -211,16 +211,16 @@ namespace Tests.Game
             {
                 Play.Account(server);
                 string screen = Play.InLobby(server, Play.Script("battle-touch")).Replace("\r", "");
-                var goblin = System.Text.RegularExpressions.Regex.Match(screen, "/1/sp1 at \\(0\\.0, 0\\.0, 4\\.0\\).*\n  Mob_Goblin\\(Clone\\)\\d+ at (\\([^)]*\\))");
+                var goblin = Regex.Match(screen, "/1/sp1 at \\(0\\.0, 0\\.0, 4\\.0\\).*\n  Mob_Goblin\\(Clone\\)\\d+ at (\\([^)]*\\))");
                 Assert.True(goblin.Success);
                 Assert.Contains("Common_Target_Ring_Main_1(Clone) at " + goblin.Groups[1].Value, screen);   // the ring at the touched goblin
                 Assert.Matches("gradations\n    Common_Target_1\\(Clone\\)", screen);                      // the mark on its HP bar
                 Assert.Contains("! no object Etc_MoveTarget(Clone)", screen);                              // the sky: no move
-                var mark = System.Text.RegularExpressions.Regex.Match(screen, "Etc_MoveTarget\\(Clone\\) at \\((-?[\\d.]+), -?0\\.0, (-?[\\d.]+)\\)");
+                var mark = Regex.Match(screen, "Etc_MoveTarget\\(Clone\\) at \\((-?[\\d.]+), -?0\\.0, (-?[\\d.]+)\\)");
                 Assert.True(mark.Success);
-                Assert.True(float.Parse(mark.Groups[2].Value, System.Globalization.CultureInfo.InvariantCulture) < -3f);   // behind the hero's start
-                var heroes = System.Text.RegularExpressions.Regex.Matches(screen, "Hero_Leon\\(Clone\\)\\d+ at \\(-?[\\d.]+, -?0\\.0, (-?[\\d.]+)\\)")
-                    .Select(m => float.Parse(m.Groups[1].Value, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
+                Assert.True(Num(mark.Groups[2].Value) < -3f);   // behind the hero's start
+                var heroes = Regex.Matches(screen, "Hero_Leon\\(Clone\\)\\d+ at \\(-?[\\d.]+, -?0\\.0, (-?[\\d.]+)\\)")
+                    .Select(m => Num(m.Groups[1].Value)).ToArray();
                 Assert.True(heroes[2] < 0f && heroes[2] < heroes[1] - 2f);                                  // walked back towards it
                 Assert.DoesNotContain("[Exception]", Play.Errors);
             }
