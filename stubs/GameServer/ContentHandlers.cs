@@ -376,17 +376,55 @@ namespace Torvaria.GameServer
         }
 
         /// The normal achievements the player has open (a new account opens those that need none; a reward opens the next).
-        /// Counts the account itself holds are read from it: team level (type 18) and guardians owned (type 8).
+        /// Counts the account itself holds are read from it: team level (type 18), guardians owned (type 8, heroes not
+        /// counted) and the stage its option names cleared (types 1 and 15, normal and hard: 1 once cleared).
         static JsonObject NormalQuests(Request r)
         {
             Account a = r.Account;
             foreach (int id in a.Quests.Keys.ToList())
             {
-                int type = Table.Int(r.Server.Tables["Normal_Achievement"].Row(id), "achievement_type");
+                var row = r.Server.Tables["Normal_Achievement"].Row(id);
+                int type = Table.Int(row, "achievement_type");
                 if (type == 18) a.Quests[id] = a.TeamLevel;
-                if (type == 8) a.Quests[id] = a.Guardians.Count;
+                if (type == 8) a.Quests[id] = a.Guardians.Keys.Count(no => Table.Int(r.Server.Tables["Character"].Row(no), "character_type") != 0);
+                if (type == 1 || type == 15) a.Quests[id] = a.StageStars.ContainsKey(Table.Int(row, "achievement_option")) ? 1 : 0;
             }
             return a.QuestJson();
+        }
+
+        /// The actions achievements count (AchievementTable.AchievementType), by the request that does them: stage clears (1;
+        /// a hard stage's 15), skill levels raised (9), league fights (11), tickets sent to friends (13), draws (16), gold bought (17).
+        static readonly Dictionary<string, int> Actions = new Dictionary<string, int>(StringComparer.OrdinalIgnoreCase)
+        {
+            ["/Stage/End"] = 1, ["/Stage/SpecialStep"] = 1, ["/Stage/CleanUp"] = 1, ["/Servant/SPoint"] = 9,
+            ["/League/Fight"] = 11, ["/LeagueUp/Fight"] = 11, ["/Friend/SendTicket"] = 13, ["/Box/GoldOne"] = 16, ["/Box/GoldTen"] = 16,
+            ["/Box/JewelOne"] = 16, ["/Box/JewelTen"] = 16, ["/Box/TicketOne"] = 16, ["/Charge/AddGold"] = 17,
+        };
+
+        /// A request answered with success: the action it did counts toward today's daily achievements of its type and the open
+        /// normal ones counted by action (a sweep its runs, skill points their levels); a stage cleared is the one the request
+        /// names or the reply's user.stage. The reply's user.quest and user.daily carry the new counts.
+        public static void CountAction(Request r, JsonObject reply)
+        {
+            int type, n = 1;
+            Account a = r.Session?.Account;
+            if (a == null || !Actions.TryGetValue(r.Path, out type)) return;
+            JsonObject user = reply["user"] as JsonObject;
+            if (type == 1)
+            {
+                int stage = r.Has("stage_no") ? r.Int("stage_no") : int.Parse(((JsonObject)user["stage"]).First().Key);
+                if (stage >= StageHandlers.HardModeIndex) type = 15;
+                n = Math.Max(1, r.Int("count"));
+            }
+            if (type == 9) n = JsonNode.Parse(r.Str("skills")).AsArray().Sum(p => (int)p["point"]);
+            LoginHandlers.ResetDay(a, r.Now);
+            foreach (var d in a.Dailys)
+                if (Table.Int(r.Server.Tables["Daily_Achievement"].Row(d.Key), "achievement_type") == type) d.Value.Count += n;
+            foreach (int id in a.Quests.Keys.ToList())
+                if (type != 1 && type != 15 && Table.Int(r.Server.Tables["Normal_Achievement"].Row(id), "achievement_type") == type) a.Quests[id] += n;
+            if (user == null) return;
+            if (user.ContainsKey("quest")) user["quest"] = NormalQuests(r);
+            if (user.ContainsKey("daily")) user["daily"] = a.DailyJson();
         }
 
         /// A daily achievement's reward: refused until its count reaches the table's value, and once given.

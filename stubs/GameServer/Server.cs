@@ -241,6 +241,7 @@ namespace Torvaria.GameServer
                 int jewel = spender?.Jewel ?? 0;
                 data = h(req) ?? new JsonObject();
                 if (spender != null && spender.Jewel < jewel) spender.JewelUsed += jewel - spender.Jewel;   // crystals spent, whatever bought them
+                ContentHandlers.CountAction(req, data);
                 data["result"] = Results.SUCCEED;
             }
             catch (ResultException e)

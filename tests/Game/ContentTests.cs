@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json.Nodes;
+using System.Text.RegularExpressions;
 using Torvaria.GameServer;
 using Xunit;
 
@@ -26,7 +27,7 @@ namespace Tests.Game
             {
                 var a = Play.Account(server);
                 a.Dailys[2001].Count = 3;      // three stages cleared today: 3000 gold and 20 team exp
-                a.Quests[1001] = 1;            // stage 1-1 cleared: 1000 gold and 20 crystals
+                a.StageStars[1] = 3;           // stage 1-1 cleared: its achievement's 1000 gold and 20 crystals
                 string screen = Play.InLobby(server, Play.Script("achievement-claim"));
                 Assert.Contains("스테이지를 3회 클리어하세요.(3/3)", screen);
                 Assert.Contains("1-1 스테이지를 클리어하세요.(1/1)", screen);
@@ -81,6 +82,66 @@ namespace Tests.Game
                 Assert.Equal("ERR_FAILED", (string)Ask(server, a, "Achievement/Normal", ("quest_no", "1003"))["result"]);
                 a.TeamLevel = 5;
                 Assert.Equal("ERR_SUCCEED", (string)Ask(server, a, "Achievement/Normal", ("quest_no", "1003"))["result"]);
+            }
+            finally { server.Stop(); }
+        }
+
+        [Fact]
+        public void AchievementsEarnedByPlayAreClaimedTheirNextOpens()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                var a = Play.Account(server);
+                a.TeamLevel = 12;                                                  // the draw and gold-buy dailies open at 3 and 7
+                string screen = Play.InLobby(server, Play.Script("achievement-earn"));
+                Assert.Contains("1-1 스테이지를 클리어하세요.(1/1)", screen);              // stage 1-1 won
+                Assert.Contains("소환을 1회 하세요.(2/1)", screen);                         // the free gold and crystal draws, not the refused one
+                Assert.Contains("label label=\"크리스탈이 부족합니다.\"", screen);
+                Assert.Contains("골드를 1회 구매하세요.(1/1)", screen);
+                Assert.Contains("스테이지를 3회 클리어하세요.(1/3)", screen);
+                Assert.Contains("1-10 스테이지를 클리어하세요.(0/1)", screen);             // the next of the chain
+                Assert.True(a.QuestRewards.Contains(1001) && a.Dailys[2003].Reward && a.Dailys[2004].Reward);
+                Assert.Contains("cash label=\"" + a.Jewel + "\"", screen);
+                Assert.DoesNotContain("[Exception]", Play.Errors);
+            }
+            finally { server.Stop(); }
+        }
+
+        [Fact]
+        public void EachAchievementCountsWhatItsTypeNames()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                var a = Play.Account(server);
+                a.TeamLevel = 10; a.Jewel = 1000; a.Items[StageHandlers.CleanTicket] = 2;
+                var begin = Ask(server, a, "Stage/Begin", ("stage_no", "1"), ("guardians", "[101]"));
+                Assert.Equal(0, a.Dailys[2001].Count);
+                var end = Ask(server, a, "Stage/End", ("uuid", (string)begin["user"]["stage"]["1"]["uuid"]), ("die_count", "0"));
+                Assert.Equal(1, (int)end["user"]["daily"]["dailys"][0]["count"]);   // the stage's end reply carries the count
+                Assert.Equal(1, (int)end["user"]["quest"]["1001"]["count"]);        // its clear-stage achievement (option 1) done
+                Ask(server, a, "Stage/CleanUp", ("stage_no", "1"), ("count", "2"));  // a sweep: its runs
+                Assert.Equal(3, a.Dailys[2001].Count);
+                Ask(server, a, "Box/GoldOne");
+                a.Jewel = 0;
+                Assert.Equal("ERR_FAILED", (string)Ask(server, a, "Box/JewelTen")["result"]);   // refused: not counted
+                Assert.Equal(1, a.Dailys[2003].Count);
+                var pal = server.Accounts.Create("pal", "pw", server.Tables, server.Now);
+                a.Friends.Add(pal.UserNo); pal.Friends.Add(a.UserNo);
+                Ask(server, a, "Friend/SendTicket", ("friend_no", pal.UserNo.ToString()));
+                Ask(server, a, "Friend/SendTicket", ("friend_no", pal.UserNo.ToString()));   // refused: once a day each
+                Assert.Equal(1, a.Dailys[2005].Count);
+                a.Guardians[101].Level = 5;
+                Ask(server, a, "Servant/SPoint", ("guardian_no", "101"), ("skills", "[{\"skill_no\":10111,\"point\":3}]"));
+                Assert.Equal(3, a.Dailys[2006].Count);                                         // each level raised
+                Assert.Equal(3, a.Quests[1005]);
+                Assert.Equal(0, (int)Ask(server, a, "Achievement/NormalList")["user"]["quest"]["1004"]["count"]);   // heroes are no guardians
+                a.Guardians[201] = new Guardian { No = 201 };
+                Assert.Equal(1, (int)Ask(server, a, "Achievement/NormalList")["user"]["quest"]["1004"]["count"]);
+                server.ClockOffset = 86400;
+                Ask(server, a, "Box/GoldOne");
+                Assert.Equal((1, 0), (a.Dailys[2003].Count, a.Dailys[2001].Count));           // a new day counts anew
             }
             finally { server.Stop(); }
         }
@@ -379,6 +440,26 @@ namespace Tests.Game
                 Assert.Contains("LobbyTutorial: 2", Play.Errors);
                 Assert.Contains("  tutorialPrefab(Clone)", screen);                  // the step's tutorial
                 Assert.Contains("mLabel1 label=\"먼저 보상을 받아야 합니다.\"", screen);   // and the achievement to take
+                Assert.DoesNotContain("[Exception]", Play.Errors);
+            }
+            finally { server.Stop(); }
+        }
+
+        [Fact]
+        public void TheFirstClearsAchievementTakenEndsTheSecondTutorialStepAndTheStagesCutsceneShows()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                var a = Play.Account(server);
+                string screen = Play.InLobby(server, Play.Script("lobby-firstclear"));
+                Assert.Single(Regex.Matches(Play.Errors, "LobbyTutorial: 2"));               // after the first win only
+                Assert.Contains("mLabel1 label=\"먼저 보상을 받아야 합니다.\"", screen);
+                Assert.Contains("LabelAchieveDesc label=\"1-1 스테이지를 클리어하세요.(1/1)\"", screen);
+                Assert.Contains("LabelAchieveDesc label=\"1-10 스테이지를 클리어하세요.(0/1)\"", screen);
+                Assert.Contains(1001, a.QuestRewards);
+                Assert.Contains("cash label=\"120\"", screen);
+                Assert.Contains("charName label=\"마을 장로\"", screen);                      // Cutscene 1 after the second win
                 Assert.DoesNotContain("[Exception]", Play.Errors);
             }
             finally { server.Stop(); }

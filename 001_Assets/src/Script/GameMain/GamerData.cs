@@ -748,15 +748,13 @@ namespace Torvaria
             }
         }
 
-        /// 업적 하나의 횟수
+        /// 보상을 받은 업적 (_tableID): 목록에서 빠지고, 서버가 준 업적들 (이어서 열린 것) 의 횟수로 맞춘다
         public void SetAchievement(Dictionary<string, ServerDataScheme.Normal> _quest, int _tableID)
         {
             if (_quest == null) return;
+            normalAchievementList.Remove(_tableID);
             foreach (KeyValuePair<string, ServerDataScheme.Normal> pair in _quest)
             {
-                int id;
-                if (!int.TryParse(pair.Value.quest_no, out id)) continue;
-                if (id != _tableID) continue;
                 SetNormalAchievement(pair.Value);
             }
         }
