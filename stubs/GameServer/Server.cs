@@ -240,7 +240,11 @@ namespace Torvaria.GameServer
                 Account spender = req.Session?.Account;
                 int jewel = spender?.Jewel ?? 0;
                 data = h(req) ?? new JsonObject();
-                if (spender != null && spender.Jewel < jewel) spender.JewelUsed += jewel - spender.Jewel;   // crystals spent, whatever bought them
+                if (spender != null && spender.Jewel < jewel)
+                {
+                    spender.JewelUsed += jewel - spender.Jewel;   // crystals spent, whatever bought them: the reply's user.jewel counts them
+                    if (data["user"] is JsonObject user && user.ContainsKey("jewel")) user["jewel"] = EventHandlers.JewelJson(spender);
+                }
                 ContentHandlers.CountAction(req, data);
                 data["result"] = Results.SUCCEED;
             }

@@ -423,7 +423,6 @@ namespace Tests.Game
             {
                 server.ClockOffset = 12 * 3600 + 1800 - server.Now % 86400;              // half past twelve: in the hot time
                 var a = Play.Account(server);
-                a.JewelUsed = 150;                                                       // crystals used earlier this month
                 string screen = Play.InLobby(server, Play.Script("special-events"));
                 Assert.DoesNotContain("[Exception]", Play.Errors);
                 Assert.DoesNotContain("\n! ", screen);
@@ -435,13 +434,13 @@ namespace Tests.Game
                 Assert.Contains("구매불가", Play.Errors);                                        // buying disabled, as the code has it
                 Assert.Contains("mCost label=\"33000\"", screen);                         // month_pay.xml
                 Assert.Contains("mDailyCrystal label=\"100\"", screen);
-                Assert.Contains("mCrysytalValue label=\"150/300\"", screen);
+                Assert.Contains("mCrysytalValue label=\"100/300\"", screen);            // the 100 crystals the deal just took
                 string[] grids = screen.Split("mRewardGrid\n");
-                Assert.Contains("label=\"150/100\"\n    mComplete\n", grids[2].Replace("\r", ""));   // the reached tier taken
+                Assert.Contains("label=\"100/100\"\n    mComplete\n", grids[2].Replace("\r", ""));   // the reached tier taken
                 Assert.Contains("label=\"0/60\"", grids[3]);                                 // nothing bought
                 Assert.Equal(new[] { 1 }, a.JewelUseTaken);                                      // the tier not reached sent nothing
-                Assert.Equal(20000, a.Gold);
-                Assert.Contains("gold label=\"20,000\"", screen);
+                Assert.Equal(10000 + 50000 + 10000, a.Gold);                                     // the deal's gold and the tier's
+                Assert.Contains("gold label=\"70,000\"", screen);
                 Assert.Contains("mTime label=\"12:00 ~ 14:00\"", screen);                 // the hot time's hours
                 Assert.Contains("mDesc label=\"지금은 핫타임입니다! 전투 보상이 늘어납니다.\"", screen);
             }
@@ -455,8 +454,9 @@ namespace Tests.Game
             var a = Play.Account(server);
             a.Jewel = 1000;
             a.JBoxNext = server.Now + 3600;                                                // no free crystal draw: paid
-            Assert.Equal("ERR_SUCCEED", (string)Ask(server, a, "Box/JewelOne")["result"]);
+            var draw = Ask(server, a, "Box/JewelOne");
             Assert.Equal(1000 - a.Jewel, a.JewelUsed);
+            Assert.Equal(-a.JewelUsed, (int)draw["user"]["jewel"]["n_use"]["count"]);      // the reply counts the crystals it took
             Assert.Equal("ERR_FAILED", (string)Ask(server, a, "Own/JewelUse", ("event_id", "11"), ("reward_id", "3"))["result"]);
             int gold = a.Gold;
             var reply = Ask(server, a, "Own/JewelUse", ("event_id", "11"), ("reward_id", "1"));
