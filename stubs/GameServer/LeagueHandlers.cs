@@ -268,8 +268,8 @@ namespace Torvaria.GameServer
             a.LeagueCount = a.LeagueUpCount = a.LeagueResets = a.LeagueUpResets = 0;
         }
 
-        /// Fights a day: the VIP table's arena_max / arena2_max at the account's VIP level (0).
-        public static int MaxFights(Tables t, bool up) { return Table.Int(t["Vip"].Row(0), up ? "arena2_max" : "arena_max"); }
+        /// Fights a day: the VIP table's arena_max / arena2_max at the account's VIP level.
+        public static int MaxFights(Tables t, Account a, bool up) { return Table.Int(t["Vip"].Row(a.VipLevel), up ? "arena2_max" : "arena_max"); }
 
         /// League.New / LeagueUp.New: the day's fights back and the cool time gone, for crystals (RefillCost pvpReset /
         /// spvpReset, the Nth reset's cost), at most the VIP table's arena_reset_count / arena2_reset_count times a day.
@@ -279,7 +279,7 @@ namespace Torvaria.GameServer
             Mine(Of(r.Server, up), a, up);
             NewDay(a, r.Now);
             int resets = up ? a.LeagueUpResets : a.LeagueResets;
-            if (resets >= Table.Int(r.Server.Tables["Vip"].Row(0), up ? "arena2_reset_count" : "arena_reset_count"))
+            if (resets >= Table.Int(r.Server.Tables["Vip"].Row(a.VipLevel), up ? "arena2_reset_count" : "arena_reset_count"))
                 throw new ResultException(Results.FAILED);
             var row = r.Server.Tables["RefillCost"].Rows.First(x => Table.Str(x, "name") == (up ? "spvpReset" : "pvpReset"));
             int cost = Table.Int(row, "cost_" + (resets + 1));
@@ -300,7 +300,7 @@ namespace Torvaria.GameServer
             Entry me = Mine(l, a, up);
             NewDay(a, r.Now);
             if (DateTimeOffset.FromUnixTimeSeconds(r.Now).ToLocalTime().Hour == 0) throw new ResultException(Results.FAILED);
-            if ((up ? a.LeagueUpCount : a.LeagueCount) >= MaxFights(r.Server.Tables, up)) throw new ResultException(Results.FAILED);
+            if ((up ? a.LeagueUpCount : a.LeagueCount) >= MaxFights(r.Server.Tables, a, up)) throw new ResultException(Results.FAILED);
             if ((up ? a.LeagueUpNext : a.LeagueNext) > r.Now) throw new ResultException(Results.FAILED);
             int target = r.Int("user_no");
             lock (l)

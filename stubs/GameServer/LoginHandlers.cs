@@ -126,7 +126,7 @@ namespace Torvaria.GameServer
                 ["free_shop"] = new JsonObject { ["g_count"] = a.GBoxCount, ["g_time"] = a.GBoxNext, ["c_count"] = a.JBoxNext <= r.Now ? 1 : 0, ["c_time"] = a.JBoxNext, ["e_time"] = 0 },
                 ["chat"] = new JsonObject { ["count"] = 0, ["e_time"] = a.DailyStart + 86400 },
                 ["contents"] = new JsonObject(), ["stage_count"] = StageHandlers.StageCountJson(a), ["gacha"] = ShopHandlers.GachaJson(a),
-                ["package"] = new JsonObject(), ["refresh"] = new JsonObject(),
+                ["package"] = new JsonObject(), ["refresh"] = new JsonObject { ["league"] = a.LeagueResets, ["leagueup"] = a.LeagueUpResets },   // count resets today
                 ["vip"] = ShopHandlers.VipJson(a, r.Now),
                 ["attend"] = ShopHandlers.AttendJson(r, a),
                 ["e_shop"] = EventHandlers.EShop(r, a),

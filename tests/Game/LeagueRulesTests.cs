@@ -45,9 +45,11 @@ namespace Tests.Game
             Assert.Equal(Results.SUCCEED, Result(Ask(server, a, "League/Fight", fight)));
             Assert.Equal(Results.FAILED, Result(Ask(server, a, "League/Fight", FightLow(server, a))));     // in the cool time
             a.LeagueNext = 0;
-            a.LeagueCount = LeagueHandlers.MaxFights(server.Tables, false);
+            a.LeagueCount = LeagueHandlers.MaxFights(server.Tables, a, false);
             Assert.Equal(Results.FAILED, Result(Ask(server, a, "League/Fight", FightLow(server, a))));     // no fights left
-            Assert.Equal(LeagueHandlers.MaxFights(server.Tables, false), a.LeagueCount);
+            Assert.Equal(LeagueHandlers.MaxFights(server.Tables, a, false), a.LeagueCount);
+            a.VipLevel = 4;                                                                                 // 7 fights a day
+            Assert.Equal(Results.SUCCEED, Result(Ask(server, a, "League/Fight", FightLow(server, a))));
         }
 
         [Fact]
@@ -100,6 +102,11 @@ namespace Tests.Game
             Assert.Equal(90, a.Jewel);
             Assert.Equal(Results.FAILED, Result(Ask(server, a, "League/New")));             // VIP 0: one reset a day
             Assert.Equal(90, a.Jewel);
+            a.VipLevel = 4;                                                                    // VIP 4: three, the third at 20
+            Assert.Equal(Results.SUCCEED, Result(Ask(server, a, "League/New")));
+            Assert.Equal(Results.SUCCEED, Result(Ask(server, a, "League/New")));
+            Assert.Equal(Results.FAILED, Result(Ask(server, a, "League/New")));
+            Assert.Equal(90 - 10 - 20, a.Jewel);
         }
 
         [Fact]

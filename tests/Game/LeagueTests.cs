@@ -81,18 +81,20 @@ namespace Tests.Game
                 a.LeagueTeam = new List<int> { 101 };
                 LeagueHandlers.Of(server, false).Ranks.Add(new LeagueHandlers.Entry { UserNo = a.UserNo, Account = a });
                 a.LeagueDay = server.Now - server.Now % 86400;
-                a.LeagueCount = LeagueHandlers.MaxFights(server.Tables, false);     // the day's fights are used
+                a.VipLevel = 4;                                                      // VIP 4: 7 fights and 3 count resets a day
+                a.LeagueCount = LeagueHandlers.MaxFights(server.Tables, a, false);     // the day's fights are used
+                a.LeagueResets = 1;                                                  // and one reset (all of VIP 0's)
                 string screen = Play.InLobby(server, Play.Script("league-reset"));
 
                 Assert.Contains("mBtnLabels1 label=\"10초\"", screen);                  // the second refresh waits
-                Assert.Contains("mChanceCount label=\"[FFBB00]0[FFFFFF]/5\"", screen);
+                Assert.Contains("mChanceCount label=\"[FFBB00]0[FFFFFF]/7\"", screen);
                 Assert.Contains("label label=\"도전 횟수가 없습니다.\"", screen);        // an opponent refused
-                Assert.Contains("label label=\"도전 횟수 초기화 \\n(10 크리스탈 사용) (1/1)\"", screen);
-                Assert.Contains("mChanceCount label=\"5[FFFFFF]/5\"", screen);          // the fights are back
+                Assert.Contains("label label=\"도전 횟수 초기화 \\n(10 크리스탈 사용) (2/3)\"", screen);
+                Assert.Contains("mChanceCount label=\"7[FFFFFF]/7\"", screen);          // the fights are back
                 Assert.Contains("cash label=\"90\"", screen);
                 Assert.Equal(90, a.Jewel);
                 Assert.Equal(0, a.LeagueCount);
-                Assert.Equal(1, a.LeagueResets);
+                Assert.Equal(2, a.LeagueResets);
                 Assert.DoesNotContain("[Exception]", Play.Errors.Substring(Play.Errors.IndexOf("League/Information")));
             }
             finally { server.Stop(); }
@@ -173,7 +175,7 @@ namespace Tests.Game
                 foreach (int hero in new[] { 101, 103 }) a.Guardians[hero].Level = 30;
                 a.Guardians[201] = new Guardian { No = 201, Level = 30 }.FirstSkills(server.Tables);
                 a.LeagueDay = server.Now - server.Now % 86400;
-                a.LeagueUpCount = LeagueHandlers.MaxFights(server.Tables, true);    // the day's fights are used
+                a.LeagueUpCount = LeagueHandlers.MaxFights(server.Tables, a, true);    // the day's fights are used
                 foreach (var robot in LeagueHandlers.Of(server, true).Ranks)
                 {
                     robot.Guardians.Clear();
