@@ -46,13 +46,14 @@ namespace Torvaria.GameServer
             return new JsonObject { ["user"] = ShopHandlers.Wallet(r.Account) };
         }
 
-        /// count of an item the Item table holds.
+        /// count of an item the Item table holds; the reply's item line holds the count added (TopMenuUpperObject.OnResponseAddItem
+        /// adds it to what the bag holds).
         static JsonObject AddItem(Request r)
         {
             int item = r.Int("item_no"), count = r.Int("count");
             if (count <= 0 || r.Server.Tables["Item"].Row(item) == null) throw new ResultException(Results.FAILED);
             ShopHandlers.AddItem(r.Account, item, count);
-            return new JsonObject { ["items"] = ShopHandlers.ItemsJson(r.Account, item) };
+            return new JsonObject { ["items"] = new JsonObject { [item.ToString()] = new JsonObject { ["item_no"] = item, ["count"] = count } } };
         }
     }
 }

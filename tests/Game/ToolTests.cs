@@ -69,7 +69,8 @@ namespace Tests.Game
                 Assert.Contains("teamLevel label=\"1\"", screen);                 // not a development build: no cheat
                 Assert.Equal(1, a.TeamLevel);
                 Assert.False(a.Items.ContainsKey(2000201));
-                Assert.Equal(3, a.Items[5000001]);                                 // the Lobby's item cheat checks no build
+                Assert.Equal(6, a.Items[5000001]);                                 // the Lobby's item cheat checks no build
+                Assert.Matches("Icon sprite=Icon_Item_5000001\n(.*\n){2}    Count label=\"x6\"", screen);   // 3 and 3 added in the bag
 
                 screen = Play.Run(server, Play.Script("login") + "\n" + Play.Script("tools-cheat"), null, null, " --development");
                 NoExceptionIn("ServantTest|SevantTestMobileCheat|TopMenuUpperObject");
@@ -79,7 +80,8 @@ namespace Tests.Game
                 Assert.Equal(100, a.Items[2000201]);                               // soul stones of each guardian
                 Assert.Equal(100, a.Items[2000104]);
                 Assert.Equal(10000, a.Gold);                                       // the gold step comes after the crystals
-                Assert.Equal(6, a.Items[5000001]);
+                Assert.Equal(12, a.Items[5000001]);
+                Assert.Matches("Icon sprite=Icon_Item_5000001\n(.*\n){2}    Count label=\"x12\"", screen);   // 6 held, 6 added
                 Assert.False(a.Items.ContainsKey(7000004));                        // an item the table lacks
             }
             finally { server.Stop(); }

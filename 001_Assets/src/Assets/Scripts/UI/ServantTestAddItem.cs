@@ -6,7 +6,7 @@ using Torvaria.Net;
 namespace Torvaria
 {
     /// <summary>
-    /// 개발용 치트 (SevantTestMobileCheat): 아이템(_itemId)을 _count 개 더한다 (Cheat.AddItem): 서버가 바뀐 아이템 줄(items)을 돌려준다.
+    /// 개발용 치트 (SevantTestMobileCheat): 아이템(_itemId)을 _count 개 더한다 (Cheat.AddItem): 서버가 더한 개수의 아이템 줄(items)을 돌려준다.
     /// 응답을 반영한 뒤 eventOnEnd 를 부른다 (치트를 차례로 잇는 데 쓴다).
     /// </summary>
     public static class ServantTestAddItem
@@ -23,7 +23,8 @@ namespace Torvaria
             if (!Response.CheckErrorMsg(_msg.error, _msg.result))
                 return;
 
-            References._GamerData.Inven.AddItem(_msg);
+            JsonData items = _msg.data["items"];
+            References._GamerData.Inven.AddItem(int.Parse(items[0]["item_no"].ToString()), int.Parse(items[0]["count"].ToString()));
 
             End();
         }
