@@ -241,6 +241,8 @@ namespace Torvaria.GameServer
         readonly Dictionary<string, Account> byId = new Dictionary<string, Account>();
         readonly Dictionary<int, Account> byNo = new Dictionary<int, Account>();
         int nextNo = 1000001;
+        /// Every account made is a friend of those made before it (to have friends by hand: TORVARIA_FRIENDS=1).
+        public bool AllFriends = Setting.Get("TORVARIA_FRIENDS", "0") == "1";
 
         public Account Find(string id) { Account a; lock (this) return id != null && byId.TryGetValue(id, out a) ? a : null; }
         public Account Find(int userNo) { Account a; lock (this) return byNo.TryGetValue(userNo, out a) ? a : null; }
@@ -261,6 +263,8 @@ namespace Torvaria.GameServer
                     a.Dailys[Table.Int(row, "ID")] = new DailyState();
                 foreach (var row in tables["Normal_Achievement"].Rows)
                     if (Table.Int(row, "REQUISITE_ACHIEVE") == 0 && Table.Int(row, "achievement_repeat") == 0) a.Quests[Table.Int(row, "ID")] = 0;
+                if (AllFriends)
+                    foreach (Account f in byNo.Values) { f.Friends.Add(a.UserNo); a.Friends.Add(f.UserNo); }
                 byId[id] = a;
                 byNo[a.UserNo] = a;
                 return a;

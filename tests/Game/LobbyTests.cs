@@ -274,6 +274,22 @@ namespace Tests.Game
         }
 
         [Fact]
+        public void WithTheFriendsSwitchEachNewAccountIsAFriendOfTheEarlierOnes()
+        {
+            var server = new Server(Tables.FindFolder());
+            var first = server.Accounts.Create("alone", "pw", server.Tables, server.Now);
+            server.Accounts.AllFriends = true;                                         // TORVARIA_FRIENDS=1
+            var pal = server.Accounts.Create("pal", "pw", server.Tables, server.Now);
+            var me = server.Accounts.Create("me", "pw", server.Tables, server.Now);
+            Assert.Equal(new[] { first.UserNo, pal.UserNo }, me.Friends);
+            Assert.Equal(new[] { pal.UserNo, me.UserNo }, first.Friends);
+            pal.Nick = "Pal"; pal.TeamLevel = 12;
+            var login = (System.Text.Json.Nodes.JsonArray)server.Answer(new Request { Server = server, Path = "/User", Now = server.Now, Session = server.NewSession(me) })["friends"];
+            Assert.Equal("Pal", (string)login[1]["nick"]);
+            Assert.Equal(12, (int)login[1]["lv"]);
+        }
+
+        [Fact]
         public void FriendsTicketsGoOnceADayAndDeletesStopAtTheLimitUntilTomorrow()
         {
             var server = new Server(Tables.FindFolder());
