@@ -453,6 +453,7 @@ namespace Tests.Game
             {
                 var a = Play.Account(server);
                 string screen = Play.InLobby(server, Play.Script("lobby-firstclear"));
+                Assert.Contains("label label=\"이전 스테이지를 먼저 클리어하세요.\"", screen);     // stage 1-2 before 1-1
                 Assert.Single(Regex.Matches(Play.Errors, "LobbyTutorial: 2"));               // after the first win only
                 Assert.Contains("mLabel1 label=\"먼저 보상을 받아야 합니다.\"", screen);
                 Assert.Contains("LabelAchieveDesc label=\"1-1 스테이지를 클리어하세요.(1/1)\"", screen);
