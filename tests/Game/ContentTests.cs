@@ -102,6 +102,9 @@ namespace Tests.Game
                 Assert.Contains("스테이지를 3회 클리어하세요.(1/3)", screen);
                 Assert.Contains("1-10 스테이지를 클리어하세요.(0/1)", screen);             // the next of the chain
                 Assert.True(a.QuestRewards.Contains(1001) && a.Dailys[2003].Reward && a.Dailys[2004].Reward);
+                string after = screen.Substring(screen.LastIndexOf("creatureSlot\n", screen.LastIndexOf("creatureSlot\n") - 1));
+                Assert.DoesNotContain("소환을", after);                                     // the daily tab after the claims: taken for the day
+                Assert.Contains("스테이지를 3회 클리어하세요.(1/3)", after);
                 Assert.Contains("cash label=\"" + a.Jewel + "\"", screen);
                 Assert.DoesNotContain("[Exception]", Play.Errors);
             }
@@ -115,6 +118,9 @@ namespace Tests.Game
             try
             {
                 var a = Play.Account(server);
+                Assert.Equal(0, (int)Ask(server, a, "Achievement/NormalList")["user"]["quest"]["1004"]["count"]);   // heroes are no guardians
+                a.Guardians[201] = new Guardian { No = 201 };
+                Assert.Equal(1, (int)Ask(server, a, "Achievement/NormalList")["user"]["quest"]["1004"]["count"]);
                 a.TeamLevel = 10; a.Jewel = 1000; a.Items[StageHandlers.CleanTicket] = 2;
                 var begin = Ask(server, a, "Stage/Begin", ("stage_no", "1"), ("guardians", "[101]"));
                 Assert.Equal(0, a.Dailys[2001].Count);
@@ -136,9 +142,6 @@ namespace Tests.Game
                 Ask(server, a, "Servant/SPoint", ("guardian_no", "101"), ("skills", "[{\"skill_no\":10111,\"point\":3}]"));
                 Assert.Equal(3, a.Dailys[2006].Count);                                         // each level raised
                 Assert.Equal(3, a.Quests[1005]);
-                Assert.Equal(0, (int)Ask(server, a, "Achievement/NormalList")["user"]["quest"]["1004"]["count"]);   // heroes are no guardians
-                a.Guardians[201] = new Guardian { No = 201 };
-                Assert.Equal(1, (int)Ask(server, a, "Achievement/NormalList")["user"]["quest"]["1004"]["count"]);
                 server.ClockOffset = 86400;
                 Ask(server, a, "Box/GoldOne");
                 Assert.Equal((1, 0), (a.Dailys[2003].Count, a.Dailys[2001].Count));           // a new day counts anew

@@ -741,7 +741,8 @@ namespace Torvaria
                         int id;
                         if (!int.TryParse(d.daily_no, out id)) continue;
                         Achievement a;
-                        if (dailyAchievementList.TryGetValue(id, out a)) a.DoneCnt = d.count;
+                        if (d.reward) dailyAchievementList.Remove(id);     // 오늘 보상을 받은 업적
+                        else if (dailyAchievementList.TryGetValue(id, out a)) a.DoneCnt = d.count;
                         else dailyAchievementList.Add(id, new Achievement(id, d.count, AchievementTable.AchievementRepeat.Daily));
                     }
                 }
