@@ -90,7 +90,7 @@ namespace Torvaria.GameServer
         public int LeagueNo, LeagueUpNo;
         public int BanBegin, BanEnd;     // black user between these times
         public int DailyStart;           // start of the day of the daily achievements
-        public int VipLevel = Setting.Int("TORVARIA_VIP_LEVEL", 0), VipPoint;   // VIP level (Vip table; a new account's: 0 unless the setting gives one, as no store pays here) and the crystals bought toward it
+        public int VipLevel, VipPoint;   // VIP level (Vip table) and the crystals bought toward it
         public readonly List<int> VipOnce = new List<int>(), VipWeek = new List<int>();   // VIP packages bought (by level): once ever, this week
         public int VipWeekEnd;
         public int AttendMonth, AttendDays, AttendNext;   // attendance: the month's start, days reached, next day's start
