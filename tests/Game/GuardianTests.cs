@@ -105,6 +105,54 @@ namespace Tests.Game
         }
 
         [Fact]
+        public void UnitsPastLevel20LogInAndLevelUpPast20()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                Account a = Play.Account(server);
+                a.TeamLevel = 22;
+                a.Guardians[101].Level = 20;                                   // Leon, 1,000 exp short of 21
+                a.Guardians[101].Exp = 9000;
+                a.Guardians[102].Level = 45;                                   // Kaia and Mireu at levels between the tens
+                a.Guardians[103].Level = 37;
+                a.Guardians[201] = new Guardian { No = 201, Level = 59 };      // Iron Golem
+                a.Items[7000002] = 60;   // 500 exp each: more than the team level lets in
+
+                string screen = Play.InLobby(server, Play.Script("guardian-levelup-high"));
+                Assert.DoesNotContain("[Exception]", Play.Errors);
+                Assert.Matches("\npower label=\"[1-9][0-9,]+\"", screen);          // the Lobby's power: every unit's level stats
+                string grid = Dump(screen, "mGuardianGrid");
+                Assert.Contains("label=\"Lv.45\"", grid);
+                Assert.Contains("label=\"Lv.37\"", grid);
+                Assert.Contains("mCount label=\"x12\"", Dump(screen, "mGuardianLevelUpUI"));   // held in until past level 22's exp
+                Assert.Equal((22, 11879), (a.Guardians[101].Level, a.Guardians[101].Exp));      // 24,000 exp: 21, 22, capped there
+                Assert.Equal(12, a.Items[7000002]);
+                Assert.Contains("mLv label=\"22\"", screen);
+                Assert.Matches("mPower label=\"[1-9][0-9]+\"", screen);
+            }
+            finally { server.Stop(); }
+        }
+
+        [Fact]
+        public void EveryLevelAHeroOrGuardianReachesHasItsLevelStatsRisingWithIt()
+        {
+            GameData.Load();
+            foreach (int unit in new[] { 101, 102, 103, 104, 201, 202, 203, 204, 205, 206 })
+            {
+                float last = -1;
+                for (int lv = 1; lv <= Torvaria.Define.Value.PlayerMaxLv; lv++)
+                {
+                    Assert.NotNull(Torvaria.LevelTable.GetLevelTable(lv));
+                    var row = Torvaria.LevelTable.GetLevelParamTable(unit, lv);
+                    Assert.True(row != null, unit + " at level " + lv);
+                    Assert.True(row.GetValueSingle("HP_MAX") > last, unit + " at level " + lv);
+                    last = row.GetValueSingle("HP_MAX");
+                }
+            }
+        }
+
+        [Fact]
         public void TheOlderListTakesPotionsIntoGuardiansAndSendsThemOnClose()
         {
             var server = Play.StartServer();
