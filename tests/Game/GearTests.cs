@@ -219,18 +219,47 @@ namespace Tests.Game
                 Assert.DoesNotContain("[Exception]", Play.Errors);
                 string window = Part(screen, "servantUpgradeEquipUI");
                 Assert.Contains("mIcon sprite=Icon_Item_102001", window);
-                Assert.Contains("mExp label=\"0/100\"", window);                        // grade 0 of 2: 100 EXP to the next
+                Assert.Contains("mExp label=\"0/200\"", window);                        // grade 0 of 2: 200 EXP to the next
                 Assert.Contains("label label=\"재료 아이템이 없습니다.\"", screen);     // nothing picked: refused
                 Assert.Contains("mCount label=\"3/3\"", Part(screen, "m_CellPrefab_1"));
-                Assert.Contains("mExp label=\"60/100\"", screen);                       // three helmets: 60 EXP, 6,000 gold
+                Assert.Contains("mExp label=\"60/200\"", screen);                       // three helmets: 60 EXP, 6,000 gold
                 Assert.Contains("mGoldLabel label=\"6000\"", screen);
                 Assert.Contains("mGoldLabel label=\"11000\"", screen);                  // and five potions: 110 EXP
-                // the server: 110 EXP for 11,000 gold, grade 1; then the top grade for grade 1's 4,000 crystals
+                // the server: 110 EXP for 11,000 gold, still grade 0; then the top grade for grade 0's 4,000 crystals
                 Assert.Equal(new[] { 2, 0 }, g.SlotUpgrades["1"]);
                 Assert.Equal(9000, a.Gold);
                 Assert.Equal(1000, a.Jewel);
                 Assert.Equal(0, a.Items[101001]);
                 Assert.Equal(0, a.Items[7000001]);
+            }
+            finally { server.Stop(); }
+        }
+
+        [Fact]
+        public void ACommonGearShowsItsNameAndMaterialsAndIsEnhancedToItsOneGrade()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                var a = Play.Account(server);
+                a.Items[101001] = 1;            // the hero's first seal: a common helmet
+                a.Items[101002] = 3;            // 20 EXP each
+                a.Items[7000001] = 5;           // 10 EXP each
+                string screen = Play.InLobby(server, Play.Script("gear-enhance-common"));
+                Assert.DoesNotContain("[Exception]", Play.Errors);
+                string window = Part(screen, "servantUpgradeEquipUI");
+                Assert.Contains("mItemName label=\"일반 투구\"", window);
+                Assert.Contains("mExp label=\"0/100\"", window);                        // grade 0 of 1: row 1's 100 EXP
+                Assert.Contains("Icon_Item_7000001", window);
+                Assert.Contains("Icon_Item_101002", window);
+                Assert.Contains("label label=\"재료 아이템이 없습니다.\"", screen);       // nothing picked
+                Assert.Contains("label label=\"크리스탈이 부족합니다.\"", screen);       // row 1's 2,000 crystals, 100 held
+                Assert.Contains("mExp label=\"30/100\"", screen);
+                Assert.Contains("mExp label=\"100/100\"", screen);
+                Assert.Contains("mGoldLabel label=\"10000\"", screen);
+                Assert.Equal(new[] { 1, 0 }, a.Guardians[101].SlotUpgrades["1"]);
+                Assert.Equal(0, a.Gold);
+                Assert.Equal((0, 1), (a.Items[101002], a.Items[7000001]));
             }
             finally { server.Stop(); }
         }
@@ -267,26 +296,36 @@ namespace Tests.Game
             var a = server.Accounts.Create("enhance-rules", "pw", server.Tables, server.Now);
             int no = Hero(a);
             var g = a.Guardians[no];
-            g.Slots["1"] = 102001;          // a rare helmet (rarity 2, up to grade 2) in slot 1
-            a.Gold = 20000;
+            g.Slots["1"] = 102001;          // a rare helmet (rarity 2, up to grade 2: ItemUpgrade rows 2 and 3) in slot 1
+            g.Slots["2"] = 101002;          // a common armour (rarity 1, one grade: row 1)
+            a.Gold = 40000;
             a.Jewel = 3000;
-            a.Items[101001] = 3;            // 20 EXP each
-            a.Items[7000001] = 5;           // 10 EXP each
-            string mats = "[{\"item_no\":101001,\"count\":3},{\"item_no\":7000001,\"count\":5}]";
+            a.Items[101001] = 8;            // 20 EXP each
+            a.Items[7000001] = 15;          // 10 EXP each
+            string mats = "[{\"item_no\":101001,\"count\":8},{\"item_no\":7000001,\"count\":5}]";
             Assert.Equal("ERR_FAILED", Ask(server, a, "/Inventory/Enhance", ("guardian_no", no), ("item_no", 102002), ("slot", "1"), ("materials", mats)));
             Assert.Equal("ERR_FAILED", Ask(server, a, "/Inventory/Enhance", ("guardian_no", no), ("item_no", 102001), ("slot", "1"),
-                ("materials", "[{\"item_no\":101001,\"count\":4}]")));       // only three held
+                ("materials", "[{\"item_no\":101001,\"count\":9}]")));       // only eight held
             Assert.Equal("ERR_SUCCEED", Ask(server, a, "/Inventory/Enhance", ("guardian_no", no), ("item_no", 102001), ("slot", "1"), ("materials", mats)));
-            // 110 EXP for 11,000 gold: grade 0 needs 100, so grade 1 with 10 over
+            // 210 EXP for 21,000 gold: grade 0 needs 200, so grade 1 with 10 over
             Assert.Equal(new[] { 1, 10 }, g.SlotUpgrades["1"]);
-            Assert.Equal(9000, a.Gold);
+            Assert.Equal(19000, a.Gold);
             Assert.Equal(0, a.Items[101001]);
-            // to the top at once: grade 1's row asks 4,000 crystals, more than held
+            // to the top at once: grade 1's row asks 6,000 crystals, more than held
             Assert.Equal("ERR_FAILED", Ask(server, a, "/Charge/Enhance", ("guardian_no", no), ("item_no", 102001), ("slot", "1")));
-            a.Jewel = 4500;
+            a.Jewel = 6500;
             Assert.Equal("ERR_SUCCEED", Ask(server, a, "/Charge/Enhance", ("guardian_no", no), ("item_no", 102001), ("slot", "1")));
             Assert.Equal(new[] { 2, 0 }, g.SlotUpgrades["1"]);
             Assert.Equal(500, a.Jewel);
+            // the common armour: row 1's 100 EXP make its one grade; at its top, refused (ores held)
+            string ores = "[{\"item_no\":7000001,\"count\":5}]";
+            Assert.Equal("ERR_SUCCEED", Ask(server, a, "/Inventory/Enhance", ("guardian_no", no), ("item_no", 101002), ("slot", "2"), ("materials", ores)));
+            Assert.Equal(new[] { 0, 50 }, g.SlotUpgrades["2"]);
+            Assert.Equal("ERR_SUCCEED", Ask(server, a, "/Inventory/Enhance", ("guardian_no", no), ("item_no", 101002), ("slot", "2"), ("materials", ores)));
+            Assert.Equal(new[] { 1, 0 }, g.SlotUpgrades["2"]);
+            Assert.Equal(9000, a.Gold);
+            a.Items[7000001] = 5;
+            Assert.Equal("ERR_FAILED", Ask(server, a, "/Inventory/Enhance", ("guardian_no", no), ("item_no", 101002), ("slot", "2"), ("materials", ores)));
         }
     }
 }
