@@ -119,6 +119,24 @@ namespace Tests.Game
         }
 
         [Fact]
+        public void EachDevilTriggersEffectsAreOnesTheHeroTakesItself()
+        {
+            // DevilTrigger.SetDevil gives its option effects to the hero with no hit: each must be one the hero takes itself
+            // (EffectData.IsSelfTarget), else the effect asks for a hit it lacks (Kaia's, Mireu's and Seren's AttackUp did)
+            GameData.Load();
+            foreach (int hero in new[] { 101, 102, 103, 104 })
+            {
+                int devil = Torvaria.GameDataRepository.Inst.GetCharacterTableData(hero).GetValueInt(Torvaria.CharacterTableKey.devil_id);
+                var row = Torvaria.GameDataRepository.Inst.GetDevilTriggerTableData(devil);
+                int[] effects = Enumerable.Range(1, Torvaria.DevilTriggerTableKey.count_option_effect)
+                    .Select(i => row.GetValueInt(Torvaria.DevilTriggerTableKey.option_effect_id + "_" + i)).TakeWhile(id => id != 0).ToArray();
+                Assert.Equal(2, effects.Length);
+                foreach (int id in effects)
+                    Assert.True(Torvaria.GameDataRepository.Inst.GetSkillEffectTableData(id).GetValueInt("target") == 0, "hero " + hero + ": effect " + id);
+            }
+        }
+
+        [Fact]
         public void AGuardiansUltimateIsSummonedFromItsPortrait()
         {
             var server = Play.StartServer();

@@ -211,6 +211,43 @@ namespace Tests.Game
         }
     
         [Fact]
+        public void TheSuperiorLeaguesDamageDealersTurnDevilAndItsRoundsArePlayedToTheirResult()
+        {
+            var server = StartServer();
+            try
+            {
+                var a = Play.Account(server);
+                a.TeamLevel = 40;
+                a.StageStars[1] = 3;
+                // attack teams A Mireu (level 8), B Seren (1), C Leon (8); each defender's A Kaia (1), B Leon (8), C Mireu (1): A
+                // and C won, B lost, each round long enough for a devil gauge or two to fill (Kaia's, Mireu's, Seren's devil
+                // triggers threw - DevilTrigger rows 3-6 - and the fight stopped in its round)
+                a.Guardians[103].Level = 8;
+                a.Guardians[101].Level = 8;
+                foreach (var robot in LeagueHandlers.Of(server, true).Ranks)
+                {
+                    robot.Guardians.Clear();
+                    foreach (var (line, no, level) in new[] { ("A", 102, 1), ("B", 101, 8), ("C", 103, 1) })
+                    {
+                        robot.Teams[line] = new List<int> { no };
+                        robot.Guardians.Add(new Guardian { No = no, Level = level }.FirstSkills(server.Tables));
+                    }
+                }
+                string screen = Play.InLobby(server, Play.Script("league-superior-heroes"));
+
+                Assert.DoesNotContain("[Exception]", Play.Errors.Substring(Play.Errors.IndexOf("LeagueUp/Information")));
+                Assert.Contains("label label=\"영웅이 없습니다.\"", screen);             // team C without a hero
+                Assert.Equal(1, a.LeagueUpCount);
+                int rank = LeagueHandlers.Of(server, true).Rank(a.UserNo);
+                Assert.True(rank < 21);                                                 // won: two rounds of three
+                Assert.Contains("startMsg label=\"Round 3 / 3\\nWin: 1, Lose: 1\"", screen);   // played out to the last round
+                Assert.Contains("scoreMarkRoot\n  scoreMark0\n  scoreMark1\n\nscoreMarkRoot\n  scoreMark0\n\n", screen);
+                Assert.Contains("mRanking label=\"[FFBB00]다음 순위: [FFFFFF]" + rank + "\"", screen);
+            }
+            finally { server.Stop(); }
+        }
+
+        [Fact]
         public void AFriendBattleIsRefusedForAFriendOutOfTheLeagueAndFightsTheOtherFriendsTeamInTheArena()
         {
             var server = StartServer();
