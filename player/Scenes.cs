@@ -323,6 +323,9 @@ namespace Player
                 UnityEngine.Object.DestroyImmediate(ticketClock.ticketCount.gameObject);
                 ticketClock.ticketCount = top.mPlayerInfo.ticket;
             });
+            // the Lobby's characters' stand (LobbySceneLogic.Awake): the hero's place and a place for each guardian of a party
+            Resources.RegisterPrefab("Switch/LobbySlots", go =>
+                Many(go.AddComponent<Torvaria.LobbyCharacterPos>(), "creaturePos", Torvaria.Define.Value.SummonCreatureCount, go));
             Resources.RegisterPrefab("UIPrefabs/Servant/01_GuardianSelect", go =>
             {
                 var ui = (Torvaria.GuardianSelectUI)Screen(go, typeof(Torvaria.GuardianSelectUI));

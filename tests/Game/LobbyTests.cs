@@ -314,5 +314,29 @@ namespace Tests.Game
             a.TicketTime = server.Now - 3000;
             Assert.Equal(61, (int)LobbyHandlers.Ticket(a, server.Tables, server.Now)["count"]);    // TeamLevel 1: max_ticket 61
         }
+
+        [Fact]
+        public void BackInTheLobbyAfterAStageAFullPartyStandsWithEachMembersInfoAndThePartysPower()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                var a = Play.Account(server);
+                foreach (int no in new[] { 201, 202, 203, 205, 206 }) a.Guardians[no] = new Guardian { No = no }.FirstSkills(server.Tables);
+                string screen = Play.InLobby(server, Play.Script("lobby-party")).Replace("\r", "");
+                Assert.DoesNotContain("[Exception]", Play.Errors);
+                string power = Regex.Match(screen, "\nmPower label=\"(\\d+)\"\n\nmPower label=\"\\1\"").Groups[1].Value;   // the fifth changed nothing
+                Assert.NotEqual("", power);
+                // back in the Lobby: the hero and four guardians on the stand, each with its info, and the party's power
+                string stand = screen.Substring(screen.IndexOf("\nparentCharPos\n"));
+                string[] members = { "Guardian_MoonPriest", "Guardian_FlameWitch", "Guardian_BladeWolf", "Guardian_RuneWarden" };
+                for (int i = 0; i < 4; i++)
+                    Assert.Matches("creaturePos" + i + "\n      " + members[i] + "\\(Clone\\)", stand);
+                Assert.DoesNotContain("Guardian_IronGolem", stand);
+                Assert.Contains("characterInfos4\n    charName label=\"룬 수호자\"", stand);
+                Assert.Contains("\npower label=\"" + power + "\"", stand);
+            }
+            finally { server.Stop(); }
+        }
     }
 }
