@@ -323,15 +323,16 @@ namespace Torvaria.GameServer
         }
 
         /// One draw: free when a free draw is due (gold: free draws left and its cool time over; crystal: its cool time
-        /// over), else the price of CostTotal random_gold_1 / random_cash_1; ten draws cost random_*_10 (the crystal box
-        /// gives eleven). Ten crystal draws bring a guardian's soul stone on the next.
+        /// over), else the price of CostTotal random_gold_1 / random_cash_1; ten draws cost ten times that, as the client's
+        /// slot shows and checks it (ShopGachaSlot; the crystal box gives eleven). Ten crystal draws bring a guardian's soul
+        /// stone on the next.
         static JsonObject Box(Request r, bool jewel, int n)
         {
             Account a = r.Account;
             FreeDay(r, a);
             string pay = jewel ? "jewel" : "gold";
             bool free = n == 1 && (jewel ? a.JBoxNext <= r.Now : a.GBoxCount > 0 && a.GBoxNext <= r.Now);
-            if (!free && !Take(a, pay, Cost(r, (jewel ? "random_cash_" : "random_gold_") + n, jewel ? "cash" : "gold")))
+            if (!free && !Take(a, pay, n * Cost(r, jewel ? "random_cash_1" : "random_gold_1", jewel ? "cash" : "gold")))
                 throw new ResultException(Results.FAILED);
             if (free && jewel) a.JBoxNext = r.Now + Cost(r, "random_cash_free_cool_time", "time");
             if (free && !jewel) { a.GBoxCount--; a.GBoxNext = r.Now + Cost(r, "random_gold_free_cool_time", "time"); }

@@ -130,9 +130,13 @@ namespace Tests.Game
                 a.Gold = 200000;
                 a.Jewel = 3000;
                 string screen = Play.InLobby(server, Play.Script("gacha-ten"));
-                Assert.Contains("gold label=\"110,000\"", screen);
-                Assert.Contains("cash label=\"500\"", screen);
+                Assert.Contains("ShopGachaSlot(Clone)\n  _ItemPriceOne label=\"100,000\"", screen);   // ten times random_gold_1
+                Assert.Contains("ShopGachaSlot(Clone)\n  _ItemPriceOne label=\"2,800\"", screen);     // ten times random_cash_1
+                Assert.Contains("gold label=\"100,000\"", screen);                     // and so taken
+                Assert.Contains("cash label=\"200\"", screen);
+                Assert.Equal((100000, 200), (a.Gold, a.Jewel));
                 Assert.Contains("  Card11", screen);
+                Assert.Contains("label label=\"크리스탈이 부족합니다.\"", screen);    // ten more: refused
                 Assert.DoesNotContain("[Exception]", Play.Errors.Substring(Play.Errors.IndexOf("/Box/")));
             }
             finally { server.Stop(); }
@@ -167,6 +171,21 @@ namespace Tests.Game
             Assert.Single(reply["dice"].AsArray());
             Assert.Equal(1, (int)reply["user"]["gacha"]["2"]);
             Assert.Equal("ERR_FAILED_ALREADY_REWARD", (string)Ask(server, a, "Box/TicketOne", ("mail_id", "3"))["result"]);
+        }
+
+        [Fact]
+        public void TenDrawsCostTenTimesOneDrawsPriceAsTheSlotShowsIt()
+        {
+            var server = new Server(System.IO.Path.Combine(System.AppContext.BaseDirectory, "Datas"));
+            var a = Play.Account(server);
+            a.Gold = 99999;                     // random_gold_1 10,000: ten cost 100,000
+            a.Jewel = 2799;                     // random_cash_1 280: ten cost 2,800 (for eleven cards)
+            Assert.Equal("ERR_FAILED", (string)Ask(server, a, "Box/GoldTen")["result"]);
+            Assert.Equal("ERR_FAILED", (string)Ask(server, a, "Box/JewelTen")["result"]);
+            a.Gold++; a.Jewel++;
+            Assert.Equal(10, Ask(server, a, "Box/GoldTen")["dice"].AsArray().Count);
+            Assert.Equal(11, Ask(server, a, "Box/JewelTen")["dice"].AsArray().Count);
+            Assert.Equal((0, 0), (a.Gold, a.Jewel));
         }
 
         [Fact]
