@@ -119,6 +119,25 @@ namespace Tests.Game
         }
 
         [Fact]
+        public void ADamageDealerLeadingTheStagesPartyTurnsDevilOnAutoBattle()
+        {
+            var server = Play.StartServer();
+            string data = Play.DataWith("001_020", "\n1\t2\t3002\t0.5\t1\t3\t3\t1\t", "\n1\t2\t3002\t0.5\t1\t3\t3\t30\t");   // wave 2's archers last till her gauge is full
+            try
+            {
+                Account a = Play.Account(server);
+                a.Guardians[201] = new Guardian { No = 201, Level = 3 }.FirstSkills(server.Tables);   // Iron Golem takes the goblins' hits
+                string screen = Play.Run(server, Play.Script("login") + "\n" + Play.Script("battle-devil-dealer"), null, data).Replace("\r", "");
+
+                Assert.Contains("Icon sprite=Icon_Hero_Kaia", screen.Split("\nMember2\n")[0]);
+                Assert.Contains("Hero_Kaia(Clone)", screen);
+                Assert.Contains("DevilTrigger_03(Clone)", screen);          // her devil (Table_DevilTrigger row 3) on her
+                Assert.DoesNotContain("[Exception]", Play.Errors);
+            }
+            finally { server.Stop(); Directory.Delete(data, true); }
+        }
+
+        [Fact]
         public void EachDevilTriggersEffectsAreOnesTheHeroTakesItself()
         {
             // DevilTrigger.SetDevil gives its option effects to the hero with no hit: each must be one the hero takes itself
