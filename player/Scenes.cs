@@ -622,6 +622,8 @@ namespace Player
         /// fields the scene left empty; the shop's event effect is a scene object of its own.
         static void SetupLobbyMenus()
         {
+            // the Lobby's 3D view: its main camera (on the characters' stand; LobbySceneLogic.Restore turns it back, a touch picks a character)
+            SceneTable.CreateRoot("Main Camera", typeof(Camera)).tag = "MainCamera";
             foreach (Type t in new[] { typeof(Torvaria.ServantUpperObject), typeof(Torvaria.InvenUpperObject),
                 typeof(Torvaria.AchievementUpperObject), typeof(Torvaria.ShopUpperObject), typeof(Torvaria.ContentUpperObject),
                 typeof(Torvaria.FriendUpperObject), typeof(Torvaria.ChatUpperObject), typeof(Torvaria.MailUpperObject), typeof(Torvaria.GuildUpperObject) })
