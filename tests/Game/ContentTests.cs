@@ -26,17 +26,19 @@ namespace Tests.Game
             try
             {
                 var a = Play.Account(server);
-                a.Dailys[2001].Count = 3;      // three stages cleared today: 3000 gold and 20 team exp
+                a.Dailys[1].Count = 3;      // three stages cleared today: 3000 gold and 20 team exp
                 a.StageStars[1] = 3;           // stage 1-1 cleared: its achievement's 1000 gold and 20 crystals
+                a.TeamLevel = 3;               // the daily "summon once" open
                 string screen = Play.InLobby(server, Play.Script("achievement-claim"));
                 Assert.Contains("스테이지를 3회 클리어하세요.(3/3)", screen);
                 Assert.Contains("1-1 스테이지를 클리어하세요.(1/1)", screen);
                 Assert.Equal(14000, a.Gold);
                 Assert.Equal(120, a.Jewel);
                 Assert.Equal(20, a.TeamExp);
-                Assert.True(a.Dailys[2001].Reward);
+                Assert.True(a.Dailys[1].Reward);
                 Assert.Contains(1002, a.Quests.Keys);            // the next of the chain opens
                 Assert.Contains("gold label=\"14,000\"", screen);
+                Assert.Contains("\n01_ShopMain(Clone)\n  mShopGachaUI\n", screen.Replace("\r", ""));   // the unfinished daily's content
                 Assert.DoesNotContain("AchievementInfoBox", Play.Errors);
             }
             finally { server.Stop(); }
@@ -51,7 +53,7 @@ namespace Tests.Game
                 var a = Play.Account(server);
                 a.StageStars[1] = 3;                      // past the opening; the 1-1 achievement taken (no tutorial)
                 a.Quests.Remove(1001); a.QuestRewards.Add(1001); a.Quests[1002] = 0;
-                a.Dailys[2001].Count = 3;                 // 20 team exp: level 9 -> 10
+                a.Dailys[1].Count = 3;                 // 20 team exp: level 9 -> 10
                 a.TeamLevel = 9; a.TeamExp = 1250;
                 string screen = Play.InLobby(server, Play.Script("achievement-levelup"));
                 Assert.Contains("mLevelLabel label=\"팀 레벨 10\"", screen);       // the level-up window
@@ -73,10 +75,10 @@ namespace Tests.Game
             try
             {
                 var a = Play.Account(server);
-                Assert.Equal("ERR_FAILED", (string)Ask(server, a, "Achievement/Daily", ("quest_no", "2005"))["result"]);
-                a.Dailys[2005].Count = 3;
-                Assert.Equal("ERR_SUCCEED", (string)Ask(server, a, "Achievement/Daily", ("quest_no", "2005"))["result"]);
-                Assert.Equal("ERR_FAILED_DAILY_ALREADY_REWARD", (string)Ask(server, a, "Achievement/Daily", ("quest_no", "2005"))["result"]);
+                Assert.Equal("ERR_FAILED", (string)Ask(server, a, "Achievement/Daily", ("quest_no", "9"))["result"]);
+                a.Dailys[9].Count = 3;
+                Assert.Equal("ERR_SUCCEED", (string)Ask(server, a, "Achievement/Daily", ("quest_no", "9"))["result"]);
+                Assert.Equal("ERR_FAILED_DAILY_ALREADY_REWARD", (string)Ask(server, a, "Achievement/Daily", ("quest_no", "9"))["result"]);
                 Assert.Equal(61 + 10, a.Ticket);
                 // team level 5 (type 18) is read from the account
                 Assert.Equal("ERR_FAILED", (string)Ask(server, a, "Achievement/Normal", ("quest_no", "1003"))["result"]);
@@ -101,7 +103,7 @@ namespace Tests.Game
                 Assert.Contains("골드를 1회 구매하세요.(1/1)", screen);
                 Assert.Contains("스테이지를 3회 클리어하세요.(1/3)", screen);
                 Assert.Contains("1-10 스테이지를 클리어하세요.(0/1)", screen);             // the next of the chain
-                Assert.True(a.QuestRewards.Contains(1001) && a.Dailys[2003].Reward && a.Dailys[2004].Reward);
+                Assert.True(a.QuestRewards.Contains(1001) && a.Dailys[5].Reward && a.Dailys[6].Reward);
                 string after = screen.Substring(screen.LastIndexOf("creatureSlot\n", screen.LastIndexOf("creatureSlot\n") - 1));
                 Assert.DoesNotContain("소환을", after);                                     // the daily tab after the claims: taken for the day
                 Assert.Contains("스테이지를 3회 클리어하세요.(1/3)", after);
@@ -123,28 +125,28 @@ namespace Tests.Game
                 Assert.Equal(1, (int)Ask(server, a, "Achievement/NormalList")["user"]["quest"]["1004"]["count"]);
                 a.TeamLevel = 10; a.Jewel = 1000; a.Items[StageHandlers.CleanTicket] = 2;
                 var begin = Ask(server, a, "Stage/Begin", ("stage_no", "1"), ("guardians", "[101]"));
-                Assert.Equal(0, a.Dailys[2001].Count);
+                Assert.Equal(0, a.Dailys[1].Count);
                 var end = Ask(server, a, "Stage/End", ("uuid", (string)begin["user"]["stage"]["1"]["uuid"]), ("die_count", "0"));
                 Assert.Equal(1, (int)end["user"]["daily"]["dailys"][0]["count"]);   // the stage's end reply carries the count
                 Assert.Equal(1, (int)end["user"]["quest"]["1001"]["count"]);        // its clear-stage achievement (option 1) done
                 Ask(server, a, "Stage/CleanUp", ("stage_no", "1"), ("count", "2"));  // a sweep: its runs
-                Assert.Equal(3, a.Dailys[2001].Count);
+                Assert.Equal(3, a.Dailys[1].Count);
                 Ask(server, a, "Box/GoldOne");
                 a.Jewel = 0;
                 Assert.Equal("ERR_FAILED", (string)Ask(server, a, "Box/JewelTen")["result"]);   // refused: not counted
-                Assert.Equal(1, a.Dailys[2003].Count);
+                Assert.Equal(1, a.Dailys[5].Count);
                 var pal = server.Accounts.Create("pal", "pw", server.Tables, server.Now);
                 a.Friends.Add(pal.UserNo); pal.Friends.Add(a.UserNo);
                 Ask(server, a, "Friend/SendTicket", ("friend_no", pal.UserNo.ToString()));
                 Ask(server, a, "Friend/SendTicket", ("friend_no", pal.UserNo.ToString()));   // refused: once a day each
-                Assert.Equal(1, a.Dailys[2005].Count);
+                Assert.Equal(1, a.Dailys[9].Count);
                 a.Guardians[101].Level = 5;
                 Ask(server, a, "Servant/SPoint", ("guardian_no", "101"), ("skills", "[{\"skill_no\":10111,\"point\":3}]"));
-                Assert.Equal(3, a.Dailys[2006].Count);                                         // each level raised
+                Assert.Equal(3, a.Dailys[3].Count);                                         // each level raised
                 Assert.Equal(3, a.Quests[1005]);
                 server.ClockOffset = 86400;
                 Ask(server, a, "Box/GoldOne");
-                Assert.Equal((1, 0), (a.Dailys[2003].Count, a.Dailys[2001].Count));           // a new day counts anew
+                Assert.Equal((1, 0), (a.Dailys[5].Count, a.Dailys[1].Count));           // a new day counts anew
             }
             finally { server.Stop(); }
         }
