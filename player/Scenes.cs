@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
@@ -16,6 +17,14 @@ namespace Player
 
         /// A root: its object's name and the components it carries.
         static (string name, Type[] components) R(string _name, params Type[] _components) { return (_name, _components); }
+
+        /// A battle scene's roots (the stage's, the guild dungeon's, an endless floor's, Eden's): the level loader attaches the
+        /// start object and makes the stage's level prefab (Level_Prefab), under the battle UI's layout.
+        static readonly (string name, Type[] components)[] battle =
+        {
+            R("SceneEnvLoader", typeof(Torvaria.SceneEnvLoader)),
+            R("InGameUILayout", typeof(InGameUILayout)),
+        };
 
         static readonly (string scene, (string name, Type[] components)[] roots)[] table =
         {
@@ -40,55 +49,16 @@ namespace Player
                 R("LobbySceneLauncher", typeof(Torvaria.LobbySceneLauncher)),
                 R("LobbyClock", typeof(Torvaria.LobbyClock)),
             }),
-            // 차원의 문 층 씬 (UnlimitedDungeon 표의 scene_name): 레벨 프리팹(Level_Prefab)이 층의 스폰 지점과 스포너를 가진다
-            ("UD_01", new[] {
-                R("SceneEnvLoader", typeof(Torvaria.SceneEnvLoader)),
-                R("InGameUILayout", typeof(InGameUILayout)),
-            }),
-            ("UD_02", new[] {
-                R("SceneEnvLoader", typeof(Torvaria.SceneEnvLoader)),
-                R("InGameUILayout", typeof(InGameUILayout)),
-            }),
             // 결투장 씬: 전투 UI 배치 (로비에서 만들어진 전투 UI, 시작 객체가 쓰기 전에), 아레나 시작 객체 (양 팀 자리, 자동 전투 규칙)
             ("Area_03_01", new[] {
                 R("InGameUILayout", typeof(InGameUILayout)),
                 R("ArenaLauncher", typeof(ArenaPositions), typeof(ArenaLayout), typeof(Torvaria.ArenaLauncher), typeof(Torvaria.ArenaAIRule)),
             }),
-            // 전투 씬 (스테이지 테이블의 SceneFile): 레벨 로더가 시작 객체를 붙이고 스테이지의 레벨 프리팹(Level_Prefab)을 만든다
-            ("Stage_01_01", new[] {
-                R("SceneEnvLoader", typeof(Torvaria.SceneEnvLoader)),
-                R("InGameUILayout", typeof(InGameUILayout)),
-            }),
-            ("Stage_01_02", new[] {
-                R("SceneEnvLoader", typeof(Torvaria.SceneEnvLoader)),
-                R("InGameUILayout", typeof(InGameUILayout)),
-            }),
-            ("Stage_01_05", new[] {
-                R("SceneEnvLoader", typeof(Torvaria.SceneEnvLoader)),
-                R("InGameUILayout", typeof(InGameUILayout)),
-            }),
-            ("Stage_01_10", new[] {
-                R("SceneEnvLoader", typeof(Torvaria.SceneEnvLoader)),
-                R("InGameUILayout", typeof(InGameUILayout)),
-            }),
-            // 길드 던전 씬 (Guild_Stage 의 SceneFile): 스테이지 씬과 같다
-            ("Guild_01", new[] {
-                R("SceneEnvLoader", typeof(Torvaria.SceneEnvLoader)),
-                R("InGameUILayout", typeof(InGameUILayout)),
-            }),
-            // 월드 보스 씬 (에덴): 스테이지 씬과 같고, 레벨 프리팹이 점수 경쟁(ScoreRaceSetup)을 든다
-            ("WorldBoss_Eden", new[] {
-                R("SceneEnvLoader", typeof(Torvaria.SceneEnvLoader)),
-                R("InGameUILayout", typeof(InGameUILayout)),
-            }),
+            // 월드 보스 씬 (에덴): 전투 씬(아래 Battles)과 같고, 레벨 프리팹이 점수 경쟁(ScoreRaceSetup)을 든다
+            ("WorldBoss_Eden", battle),
             // 월드 보스 씬 (마망): 시작 객체(MamanSceneStart)가 시작 객체(MamanSceneLauncher)를 붙이고 레벨(bossstage/MamanLevel)을 만든다
             ("WorldBoss_Maman", new[] {
                 R("MamanSceneStart", typeof(MamanSceneLayout), typeof(Torvaria.MamanSceneStart)),
-                R("InGameUILayout", typeof(InGameUILayout)),
-            }),
-            // 컨텐츠 전투 씬 (보너스, 요일 훈련): 스테이지 씬과 같은 시작 객체
-            ("Bonus_01", new[] {
-                R("SceneEnvLoader", typeof(Torvaria.SceneEnvLoader)),
                 R("InGameUILayout", typeof(InGameUILayout)),
             }),
             // 개발 도구 씬: 표에서 캐릭터 능력치(Start)와 전투력 곡선([Inspect] Export)을 CSV 로 (--save 폴더에)
@@ -472,20 +442,16 @@ namespace Player
             // 월드 (모험): 스테이지 선택과 스테이지 정보창 (WorldUpperObject.LoadUI), 창은 프리팹 자신
             Resources.RegisterPrefab("UIPrefabs/World/01_Stage", go => SetupStageSelect(go.AddComponent<Torvaria.StageSelectUI>()));
             Resources.RegisterPrefab("UIPrefabs/World/02_StageInfo", go => SetupStageInfo(go.AddComponent<Torvaria.StageInfoPanelUI>()));
-            foreach (string ud in new[] { "UD_01", "UD_02" })
-                Resources.RegisterPrefab("Level_" + ud, go => SetupUDLevel(go));
             // the characters (Character table: reference_path/prefab_name): a model with its setup, navigation and collider
             foreach (string name in new[] { "Hero_Leon", "Hero_Kaia", "Hero_Mireu", "Hero_Seren", "Guardian_IronGolem", "Guardian_RuneWarden",
                 "Guardian_BladeWolf", "Guardian_StormArcher", "Guardian_FlameWitch", "Guardian_MoonPriest", "Mob_Goblin", "Mob_OrcArcher",
                 "Mob_DarkShaman", "Boss_OgreChief", "WorldBoss_Eden" })
                 Resources.RegisterPrefab("Characters/" + name + "/" + name, go => SetupCharacter(go, name));
-            foreach (int stage in new[] { 1, 2, 5 })
-                Resources.RegisterPrefab("Level_Stage_01_0" + stage, go => SetupLevel(go, stage));
-            Resources.RegisterPrefab("Level_Stage_01_10", go => SetupBossStage(go, 10));
+            var battles = Battles();
+            Resources.RegisterPrefab("Level_Stage_01_02", go => SetupStoryStage(go));
+            Resources.RegisterPrefab("Level_Stage_01_10", go => SetupBossStage(go));
             Resources.RegisterPrefab("World/Prefabs/ArenaSimul", go => SetupArenaSimul(go.AddComponent<Torvaria.ArenaSimulator>()));
-            Resources.RegisterPrefab("Level_Bonus_01", go => SetupLevel(go, 22001));
-            Resources.RegisterPrefab("Level_Guild_01", go => SetupLevel(go, 50001));
-            Resources.RegisterPrefab("Level_WorldBoss_Eden", go => SetupBossLevel(go, 99801));
+            Resources.RegisterPrefab("Level_WorldBoss_Eden", go => SetupBossLevel(go));
             Resources.RegisterPrefab("bossstage/MamanLevel", go => SetupMamanLevel(go));
             Resources.RegisterPrefab("Characters/WorldBoss_Maman/WorldBoss_Maman", go => SetupMaman(go));
             // the HP bars over the characters: the gauge's gradation marks, one fewer than the HP bar table's most (5), off until set
@@ -512,7 +478,7 @@ namespace Player
                 }
             });
 
-            foreach (var (scene, roots) in table)
+            foreach (var (scene, roots) in table.Concat(battles.Where(b => !table.Any(t => t.scene == b)).Select(b => (b, battle))))
                 SceneTable.Register(scene, () =>
                 {
                     if (scene == First && Torvaria.StringTable.Inst == null) SetupStringTable(SceneTable.CreateRoot("StringTable"));   // kept across scenes
@@ -992,6 +958,7 @@ namespace Player
             UnityEngine.Object.DestroyImmediate(_ui.mRaidEndUI.portraitPrefab);
             _ui.mRaidEndUI.portraitPrefab = Placeholders.Template("RaidEndInfo");
             _ui.mRaidEndUI.portraitPrefab.AddComponent<Torvaria.RaidEndInfoUI>();
+            Stars(_ui.mItem.GetComponent<Torvaria.ShopItemSlot>().mMaterialSlot);   // a drop's icon: a gear's rarity stars (a hell stage's, up to 3)
         }
 
         /// The shop prefabs (UIPrefabs/Shop/...): the main shop's four tabs (toggle, selected and unselected label each)
@@ -1144,14 +1111,56 @@ namespace Player
             }).ToArray();
         }
 
+        /// The battle scenes the tables name, one rule a kind, each with its level prefab (Level_Prefab): the stages of the stage
+        /// table that the world map (normal, hard, hell) and the contents (training, bonus) start, the guild dungeon's stages
+        /// (Guild_Stage) and the endless dungeon's floors (UnlimitedDungeon: scene_name). Left out: the tutorial's stage (its
+        /// lobby plays it, no battle scene), the world bosses' (set up on their own) and the endless floors' rows in the stage
+        /// table (the floors' own table names their scenes).
+        static string[] Battles()
+        {
+            var scenes = new System.Collections.Generic.List<string>();
+            foreach (var row in Rows("StageStatus"))
+            {
+                int id = int.Parse(row["id"]);
+                if (id == Torvaria.Define.Value.TutorialStageID || Torvaria.Define.Value.IsUDMode(id) || Torvaria.Define.Value.IsGuildMode(id)
+                    || id >= Torvaria.Define.Value.WorldBossStartID) continue;
+                Resources.RegisterPrefab(row["Level_Prefab"], go => SetupLevel(go));
+                scenes.Add(row["SceneFile"]);
+            }
+            foreach (var row in Rows("Guild_Stage"))
+            {
+                Resources.RegisterPrefab(row["Level_Prefab"], go => SetupLevel(go));
+                scenes.Add(row["SceneFile"]);
+            }
+            // an endless floor's spawn points: those of the spawn groups (UDgroupInfo spawn_id_NN) that the floors of its level name
+            var groups = Rows("UDgroupInfo").ToDictionary(g => g["id"], g => g.Where(c => c.Key.StartsWith("spawn_id_") && c.Value != "").Select(c => c.Value));
+            foreach (var floors in Rows("UnlimitedDungeon").GroupBy(f => f["Level_Prefab"]))
+            {
+                string[] points = floors.SelectMany(f => f.Where(c => c.Key.StartsWith("group_id_") && groups.ContainsKey(c.Value)).SelectMany(c => groups[c.Value]))
+                    .Distinct().OrderBy(n => n).ToArray();
+                Resources.RegisterPrefab(floors.Key, go => SetupUDLevel(go, points));
+                scenes.AddRange(floors.Select(f => f["scene_name"]));
+            }
+            return scenes.Distinct().ToArray();
+        }
+
+        /// A data table as the game ships it (Datas/Table_NAME.txt, UTF-16; the column names on the fifth line, as the game's
+        /// reader takes them): its rows by column name.
+        static Dictionary<string, string>[] Rows(string _table)
+        {
+            string[] lines = System.IO.File.ReadAllLines(System.IO.Path.Combine(Application.dataPath, "Datas", "Table_" + _table + ".txt"), System.Text.Encoding.Unicode);
+            string[] columns = lines[4].Split('\t');
+            return lines.Skip(5).Where(l => l.Length > 0).Select(l => l.Split('\t'))
+                .Select(f => columns.Select((c, i) => (c, i)).ToDictionary(c => c.c, c => c.i < f.Length ? f[c.i] : "")).ToArray();
+        }
+
         /// An endless dungeon floor's level: its spawner, whose children are the spawn points the UDgroupInfo table names.
-        static void SetupUDLevel(GameObject _go)
+        static void SetupUDLevel(GameObject _go, string[] _points)
         {
             _go.AddComponent<Torvaria.SceneEnvInfo>();
             GameObject spawner = Template(_go, "UnlimitedDungeonSpawner");
             foreach (Transform t in spawner.transform.Cast<Transform>().ToArray()) UnityEngine.Object.DestroyImmediate(t.gameObject);
-            Template(spawner, "SpawnA").transform.localPosition = new Vector3(-2f, 0f, 4f);
-            Template(spawner, "SpawnB").transform.localPosition = new Vector3(2f, 0f, 4f);
+            for (int i = 0; i < _points.Length; i++) Template(spawner, _points[i]).transform.localPosition = new Vector3(i * 4f - 2f, 0f, 4f);
             spawner.AddComponent<Torvaria.UnlimitedDungeonSpawner>();
         }
 
@@ -1364,9 +1373,11 @@ namespace Player
             aet.substituteInfos = new Torvaria.AnimEventTrigger.SubstituteInfo[0];
         }
 
-        /// A stage's level prefab: the environment (the party's starting point), the spawn groups "1" and "2" of the stage's
-        /// spawn table (a spawn point each row; group 2 comes when group 1 has all died), and the game clear when group 2 has.
-        static void SetupLevel(GameObject _go, int _stage)
+        /// A stage's level prefab: the environment (the party's starting point), the spawn groups of the stage's spawn table
+        /// (its rows' group_id, in the table's order: a spawn point each row; each group comes when the one before has all
+        /// died), and the game clear when the last has. The groups' SpawnInfo name no stage: they spawn the rows of the stage
+        /// played (the rule when stageID is 0), so a level that a normal and a hard stage share spawns each one's own rows.
+        static void SetupLevel(GameObject _go)
         {
             _go.AddComponent<Torvaria.SceneEnvInfo>();
             GameObject clear = Template(_go, "GameClear");
@@ -1376,57 +1387,61 @@ namespace Player
             exec.funcs = new[] { new Torvaria.TorvariaFuncData(exec) { function = "GameClear", args = arg } };
             clear.SetActive(false);
 
-            if (_stage == 2)
-            {
-                // stage 1-2's story: the village elder's call and the hero's answer (scenario groups 1, 2), once its opening
-                // cutscene (5 s) has played; a tap skips the cutscene (SkipCutScene: the story at once)
-                var story = Template(_go, "Story").AddComponent<Torvaria.ExecuteYF>();
-                var id = story.gameObject.AddComponent<Torvaria.ArgInt32>();
-                id.value = 1;
-                story.funcs = new[] { new Torvaria.TorvariaFuncData(story) { function = "ShowScenario", args = id } };
-                story.gameObject.SetActive(false);
-                GameObject cut = Template(_go, "Cutscene");
-                var play = cut.AddComponent<Torvaria.ExecuteYF>();
-                var then = cut.AddComponent<Torvaria.ArgObjectBooleanSingle>();
-                then.targets = new UnityEngine.Object[] { story.gameObject };
-                then.check = true;
-                then.value = 5f;
-                play.funcs = new[] { new Torvaria.TorvariaFuncData(play) { function = "SetActiveDelayed", args = then } };
-                cut.AddComponent<Fensanix.UserInputProcessor>();
-                var skip = cut.AddComponent<Torvaria.SkipCutScene>();
-                skip.durCutScene = 5f;
-                skip.setActive = new[] { story.gameObject };
-                skip.eventsOnSpawn = new Torvaria.ABaseEventOnSpawn[0];
-                foreach (Component none in new Component[] { skip.camAnim, skip.camPathAnimator })   // no camera animation or path in this one
-                    if (none != null && none.transform.parent == cut.transform) UnityEngine.Object.DestroyImmediate(none.gameObject);
-                skip.camAnim = null;
-                skip.camPathAnimator = null;
-            }
+            ArrayList waves = Torvaria.GameDataRepository.GetStageLevelTables(Torvaria.References.CurrentStageID);
             GameObject next = clear;
-            for (int group = 2; group >= 1; group--)
+            for (int w = waves.Count - 1; w >= 0; w--)
             {
-                GameObject g = Template(_go, group.ToString());
+                var rows = (ArrayList)waves[w];
+                string group = ((Fensanix.ANewGDR.AData)rows[0]).GetValue(Torvaria.StageLevelTableKey.group_id);
+                GameObject g = Template(_go, group);
                 var info = g.AddComponent<Torvaria.SpawnInfo>();
                 info.customSpawnEffect = null;          // the common spawn effect; the group's children are its spawn points only
                 foreach (Transform t in g.transform.Cast<Transform>().ToArray()) UnityEngine.Object.DestroyImmediate(t.gameObject);
-                for (int i = 0; i < 3; i++) Template(g, "sp" + i).transform.localPosition = new Vector3(i * 2f - 2f, 0f, 3f + group);
-                info.stageID = _stage;
-                info.groupID = group.ToString();
+                for (int i = 0; i < rows.Count; i++) Template(g, "sp" + i).transform.localPosition = new Vector3(i * 2f - 2f, 0f, 4f + w);
+                info.groupID = group;
                 var then = g.AddComponent<Torvaria.TSetActive>();
                 then.targets = new UnityEngine.Object[] { next };
                 info.funcOnAllDied = new Torvaria.ATemplateBaseEvent[] { then };
-                if (group > 1) g.SetActive(false);
+                if (w > 0) g.SetActive(false);
                 next = g;
             }
+        }
+
+        /// Stage 1-2's level: the stage's level and its story, the village elder's call and the hero's answer (scenario groups 1, 2),
+        /// once its opening cutscene (5 s) has played; a tap skips the cutscene (SkipCutScene: the story at once).
+        static void SetupStoryStage(GameObject _go)
+        {
+            SetupLevel(_go);
+            var story = Template(_go, "Story").AddComponent<Torvaria.ExecuteYF>();
+            var id = story.gameObject.AddComponent<Torvaria.ArgInt32>();
+            id.value = 1;
+            story.funcs = new[] { new Torvaria.TorvariaFuncData(story) { function = "ShowScenario", args = id } };
+            story.gameObject.SetActive(false);
+            GameObject cut = Template(_go, "Cutscene");
+            var play = cut.AddComponent<Torvaria.ExecuteYF>();
+            var then = cut.AddComponent<Torvaria.ArgObjectBooleanSingle>();
+            then.targets = new UnityEngine.Object[] { story.gameObject };
+            then.check = true;
+            then.value = 5f;
+            play.funcs = new[] { new Torvaria.TorvariaFuncData(play) { function = "SetActiveDelayed", args = then } };
+            cut.AddComponent<Fensanix.UserInputProcessor>();
+            var skip = cut.AddComponent<Torvaria.SkipCutScene>();
+            skip.durCutScene = 5f;
+            skip.setActive = new[] { story.gameObject };
+            skip.eventsOnSpawn = new Torvaria.ABaseEventOnSpawn[0];
+            foreach (Component none in new Component[] { skip.camAnim, skip.camPathAnimator })   // no camera animation or path in this one
+                if (none != null && none.transform.parent == cut.transform) UnityEngine.Object.DestroyImmediate(none.gameObject);
+            skip.camAnim = null;
+            skip.camPathAnimator = null;
         }
 
         /// A boss stage's level (stage 1-10, its boss in spawn group 2): the stage's level and its script. When the boss comes,
         /// its intro (SetBossCamDirection: the camera to it, its name, then the fight back), the boss HP bar (DetachHPBar) and an
         /// HP event at half its HP (AddEventOnChangeHP: a message); the stage's time events (StageTimeLimitEventController, on the
         /// stage's time limit): a message when a twentieth of the time has gone.
-        static void SetupBossStage(GameObject _go, int _stage)
+        static void SetupBossStage(GameObject _go)
         {
-            SetupLevel(_go, _stage);
+            SetupLevel(_go);
             GameObject wave = _go.transform.Find("2").gameObject;
             GameObject rage = StartMsg(_go, "Rage", "오우거 족장이 분노했다!");
             GameObject intro = Template(_go, "BossIntro");
@@ -1474,9 +1489,9 @@ namespace Player
 
         /// A world boss's level: the stage's level (its boss the first wave) and the score race (ScoreRaceSetup), which starts
         /// when the boss is on the field: its target the boss's spawn point (the boss under it).
-        static void SetupBossLevel(GameObject _go, int _stage)
+        static void SetupBossLevel(GameObject _go)
         {
-            SetupLevel(_go, _stage);
+            SetupLevel(_go);
             GameObject wave = _go.transform.Find("1").gameObject;
             foreach (Transform t in wave.transform.Cast<Transform>().ToArray()) UnityEngine.Object.DestroyImmediate(t.gameObject);
             var point = new GameObject("sp0");                              // the boss's one spawn point, a plain object of the level

@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Torvaria.GameServer;
 using Xunit;
 
@@ -187,6 +188,46 @@ namespace Tests.Game
             finally { server.Stop(); }
         }
     
+
+        [Fact]
+        public void TheWorldMapsStagesLoadTheirBattlesAndAreFoughtInEachMode()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                var a = Play.Account(server);
+                for (int st = 1; st <= 10; st++) a.StageStars[st] = 3;
+                a.StageStars[10001] = 3;
+                a.Quests.Remove(1001); a.QuestRewards.Add(1001); a.Quests[1002] = 0;   // the 1-1 achievement taken: no lobby tutorial
+                a.TeamLevel = 15;
+                a.Guardians[101].Level = 60;                                            // a hero who wins each fight
+                string screen = Run(server, "stage-modes").Replace("\r", "");
+                NoErrors();
+                Assert.DoesNotContain("[Exception]", Play.Errors);
+                string[] stages = screen.Split("mStageName label=");
+                Assert.Equal(5, stages.Length);
+                Assert.StartsWith("\"고블린 야영지\"", stages[1]);                             // 1-3: its scene, its rows (a goblin, an archer)
+                Assert.Matches("Level_Stage_01_03\\(Clone\\)\n(  .*\n)*  1\n    sp0\n      Mob_Goblin(.*\n)*    sp1\n      Mob_OrcArcher", stages[1]);
+                Assert.Contains("mGold label=\"160\"", stages[1]);                            // won: the stage's gold
+                Assert.Contains("label label=\"이전 스테이지를 먼저 클리어하세요.\"", stages[1]);   // 2-2 before 2-1
+                Assert.StartsWith("\"바위 언덕\"", stages[2]);                                  // 2-1
+                Assert.Contains("Level_Stage_02_01(Clone)", stages[2]);
+                Assert.Contains("mGold label=\"320\"", stages[2]);
+                Assert.StartsWith("\"이끼 낀 길 (어려움)\"", stages[3]);                        // hard 1-2 in 1-2's level
+                Assert.Contains("Level_Stage_01_02(Clone)", stages[3]);
+                Assert.Contains("level label=\"Lv.12\"", stages[3]);                       // its rows' goblins at level 2, and hard mode's ten
+                Assert.Contains("mGold label=\"380\"", stages[3]);
+                Assert.StartsWith("\"심연 1\"", stages[4]);                                    // hell 1: three goblins, then the boss
+                Assert.Equal(3, Regex.Matches(stages[4].Substring(0, stages[4].IndexOf("\n\n", stages[4].IndexOf("Level_Stage_Hell_01"))), "\n      Mob_Goblin").Count);
+                Assert.Contains("Boss_OgreChief(Clone)", stages[4]);
+                Assert.Contains("mGold label=\"900\"", stages[4]);
+                Assert.Contains("gold label=\"11,760\"", stages[4]);
+                Assert.Equal(4, Play.Errors.Split('\n').Count(l => l.Contains("/Stage/End")));
+                Assert.True(new[] { 3, 11, 10002, 9001 }.All(a.StageStars.ContainsKey));
+                Assert.Empty(a.Runs);
+            }
+            finally { server.Stop(); }
+        }
 
         // ---- the server's rules (requests answered in-process) ----
 
