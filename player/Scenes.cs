@@ -271,6 +271,11 @@ namespace Player
                 inGame.scenarioSceneSystem.gameObject.SetActive(false);
                 // the endless dungeon's floor end: its first-victory banner tweens in (the end waits for the tween)
                 Child(go.GetComponent<Torvaria.References2D>().gameUDEndUI.mFirstVictory, "banner").AddComponent<TweenScale>();
+                // its reward window (every fifth floor): the floor's three items (UnlimitedDungeon drop_item_id_1..3)
+                var udEnd = go.GetComponent<Torvaria.References2D>().gameUDEndUI;
+                foreach (var one in udEnd.mItemRewards) UnityEngine.Object.DestroyImmediate(one.gameObject);
+                udEnd.mItemRewards = Parts<Torvaria.ShopItemSlot>(udEnd.mResult.transform, "mItemRewards", 3);
+                foreach (var one in udEnd.mItemRewards) Stars(one.mMaterialSlot);
                 // the 2x speed's and the ultimates' group cool time's overlays: off until their effect (the class commands and the portraits check them)
                 go.GetComponent<Torvaria.References2D>().doubleSpeed.SetActive(false);
                 go.GetComponent<Torvaria.References2D>().ultimateSkillBlock.SetActive(false);

@@ -198,6 +198,39 @@ namespace Tests.Game
             finally { server.Stop(); }
         }
 
+        [Fact]
+        public void EndlessFloorsThreeToFiveAreFoughtInTheirScenesAndTheFifthGivesItsReward()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                var a = Play.Account(server);
+                a.EndlessMax = 5;                                                   // the best floor: half of it passed
+                a.Jewel = 60;                                                       // the 50 percent pass, not the 90
+                a.Guardians[101].Level = 60;                                        // a hero who clears each floor
+                string screen = Play.InLobby(server, Play.Script("endless-fifth")).Replace("\r", "");
+                Assert.DoesNotContain("[Exception]", Play.Errors);
+                Assert.DoesNotContain("\n! ", screen);
+                Assert.Contains("mFloor label=\"2층\"", screen);                                 // the 50 percent pass: floors 1 and 2
+                Assert.Contains("label label=\"크리스탈이 부족합니다.\"", screen);                 // the 90 percent pass: 100 crystals
+                string[] floors = screen.Split("startMsg label=\"Stage ");
+                Assert.Equal(4, floors.Length);
+                Assert.Matches("^03\"\n\nLevel_UD_03\\(Clone\\)\n(.*\n)*    SpawnA\n      Mob_(.*\n)*    SpawnB\n      (Mob|Boss)_", floors[1]);   // UDgroupInfo 2's two points
+                Assert.Contains("charName label=\"카이아\"", floors[1]);                          // the floor's clear story
+                Assert.StartsWith("04\"\n\nLevel_UD_01(Clone)", floors[2]);                   // floor 4 in its own scene
+                Assert.StartsWith("05\"\n\nLevel_UD_02(Clone)", floors[3]);
+                Assert.Contains("mGold label=\"1000\"", floors[3]);                              // the fifth floor's reward
+                Assert.Contains("_ItemImg sprite=Icon_Item_7000001", floors[3]);
+                Assert.Contains("_ItemCount label=\"x5\"", floors[3]);
+                Assert.Equal(new[] { 1, 2, 3, 4, 5 }, a.EndlessSteps);
+                Assert.Equal(5, a.EndlessFloor);
+                Assert.Equal(10, a.Jewel);
+                Assert.Equal(10000 + 1000, a.Gold);
+                Assert.Equal(5, a.Items[7000001]);
+            }
+            finally { server.Stop(); }
+        }
+
         /// The account's first guardians (not heroes) of the Character table.
         static List<int> GiveGuardians(Server _server, Account _a, int _n)
         {
