@@ -84,6 +84,47 @@ namespace Tests.Game
         }
 
         [Fact]
+        public void BonusStagesTwoAndThreeAreFoughtInTheirWindowsAndTheOtherIsRefused()
+        {
+            (string, Account) Fight(int _hour, string _script)
+            {
+                var server = Play.StartServer();
+                try
+                {
+                    Account a = Play.Account(server);
+                    a.StageStars[1] = 3;
+                    a.TeamLevel = 16;                                                // the third bonus stage opens at 16
+                    a.Guardians[101].Level = 60;                                     // a hero who wins the fight
+                    a.Guardians[201] = new Guardian { No = 201 };
+                    server.ClockOffset = ToHour(server, _hour);
+                    string screen = Run(server, _script);
+                    Assert.DoesNotContain("[Exception]", Play.Errors);
+                    Assert.DoesNotContain("\n! ", screen);
+                    Assert.Single(Play.Errors.Split('\n').Where(l => l.Contains("/Daily/BounsStageEnd")));
+                    Assert.Empty(a.ContentStages);
+                    return (screen, a);
+                }
+                finally { server.Stop(); }
+            }
+            var (second, a2) = Fight(14, "bonus-second");
+            Assert.Contains("mStageName label=\"수정 방어\"", second);
+            Assert.Contains("label label=\"영웅이 없습니다.\"", second);                     // its team without the hero
+            Assert.Contains("label label=\"방어 팀에 수호자가 없습니다.\"", second);
+            Assert.Contains("Level_Bonus_02(Clone)\n  startingPoint\n  cameraFXs\n  1\n    sp0\n      Mob_Goblin", second);   // its group 1
+            Assert.Contains("mGold label=\"300\"", second);                              // StageStatus 22002: gold, three potions
+            Assert.Contains("_ItemImg sprite=Icon_Item_3000002", second);
+            Assert.Contains("_ItemCount label=\"x3\"", second);
+            Assert.Equal((10300, 3, 1), (a2.Gold, a2.Items[3000002], a2.ContentCount[7]));
+            var (third, a3) = Fight(19, "bonus-third");
+            Assert.Contains("mStageName label=\"비밀 상자\"", third);
+            Assert.Contains("label label=\"필요한 수호자가 없습니다.\"", third);              // a guardian for the hero's own stage
+            Assert.Contains("Level_Bonus_03(Clone)\n  startingPoint\n  cameraFXs\n  1\n    sp0\n      Mob_Goblin", third);
+            Assert.Contains("mGold label=\"800\"", third);                               // StageStatus 22003
+            Assert.Contains("_ItemImg sprite=Icon_Item_7200001", third);
+            Assert.Equal((10800, 1, 1), (a3.Gold, a3.Items[7200001], a3.ContentCount[8]));
+        }
+
+        [Fact]
         public void GivingUpABonusStageSendsItsFail()
         {
             var server = Play.StartServer();
