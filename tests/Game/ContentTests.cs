@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Text.Json.Nodes;
 using Torvaria.GameServer;
 using Xunit;
@@ -346,10 +347,41 @@ namespace Tests.Game
                 Assert.Contains("mStageName label=\"일요일 시련\"", screen);
                 Assert.Contains("label label=\"방어 팀에 수호자가 없습니다.\"", screen);   // a team of the hero only: go on
                 Assert.Equal(1, a.ContentCount[9]);                                  // Sunday's training entered
-                Assert.Contains("Level 'Daily_01'", Play.Errors);                    // its scene is what loads next
+                Assert.DoesNotContain("Level 'Daily_01'", Play.Errors);              // its scene loads next (the fight: training-day)
                 Assert.DoesNotContain("[Exception]", Play.Errors);
             }
             finally { server.Stop(); }
+        }
+
+        [Fact]
+        public void EachWeekdaysTrainingStageIsFoughtInItsOwnScene()
+        {
+            foreach (var (day, name, drop) in new[] { (3, "수요일 시련", 7000001), (6, "토요일 시련", 7400001) })   // Wednesday's and Saturday's
+            {
+                var server = Play.StartServer();
+                try
+                {
+                    var a = Play.Account(server);
+                    a.StageStars[1] = 3;                                              // past the Lobby's opening story
+                    a.TeamLevel = 10;                                                 // the training stages open at 10
+                    a.Guardians[101].Level = 60;                                      // a hero who wins the fight
+                    int today = (int)System.DateTimeOffset.FromUnixTimeSeconds(server.Now).UtcDateTime.DayOfWeek;
+                    server.ClockOffset = (day - today + 7) % 7 * 86400 + ToHour(server, 10);
+                    string screen = Play.InLobby(server, Play.Script("training-day")).Replace("\r", "");
+                    Assert.DoesNotContain("[Exception]", Play.Errors);
+                    Assert.DoesNotContain("\n! ", screen);
+                    Assert.Contains("mStageName label=\"" + name + "\"", screen);                      // the day's own stage
+                    Assert.Contains("label label=\"영웅이 없습니다.\"", screen);                     // its team without the hero
+                    Assert.Equal(4, Regex.Matches(screen, "HPBar_Mob\\(Clone\\)\n(    .*\n)*?    level label=\"Lv.10\"").Count);   // its first wave's four
+                    Assert.Contains("mGold label=\"500\"", screen);                                   // won: its gold and drops
+                    Assert.Contains("_ItemImg sprite=Icon_Item_" + drop, screen);
+                    Assert.Contains("gold label=\"10,500\"", screen);
+                    Assert.Single(Play.Errors.Split('\n').Where(l => l.Contains("/Daily/TrainingStageEnd")));
+                    Assert.Equal(2, a.Items[drop]);
+                    Assert.Empty(a.ContentStages);
+                }
+                finally { server.Stop(); }
+            }
         }
 
         [Fact]

@@ -95,6 +95,7 @@ namespace Torvaria
                 {
                     if (References._GamerData.CompareDaily(_OpenDay))
                     {
+                        if (_DayIndex < 0) { _DayIndex = i; _IsComplete = true; _ShowComplete = false; }   // today's, in its window: its enter button
                     }
                     else
                     {
