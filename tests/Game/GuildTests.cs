@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Torvaria.GameServer;
 using Xunit;
 
@@ -359,6 +360,51 @@ namespace Tests.Game
                 Assert.Equal((gold + 2000, 20), (a.Gold, a.GCoin));
                 Assert.Equal(160, g.Point);                                               // 250 - 100 + 10
                 Assert.Contains("mPoint label=\"160\"", screen);
+            }
+            finally { server.Stop(); }
+        }
+
+        [Fact]
+        public void DungeonAreasTwoAndThreeListTheirStagesWhichAreFought()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                var a = Play.Account(server);
+                var g = MyGuild(server, a);
+                a.StageStars[1] = 3;                                                 // past the Lobby's opening story
+                a.TeamLevel = 30;                                                    // ContentsInfo 25: the guild dungeon opens at 20
+                a.Guardians[101].Level = 60;                                         // a hero who wins both fights
+                g.Point = 550;
+                int gold = a.Gold;
+                string screen = Play.InLobby(server, Play.Script("guild-areas")).Replace("\r", "");
+                Assert.True(Play.Errors.IndexOf("[Exception]") < 0, Play.Errors);
+                Assert.DoesNotContain("\n! ", screen);
+                Assert.Matches("m_CellPrefab_1\n    mName label=\"얼어붙은 요새\"\n(    .*\n)*?    mPlayBtn\n", screen);     // opened: its play button
+                Assert.Matches("m_CellPrefab_2\n    mName label=\"용의 첨탑\"\n(    .*\n)*?    mPlayBtn\n", screen);
+                // the second area's list: its world's areas' stages, each as its area is (the first not open)
+                Assert.Contains("mStageNum label=\"1 - 1\"\n    mLockObj", screen);
+                Assert.Contains("mName label=\"길드 요새 2\"\n    mStageNum label=\"2 - 2\"\n    mBtnObj", screen);
+                Assert.Contains("mName label=\"길드 요새 3\"\n    mStageNum label=\"3 - 3\"\n    mBtnObj", screen);
+                Assert.Contains("label label=\"이전 스테이지를 먼저 클리어하세요.\"", screen);   // the first area's stage: locked
+                string[] fights = screen.Split("mStageName label=");
+                Assert.Equal(3, fights.Length);
+                Assert.StartsWith("\"길드 요새 2\"", fights[1]);
+                Assert.Contains("label label=\"영웅이 없습니다.\"", fights[1]);                   // the dungeon's team without a hero
+                Assert.Equal(4, Regex.Matches(fights[1], "\n    sp\\d\n      Mob_Goblin").Count);   // Level_Guild_02: Table_021_040's first wave
+                Assert.Contains("Level_Guild_02(Clone)", fights[1]);
+                Assert.Contains("mGold label=\"4,000\"", fights[1]);                             // Guild_Stage 50002's rewards
+                Assert.Contains("mGuildPoint label=\"20\"", fights[1]);
+                Assert.StartsWith("\"길드 요새 3\"", fights[2]);
+                Assert.Contains("Level_Guild_03(Clone)", fights[2]);
+                Assert.Matches("allyHPs0 sprite=-( fill=0\\.9\\d)?\n", fights[2]);              // a fresh party: the hero's HP full
+                Assert.Contains("mGold label=\"6,000\"", fights[2]);
+                Assert.Contains("mGuildPoint label=\"30\"", fights[2]);
+                Assert.Equal(1, g.Areas[2][50002]);
+                Assert.Equal(1, g.Areas[3][50003]);
+                Assert.Equal(550 - 200 - 300 + 20 + 30, g.Point);
+                Assert.Contains("mPoint label=\"100\"", screen);
+                Assert.Equal(gold + 4000 + 6000, a.Gold);
             }
             finally { server.Stop(); }
         }

@@ -112,11 +112,11 @@ namespace Torvaria
 			}
 		}
 
-		//길드 던전 등 종류를 정해 연다.
+		//길드 던전 등 종류를 정해 연다. 길드 던전은 지역 번호를 받는다: 그 지역이 든 월드 (StageUI 가 월드마다 지역 10 개를 보여준다)
 		public void Show(StageType _Type, int _WorldNum)
 		{
 			mStageType = _Type;
-			mWorldNum = Mathf.Max(1, _WorldNum);
+			mWorldNum = Mathf.Max(1, _Type == StageType.Guild ? (_WorldNum - 1) / 10 + 1 : _WorldNum);
 			Show(null);
 		}
 

@@ -97,6 +97,13 @@ namespace Torvaria
         {
             gameEnd = false;
 
+            // 새 전투 (무한 던전처럼 이어 싸우는 컨텐츠가 아니면): 지난 전투의 파티(체력, 구성)를 버리고 고른 파티로 다시 만든다
+            if (playerGameObject != null && !ManumalContent)
+            {
+                DestroyPlayer();
+                References.Inst.summoner.Clear();
+            }
+
             if (playerGameObject == null)
             {
                 CreatePlayer();
