@@ -229,6 +229,26 @@ namespace Tests.Game
             finally { server.Stop(); }
         }
 
+        [Fact]
+        public void TheBattleScenesAndLevelsAreTheTablesOneRuleAKindAndTheTutorialsStaysOut()
+        {
+            var server = new Server(Path.Combine(System.AppContext.BaseDirectory, "Datas"));
+            Player.Scenes.Register();
+            var names = UnityEngine.SceneTable.Names.ToHashSet();
+            var stages = server.Tables["StageStatus"].Rows.Where(r => Table.Int(r, "id") < 99801 && (Table.Int(r, "id") < 1001 || Table.Int(r, "id") > 1100)).ToList();
+            Assert.Contains(stages, r => Table.Int(r, "id") == 9001);                               // hell, hard, training, bonus among them
+            foreach (var r in stages.Where(r => Table.Int(r, "id") != 2995).Concat(server.Tables["Guild_Stage"].Rows))
+                Assert.Contains(Table.Str(r, "SceneFile"), names);
+            foreach (var r in server.Tables["UnlimitedDungeon"].Rows)
+                Assert.Contains(Table.Str(r, "scene_name"), names);
+            Assert.DoesNotContain("Stage_Tutorial", names);                                          // named, reached by no start
+            // an endless floor's level: the spawn points of the groups its floors name (UDgroupInfo 1: SpawnA; 2: SpawnA, SpawnB)
+            string Points(string _level) => string.Join(",", UnityEngine.Resources.Load<UnityEngine.GameObject>(_level).transform.Find("UnlimitedDungeonSpawner")
+                .Cast<UnityEngine.Transform>().Select(t => t.name));
+            Assert.Equal("SpawnA", Points("Level_UD_01"));
+            Assert.Equal("SpawnA,SpawnB", Points("Level_UD_03"));
+        }
+
         // ---- the server's rules (requests answered in-process) ----
 
         static string Ask(Server _server, Account _a, string _path, params (string, string)[] _form)
