@@ -1297,7 +1297,7 @@ namespace Player
             clear.startEffects = new[] { Placeholders.Template("StarEffect1"), Placeholders.Template("StarEffect2"), Placeholders.Template("StarEffect3") };
             // the result's item icon prefab: an icon (ShopItemSlot) that flies into the list
             GameObject itemIcon = Placeholders.Template("ItemIcon");
-            itemIcon.AddComponent<Torvaria.ItemAnimtion>();
+            Stars(itemIcon.AddComponent<Torvaria.ItemAnimtion>().mItem.mMaterialSlot);   // a gear drop's rarity stars (a hell stage's, up to 3)
             clear.mNormalStageEndUI.mItemIcons = itemIcon;
             // the party's slots on the results (a slot a party member): the stage's, the guild dungeon's, the world boss's
             clear.mGuildDungeonEndUI.mItemIcons = itemIcon;
