@@ -204,13 +204,14 @@ namespace Tests.Game
         public void AGuardiansUltimateIsCastFromItsPortraitOnceItsGaugeIsFull()
         {
             var server = Play.StartServer();
+            string data = Play.DataWith("001_020", "\n5\t1\t3001\t0.5\t1\t3\t3\t1\t", "\n5\t1\t3001\t0.5\t1\t3\t3\t3\t");   // wave 1's goblins still around the golem at the cast (wave 2's shamans keep off: its hits found no one now and then)
             try
             {
                 Account a = Play.Account(server);
                 for (int stage = 1; stage <= 4; stage++) a.StageStars[stage] = 3;
                 a.Guardians[201] = new Guardian { No = 201, Level = 5 }.FirstSkills(server.Tables);   // Iron Golem: its ultimate needs no aim
                 a.Guardians[101].Level = 5;                                    // a party that lives through stage 1-5 well past the cast
-                string screen = Play.InLobby(server, Play.Script("battle-ultimate")).Replace("\r", "");
+                string screen = Play.Run(server, Play.Script("login") + "\n" + Play.Script("battle-ultimate"), null, data).Replace("\r", "");
                 Assert.Contains("autoBattle sprite=Battle_Off", screen);
                 Assert.Matches("portraits0 sprite=Icon_Guardian_IronGolem fill=0\\.\\d+\n\nskillGauges0 sprite=- fill=0(\\.[0-8]\\d*)?\n", screen);   // refused: too early
                 Assert.Matches("portraits0 sprite=Icon_Guardian_IronGolem\n\nskillGauges0 sprite=-\n\npostEffectPos\n  UI_UltimateHeroGauge", screen);   // both full
