@@ -48,10 +48,10 @@ namespace Torvaria
             }
         }
 
-        //칸의 내용만 다시 그린다 (선물 주고받기 뒤)
+        //선물 주고받기 뒤: 보낸 답의 친구 목록은 새 객체라 칸을 다시 만든다
         public void Refresh()
         {
-            mFriendGrid.UpdateAllCellData();
+            RefreshList();
         }
     }
 }
