@@ -339,7 +339,7 @@ namespace Tests.Game
                 var a = Play.Account(server);
                 var g = MyGuild(server, a);
                 a.TeamLevel = 30;                                                    // ContentsInfo 25: the guild dungeon opens at 20
-                a.Guardians[101].Level = 15;                                         // a hero who lives until the waves end (at level 1 the archers killed him in 1 run of 12)
+                foreach (var unit in a.Guardians.Values) unit.Level = 30;            // a team hero who lives until the waves end (at level 1 the archers killed him in 1 run of 12; all alike: the list sorts by level)
                 g.Point = 250;
                 int gold = a.Gold;
                 string screen = Play.InLobby(server, Play.Script("guild-dungeon"));

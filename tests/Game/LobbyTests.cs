@@ -134,7 +134,8 @@ namespace Tests.Game
                 Assert.Contains("mName label=\"Pal1\"", screen);
                 Assert.Contains("mLv label=\"Lv.2\"", screen);
                 Assert.Single(friends[0].Gifts);                                   // one ticket sent, not two
-                Assert.Single(Regex.Matches(Play.Errors, "/Friend/SendTicket\n"));    // the second tap sends nothing (its button greyed)
+                Assert.Equal(2, Regex.Matches(Play.Errors, "/Friend/SendTicket\n").Count);   // the second tap sends nothing (its button greyed)
+                Assert.Single(friends[1].Gifts);                                   // Pal2's ticket taken, one sent back
                 Assert.Equal(31, a.Ticket);                                         // Pal2's ticket taken
                 Assert.Contains("ticket label=\"31[626262]/[409FFF]61\"", screen);
                 Assert.Equal(2, a.Friends.Count);                                   // 5 deleted, the 6th refused

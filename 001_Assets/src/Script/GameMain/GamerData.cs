@@ -1340,12 +1340,12 @@ namespace Torvaria
             }
         }
 
-        /// 선물을 보낸 친구
+        /// 선물을 받은 친구: 그 친구의 선물을 지운다 (보내기는 그대로)
         public void DeleteGiftFriend(string _nickName)
         {
             foreach (FriendData f in myFriends)
             {
-                if (f.mNickName == _nickName) f.IsSend = true;
+                if (f.mNickName == _nickName) f.mGiftValue = string.Empty;
             }
         }
         #endregion
