@@ -24,6 +24,20 @@ namespace Tests.Game
             return server;
         }
 
+        /// Every robot of the superior league defends with these teams, a unit each (line, unit, level).
+        static void RobotTeams(Server _server, params (string line, int no, int level)[] _teams)
+        {
+            foreach (var robot in LeagueHandlers.Of(_server, true).Ranks)
+            {
+                robot.Guardians.Clear();
+                foreach (var (line, no, level) in _teams)
+                {
+                    robot.Teams[line] = new List<int> { no };
+                    robot.Guardians.Add(new Guardian { No = no, Level = level }.FirstSkills(_server.Tables));
+                }
+            }
+        }
+
         [Fact]
         public void ThePvPMenuShowsEachModeWithItsLevelAndOpensTheLeagueButNotALockedMode()
         {
@@ -176,15 +190,7 @@ namespace Tests.Game
                 a.Guardians[201] = new Guardian { No = 201, Level = 30 }.FirstSkills(server.Tables);
                 a.LeagueDay = server.Now - server.Now % 86400;
                 a.LeagueUpCount = LeagueHandlers.MaxFights(server.Tables, a, true);    // the day's fights are used
-                foreach (var robot in LeagueHandlers.Of(server, true).Ranks)
-                {
-                    robot.Guardians.Clear();
-                    foreach (var (line, no, level) in new[] { ("A", 104, 1), ("B", 101, 30), ("C", 102, 1) })
-                    {
-                        robot.Teams[line] = new List<int> { no };
-                        robot.Guardians.Add(new Guardian { No = no, Level = level }.FirstSkills(server.Tables));
-                    }
-                }
+                RobotTeams(server, ("A", 104, 1), ("B", 101, 30), ("C", 102, 1));
                 string screen = Play.InLobby(server, Play.Script("league-superior"));
 
                 var league = LeagueHandlers.Of(server, true);
@@ -226,15 +232,7 @@ namespace Tests.Game
                 // triggers threw - DevilTrigger rows 3-6 - and the fight stopped in its round)
                 a.Guardians[103].Level = 8;
                 a.Guardians[101].Level = 8;
-                foreach (var robot in LeagueHandlers.Of(server, true).Ranks)
-                {
-                    robot.Guardians.Clear();
-                    foreach (var (line, no, level) in new[] { ("A", 102, 1), ("B", 101, 8), ("C", 103, 1) })
-                    {
-                        robot.Teams[line] = new List<int> { no };
-                        robot.Guardians.Add(new Guardian { No = no, Level = level }.FirstSkills(server.Tables));
-                    }
-                }
+                RobotTeams(server, ("A", 102, 1), ("B", 101, 8), ("C", 103, 1));
                 string screen = Play.InLobby(server, Play.Script("league-superior-heroes"));
 
                 Assert.DoesNotContain("[Exception]", Play.Errors.Substring(Play.Errors.IndexOf("LeagueUp/Information")));
