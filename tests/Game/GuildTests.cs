@@ -383,6 +383,7 @@ namespace Tests.Game
                 Assert.DoesNotContain("\n! ", screen);
                 Assert.Matches("m_CellPrefab_1\n    mName label=\"얼어붙은 요새\"\n(    .*\n)*?    mPlayBtn\n", screen);     // opened: its play button
                 Assert.Matches("m_CellPrefab_2\n    mName label=\"용의 첨탑\"\n(    .*\n)*?    mPlayBtn\n", screen);
+                Assert.Contains("label label=\"길드 포인트가 부족합니다.\"", screen);    // the first area's 100 of the 50 the opens' replies left: the client's own refusal
                 // the second area's list: its world's areas' stages, each as its area is (the first not open)
                 Assert.Contains("mStageNum label=\"1 - 1\"\n    mLockObj", screen);
                 Assert.Contains("mName label=\"길드 요새 2\"\n    mStageNum label=\"2 - 2\"\n    mBtnObj", screen);

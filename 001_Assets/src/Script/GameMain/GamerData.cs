@@ -1225,6 +1225,7 @@ namespace Torvaria
         public void SetGuildDungeonData(int _areaID, ResultRequestServer _msg)
         {
             if (mGDDatas.Count == 0) SetGuildDungeonData();
+            myGuild.mPoint = int.Parse(_msg.data["guilds"]["point"].ToString());   // 길드 포인트 (활성화에 쓴 만큼 줄어든 값)
             foreach (GuildDungeonUI.GuilDungeonData data in mGDDatas)
             {
                 if (data.mID == _areaID) SetGuildDungeonData(data, _msg);
