@@ -225,6 +225,15 @@ namespace Tests.Game
                 Assert.Contains("mExp label=\"60/200\"", screen);                       // three helmets: 60 EXP, 6,000 gold
                 Assert.Contains("mGoldLabel label=\"6000\"", screen);
                 Assert.Contains("mGoldLabel label=\"11000\"", screen);                  // and five potions: 110 EXP
+                // each reply shown: the EXP gained, the materials gone, the gold paid; then the top grade and the crystals paid
+                string enhanced = Part(screen, "servantUpgradeEquipUI", "강화하시겠습니까?");
+                Assert.Contains("mExp label=\"110/200\"", enhanced);
+                Assert.DoesNotContain("m_CellPrefab", enhanced);
+                Assert.Contains("gold label=\"9,000\"", Part(screen, "mPlayerInfo", "강화하시겠습니까?"));
+                string top = Part(screen, "servantUpgradeEquipUI", "\nmCashLabel");
+                Assert.Contains("mStars1", top);
+                Assert.Contains("mExp label=\"Max\"", top);
+                Assert.Contains("cash label=\"1,000\"", Part(screen, "mPlayerInfo", "\nmCashLabel"));
                 // the server: 110 EXP for 11,000 gold, still grade 0; then the top grade for grade 0's 4,000 crystals
                 Assert.Equal(new[] { 2, 0 }, g.SlotUpgrades["1"]);
                 Assert.Equal(9000, a.Gold);

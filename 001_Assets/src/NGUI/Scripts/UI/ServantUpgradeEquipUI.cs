@@ -528,6 +528,18 @@ namespace Torvaria
 			{
 				return;
 			}
+
+			References._GamerData.SetPayment(_msg);
+
+			LitJson.JsonData			slotData		= _msg.data["guardians"][mServant.tableID.ToString()]["p_equips"][mServantSlot.position.ToString()];
+			mServantSlot.grade						= int.Parse(slotData["grade"].ToString());
+			mServantSlot.exp						= int.Parse(slotData["exp"].ToString());
+
+			var itemData = LitJson.JsonMapper.ToObject<Dictionary<string, ServerDataScheme.NItem>>(_msg.data["items"].ToJson());
+			References._GamerData.Inven.AddItem(itemData);
+
+			OnShow(mServantSlot);
+			LobbySceneLogic.Inst.UpdatePlayerInfo();
 		}
 
 		public void							OnClickUpgrade()
@@ -560,6 +572,15 @@ namespace Torvaria
 			{
 				return;
 			}
+
+			References._GamerData.SetPayment(_msg);
+
+			LitJson.JsonData			slotData		= _msg.data["guardians"][mServant.tableID.ToString()]["p_equips"][mServantSlot.position.ToString()];
+			mServantSlot.grade						= int.Parse(slotData["grade"].ToString());
+			mServantSlot.exp						= int.Parse(slotData["exp"].ToString());
+
+			OnShow(mServantSlot);
+			LobbySceneLogic.Inst.UpdatePlayerInfo();
 
 			ReferencesSound.Inst.Play(GUIACType.snd_Hammer);
 		}
