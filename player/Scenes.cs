@@ -953,6 +953,12 @@ namespace Player
             var node = _ui.mStageUI.mStageSlot.AddComponent<Torvaria.StageSlot>();
             UnityEngine.Object.DestroyImmediate(node.mStars[0]);
             node.mStars = new[] { "Star1", "Star2", "Star3" }.Select(n => Child(node.gameObject, n)).ToArray();
+            // a hell stage node with its three stars
+            UnityEngine.Object.DestroyImmediate(_ui.mStageUI.mHellStageSlot);
+            _ui.mStageUI.mHellStageSlot = Placeholders.Template("mHellStageSlot");
+            var hell = _ui.mStageUI.mHellStageSlot.AddComponent<Torvaria.HellStageSlot>();
+            UnityEngine.Object.DestroyImmediate(hell.mStars[0]);
+            hell.mStars = new[] { "Star1", "Star2", "Star3" }.Select(n => Child(hell.gameObject, n)).ToArray();
         }
 
         /// The stage info: its three stars and the labels of its six buttons (sweep x1, x3, start, reset, consecutive, open).

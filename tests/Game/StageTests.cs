@@ -230,6 +230,29 @@ namespace Tests.Game
         }
 
         [Fact]
+        public void HellModesListShowsTheWonStagesStarsAndStartsTheNextOne()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                var a = Play.Account(server);
+                for (int st = 1; st <= 10; st++) a.StageStars[st] = 3;
+                a.StageStars[9001] = 3;
+                a.StageStars[9002] = 2;
+                a.TeamLevel = 15;
+                string screen = Run(server, "stage-hell").Replace("\r", "");
+                NoErrors();
+                Assert.DoesNotContain("\n! ", "\n" + screen);
+                Assert.Matches("mStageNum label=\"1 - 1\"(\n    .*)*\n    Star1\n    Star2\n    Star3\n  mHellStageSlot", screen);    // hell 1: three stars
+                Assert.Matches("mStageNum label=\"1 - 2\"(\n    .*)*\n    Star1\n    Star2\n  mHellStageSlot", screen);               // hell 2: two
+                Assert.Contains("mStageName label=\"심연 3\"", screen);                      // hell 3 started
+                Assert.Contains("Level_Stage_Hell_03(Clone)", screen);
+                Assert.Equal(9003, a.BegunStages.Values.Single().StageNo);
+            }
+            finally { server.Stop(); }
+        }
+
+        [Fact]
         public void TheBattleScenesAndLevelsAreTheTablesOneRuleAKindAndTheTutorialsStaysOut()
         {
             var server = new Server(Path.Combine(System.AppContext.BaseDirectory, "Datas"));
