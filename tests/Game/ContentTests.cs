@@ -438,7 +438,7 @@ namespace Tests.Game
                     Assert.DoesNotContain("\n! ", screen);
                     Assert.Contains("mStageName label=\"" + name + "\"", screen);                      // the day's own stage
                     Assert.Contains("label label=\"영웅이 없습니다.\"", screen);                     // its team without the hero
-                    Assert.Equal(4, Regex.Matches(screen, "HPBar_Mob\\(Clone\\)\n(    .*\n)*?    level label=\"Lv.10\"").Count);   // its first wave's four
+                    Assert.Equal(4, Regex.Matches(screen, "HPBar_Mob\\(Clone\\)\n(    .*\n)*?    level label=\"Lv.10\"").Count);   // its first wave's four, spawned, before any hit (a crit kills one)
                     Assert.Contains("mGold label=\"500\"", screen);                                   // won: its gold and drops
                     Assert.Contains("_ItemImg sprite=Icon_Item_" + drop, screen);
                     Assert.Contains("gold label=\"10,500\"", screen);

@@ -399,7 +399,7 @@ namespace Tests.Game
                 Assert.Contains("mGuildPoint label=\"20\"", fights[1]);
                 Assert.StartsWith("\"길드 요새 3\"", fights[2]);
                 Assert.Contains("Level_Guild_03(Clone)", fights[2]);
-                Assert.Matches("allyHPs0 sprite=-( fill=0\\.9\\d)?\n", fights[2]);              // a fresh party: the hero's HP full
+                Assert.Matches("allyHPs0 sprite=-( fill=0\\.9\\d)?\n", fights[2]);              // a fresh party: the hero's HP full (taken before the first wave can reach him)
                 Assert.Contains("mGold label=\"6,000\"", fights[2]);
                 Assert.Contains("mGuildPoint label=\"30\"", fights[2]);
                 Assert.Equal(1, g.Areas[2][50002]);
