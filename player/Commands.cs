@@ -99,8 +99,9 @@ namespace Player
             {
                 if (WWW.Pending == 0)
                 {
+                    int answered = WWW.Answered;
                     Engine.Frames(3);
-                    if (WWW.Pending == 0) return;
+                    if (WWW.Pending == 0 && WWW.Answered == answered) return;   // no answer came in during them, perhaps unhandled
                 }
                 System.Threading.Thread.Sleep(2);
                 Engine.Frames(1);

@@ -24,6 +24,9 @@ namespace UnityEngine
         static int s_Pending;
         /// <summary>Requests started and not yet completed (the start program waits on them as a device waits on its network).</summary>
         public static int Pending { get { return Volatile.Read(ref s_Pending); } }
+        static int s_Answered;
+        /// <summary>Requests completed so far (one completed during a frame may be handled only in the next).</summary>
+        public static int Answered { get { return Volatile.Read(ref s_Answered); } }
 
         readonly string m_Url;
         readonly CancellationTokenSource m_Cancel = new CancellationTokenSource();
@@ -82,7 +85,7 @@ namespace UnityEngine
             catch (OperationCanceledException) { m_Error = m_Cancel.IsCancellationRequested ? "Request aborted" : "Request timeout"; }
             catch (HttpRequestException e) { m_Error = "Cannot connect to destination host" + (e.InnerException != null ? " (" + e.InnerException.Message + ")" : ""); }
             catch (Exception e) { m_Error = e.Message; }
-            finally { m_Done = true; Interlocked.Decrement(ref s_Pending); }
+            finally { m_Done = true; Interlocked.Increment(ref s_Answered); Interlocked.Decrement(ref s_Pending); }
         }
 
         public override bool keepWaiting { get { return !m_Done; } }
