@@ -199,18 +199,19 @@ namespace Tests.Game
                 string screen = Play.InLobby(server, Play.Script("tools-effectarea"));
                 NoExceptionIn("DrawEffectArea|AutoDrawEffectArea|ActionEffectManager");
                 Assert.StartsWith("DrawEffectArea\n  target\n\n", screen.Substring(screen.IndexOf("DrawEffectArea")));   // no effect yet
-                // the hero's blow: its circle around the forward point, the auto drawer's twice as wide in green, at each dump (4 s
-                // in, then after the skill's key), and the skill's targeting sphere (a targeting effect only)
+                // the hero's blow: its circle around the forward point, the auto drawer's twice as wide in green, at each dump (after
+                // its first blow, its second, then after the skill's key), and a targeting effect's sphere: of the first two blows one
+                // at most is Power Blow (8 s cool time, no sphere), the other a normal blow
                 var draws = System.Text.RegularExpressions.Regex.Matches(screen, "DrawEffectArea\n  gizmo WireSphere at (\\(.*\\)) radius ([\\d.]+) RGBA\\(1.000, 1.000, 1.000, 1.000\\)\n  target\n\n"
                     + "AutoDrawEffectArea\n  gizmo WireSphere at (\\(.*\\)) radius ([\\d.]+) RGBA\\(0.000, 1.000, 0.000, 1.000\\)\n(  gizmo Sphere at (\\(.*\\)) radius 1 RGBA\\(0.000, 1.000, 1.000, 1.000\\)\n)?");
-                Assert.Equal(2, draws.Count);
+                Assert.Equal(3, draws.Count);
                 foreach (System.Text.RegularExpressions.Match m in draws)
                 {
                     Assert.Equal(m.Groups[1].Value, m.Groups[3].Value);
                     Assert.Equal(2 * float.Parse(m.Groups[2].Value, System.Globalization.CultureInfo.InvariantCulture), float.Parse(m.Groups[4].Value, System.Globalization.CultureInfo.InvariantCulture));
                     if (m.Groups[5].Success) Assert.Equal(m.Groups[1].Value, m.Groups[6].Value);
                 }
-                Assert.Contains(draws, m => m.Groups[5].Success);
+                Assert.Contains(draws.Take(2), m => m.Groups[5].Success);
             }
             finally { server.Stop(); }
         }
@@ -225,10 +226,10 @@ namespace Tests.Game
                 NoExceptionIn("CreatureCounter|ASpawner|ABaseSpawner|Spawner");
                 int[] counts = System.Text.RegularExpressions.Regex.Matches(screen, "CreatureCounter num=(\\d+)").Select(m => int.Parse(m.Groups[1].Value)).ToArray();
                 Assert.Equal(7, counts.Length);
-                Assert.Equal(new[] { 0, 2 }, counts.Take(2));                  // before the spawner's delay, then its two goblins
+                Assert.Equal(new[] { 0, 2 }, counts.Take(2));                  // before the spawner's delay, then its two goblins (before a blow)
                 Assert.Matches("CreatureCounter\n  Spawner\n    Mob_Goblin\\(Clone\\)\\d+\n(    .*\n)*    Mob_Goblin\\(Clone\\)", screen);
                 for (int i = 2; i < counts.Length; i++) Assert.True(counts[i] <= counts[i - 1]);   // the hero kills them: never more
-                Assert.True(counts[6] < 2);                                     // one or both dead by then (fights vary: in a run under load one still stood)
+                Assert.True(counts[6] < 2);                                     // one or both dead by then (the first fell 7.5-16 s in, in 30 runs)
             }
             finally { server.Stop(); }
         }
