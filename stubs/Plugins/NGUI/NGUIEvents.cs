@@ -134,7 +134,7 @@ public class EventDelegate
         for (int i = 0; i < pis.Length; i++)
             args[i] = Convert(ps != null && i < ps.Length ? ps[i].value : (pis[i].HasDefaultValue ? pis[i].DefaultValue : null), pis[i].ParameterType);
         try { m.Invoke(m.IsStatic ? null : mTarget, args); }
-        catch (TargetInvocationException e) { throw e.InnerException ?? e; }
+        catch (TargetInvocationException e) { System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException ?? e).Throw(); }   // its own stack kept
         return true;
     }
 

@@ -383,6 +383,7 @@ public class SpawnInfo : ASpawnerInterface
 		}
 
 		private void OnCheckDied(object[] _params) {
+				if (this == null) return;   // the level left (a death in the frame before the scene changed)
 				Stat stat = _params[0] as Stat;
 				ActionAgent agent = stat.Agent;
 
