@@ -303,13 +303,13 @@ namespace Tests.Game
         static string Aim(string _script)
         {
             var server = Play.StartServer();
-            string data = Play.DataWith("001_020", "\n1\t2\t3002\t0.5\t1\t3\t3\t1\t", "\n1\t2\t3002\t0.5\t1\t3\t3\t30\t");   // thirty times the archers' HP (at ten the cast's hit cleared the stage now and then: the clear stops her clip before its end)
+            string data = Play.DataWith("001_020", "\n1\t2\t3002\t0.5\t1\t3\t3\t1\t", "\n1\t2\t3002\t0.5\t1\t3\t3\t100\t");   // a hundred times the archers' HP: the party at level 10 fights them 30 s (at thirty it cleared the stage by then now and then; at ten the cast's hit did: the clear stops her clip before its end)
             try
             {
                 Account a = Play.Account(server);
                 foreach (int g in new[] { 203, 205 })
                 {
-                    a.Guardians[g] = new Guardian { No = g };
+                    a.Guardians[g] = new Guardian { No = g, Level = 10 };   // at level 1 the archers killed one now and then before its gauge was full
                     a.Guardians[g].Skills[g + "11"] = 1;                  // its ultimate and first skill, as a summon gives them
                     a.Guardians[g].Skills[g + "21"] = 1;
                 }
