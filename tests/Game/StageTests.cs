@@ -245,6 +245,7 @@ namespace Tests.Game
                 Assert.DoesNotContain("\n! ", "\n" + screen);
                 Assert.Matches("mStageNum label=\"1 - 1\"(\n    .*)*\n    Star1\n    Star2\n    Star3\n  mHellStageSlot", screen);    // hell 1: three stars
                 Assert.Matches("mStageNum label=\"1 - 2\"(\n    .*)*\n    Star1\n    Star2\n  mHellStageSlot", screen);               // hell 2: two
+                Assert.DoesNotContain("mStageName label=\"심연 4\"", screen);               // hell 4, locked: its tap opens nothing
                 Assert.Contains("mStageName label=\"심연 3\"", screen);                      // hell 3 started
                 Assert.Contains("Level_Stage_Hell_03(Clone)", screen);
                 Assert.Equal(9003, a.BegunStages.Values.Single().StageNo);
