@@ -451,6 +451,36 @@ namespace Tests.Game
         }
 
         [Fact]
+        public void BonusAndTrainingStagesEnteredFromTheTeamScreenBeginTheStageShown()
+        {
+            var server = Play.StartServer();
+            try
+            {
+                var a = Play.Account(server);
+                a.StageStars[1] = 3;                                                  // past the Lobby's opening story
+                a.TeamLevel = 16;
+                a.Guardians[101].Level = 60;                                          // a hero who wins both fights
+                a.Guardians[201] = new Guardian { No = 201 };
+                int today = (int)System.DateTimeOffset.FromUnixTimeSeconds(server.Now).UtcDateTime.DayOfWeek;
+                server.ClockOffset = (6 - today) * 86400 + ToHour(server, 15);       // a Saturday, 15:00: bonus stage 2's window
+                var asked = new System.Collections.Concurrent.ConcurrentQueue<string>();
+                server.Log = asked.Enqueue;
+                string screen = Play.InLobby(server, Play.Script("contents-team")).Replace("\r", "");
+                Assert.DoesNotContain("[Exception]", Play.Errors);
+                Assert.DoesNotContain("\n! ", screen);
+                Assert.Contains("label label=\"영웅이 없습니다.\"", screen);                     // Enter with no hero
+                Assert.Contains(asked, l => l.StartsWith("/Daily/BounsStageBegin party_id=7&slot=1&"));     // the stage shown
+                Assert.Contains("Level_Bonus_02(Clone)\n  startingPoint\n  cameraFXs\n  1\n    sp0\n      Mob_Goblin", screen);
+                Assert.Contains("Level_Daily_07(Clone)\n  startingPoint\n  cameraFXs\n  1\n    sp0\n      Mob_Goblin", screen);
+                Assert.Contains("mGold label=\"300\"\n\nmStageName", screen);                   // each won, its gold
+                Assert.Contains("mGold label=\"500\"\n\ngold label=\"10,800\"", screen);
+                Assert.Single(asked, l => l.StartsWith("/Daily/TrainingStageEnd party_id=15&slot=1&"));
+                Assert.Empty(a.ContentStages);
+            }
+            finally { server.Stop(); }
+        }
+
+        [Fact]
         public void BonusAndTrainingStagesKeepTheirWindowsDaysEntriesAndResets()
         {
             var server = Play.StartServer();

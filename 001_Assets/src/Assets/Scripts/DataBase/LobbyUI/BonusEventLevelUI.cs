@@ -208,6 +208,9 @@ namespace Torvaria
 			mPerSelectIndex = LockNumber;
 			mStageID = Td.GetValueInt("stage_id_" + LockNumber);
 			mContentID = LockNumber;
+			LobbySceneLogic.Inst.partyInfoUI.eventStageId = mStageID;
+			References._GamerData.selectStageID = mStageID;
+			References._GamerData.contentSlot = mContentID;
 			CurStageTable = GameDataRepository.Inst.GetStageTableData(mStageID);
 			SetTabActive(LockNumber);
 			
@@ -481,6 +484,9 @@ namespace Torvaria
 		{
 			mContentID = _StageId;
 			mStageID = Td.GetValueInt ("stage_id_" + _StageId);
+			LobbySceneLogic.Inst.partyInfoUI.eventStageId = mStageID;
+			References._GamerData.selectStageID = mStageID;
+			References._GamerData.contentSlot = mContentID;
 
 			if(mPerSelectIndex == _StageId) 
 			{
