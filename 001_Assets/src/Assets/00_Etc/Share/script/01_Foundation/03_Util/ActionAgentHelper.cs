@@ -398,7 +398,7 @@ namespace Torvaria
         {
             float scale = _td.GetValueSingle(CharacterTableKey.prefab_scale);
 
-            if (scale == 1)
+            if (scale == 0 || scale == 1)
                 return;
 
             _go.transform.localScale = new Vector3(_go.transform.localScale.x * scale, _go.transform.localScale.y * scale, _go.transform.localScale.z * scale);
@@ -964,10 +964,10 @@ namespace Torvaria
 
 		private static IEnumerator CouroutineStrand(float _interval, int _num, int _tableID)
 		{
+			ActionAgentHelper.strandReminder = _num;
 			CreateStrand(_num, _tableID);
 			--ActionAgentHelper.strandReminder;
 			float timer = InfoAgent._Time + _interval;
-			ActionAgentHelper.strandReminder = _num;
 			while (ActionAgentHelper.strandReminder > 0)
 			{
 				yield return null;
