@@ -34,6 +34,8 @@ namespace Torvaria
 
 		private GameObject mEffectObject;
 
+		private Coroutine mTimer;
+
 		private void InitPurchasePlugin(){
 			AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
 			AndroidJavaObject jo = jc.GetStatic<AndroidJavaObject>("currentActivity");
@@ -65,6 +67,11 @@ namespace Torvaria
 
 		public void Refresh()
 		{
+			if (this.mTimer != null)
+			{
+				base.StopCoroutine(this.mTimer);
+			}
+			this.RemoveChildAll();
 			this.SetPenal();
 		}
 
@@ -72,7 +79,7 @@ namespace Torvaria
 		{
 			this.SetLabel();
 			this.SetShop();
-			base.StartCoroutine(this.onTimer());
+			this.mTimer = base.StartCoroutine(this.onTimer());
 		}
 
 		public void AddCrystalShopSlot(AData _Td)
