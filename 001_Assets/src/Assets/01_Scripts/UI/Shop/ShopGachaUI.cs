@@ -95,7 +95,7 @@ namespace Torvaria
 			{
 				this.mWindow.SetActive(true);
 			}
-			if (!IsTimeOut)
+			if (!IsTimeOut || this.mTable.GetChildList().Count == 0)
 				this.SetPenal ();
 			base.StartCoroutine("onGachaTimer");
 		}
@@ -221,7 +221,7 @@ namespace Torvaria
 				this.mWindow.SetActive(true);
 			}
 			SetTimeFreeShop ();
-			if(!IsTimeOut)
+			if(!IsTimeOut || this.mTable.GetChildList().Count == 0)
 				this.SetPenal();
 			IsTimeOut = false;
 			base.StartCoroutine("onGachaTimer");
