@@ -83,7 +83,9 @@ namespace Torvaria
             if (this.mType == ComfirmShow.Achievement)
             {
                 LobbySceneLogic.Inst.achievementUpperObject.mAchievementListUI.Show(0);
-                this.OpenContent();
+                this.window.SetActive(false);
+                this.OpenContentNoAhcieve();
+                return;
             }
             else if (this.mType == ComfirmShow.Level)
             {
