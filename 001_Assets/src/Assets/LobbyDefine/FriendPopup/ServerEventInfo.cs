@@ -239,7 +239,7 @@ public class ServerEventInfo
 				};
 
 				if(!Time.IsOpen((int)References._GamerData.nowTime))
-					return;
+					continue;
 
                 var eventID = int.Parse(_msg.data[value]["event_no"].ToString());
 
