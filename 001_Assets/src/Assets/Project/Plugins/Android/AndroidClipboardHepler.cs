@@ -15,9 +15,10 @@ public class AndroidClipboardHepler
 
     public static int GetVersion()
     {
-        string osver = UnityEngine.iPhoneSettings.systemVersion;
-        int vers = int.Parse(osver.Split('.')[0]);
-        return vers;
+        using (AndroidJavaClass version = new AndroidJavaClass("android.os.Build$VERSION"))
+        {
+            return version.GetStatic<int>("SDK_INT");
+        }
     }
 
     public static void SetClipBoard(string stringText)
@@ -28,12 +29,11 @@ public class AndroidClipboardHepler
         }
 
         int ver = GetVersion();
-        if (ver < 3)
+        if (ver > 0)
         {
             AndroidJavaObject objClass = currentActivity.Call<AndroidJavaObject>("getSystemService", new object[] { "clipboard" });
             objClass.Call("setText", new object[] { stringText });
-            currentActivity.Dispose();
-            unityPlayer.Dispose();
+            objClass.Dispose();
         }
         else
         {
