@@ -168,7 +168,7 @@ namespace Torvaria
 
 		public void SetNomarlRewardEquipNotify()
 		{
-			NetworkProcessor.Inst.Request(new DailyList(), OnResponseNAchievementList);
+			NetworkProcessor.Inst.Request(new NormalList(), OnResponseNAchievementList);
 
 			int count = 0;
 			foreach (KeyValuePair<int, Achievement> kvp in References._GamerData.dailyAchievementList)
