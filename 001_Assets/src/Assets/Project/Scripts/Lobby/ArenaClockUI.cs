@@ -11,6 +11,7 @@ namespace Torvaria
 
 		void OnEnable()
 		{
+			second = 90;
 			clock.current = 0;
 			clock.currentMax = 999;
 			clock.limitSecondTime = 90f;
