@@ -62,7 +62,7 @@ public class OpeningDownloader :  MonoBehaviour {
 			{
 				ComPT.PatchFileDelete(ComPT.OpeningDocPath);
 				ComPT.PatchFileDelete(ComPT.DependencyDocPath);
-				LoadingGame(_Funtion);
+				StartCoroutine(LoadingGame(_Funtion));
 				yield break;
 			}
 			
@@ -104,7 +104,7 @@ public class OpeningDownloader :  MonoBehaviour {
 
 		if(Downloader.Count != ComPT.patchlist.Count)
 		{
-			LoadingGame(_Funtion);
+			StartCoroutine(LoadingGame(_Funtion));
 			Debug.Log("Count is Not");
 			yield break;
 		}
