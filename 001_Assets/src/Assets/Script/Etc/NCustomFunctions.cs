@@ -97,7 +97,7 @@ namespace Extension
 
         private void iTween_RotateTo(UnityEngine.Object[] RotObject, UnityEngine.Object[] Destination, Vector4 Rotation, float RotTime)
         {
-			if( Destination.Length > 1 )
+			if( Destination.Length >= 1 )
 			{
 				iTween.RotateTo( RotObject[0] as GameObject, ( Destination[0] as GameObject ).transform.eulerAngles, RotTime );
 			}
@@ -848,10 +848,10 @@ namespace Extension
         private void TutorialSystemActiveNoStop( float _Time )
         {
             if (References._GamerData == null) return;
-            if (References._GamerData.IsTutorial && References.Inst.uiRoot.GetComponent<ReferencesUIRoot>().
+            if (References._GamerData.IsTutorial && !References.Inst.uiRoot.GetComponent<ReferencesUIRoot>().
                tutorialObj.GetComponent<TutorialSystem>().IsInGame)
             {
-                References.Inst.uiRoot.GetComponent<ReferencesUIRoot>().GetComponent<TutorialSystem>().IsInGame = true;
+                References.Inst.uiRoot.GetComponent<ReferencesUIRoot>().tutorialObj.GetComponent<TutorialSystem>().IsInGame = true;
             }
         }
 
