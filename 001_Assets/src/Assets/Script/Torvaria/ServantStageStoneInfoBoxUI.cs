@@ -233,6 +233,7 @@ namespace Torvaria
         {
             if(stageId > 0)
             {
+                IsBackActive = false;
                 SetData();
             }
         }
