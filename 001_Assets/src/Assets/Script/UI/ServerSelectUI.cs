@@ -367,7 +367,7 @@ namespace Torvaria
             if (_msg.data.ToJson().Contains("first") == true)
             {
                 bool bIsFrist = false;
-                bIsFrist = bool.Parse(References._GamerData.uuId = _msg.data["first"].ToString());
+                bIsFrist = bool.Parse(_msg.data["first"].ToString());
 
                 mNickNameUI.mServerSelectUI.SetSelectServerList(mServerData);
 
