@@ -65,6 +65,7 @@ namespace Torvaria
 
         public void InitNewServer(ServerData _Data)
         {
+            mServerData = _Data;
             mName.text = mServerData.mName;
         }
 
