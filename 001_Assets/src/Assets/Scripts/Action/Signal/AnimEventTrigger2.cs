@@ -608,7 +608,7 @@ namespace Torvaria {
             if (null == info) return;
 
             ActionAgent actionAgent = ActionAgent.Get(GetGameObject(true));
-            if (info.skill)
+            if (info.skill && null != actionAgent)
             {
                 (actionAgent.GetAC() as ActionController)._ActionAnimProcessor.SetAction(info.animName, info.fadeTime, info.animSpeed);
             }
