@@ -289,7 +289,11 @@ public class WWWDownloader
         {
             yield return www;
 
-            if (www.isDone)
+            if (www.error != null)
+            {
+                Debug.Log("WWW download had an error: " + www.error + "\n" + url);
+            }
+            else if (www.isDone)
             {
                 FileStream fs = new FileStream(path, FileMode.Create);
                 
