@@ -80,6 +80,13 @@ namespace Torvaria
 			mPerDesc							= ItemTable.GetItemStatDesc(mServantGear, mGuardian, false);
 			mUpgradeGold						= mServantGear.GradeUpGold();
 			mGearMaterials						= mServantGear.GetGradeUpItemId();
+			while(mItemCount > mGearMaterials.Length)
+			{
+				--mItemCount;
+				mItems[mItemCount].transform.parent = null;
+				Destroy(mItems[mItemCount].gameObject);
+				mItems.RemoveAt(mItemCount);
+			}
 
 			int row = 0;
 
@@ -116,6 +123,13 @@ namespace Torvaria
 			mGuardian		 					= _Guardian;
 			mUpgradeGold						= _ServantSuperGear.GradeUpGold();
 			mGearMaterials						= mServantSuperGear.GetGradeUpItemId();
+			while(mItemCount > mGearMaterials.Length)
+			{
+				--mItemCount;
+				mItems[mItemCount].transform.parent = null;
+				Destroy(mItems[mItemCount].gameObject);
+				mItems.RemoveAt(mItemCount);
+			}
 			
 			int row = 0;
 
