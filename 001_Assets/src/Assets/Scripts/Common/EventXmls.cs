@@ -92,7 +92,12 @@ namespace Torvaria
 			else
 			{
 				NetworkProcessor.Inst.EndWaitNetworkLoading();
-				References.Inst.sysMsgUI.Show(StringTable.Get("$$ERR_NETWORK"), OkUpdataXml);
+				BaseDelegateParams onRetry = OkUpdataXml;
+				if(_complete != (BaseDelegateParams)OnCompleteUpdateXml)
+				{
+					onRetry = delegate(object[] _p) { UpdateXml(_file, _complete); };
+				}
+				References.Inst.sysMsgUI.Show(StringTable.Get("$$ERR_NETWORK"), onRetry);
 				yield break;
 			}
 		}
