@@ -416,19 +416,21 @@ namespace Torvaria
 				_count++;
 			}
 
-			for(int i = 0; i < _count; i++)
+			int _slot = 0;
+			for(int i = 0; i < StageTableKey.count_drop_item; i++)
 			{
 				int _itemId = CurStageTable.GetValueInt(StageTableKey.drop_item_id +"_"+ (i+1));
 				if(_itemId == 0) continue;
 
-				if(i+1 > mItemIcons.Count)
+				if(_slot+1 > mItemIcons.Count)
 				{
 					AddShopIcon(_itemId, mItemGrid.transform);
 				}
 				else
 				{
-					mItemIcons [i].GetComponent<ShopItemSlot>().InitData(_itemId, 0, false);
+					mItemIcons [_slot].GetComponent<ShopItemSlot>().InitData(_itemId, 0, false);
 				}
+				_slot++;
 			}
 
 			for(int i = _count; i < mItemIcons.Count; i++)
