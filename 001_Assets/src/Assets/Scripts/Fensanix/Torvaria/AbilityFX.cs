@@ -60,6 +60,10 @@ public class AbilityFX : MonoBehaviour {
 			public int count;
 
 			public void Set (GameObject _go) {
+				if (go != null && go != _go) {
+					go.SetActive(false);
+					GameObject.Destroy(go);
+				}
 				go = _go;
 				++count;
 			}
