@@ -95,6 +95,7 @@ namespace Torvaria
 	        if(String.IsNullOrEmpty(mPassWard))
 	        {
 	            References.Inst.sysMsgUI.Show(StringTable.Get("$$IDOverLab"));
+	            IsClick = false;
 	            return;
 	        }
 	        
