@@ -184,12 +184,12 @@ namespace Torvaria
 
         private static int SortByHigh(ActionAgent x, ActionAgent y)
         {
-            return x._Stat.HPMax > y._Stat.HPMax ? 1 : -1;
+            return y._Stat.HPMax.CompareTo(x._Stat.HPMax);
         }
 
         private static int SortByLow(ActionAgent x, ActionAgent y)
         {
-            return x._Stat.HPMax < y._Stat.HPMax ? 1 : -1;
+            return x._Stat.HPMax.CompareTo(y._Stat.HPMax);
         }
 
         private bool IsDealer(ActionAgent _a)
