@@ -165,6 +165,7 @@ namespace Torvaria
 			else
 			{
 				IsSpeedUp = false;
+				expSpeed = expPlus;
 			}
 		}
 
@@ -401,6 +402,7 @@ namespace Torvaria
 					useTime = 0;
 				}
 			}
+			pressedTime = 0.0f;
 			IsPress = false;
 		}
 		
