@@ -260,6 +260,8 @@ namespace Torvaria
 		void	OnClickChangeServantInfoLeft() {
 			bottomSprite[servant.tableID].color = new Color(1.0f, 1.0f, 1.0f, 1.0f);
 			index--;
+			if (index < 0) index = References._GamerData.guardians.mGuardianList.Length - 1;
+			servant = References._GamerData.guardians.mGuardianList[index];
 			bottomSprite[servant.tableID].color = new Color(0.4f, 0.4f, 1.0f, 1.0f);
 			SetStar();
 			OnShow(null);
@@ -267,6 +269,8 @@ namespace Torvaria
 		void	OnClickChangeServantInfoRight() {
 			bottomSprite[servant.tableID].color = new Color(1.0f, 1.0f, 1.0f, 1.0f);
 			index++;
+			if (index >= References._GamerData.guardians.mGuardianList.Length) index = 0;
+			servant = References._GamerData.guardians.mGuardianList[index];
 			bottomSprite[servant.tableID].color = new Color(0.4f, 0.4f, 1.0f, 1.0f);
 			SetStar();
 			OnShow(null);
@@ -435,6 +439,7 @@ namespace Torvaria
 			Dictionary<string, Servant> jsonServant = LitJson.JsonMapper.ToObject<Dictionary<string, Servant>>(_msg.data["guardians"].ToJson());
 			References._GamerData.guardians.SetGuardian(jsonServant);
 
+			Refresh();
 			LobbySceneLogic.Inst.UpdatePlayerInfo();
 			ReferencesSound.Inst.Play(GUIACType.snd_pocket_success);
 		}
