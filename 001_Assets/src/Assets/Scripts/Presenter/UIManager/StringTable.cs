@@ -510,7 +510,7 @@ namespace Torvaria
 			{
 				if(i % 2 > 0)
 				{
-					fields[i] += GetValue(fields[i]);
+					fields[i] = GetValue(fields[i]);
 				}
 			}
 
