@@ -65,7 +65,10 @@ namespace Torvaria
 		void OnResponseBegin(Torvaria.Msg.ResultRequestServer _msg)
 		{
 			if (!Torvaria.Net.Response.CheckErrorMsg(_msg.error, _msg.result))
+			{
+				IsClick = false;
 				return;
+			}
 			
 			References._GamerData.NowTimePass( double.Parse(_msg.data["now"].ToJson() ));
 			
@@ -124,7 +127,10 @@ namespace Torvaria
 			
 			Fensanix.ANewGDR.AData sd = GameDataRepository.Inst.GetStageTableData(mStageIndex);
 			if (sd == null)
+			{
+				IsClick = false;
 				return;
+			}
 
 			RequestBegin();
 	
