@@ -77,6 +77,11 @@ namespace Torvaria
 
         public void Show(string _text, bool _ok)
         {
+            if (!string.IsNullOrEmpty(orgOKText))
+            {
+                ok.GetComponentInChildren<UILabel>(true).text = orgOKText;
+                orgOKText = string.Empty;
+            }
             window.SetActive(true);
 			IsHide = false;
 			References.SetUIHide(References.UIBack.SystemUI,Hide); 
