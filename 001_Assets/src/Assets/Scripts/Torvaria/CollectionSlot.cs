@@ -249,7 +249,8 @@ namespace Torvaria
                 {
                     int _BuffID = (int)_EffectTd.GetValueSingle(SkillEffectKey.value + Define.String.ArraySep + i.ToString() + "_1");
                     Fensanix.ANewGDR.AData _AuraTd = GameDataRepository.Inst.GetSkillEffectTableData(_BuffID);
-                    SetEffectDesc(_AuraTd, _Grade);
+                    _DescList.AddRange(SetEffectDesc(_AuraTd, _Grade));
+                    continue;
                 }
 
                 else if (_SkillEffectIndex == (int)CollectionBuffSlot.EffectIndex.SkillCoolTimeDown)
@@ -314,7 +315,8 @@ namespace Torvaria
                 {
                     int _BuffID = (int)_EffectTd.GetValueSingle(SkillEffectKey.value + Define.String.ArraySep + i.ToString() + "_2");
                     Fensanix.ANewGDR.AData _AuraTd = GameDataRepository.Inst.GetSkillEffectTableData(_BuffID);
-                    SetEffectDesc(_AuraTd, _Grade);
+                    _DescList.AddRange(SetEffectDesc(_AuraTd, _Grade));
+                    continue;
                 }
 
                 else if (_SkillEffectIndex == (int)CollectionBuffSlot.EffectIndex.RecoveryUp)
