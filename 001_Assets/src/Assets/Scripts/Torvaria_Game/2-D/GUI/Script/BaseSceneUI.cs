@@ -265,6 +265,7 @@ namespace Torvaria
 				return;
 			} else if (inactiveTarget) {
 				Show (true);
+				inactiveTarget = false;
 			}
 
 			if (!target.collider.enabled) {
@@ -277,6 +278,7 @@ namespace Torvaria
 				return;
 			} else if (disableCollider) {
 				Show (true);
+				disableCollider = false;
 			}
 
 			Torvaria.ActionAgent agent = Torvaria.ActionAgent.Get (target);
@@ -403,7 +405,8 @@ namespace Torvaria
 			if (References._GamerData.selectPartyID == 1 || References._GamerData.selectPartyID == 2) {
 				if(Torvaria.StageSelectUI.stageMode == Torvaria.StageSelectUI.StageMode.hell)
 				{
-					toNetxtStageBtn.SetGray (true);
+					if (toNetxtStageBtn != null)
+						toNetxtStageBtn.SetGray (true);
 				}
 				else
 				{
@@ -419,7 +422,8 @@ namespace Torvaria
 					}
 					if ( iCurrentStage >= WorldMapUI.mLastStage) 
 					{
-						toNetxtStageBtn.SetGray (true);
+						if (toNetxtStageBtn != null)
+							toNetxtStageBtn.SetGray (true);
 					}
 				}
 			} else {
