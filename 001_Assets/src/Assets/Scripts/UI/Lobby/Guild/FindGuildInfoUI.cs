@@ -31,7 +31,7 @@ namespace Torvaria
 
 	    public void Show()
         {
-            Show(null);
+            Show(mGuild);
 	    }
 
 	    public void Refersh()
