@@ -35,6 +35,7 @@ namespace Torvaria
 				else
 				{
 					mServentIcons[index].SetPartyActive(false);
+					index++;
 					continue;
 				}
 
