@@ -40,6 +40,7 @@ namespace Torvaria
         private int mBossNum = 0, mAppearNum = 0;
         int mCount, mEnterTime, mStageEnterTime, mGuildTotalPoint, mMemberCount;
         private int mToggleIndex;
+        private Coroutine mTimerCoroutine;
 
         public void OnShow()
         {
@@ -214,7 +215,9 @@ namespace Torvaria
             SetBoss(mBossNum);
             SetMember(_Members);
             SetEnterCount();
-            StartCoroutine(onGachaTimer());
+            if (mTimerCoroutine != null)
+                StopCoroutine(mTimerCoroutine);
+            mTimerCoroutine = StartCoroutine(onGachaTimer());
         }
 
         private void SetTime()
@@ -365,8 +368,8 @@ namespace Torvaria
             {
                 int a = mBossNum;
                 a--;
-                if (a < 0)
-                    a = (int)Define.Value.BossCount - 1;
+                if (a < (int)Boss.Eden)
+                    a = (int)Boss.Eden + (int)Define.Value.BossCount - 1;
                 // bossno -1
                 NetworkProcessor.Inst.Request(new Torvaria.Net.Request.Guild.WorldBoss.before(References._GamerData.myGuild.mNum, a), OnResponseWorldBossLastWeekGuild);
                 mJoinMemberCount.text = string.Empty;
@@ -469,7 +472,11 @@ namespace Torvaria
             {
                 UIToggle.GetActiveToggle(mFristTab.group).value = false;
             }
-            StopCoroutine(onGachaTimer());
+            if (mTimerCoroutine != null)
+            {
+                StopCoroutine(mTimerCoroutine);
+                mTimerCoroutine = null;
+            }
             base.Hide();
         }
     }
