@@ -59,7 +59,7 @@ namespace Torvaria
                 int maxCount = 0;
                 for (int i = 0; i < GuildAreaTabelKey.Stage_Count; ++i)
                 {
-                    int id = GetTable().GetValueInt(GuildAreaTabelKey.Stage_ID);
+                    int id = GetTable().GetValueInt(GuildAreaTabelKey.Stage_ID + Define.String.ArraySep + (i + 1).ToString());
 
                     if (id != 0)
                         ++maxCount;
@@ -146,7 +146,7 @@ namespace Torvaria
                 int clearCount = 0;
                 for (int i = 0; i < GuildAreaTabelKey.Stage_Count; ++i)
                 {
-                    int id = GetTable().GetValueInt(GuildAreaTabelKey.Stage_ID);
+                    int id = GetTable().GetValueInt(GuildAreaTabelKey.Stage_ID + Define.String.ArraySep + (i + 1).ToString());
 
                     if (id != 0)
                         ++maxCount;
@@ -154,7 +154,7 @@ namespace Torvaria
 
                 for (int i = 0; i < maxCount; ++i)
                 {
-                    int id = GetTable().GetValueInt(GuildAreaTabelKey.Stage_ID);
+                    int id = GetTable().GetValueInt(GuildAreaTabelKey.Stage_ID + Define.String.ArraySep + (i + 1).ToString());
 
                     if (mClearStage.Contains(id))
                         ++clearCount;
@@ -168,7 +168,7 @@ namespace Torvaria
                 int maxCount = 0;
                 for (int i = 0; i < GuildAreaTabelKey.Stage_Count; ++i)
                 {
-                    int id = GetTable().GetValueInt(GuildAreaTabelKey.Stage_ID);
+                    int id = GetTable().GetValueInt(GuildAreaTabelKey.Stage_ID + Define.String.ArraySep + (i + 1).ToString());
 
                     if (id != 0)
                         ++maxCount;
@@ -184,7 +184,7 @@ namespace Torvaria
 
                 for (int i = 0; i < GuildAreaTabelKey.Stage_Count; ++i)
                 {
-                    int id = table.GetValueInt(GuildAreaTabelKey.Stage_ID);
+                    int id = table.GetValueInt(GuildAreaTabelKey.Stage_ID + Define.String.ArraySep + (i + 1).ToString());
 
                     if (id <= 0)
                         continue;
@@ -388,15 +388,14 @@ namespace Torvaria
 
             public void SetTableIdCount(int _TableID, int _Count)
             {
+                bool allClear = true;
                 foreach (CollectionItem CI in mCollectionItems)
                 {
                     if (CI.mID == _TableID)
                         CI.mCount = _Count;
 
-                    if (CI.mCount >= CI.mMaxCount)
-                        IsClearStage = true;
-                    else
-                        IsClearStage = false;
+                    allClear &= CI.mCount >= CI.mMaxCount;
+                    IsClearStage = allClear;
                 }
             }
 
@@ -406,6 +405,9 @@ namespace Torvaria
                 {
                     item.mCount = 0;
                 }
+
+                mCollection.mCount = 0;
+                IsClearStage = false;
             }
 
             public void SetClearStage()
