@@ -68,7 +68,13 @@ namespace Torvaria
 
         public void OnClick()
         {
-            if (References._GamerData.myGuild.MyGuildShopPoint < mItem.GetPoint())
+            long havePoint = References._GamerData.myGuild.MyGuildShopPoint;
+            if (mItem.mType == ShopRandomUI.ShopType.PvP)
+                havePoint = References._GamerData.pvpPoint;
+            else if (mItem.mType == ShopRandomUI.ShopType.SuperiorPvP)
+                havePoint = References._GamerData.spvpPoint;
+
+            if (havePoint < mItem.GetPoint())
             {
                 References.Inst.sysMsgUI.Show(StringTable.Get("$$GuildMenuShopNoPoint"));
                 return;
