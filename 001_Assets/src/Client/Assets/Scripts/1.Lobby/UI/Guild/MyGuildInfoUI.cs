@@ -616,6 +616,8 @@ namespace Torvaria
 
         public void SetMemberPanel()
         {
+            Clear();
+
             float bar = (float)mBar.width / References._GamerData.myGuild.mMaxMemberCount;
 
             int nCount = 0;
