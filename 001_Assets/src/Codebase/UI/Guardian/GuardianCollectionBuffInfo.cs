@@ -31,6 +31,7 @@ namespace Torvaria
         public int GetGrade()
         {
             int grade = 1;
+            bool seeded = false;
             for (int i = 0; i < mGuardians.Count; i++)
             {
                 Servant guardian =  References._GamerData.guardians.GetGuardianByTableID(mGuardians[i]);
@@ -38,8 +39,11 @@ namespace Torvaria
                 if (guardian == null)
                     continue;
 
-                if (i == 0)
+                if (!seeded)
+                {
                     grade = guardian.grade;
+                    seeded = true;
+                }
                 else
                 {
                     if(grade > guardian.grade)
