@@ -80,7 +80,7 @@ namespace iTweenEx{
 		}
 		
 		static public void RotateTo( GameObject _target, BaseProp _prop, Vector3 _rot, bool _isLocal ){
-			System.Collections.Hashtable args = Hash( _prop, "amount", _rot  );
+			System.Collections.Hashtable args = Hash( _prop, "rotation", _rot  );
 			args.Add("islocal", _isLocal );
 			iTween.RotateTo( _target, args );
 		}
