@@ -97,7 +97,8 @@ public class ScenarioSceneSystem : MonoBehaviour
 		// 필드가 활성화되므로 한프레임 넘어간 다음에 use를 체크해준다
 		yield return null ;
 		
-		Set() ;
+		if( curTD != null )
+			Set() ;
 	}
 	
 	private IEnumerator CoroutineTest()
