@@ -174,7 +174,11 @@ namespace Torvaria
             int count = 0;
             for (int i = 0; i < _lv; ++i)
             {
-                count += _Td.GetValueInt(VipTableKey.buy_crystal);
+                Fensanix.ANewGDR.AData _LvTd = GameDataRepository.Inst.GetVipTableData(i + 1);
+                if (_LvTd != null)
+                {
+                    count += _LvTd.GetValueInt(VipTableKey.buy_crystal);
+                }
             }
             return count;
         }
