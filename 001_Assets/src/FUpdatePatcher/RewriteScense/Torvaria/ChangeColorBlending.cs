@@ -161,7 +161,7 @@ namespace Torvaria
 				
 				foreach(Material m in renderer.materials)
 				{
-					m.SetColor(ColorBlendingKey, oldColor);
+					m.SetColor(ColorBlendingKey, _newColor);
 				}
 			}
 		}
