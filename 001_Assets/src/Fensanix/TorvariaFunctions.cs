@@ -788,6 +788,11 @@ namespace Torvaria
                 }
                 else
                 {
+                    agent.Motor.SetActive(true);
+                    if (!aiDisabled)
+                    {
+                        agent.PauseAI(false);
+                    }
                     break;
                 }
 
