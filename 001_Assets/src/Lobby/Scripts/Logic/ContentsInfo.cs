@@ -24,6 +24,7 @@ namespace Torvaria
         public int channelNum;
 
         private bool initialized = false;
+        private int currentTab = 0;
         private bool connected = false;
         int debugFirstConnectCount = 0;
 
@@ -72,8 +73,11 @@ namespace Torvaria
         {
             if (_instance != null)
             {
-                _instance.socket.Close ();
-                GameObject.Destroy(_instance.socket.gameObject);
+                if (_instance.socket != null)
+                {
+                    _instance.socket.Close ();
+                    GameObject.Destroy(_instance.socket.gameObject);
+                }
 				_instance = null;
                 if (References._GamerData != null) {
                     if (References._GamerData.mAnnounceList != null) {
@@ -93,7 +97,8 @@ namespace Torvaria
             data.msg = announce;
             data.nickname = "알림";
             datas.Add(data);
-            ChatSet(); // 공지갱신
+            if (currentTab == 0)
+                ChatSet(); // 공지갱신
         }
 
         void OnRecieveNotice(SocketIO.SocketIOEvent e)
@@ -132,6 +137,8 @@ namespace Torvaria
 
         public void announce (string data)
         {
+            if (socket == null)
+                return;
             JSONObject jsonData = new JSONObject();
             jsonData.AddField("data", data);
             socket.Emit ("announce", jsonData);
@@ -139,6 +146,8 @@ namespace Torvaria
 
         public void broadcastChat (string data)
         {
+            if (socket == null)
+                return;
             JSONObject jsonData = new JSONObject();
             jsonData.AddField("data", data);
             socket.Emit ("broadcast", jsonData);
@@ -146,6 +155,8 @@ namespace Torvaria
 
         public void broadcastGuildChat(string data)
         {
+            if (socket == null)
+                return;
             JSONObject jsonData = new JSONObject();
             jsonData.AddField("data", data);
             socket.Emit("guildBroadcast", jsonData);
@@ -174,7 +185,8 @@ namespace Torvaria
 			data.nickname = e.data.GetField("nick").str;
 			Debug.Log ("chat set");
 			datas.Add(data);
-            ChatSet();
+            if (currentTab == 0)
+                ChatSet();
         }
 
         void OnReceiveGuildMSG(SocketIO.SocketIOEvent e)
@@ -186,7 +198,8 @@ namespace Torvaria
             data.nickname = e.data.GetField("nick").str;
             Debug.Log("chat set");
             guildDatas.Add(data);
-            GuildChatSet();
+            if (currentTab == 1)
+                GuildChatSet();
         }
 
         public void ChatSet ()
@@ -215,6 +228,7 @@ namespace Torvaria
 
         public void Toggle(int _Index)
         {
+            currentTab = _Index;
             if(_Index == 0)
                 ChatSet();
             else if(_Index == 1)
@@ -388,7 +402,7 @@ namespace Torvaria
             }
             else if (mMovement == Movement.Vertical)
             {
-                if (mMoveDirection == 1)
+                if (mMoveDirection == -1)
                 {
                     if (pos.y <= mEnd)
                     {
