@@ -448,7 +448,7 @@ namespace Torvaria
 				IsNextGrade		= true;
 			}
 
-			if (upgradeTable.GetValueInt(ItemUpgradeTableKey.RARITY_ID) == _rarityType)
+			if (upgradeTable != null && upgradeTable.GetValueInt(ItemUpgradeTableKey.RARITY_ID) == _rarityType)
 			{
 				MaxExp			= upgradeTable.GetValueInt(ItemUpgradeTableKey.UPGRADE_EXP);
 			}
@@ -491,7 +491,7 @@ namespace Torvaria
 				IsNextGrade		= true;
 			}
 
-			if (upgradeTable.GetValueInt(ItemUpgradeTableKey.RARITY_ID) == _rarityType)
+			if (upgradeTable != null && upgradeTable.GetValueInt(ItemUpgradeTableKey.RARITY_ID) == _rarityType)
 			{
 				MaxExp			= upgradeTable.GetValueInt(ItemUpgradeTableKey.UPGRADE_EXP);
 			}
