@@ -7,7 +7,7 @@ namespace Torvaria {
         public int currentStageID = 0;
 
         public int CurrentStageID {
-            get { return currentStageID; }
+            get { return sei.CurrentStageID; }
             set { sei.CurrentStageID = value; }
         }
 
