@@ -142,7 +142,7 @@ namespace Torvaria
                 return count;
             }
 
-            for (int i = 1; i < SkillEffectKey.count_affect; i++)
+            for (int i = 1; i <= SkillEffectKey.count_affect; i++)
             {
                 string Amount = string.Empty;
 
@@ -192,7 +192,7 @@ namespace Torvaria
                 {
                     count++;
                 }
-                else if (Effect == (int)EffectIndex.Silence)
+                else if (Effect == (int)EffectIndex.Silence || Effect == (int)EffectIndex.RecoveryUp)
                 {
                     count++;
                 }
@@ -267,7 +267,7 @@ namespace Torvaria
                 SetDesc(std, dtd, _Level);
             }
 
-            for (int i = count; i < mSlots.Count; i++)
+            for (int i = mDescCount; i < mSlots.Count; i++)
             {
                 mSlots[i].gameObject.SetActive(false);
             }
@@ -452,7 +452,7 @@ namespace Torvaria
                         }
                     }
 
-                    if (dmgType == DmgType.Pierce)
+                    else if (dmgType == DmgType.Pierce)
                     {
                         float IsPersent = effecttd.GetValueSingle(SkillEffectKey.value + Define.String.ArraySep + i + "_2");
 
@@ -492,6 +492,14 @@ namespace Torvaria
                                 SetDescSlot(StringTable.Get("$$PersentDmg") + " " + persentValue.ToString() + "%", StringTable.Get("$$EnemyLevel") + "  Lv " + _Level, "Lv" + (_Level + 1).ToString());
                             }
                         }
+                        else
+                        {
+                            continue;
+                        }
+                    }
+                    else
+                    {
+                        continue;
                     }
                 }
                 else if (Effect == (int)EffectIndex.Recovery)
@@ -521,6 +529,7 @@ namespace Torvaria
                     int auraEffect=(int)effecttd.GetValueSingle(SkillEffectKey.value + Define.String.ArraySep + i + "_1");
 
                     SetEffectDesc(auraEffect, _Level);
+                    continue;
                 }
                 else if (Effect == (int)EffectIndex.SkillCoolTimeDown)
                 {// 스킬 쿨타임 감소
@@ -603,6 +612,7 @@ namespace Torvaria
                     int skillDesc = (int)effecttd.GetValueSingle(SkillEffectKey.value + Define.String.ArraySep + i + "_2");
 
                     SetEffectDesc(skillDesc, _Level);
+                    continue;
                 }
                 else if (Effect == (int)EffectIndex.RecoveryUp)
                 {// 회복률 증가
