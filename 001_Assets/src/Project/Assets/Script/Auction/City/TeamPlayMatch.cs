@@ -210,7 +210,7 @@ namespace Torvaria
 				}
 			}
 			
-			(matchInfo[matched] as ArrayList).Add (matched);
+			(matchInfo[matched] as ArrayList).Add (_mob);
 			return matched;
 		}
 
@@ -237,6 +237,9 @@ namespace Torvaria
 			ActionAgent agent = (_params[0] as Stat).Agent;
 			agent._Stat.eventOnDie -= new BaseDelegateParams (OnDie);
 			mobs.Remove (agent);
+			mobTankerList.Remove (agent);
+			foreach (ArrayList mobList in matchInfo.Values)
+				mobList.Remove (agent);
 			if (mobs.Count == 0)
 				Clear ();
 		}
