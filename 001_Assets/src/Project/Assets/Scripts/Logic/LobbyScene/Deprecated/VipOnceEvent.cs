@@ -248,6 +248,7 @@ namespace Torvaria
             Pos.x = 0;
             mPackageGrid.transform.localPosition = Pos;
             mMovePos = Pos.x;
+            List<int> _Levels = new List<int>();
             foreach (DictionaryEntry entry in _VipTblEntries)
             {
                 ANewGDR.AData _VipTblRow = ANewGDR.Inst.GetData(_VipTbl, (string)entry.Key);
@@ -261,6 +262,11 @@ namespace Torvaria
                     continue;
                 }
 
+                _Levels.Add(Lv);
+            }
+            _Levels.Sort();
+            foreach (int Lv in _Levels)
+            {
                 VipPackage package = new VipPackage();
                 package.SetItem(Lv);
                 AddPackage(package);
