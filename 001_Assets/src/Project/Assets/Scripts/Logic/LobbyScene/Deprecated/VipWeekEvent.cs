@@ -170,6 +170,7 @@ namespace Torvaria
             Pos.x = 0;
             mPackageGrid.transform.localPosition = Pos;
             mMovePos = Pos.x;
+            List<int> _Levels = new List<int>();
             foreach (DictionaryEntry entry in _VipTblEntries)
             {
                 ANewGDR.AData _VipTblRow = ANewGDR.Inst.GetData(_VipTbl, (string)entry.Key);
@@ -183,8 +184,13 @@ namespace Torvaria
                     continue;
                 }
 
+                _Levels.Add(Lv);
+            }
+            _Levels.Sort();
+            foreach (int _Lv in _Levels)
+            {
                 VipOnceEvent.VipPackage package = new VipOnceEvent.VipPackage();
-                package.SetWeekItem(Lv);
+                package.SetWeekItem(_Lv);
                 AddPackage(package);
                 string strTemp = "Vip" + _TabCount.ToString();
                 AddTab(_TabCount, strTemp, new UITabSlot.Click(SetAnoterVipInfoTab));
