@@ -233,11 +233,7 @@ namespace Torvaria
 			AData data = mGuardian.GetServantRarityTableData();
 			int plusValue = data.GetValueInt(ServantRarityTableKey.rarity_level);
 			StartCoroutine (RefreshTime(0.5f));
-			if(plusValue <= 0)
-			{
-				StartCoroutine (RefreshTime(0.5f));
-			}
-			else
+			if(plusValue > 0)
 			{
 				mBack.SetActive(false);
 			}
