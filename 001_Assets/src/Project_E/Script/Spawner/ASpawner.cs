@@ -196,7 +196,7 @@ namespace Torvaria
 				ActionAgent.Get(c.go)._Stat.SetInstantlyFatal();
 			}
 			
-			if(killedAll)
+			if(!killedAll)
 			{
 				OnKilledAll();
 			}
