@@ -104,6 +104,7 @@ namespace Torvaria
 				root = _root;
 				servantSlot = _servantSlot;
 				itemCombinationLevelSelected = 0;
+				buttonCfm.enabled = true;
 
 				AData tdItem = GameDataRepository.Inst.GetItemTableData(_servantSlot.tableIDPreloaded);
 				Util.CheckCondition(tdItem != null, "Invalid Item Table: " + _servantSlot.tableIDPreloaded);
@@ -163,6 +164,8 @@ namespace Torvaria
 				servantItemUI.Init(tdItem, tdItemParam, message);	
 			} 
 
+			if (_servantSlot == null)
+				return;
 			var Item = GameDataRepository.Inst.GetItemTableData(_servantSlot.tableIDPreloaded);
 			int rarity_type = Item.GetValueInt(ItemTableKey.rarity_type);
 			if (rarity_type != 0)
@@ -488,8 +491,11 @@ namespace Torvaria
 			servantItemUI.Init(tdItem, tdItemParam, message);
 			
 			
-			buttonCfm.signalOnClick.functions[0].param2 = "OnClickOwnSeal";
-			buttonCfm.enabled = true;
+			if (combinationTargetItemId == servantSlot.tableIDPreloaded)
+			{
+				buttonCfm.signalOnClick.functions[0].param2 = "OnClickOwnSeal";
+				buttonCfm.enabled = true;
+			}
 			itemDownLevel.GetComponent<ServantItemUI>().Init2(GameDataRepository.Inst.GetItemTableData(combinationTargetItemId));	// 조합 끝난 후 하위아이템 다시 갱신
 			LobbySceneLogic.Inst.UpdatePlayerInfo ();
 			buttonCfm.signalOnClick.functions[1].inactive = false;
