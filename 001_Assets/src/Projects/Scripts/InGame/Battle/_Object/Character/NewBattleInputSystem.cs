@@ -487,7 +487,7 @@ namespace Torvaria
 				if (a != null && (!a.IsTargetable() || this.exclusion.Contains(a.gameObject)))
 					continue;
 				
-				gos.Add(col.gameObject.name, col.gameObject);
+				gos[col.gameObject.name + "_" + col.gameObject.GetInstanceID()] = col.gameObject;
 			}
 			
 			return gos;
