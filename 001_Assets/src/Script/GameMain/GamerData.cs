@@ -938,7 +938,7 @@ namespace Torvaria
 
             JsonData f = user["free_shop"];
             int now = (int)nowTime;
-            SetTimeFreeShop(Int(f, "g_count"), Int(f, "g_time") - now, Int(f, "c_count"), Int(f, "c_time") - now, Int(f, "e_time"));
+            SetTimeFreeShop(Int(f, "g_count"), Int(f, "g_time") - now, Int(f, "c_count"), Int(f, "c_time") - now, Int(f, "e_time") - now);
         }
 
         public void SetTimeFreeShop(int _goldCount, int _goldRemain, int _cashCount, int _cashRemain, int _eventRemain)
