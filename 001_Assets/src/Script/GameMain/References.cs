@@ -428,7 +428,11 @@ namespace Torvaria
             public void ApplyValueInBattle()
             {
                 if (Inst == null) return;
-                if (Inst.bgmPlayer != null) Inst.bgmPlayer.SetMute(IsBGM == false);
+                if (Inst.bgmPlayer != null)
+                {
+                    Inst.bgmPlayer.SetMute(IsBGM == false);
+                    foreach (AudioSource src in Inst.bgmPlayer.GetComponentsInChildren<AudioSource>(true)) src.ignoreListenerVolume = true;
+                }
                 AudioListener.volume = IsEffectSound ? 1f : 0f;
             }
         }
