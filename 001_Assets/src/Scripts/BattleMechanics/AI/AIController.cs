@@ -264,7 +264,7 @@ namespace Torvaria
 
             AData data = CharacterTable.GetUltimateSkill(agent.TableData);
             GameObject target = GetPriorTarget();
-            if (data == null || target == null)
+            if (data == null || target == null || !(agent.GetAC() as ActionController).CheckCoolTime(data))
             {
                 ForceUltimateSkill();
                 return;
