@@ -107,7 +107,7 @@ namespace Torvaria
                     continue;
                 if(!Fensanix.Identifier.Instance.IsOpposition(eff.GetOwner().layer, target.layer))
                     continue;
-                if((eff.GetOwner().transform.position - target.transform.position).magnitude > minRadius)
+                if((transform.position - target.transform.position).magnitude > minRadius)
 	                SuckIn(target);
 	            else
 	                list.Add(target);
