@@ -183,7 +183,8 @@ namespace Torvaria
         {
             var remainTime = 0;
             var remainBeginTime = 0;
-            mTabs[mIndexCrystalUse].gameObject.SetActive(References._GamerData.mEventInfo.mCrystalUseEventInfo.IsOpen((int)References._GamerData.nowTime));
+            mTabs[mIndexCrystalUse].gameObject.SetActive(References._GamerData.mEventInfo.mCrystalUseEventInfo != null &&
+                References._GamerData.mEventInfo.mCrystalUseEventInfo.IsOpen((int)References._GamerData.nowTime));
             mTabs[mIndexCrystalBuy].gameObject.SetActive(References._GamerData.mEventInfo.mCrystalBuyEventInfo != null &&
                 References._GamerData.mEventInfo.mCrystalBuyEventInfo.IsOpen((int)References._GamerData.nowTime));
             for (int i = 0; i < mIndexPacakges.Count; i++)
