@@ -38,6 +38,11 @@ namespace Torvaria
             Stat.globalEventOnChangeHP += this.OnChangeHP;
         }
 
+        void OnDestroy()
+        {
+            Stat.globalEventOnChangeHP -= this.OnChangeHP;
+        }
+
         void OnChangeHP(object[] _params)
         {
             var attacker = _params[1] as ActionAgent;
