@@ -82,6 +82,7 @@ public class SpawnInfo : ASpawnerInterface
 		private int numEnt;
 		private int remainder; // 실행 가능한 횟수.
 		private int deathCount;
+		private int spawnCount;
 
 		private void CheckCall(ATemplateBaseEvent[] _events) {
 				if (_events == null) return;
@@ -301,7 +302,9 @@ public class SpawnInfo : ASpawnerInterface
 			ArrayList action_info = new ArrayList();
 			action_info.Add( (searched[Random.Range( 0, searched.Count )] as ActionAgent).gameObject );
 
-			item.GetComponent<AIController>().ForceNewAction( action_info );
+			AIController itemAI = item.GetComponent<AIController>();
+			if( itemAI == null ) continue;
+			itemAI.ForceNewAction( action_info );
 		}
 	}
 
@@ -406,7 +409,7 @@ public class SpawnInfo : ASpawnerInterface
 				}
 
 				if (remainder > 0) return;
-				if (deathCount < numEnt) return;
+				if (deathCount < numEnt || deathCount < spawnCount) return;
 				ReleaseAll();
 				CheckCall(funcOnAllDied);
 		}
@@ -450,6 +453,7 @@ public class SpawnInfo : ASpawnerInterface
 		private ActionAgent CreateCreature(AData _ltd, AData _ctd, Transform _parent) {
 				ActionAgent agent = null;
 				creatures.Add(agent = ActionAgentHelper.Create(_ctd, _parent));
+				++spawnCount;
 
 				InitAgent( agent, GetLevel( agent, _ltd.GetValueInt( StageLevelTableKey.level ), stageID), _ltd.GetValueSingle( StageLevelTableKey.hp_rate ), manualDirection, OnDied,
 					GetAITable( agent, _ltd ), OnAppearFirstTarget, GetSight( agent, _ltd ), GetMoveLimit( agent, _ltd ), _ltd.GetValueSingle( StageLevelTableKey.ai_delay ) );
