@@ -143,6 +143,7 @@ public class TopMenuUpperObject : MonoBehaviour
     /// </summary>
     public void DelteUI()
     {       
+        mUICount = mHideEvents.Count - 1;
         mHideEvents.RemoveAt(mUICount);
     }
 
