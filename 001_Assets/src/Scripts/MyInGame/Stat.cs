@@ -398,7 +398,7 @@ public class Stat : IStat
     public void SetHP(float _hp)
     {
         float diff = hp - _hp;
-        float maxHP = totalParameter.elements[(int)Parameter.ElementIndex.HP_MAX];
+        float maxHP = HPMax;
         if (maxHP < _hp) {
             hp = maxHP;
         } else {
@@ -540,7 +540,7 @@ public class Stat : IStat
         var decAmount = 0f;
         var remHPToBe = HPMax*_rate;
         if(remHPToBe >= HP) {
-            decAmount = remHPToBe;
+            decAmount = 0f;
         } else {
             decAmount = HP-remHPToBe;
         }
@@ -1087,6 +1087,13 @@ public class Stat : IStat
             case Parameter.ElementIndex.RES_FIRE:
             case Parameter.ElementIndex.RES_ELEC:
             case Parameter.ElementIndex.RES_SLOW:
+            case Parameter.ElementIndex.RES_STUN:
+            case Parameter.ElementIndex.HP_RESTORE:
+            case Parameter.ElementIndex.PIERCE_RATE:
+            case Parameter.ElementIndex.GAUGE_RESTORE:
+            case Parameter.ElementIndex.EVASION:
+            case Parameter.ElementIndex.HIT:
+            case Parameter.ElementIndex.DODGE:
                 UpdateResistState((int)_index);
                 break;
             case Parameter.ElementIndex.GAUGE_UP:
@@ -1120,6 +1127,9 @@ public class Stat : IStat
             UpdateResistState((int)Parameter.ElementIndex.RES_FIRE);
             UpdateResistState((int)Parameter.ElementIndex.RES_ELEC);
             UpdateResistState((int)Parameter.ElementIndex.RES_SLOW);
+            UpdateResistState((int)Parameter.ElementIndex.PIERCE_RATE);
+            UpdateResistState((int)Parameter.ElementIndex.HIT);
+            UpdateResistState((int)Parameter.ElementIndex.DODGE);
             UpdateGaugeUp();
         }
         if (globalEventOnUpdateParam != null) {
