@@ -139,7 +139,7 @@ namespace Torvaria {
             mLock.SetActive(IsLock);
 
             if (mBtnCollider != null)
-                mBtnCollider.enabled = IsLock;
+                mBtnCollider.enabled = !IsLock;
 
             mLockLevel.text = _Lv.ToString();
 
