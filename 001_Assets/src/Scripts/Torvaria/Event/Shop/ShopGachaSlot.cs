@@ -56,10 +56,12 @@ namespace Torvaria
 		public GameObject _TimeBack;
 
 		private GameObject goEffect = null;
+		private bool _Started = false;
 		#endregion
 
 		// Use this for initialization
 		void Start () {
+			_Started = true;
 			ShopGachaUI s = LobbySceneLogic.Inst.shopUpperObject.mShopMainUI.mShopGachaUI;
 			if(s == null)
 			{
@@ -76,6 +78,18 @@ namespace Torvaria
 
 		void OnEnable()
 		{
+			if(!_Started)
+			{
+				return;
+			}
+			ShopGachaUI s = LobbySceneLogic.Inst.shopUpperObject.mShopMainUI.mShopGachaUI;
+			if(s == null)
+			{
+				return;
+			}
+			s.GachaEvent -= onGachaEvent;
+			s.GachaEvent += onGachaEvent;
+			s.InvokeGaChaEvent();
 		}
 
 		void OnDisable()
