@@ -190,6 +190,7 @@ namespace Torvaria
                 }
                 else if (skillPoint <= 0)
                 {
+                    maxGold -= cGold;
                     break;
                 }
 
