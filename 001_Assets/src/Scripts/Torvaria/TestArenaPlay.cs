@@ -204,7 +204,7 @@ namespace Torvaria
 
 				foreach (DictionaryEntry kvp in GameDataRepository.Inst.GetCharacterTable())
 				{
-					AData td = GameDataRepository.Inst.GetData(handle, kvp.Value as string);
+					AData td = GameDataRepository.Inst.GetData(handle, kvp.Key as string);
 
 					// variation
 					if (baseTD == td)
