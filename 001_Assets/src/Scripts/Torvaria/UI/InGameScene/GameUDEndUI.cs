@@ -74,6 +74,7 @@ namespace Torvaria
 
 			if (References._GamerData.infiniteRecord.floor % 5 == 0)
 			{
+				References._GamerData.SetAchievement(_msg.data["user"]);
 				Show( References._GamerData.infiniteRecord.floor );
 			}
 			else
