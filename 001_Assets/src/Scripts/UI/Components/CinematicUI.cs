@@ -19,7 +19,7 @@ namespace Torvaria
         
         public void StartCinematic()
         {
-            if (gameObject.activeSelf == false || enabled == false)
+            if (gameObject.activeInHierarchy == false || enabled == false)
             {
                 Debug.Log("queue");
                 queueStart = true;
