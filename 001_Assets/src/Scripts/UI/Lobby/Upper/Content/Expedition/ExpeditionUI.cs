@@ -34,6 +34,7 @@ namespace Torvaria
                 mTableId = int.Parse(_Data.hunt_no);
                 IsHunting = true;
                 mEndTime = _Data.e_time;
+                SetRemainTime((int)References._GamerData.nowTime);
                 if (mRTime < 0)
                     IsComplete = true;
                 else
