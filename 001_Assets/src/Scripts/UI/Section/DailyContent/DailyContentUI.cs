@@ -31,7 +31,7 @@ namespace Torvaria
 
             if (_eDailyContent == DailyContent.DailyEvent)
             {
-                LobbySceneLogic.Inst.contentUpperObject.mBonusEventUI.Show(null);
+                LobbySceneLogic.Inst.contentUpperObject.mBonusEventUI.Show();
             }
             else if (_eDailyContent == DailyContent.GuildEvent)
             {
