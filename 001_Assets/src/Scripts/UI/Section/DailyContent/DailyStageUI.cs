@@ -190,6 +190,8 @@ namespace Torvaria
             {
                 if (References._GamerData.CompareDaily(_OpenDay))
                 {
+                    mDay = _Day;
+                    SetComplete(false);
                 }
                 else
                 {
