@@ -53,6 +53,10 @@ namespace Torvaria
                 }
             }
             buffs.Clear();
+            foreach(DictionaryEntry d in icons)
+            {
+                (d.Key as HPBar).eventOnUpdate -= new Util.BaseDelegateParams(OnUpdate);
+            }
             icons.Clear();
         }
 
