@@ -48,6 +48,8 @@ namespace Torvaria {
             rarityId = _Servant.rarityId;
             characterType = _Servant.characterType;
             servantSlot = _Servant.servantSlot;
+            servantGear = _Servant.servantGear;
+            servantSuperGear = _Servant.servantSuperGear;
             heroGear = _Servant.heroGear;
             skillList = _Servant.skillList;
             dummySkillList = _Servant.dummySkillList;
@@ -437,7 +439,7 @@ namespace Torvaria {
 
             float[] CharacterTotalParam = Stat.Parameter.CreateEmptyElements();
             for (int i = 0; i < CharacterTotalParam.Length; ++i) {
-                CharacterTotalParam[i] = BaseParam[i] + baseCharacterGradeParam[i] + CharacterLevelParam[i] + CharacterGradeParam[i] * level + CharacterRarityParam[i];
+                CharacterTotalParam[i] = BaseParam[i] + baseCharacterGradeParam[i] + CharacterLevelParam[i] + CharacterGradeParam[i] * _Level + CharacterRarityParam[i];
             }
 
             return CharacterTotalParam;
