@@ -96,7 +96,8 @@ namespace Torvaria
 
             foreach (Transform slot in pasSkillSlots)
             {
-                Destroy(slot.GetChild(0).gameObject);
+                if (slot.childCount > 0)
+                    Destroy(slot.GetChild(0).gameObject);
             }
         }
     }
