@@ -11,9 +11,9 @@ namespace Torvaria
 
         private void OnRequestAddItem()
         {
-            stageNum += 50000;
+            int requestStageNum = stageNum + 50000;
 
-            NetworkProcessor.Inst.Request(new Net.Request.Cheat.AddGuildDungeonCount(References._GamerData.myGuild.mNum, dungeonNum, stageNum, count), OnResponseAddItem);
+            NetworkProcessor.Inst.Request(new Net.Request.Cheat.AddGuildDungeonCount(References._GamerData.myGuild.mNum, dungeonNum, requestStageNum, count), OnResponseAddItem);
         }
 
         private void OnResponseAddItem(Msg.ResultRequestServer _msg)
