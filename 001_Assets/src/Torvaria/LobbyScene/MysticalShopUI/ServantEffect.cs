@@ -85,7 +85,7 @@ namespace Torvaria
             }
             LobbySceneLogic.Inst.PlayAudio(LobbyAudio.GuardianRarity);
 
-            StartCoroutine(SetStarParticle(_Servant.grade - 1, obj.transform.position));
+            StartCoroutine(SetStarParticle(_Servant.grade, obj.transform.position));
             return obj;
         }
   
