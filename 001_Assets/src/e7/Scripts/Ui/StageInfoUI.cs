@@ -381,7 +381,10 @@ namespace Torvaria
 		void OnResponseBegin(Msg.ResultRequestServer _msg)
 		{
 			if (Net.Response.CheckErrorMsg(_msg.error, _msg.result) == false)
+			{
+				IsClick = false;
 				return;
+			}
 
 			References._GamerData.NowTimePass(
 				double.Parse(_msg.data["now"].ToJson()));
