@@ -389,6 +389,10 @@ namespace Fensanix.Action
 
                 foreach (AggroInfo ai in removes)
                 {
+                    if (highestInfo == ai)
+                    {
+                        highestInfo = null;
+                    }
                     targets.Remove(ai);
                 }
             }
