@@ -315,7 +315,7 @@ namespace Fensanix.Action
                                                        bool _semi,
                                                    ArrayList _exclusion)
         {
-            float range = (_width > _height) ? _width : _height;
+            float range = Mathf.Sqrt(_width * _width + _height * _height);
             Collider[] hits = Physics.OverlapSphere(_pos, range, (int)_layerMask);
             if (hits.Length == 0)
             {
