@@ -16,7 +16,11 @@ namespace Fensanix.Action
             if ( _go == null )
                 return null;
 
-            return _go.GetComponent<ActionAgentContainer>().Agent;
+            ActionAgentContainer container = _go.GetComponent<ActionAgentContainer>();
+            if ( container == null )
+                return null;
+
+            return container.Agent;
         }
 
         public static AActionAgent Get(Transform _t)
