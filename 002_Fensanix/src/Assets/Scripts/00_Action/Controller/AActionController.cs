@@ -22,6 +22,7 @@ namespace Fensanix.Action
         bool    superArmor = false;
         Util.BaseDelegateParams deleOnStartAction = null;
         bool    goAction = false;
+        Coroutine goActionCoroutine = null;
 
         protected abstract IDefaultActionDatas GetDefaultActionDatas();
 
@@ -310,7 +311,7 @@ namespace Fensanix.Action
                 return false;
             }
 
-            agent.StartCoroutine(CoroutineStartGoAction(CheckSubstitute(_data), _pos));
+            goActionCoroutine = agent.MBEvents.StartCoroutine(CoroutineStartGoAction(CheckSubstitute(_data), _pos));
             return true;
         }
 
@@ -324,7 +325,18 @@ namespace Fensanix.Action
             yield return new WaitForSeconds(interval);
 
             goAction = false;
+            goActionCoroutine = null;
             StartAction(_data);
+        }
+
+        void StopGoAction()
+        {
+            if (goActionCoroutine != null)
+            {
+                agent.MBEvents.StopCoroutine(goActionCoroutine);
+                goActionCoroutine = null;
+            }
+            goAction = false;
         }
 
         void OnPlayActionDelayed(object[] _params)
@@ -479,6 +491,7 @@ namespace Fensanix.Action
             }
 
             animProc.Stop();
+            StopGoAction();
 
             waitingInstances.Clear();
 
@@ -610,6 +623,7 @@ namespace Fensanix.Action
 
             ma.SetActive(false);
             ur.Stop();
+            StopGoAction();
 
             OnStartDamaged();
 
@@ -657,6 +671,7 @@ namespace Fensanix.Action
             ma.SetActive(false);
             ur.Stop();
             animProc.Stop();
+            StopGoAction();
 
             RotateOnHit(_effPos);
             downAnimProc.SetDown(_downTime);
