@@ -117,7 +117,7 @@ namespace Fensanix
 					return true;
 				}
 
-				if( _skillData == skillData && _target != target )
+				if( _skillData == skillData && _target == target )
 					return true;
 
 				skillData	= _skillData;
