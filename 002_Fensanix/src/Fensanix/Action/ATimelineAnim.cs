@@ -147,7 +147,7 @@ namespace Fensanix
 				if( animSpeed.Contains( curAnim.animName ) == true )
 					animSpeedTable = (float)animSpeed[ curAnim.animName ];
 
-				return Mathf.Min( 1.0f, ( Time.time - timeStamp ) / curAnim.length / animSpeedTable );
+				return Mathf.Min( 1.0f, ( Time.time - timeStamp ) * curAnim.speed * animSpeedTable / curAnim.length );
 			}
 
 			public bool GetAnimState( string _animName )
