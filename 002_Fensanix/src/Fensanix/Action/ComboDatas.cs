@@ -72,6 +72,8 @@ namespace Fensanix
 					AData skillData = AActionSemantics.Inst.GetSkillTableData( i );
 					comboDatas.Add( skillData );
 				}
+				if( comboCount >= comboDatas.Count )
+					comboCount = 0;
 			}
 
 			/// <summary>
