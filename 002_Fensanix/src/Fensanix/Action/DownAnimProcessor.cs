@@ -55,6 +55,8 @@ namespace Fensanix
 					MonoBehaviourFunctions.Inst.CallFuncAfterSeconds( 0.7f + _time, delegate( object[] _params ) 
 					{ 
 						Stop(); 
+						if( eventOnComplete != null )
+							eventOnComplete();
 					}, null );
 				}
 
