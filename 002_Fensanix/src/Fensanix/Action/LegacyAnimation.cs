@@ -92,7 +92,8 @@ namespace Fensanix.Action
             AnimationState s = anim[_animName];
             if (s == null) return false;
             speedScale[_animName] = _speed;
-            s.speed = _speed;
+            if (pause) orgSpeed[_animName] = _speed;
+            else s.speed = _speed;
             return true;
         }
 
