@@ -312,7 +312,7 @@ namespace Fensanix
 				float prevFov = curFov;
 				curFov += Time.deltaTime * speed;
 
-				if( (prevFov - _fov) * (curFov - _fov) < 0 ) {
+				if( (prevFov - _fov) * (curFov - _fov) <= 0 ) {
 					_cam.fieldOfView = _fov;
 					break;
 				}
