@@ -61,7 +61,7 @@ namespace Fensanix
 				if( columns[i] != "" ) {
 					break;
 				}
-				newColumns.Remove(columns[i]);
+				newColumns.RemoveAt(i);
 			}
 			return (string[])newColumns.ToArray( typeof(string) );
 		}
