@@ -14,7 +14,7 @@ namespace Fensanix {
             get { return curActive; }
         }
         public void SetActive<T>(bool _active) where T : MonoBehaviour {
-            if(parents == null) parents = new Transform[1] { this.transform };
+            if(parents == null || parents.Length == 0) parents = new Transform[1] { this.transform };
             foreach(Transform parent in parents) {
                 SetActive<T>(parent, _active);
             }
