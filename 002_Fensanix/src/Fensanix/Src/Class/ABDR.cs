@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.IO;
+using System.Globalization;
 using UnityEngine;
 
 namespace Fensanix
@@ -149,7 +150,7 @@ namespace Fensanix
             else
             {
                 float n;
-                if (!float.TryParse(_value, out n))
+                if (!float.TryParse(_value, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out n))
                     throw new Exception("Invalid Type Casting: (" + curParsingRow + "," + curParsingCol + ")");
                 _table.Add(_key, n);
             }
@@ -224,7 +225,7 @@ namespace Fensanix
                     if (_defaultValues[i] == "")
                         list.Add(0f);
                     else
-                        list.Add((float.Parse(_defaultValues[i])));
+                        list.Add((float.Parse(_defaultValues[i], CultureInfo.InvariantCulture)));
                 }
                 else if (_types[i] == intArrayTypeName)
                 {
