@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Text;
 using UnityEngine;
@@ -172,12 +173,13 @@ namespace Fensanix
         }
         private string GenerateID(string _line, int[] _unused)
         {
-            return _line.Substring(0, _line.IndexOf("\t"));
+            int tab = _line.IndexOf("\t");
+            return tab < 0 ? _line : _line.Substring(0, tab);
         }
         private string GenerateIDs(string _line, int[] _param)
         {
             string[] bytes = _line.Split('\t');
-            if (bytes.Length <= 0)
+            if (bytes.Length <= _param[0])
                 return "";
 
             //컬럼_번호
@@ -349,7 +351,7 @@ namespace Fensanix
                 string str = GetValue(_index);
                 if (str == "")
                     return 0f;
-                return float.Parse(str);
+                return float.Parse(str, CultureInfo.InvariantCulture);
             }
             public string GetValue(string _key)
             {
@@ -367,7 +369,7 @@ namespace Fensanix
                 string str = GetValue(_key);
                 if (str == "")
                     return 0f;
-                return float.Parse(str);
+                return float.Parse(str, CultureInfo.InvariantCulture);
             }
         }
         #endregion
