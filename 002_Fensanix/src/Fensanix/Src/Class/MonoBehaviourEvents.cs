@@ -44,7 +44,10 @@ namespace Fensanix
         public void ReplaceEvents(Hashtable _events)
         {
             events = _events;
-            updateEvents.AddRange(events[UpdateEvent] as ArrayList);
+            updateEvents = events[UpdateEvent] as ArrayList;
+            if (updateEvents == null)
+                updateEvents = new ArrayList();
+            events[UpdateEvent] = updateEvents;
         }
 
         private void Wait(EventOp _op, string _event, Util.BaseDelegateParams _delegate)
