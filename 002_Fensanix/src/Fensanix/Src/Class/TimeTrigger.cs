@@ -62,7 +62,7 @@ namespace Fensanix
 
             float deltaTime = (float)_params[0];
             ArrayList clearInsts = new ArrayList();
-            foreach (Instance i in instances)
+            foreach (Instance i in new ArrayList(instances))
             {
                 i.time -= deltaTime;
                 if (i.time <= 0f)
@@ -73,6 +73,7 @@ namespace Fensanix
                     if (clear)
                     {
                         updating = false;
+                        clear = false;
                         Clear();
                         return;
                     }
