@@ -355,8 +355,9 @@ namespace Player
                 // prefab of its own below the depth the placeholder fills
                 GameObject Row(GameObject _old, Component _holder, Type _slot)
                 {
+                    string name = _old.name;
                     UnityEngine.Object.DestroyImmediate(_old);
-                    GameObject row = Placeholders.Template(_old.name);
+                    GameObject row = Placeholders.Template(name);
                     row.transform.parent = _holder.transform;
                     row.AddComponent(_slot);
                     row.SetActive(false);
