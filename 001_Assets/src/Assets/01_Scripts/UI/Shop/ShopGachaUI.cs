@@ -132,6 +132,7 @@ namespace Torvaria
 
 		public void Refresh()
 		{
+			this.RemoveChildAll();
 			this.SetPenal();
 		}
 
