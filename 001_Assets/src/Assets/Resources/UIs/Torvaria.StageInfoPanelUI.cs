@@ -401,21 +401,23 @@ namespace Torvaria
                     RewardCount++;
                 }
 
-                for (int i = 0; i < RewardCount; i++)
+                int slot = 0;
+                for (int i = 0; i < StageTableKey.count_drop_item; i++)
                 {
                     int tableID = CurStageTable.GetValueInt(StageTableKey.drop_item_id + "_" + (i + 1).ToString());
                     if (tableID == 0)
                     {
                         continue;
                     }
-                    if (i + 1 > mItemIcons.Count)
+                    if (slot + 1 > mItemIcons.Count)
                     {
                         AddItemIcon(tableID, mItemGrid.transform);
                     }
                     else
                     {
-                        mItemIcons[i].GetComponent<ShopItemSlot>().InitData(tableID, 0, false);
+                        mItemIcons[slot].GetComponent<ShopItemSlot>().InitData(tableID, 0, false);
                     }
+                    slot++;
                 }
                 for (int i = RewardCount; i < mItemIcons.Count; i++)
                 {
@@ -442,21 +444,23 @@ namespace Torvaria
                     RewardCount++;
                 }
 
-                for (int i = 0; i < RewardCount; i++)
+                int slot = 0;
+                for (int i = 0; i < GuildStageTabelKey.Clear_Item_Count; i++)
                 {
                     int tableID = CurStageTable.GetValueInt(GuildStageTabelKey.Clear_item_id + "_" + (i + 1).ToString());
                     if (tableID == 0)
                     {
                         continue;
                     }
-                    if (i + 1 > mItemIcons.Count)
+                    if (slot + 1 > mItemIcons.Count)
                     {
                         AddItemIcon(tableID, mItemGrid.transform);
                     }
                     else
                     {
-                        mItemIcons[i].GetComponent<ShopItemSlot>().InitData(tableID, 0, false);
+                        mItemIcons[slot].GetComponent<ShopItemSlot>().InitData(tableID, 0, false);
                     }
+                    slot++;
                 }
                 for (int i = RewardCount; i < mItemIcons.Count; i++)
                 {
