@@ -542,7 +542,7 @@ namespace Torvaria
 		{
 			AData udGroup = GameDataRepository.Inst.GetUDGroupTableData (_groupID);
 			
-			for (int i=1;i<UnlimitedDungeonStageTableKey.count_type;i++)
+			for (int i=1;i<=UnlimitedDungeonStageTableKey.count_type;i++)
 			{
 				string typeIndex = Define.String.ArraySep + i.ToString("00");
 				int typeID = udGroup.GetValueInt (UnlimitedDungeonStageTableKey.type + typeIndex);
