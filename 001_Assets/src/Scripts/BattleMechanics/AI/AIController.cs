@@ -290,7 +290,7 @@ namespace Torvaria
             }
 
             AData data = CharacterTable.GetActiveSkill(agent.TableData, _index);
-            if (data == null)
+            if (data == null || !(agent.GetAC() as ActionController).CheckCoolTime(data))
             {
                 return;
             }
