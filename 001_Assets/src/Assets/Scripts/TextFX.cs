@@ -175,6 +175,11 @@ namespace Torvaria
 			instTextFX = this;
 		}
 
+		void OnDestroy () {
+			Stat.globalEventOnChangeHP -= OnChangeHP;
+		}
+
+
 		public void SetAbnormalState(Transform _target, SkillTable.AbnormalStateType _type) {
 			Info info = null;
 			switch(_type)
