@@ -471,7 +471,7 @@ namespace Fensanix.Action
 
         private static float GetDamageEffectScale(GameObject _target)
         {
-            AActionAgent agent = _target.GetComponent<ActionAgentContainer>().Agent;
+            AActionAgent agent = ActionAgentContainer.Get(_target);
             if (agent == null)
             {
                 return 1f;
