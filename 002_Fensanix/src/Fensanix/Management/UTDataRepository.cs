@@ -101,7 +101,7 @@ namespace Fensanix
 						continue;
 					}
 					float _float = 0f;
-					if( float.TryParse( values[i], out _float ) ) {
+					if( float.TryParse( values[i], System.Globalization.NumberStyles.Float | System.Globalization.NumberStyles.AllowThousands, System.Globalization.CultureInfo.InvariantCulture, out _float ) ) {
 						datas.Table.Add( columns[i], _float );
 						continue;
 					}
