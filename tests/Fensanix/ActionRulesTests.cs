@@ -126,6 +126,27 @@ namespace Tests.Fensanix
             Assert.True(aggro.Contains(t2.gameObject));
             Engine.Seconds(1f);
             Assert.False(aggro.Contains(t2.gameObject));
+            Assert.Null(aggro.Highest);                                  // the decayed highest is not kept
+        }
+
+        [Fact]
+        public void TimersSetOrClearedByAListenerLeaveTheOthersToFire()
+        {
+            AActionAgent agent = NewAgent("agent");
+            var timers = agent.AddInstance<TimeTrigger>(agent);
+            int fired = 0;
+
+            timers.Add(0.1f, p => timers.Add(0.1f, q => fired++));
+            Engine.Seconds(0.5f);
+            Assert.Equal(1, fired);
+            Assert.Equal(0, timers.Count);
+
+            timers.Add(0.1f, p => timers.Clear());
+            Engine.Seconds(0.5f);
+            timers.Add(0.1f, p => fired++);
+            timers.Add(0.3f, p => fired++);
+            Engine.Seconds(0.5f);
+            Assert.Equal(3, fired);
         }
     }
 }

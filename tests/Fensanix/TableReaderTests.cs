@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Text;
 using Fensanix;
@@ -133,6 +134,25 @@ namespace Tests.Fensanix
             Assert.Equal(new object[] { 1, 2 }, two.GetValueArray("list").ToArray());
             Assert.Equal(2, b.Count(t));
             Assert.Null(b.Get(t, 3));
+        }
+
+        [Fact]
+        public void DecimalsReadTheSameOnACommaDecimalDevice()
+        {
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                var h = new Handle();
+                Gdr0.LoadTable(h, WriteGdr("comma", "101\tKnight\t45\t1.5"));
+                Assert.Equal(1.5f, h.GetData(101).GetValueSingle("rate"));
+
+                Bdr b = NewBdr();
+                int t = b.Load(BdrHead + "1\tSword\t2.5\t3\n2\t\t\t\n", true);
+                Assert.Equal(2.5f, b.Get(t, 1).GetValueSingle("rate"));
+                Assert.Equal(0.5f, b.Get(t, 2).GetValueSingle("rate"));
+            }
+            finally { CultureInfo.CurrentCulture = culture; }
         }
 
         [Fact]

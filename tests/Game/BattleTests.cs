@@ -29,6 +29,8 @@ namespace Tests.Game
                 Assert.Matches("_damage\\(Clone\\) label=\"\\d+\"", screen);   // the hits' damage numbers
                 Assert.Matches("gauge sprite=- fill=0\\.\\d+", screen);         // a mob's HP bar down
                 Assert.Contains("Mob_OrcArcher(Clone)", screen);       // wave 2, once wave 1 has died
+                foreach (string moment in screen.Split("\ntextFX\n"))   // all of it: no goblin's HP bar beside an archer
+                    if (moment.Contains("Mob_OrcArcher")) Assert.DoesNotContain("level label=\"Lv.1\"", moment);
                 Assert.Contains("mGold label=\"120\"", screen);         // the stage's gold on the result
                 Assert.Contains("Exp label=\"EXP 35\"", screen);        // the hero's EXP from the stage
                 Assert.Contains("gold label=\"620\"", screen);          // back in the Lobby
