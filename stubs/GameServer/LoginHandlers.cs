@@ -123,7 +123,7 @@ namespace Torvaria.GameServer
                 ["spoint"] = new JsonObject { ["count"] = a.SkillPoint, ["u_time"] = r.Now },
                 ["league"] = new JsonObject { ["count"] = a.LeagueCount, ["n_time"] = a.LeagueNext, ["e_time"] = a.DailyStart + 86400, ["t_rank"] = a.LeagueBest },
                 ["leagueup"] = new JsonObject { ["count"] = a.LeagueUpCount, ["n_time"] = a.LeagueUpNext, ["e_time"] = a.DailyStart + 86400, ["t_rank"] = a.LeagueUpBest },
-                ["free_shop"] = new JsonObject { ["g_count"] = a.GBoxCount, ["g_time"] = a.GBoxNext, ["c_count"] = a.JBoxNext <= r.Now ? 1 : 0, ["c_time"] = a.JBoxNext, ["e_time"] = 0 },
+                ["free_shop"] = new JsonObject { ["g_count"] = a.GBoxCount, ["g_time"] = a.GBoxNext, ["c_count"] = a.JBoxNext <= r.Now ? 1 : 0, ["c_time"] = a.JBoxNext, ["e_time"] = r.Now - r.Now % 3600 + 3600 },
                 ["chat"] = new JsonObject { ["count"] = 0, ["e_time"] = a.DailyStart + 86400 },
                 ["contents"] = new JsonObject(), ["stage_count"] = StageHandlers.StageCountJson(a), ["gacha"] = ShopHandlers.GachaJson(a),
                 ["package"] = new JsonObject(), ["refresh"] = new JsonObject { ["league"] = a.LeagueResets, ["leagueup"] = a.LeagueUpResets },   // count resets today
