@@ -1,6 +1,6 @@
 // Stand-in for the game's server: the requests of the login flow (not the game's server code).
 // Each reply holds what the client's response handler reads (LoginGuestUI, LoginSelectUI, ServerSelectUI, NickNameUI,
-// LobbyClock, WorldBossUI); later issues add the handlers of their jobs with Server.On(path, handler).
+// LobbyClock, WorldBossUI); the other jobs' handlers are added with Server.On(path, handler).
 using System;
 using System.Linq;
 using System.Text.Json.Nodes;

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Tests.Game
 {
-    // Issue 16's jobs through the start program: achievements, missions, bonus/daily stages, the endless dungeon, expeditions,
+    // The contents' jobs through the start program: achievements, missions, bonus/daily stages, the endless dungeon, expeditions,
     // the lobby's tutorial and cutscenes; then the server rules they rest on.
     public class ContentTests
     {

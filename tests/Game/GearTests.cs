@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Tests.Game
 {
-    // The guardians' gear (issue 13): the jobs' scripts (player/gear-*.txt) through the start program against the server
+    // The guardians' gear: the jobs' scripts (player/gear-*.txt) through the start program against the server
     // stand-in, then the server's rules they rest on.
     public class GearTests
     {

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Tests.Game
 {
-    // Issue 18: the guild's jobs through the start program (player/guild-*.txt after player/login.txt), then the rules the
+    // The guild's jobs through the start program (player/guild-*.txt after player/login.txt), then the rules the
     // server stand-in keeps for them.
     public class GuildTests
     {

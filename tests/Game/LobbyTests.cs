@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Tests.Game
 {
-    // Issue 10: the Lobby's jobs through the start program (player/lobby-*.txt after player/login.txt), then the rules the
+    // The Lobby's jobs through the start program (player/lobby-*.txt after player/login.txt), then the rules the
     // server stand-in keeps for them.
     public class LobbyTests
     {

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Tests.Game
 {
-    // Issue 19, job 4: the developers' test scenes beside the game (player/tools-device, -card, -tap, -sample, -bundle):
+    // The developers' test scenes beside the game (player/tools-device, -card, -tap, -sample, -bundle):
     // `scene NAME` loads one of the scene table, `tilt`, `drag`, `touch` and `gui` are the device's and the editor's input,
     // `transform PATH` prints where an object is.
     public class ToolSceneTests

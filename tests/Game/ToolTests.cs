@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Tests.Game
 {
-    // Issue 19: the developers' tools in their test scenes (player/tools-*.txt after player/login.txt: `scene NAME` loads a
+    // The developers' tools in their test scenes (player/tools-*.txt after player/login.txt: `scene NAME` loads a
     // test scene of the scene table, `fire` presses the editor's buttons).
     public class ToolTests
     {
