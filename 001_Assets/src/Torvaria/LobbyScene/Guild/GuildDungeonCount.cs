@@ -11,9 +11,7 @@ namespace Torvaria
 
         private void OnRequestAddItem()
         {
-            int requestStageNum = stageNum + 50000;
-
-            NetworkProcessor.Inst.Request(new Net.Request.Cheat.AddGuildDungeonCount(References._GamerData.myGuild.mNum, dungeonNum, requestStageNum, count), OnResponseAddItem);
+            NetworkProcessor.Inst.Request(new Net.Request.Cheat.AddGuildDungeonCount(References._GamerData.myGuild.mNum, dungeonNum, stageNum + Stage.guildDungeonIndex, count), OnResponseAddItem);
         }
 
         private void OnResponseAddItem(Msg.ResultRequestServer _msg)
