@@ -369,7 +369,7 @@ namespace Torvaria
                 int a = mBossNum;
                 a--;
                 if (a < (int)Boss.Eden)
-                    a = (int)Boss.Eden + (int)Define.Value.BossCount - 1;
+                    a = (int)Boss.Eden + Define.Value.BossCount - 1;
                 // bossno -1
                 NetworkProcessor.Inst.Request(new Torvaria.Net.Request.Guild.WorldBoss.before(References._GamerData.myGuild.mNum, a), OnResponseWorldBossLastWeekGuild);
                 mJoinMemberCount.text = string.Empty;
