@@ -459,8 +459,8 @@ namespace Tests.Game
                 var a = Play.Account(server);
                 a.StageStars[1] = 3;                                                  // past the Lobby's opening story
                 a.TeamLevel = 16;
-                a.Guardians[101].Level = 60;                                          // a hero who wins both fights
-                a.Guardians[201] = new Guardian { No = 201 };
+                a.Guardians[101].Level = 60;                                          // a hero and a golem who win both fights
+                a.Guardians[201] = new Guardian { No = 201, Level = 60 };             // (a weak one chases the archers out of sight)
                 int today = (int)System.DateTimeOffset.FromUnixTimeSeconds(server.Now).UtcDateTime.DayOfWeek;
                 server.ClockOffset = (6 - today) * 86400 + ToHour(server, 15);       // a Saturday, 15:00: bonus stage 2's window
                 var asked = new System.Collections.Concurrent.ConcurrentQueue<string>();
