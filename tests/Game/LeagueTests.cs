@@ -198,7 +198,7 @@ namespace Tests.Game
                 Assert.Equal(new List<int> { 104 }, a.LeagueUpTeams["A"]);              // the defence teams set
                 Assert.Equal(new List<int> { 103 }, a.LeagueUpTeams["B"]);
                 Assert.Equal(new List<int> { 102 }, a.LeagueUpTeams["C"]);
-                Assert.Contains("Icon sprite=Icon_Hero_Seren", screen);
+                Assert.Contains("\nIcon sprite=Icon_Hero_Mireu\n", screen);              // the strongest defence team shown (B, Lv.30)
                 Assert.Contains("label label=\"도전 횟수가 없습니다.\"", screen);       // refused: no fights left
                 Assert.Contains("mChanceCount label=\"5[FFFFFF]/5\"", screen);          // reset for crystals
                 Assert.Equal(90, a.Jewel);

@@ -334,12 +334,12 @@ namespace Torvaria
             power = _power;
             _party = References._GamerData.GetPartyObject(19);
             _power = _party.GetPower();
-            power = (power >= _power) ? power : _power;
             _maxid = (power >= _power) ? _maxid : 2;
+            power = (power >= _power) ? power : _power;
             _party = References._GamerData.GetPartyObject(20);
             _power = _party.GetPower();
-            power = (power >= _power) ? power : _power;
             _maxid = (power >= _power) ? _maxid : 3;
+            power = (power >= _power) ? power : _power;
             if (_maxid == 1) { _party = References._GamerData.GetPartyObject(18); }
             else if (_maxid == 2) { _party = References._GamerData.GetPartyObject(19); }
             else { _party = References._GamerData.GetPartyObject(20); }
