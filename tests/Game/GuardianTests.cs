@@ -287,6 +287,7 @@ namespace Tests.Game
                 Assert.Contains("mGrayIcon sprite=Icon_Guardian_MoonPriest", buffs);
                 Assert.Contains("mInActiveLabel label=\"0/10\"", buffs);
                 Assert.Contains("mEffectName label=\"물리 방어력 : 5%\"", buffs);
+                Assert.Contains("mEffectName label=\"마법 공격력 : 3%\"", buffs);      // a collection's second effect, its own value
             }
             finally { server.Stop(); }
         }

@@ -308,7 +308,7 @@ namespace Torvaria
                 else if (_SkillEffectIndex == (int)CollectionBuffSlot.EffectIndex.StatUp)
                 {
                     Stat.Parameter.ElementIndex _Index = (Stat.Parameter.ElementIndex)(int)_EffectTd.GetValueSingle(SkillEffectKey.value + Define.String.ArraySep + i.ToString() + "_2");
-                    _EffectDesc = SetStat(_Index, _EffectTd, _Grade);
+                    _EffectDesc = SetStat(_Index, _EffectTd, _Grade, i);
                 }
 
                 else if (_SkillEffectIndex == (int)CollectionBuffSlot.EffectIndex.SkillEffect)
@@ -337,10 +337,10 @@ namespace Torvaria
             return _DescList;
         }
 
-        string SetStat(Stat.Parameter.ElementIndex _Index, Fensanix.ANewGDR.AData _EffectTD, int _Grade)
+        string SetStat(Stat.Parameter.ElementIndex _Index, Fensanix.ANewGDR.AData _EffectTD, int _Grade, int _Slot)
         {
             string _Result = string.Empty;
-            float _OpValue = _EffectTD.GetValueSingle(SkillEffectKey.value + "_1_3");
+            float _OpValue = _EffectTD.GetValueSingle(SkillEffectKey.value + Define.String.ArraySep + _Slot.ToString() + "_3");
             float _Value = 0;
             float _OldValue = 0;
 
@@ -348,11 +348,11 @@ namespace Torvaria
 
             if (_OpValue == 2 || _OpValue == 4)
             {
-                _Value = _EffectTD.GetValueSingle(SkillEffectKey.value + "_1_1") * _Grade;
+                _Value = _EffectTD.GetValueSingle(SkillEffectKey.value + Define.String.ArraySep + _Slot.ToString() + "_1") * _Grade;
             }
             else if (_OpValue == 3 || _OpValue == 5)
             {
-                _Value = _EffectTD.GetValueSingle(SkillEffectKey.value + "_1_1") * _Grade * 100;
+                _Value = _EffectTD.GetValueSingle(SkillEffectKey.value + Define.String.ArraySep + _Slot.ToString() + "_1") * _Grade * 100;
             }
 
             string _t = string.Empty;
