@@ -510,7 +510,7 @@ namespace Torvaria
                 else if (5 == affectType)
                 {
                     Stat.Parameter.ElementIndex ElementIndex = (Stat.Parameter.ElementIndex)(int)(EffectTD.GetValueSingle(SkillEffectKey.value + Define.String.ArraySep + i.ToString() + "_2"));
-                    strDesc = SetStat(ElementIndex, EffectTD, _Level);
+                    strDesc = SetStat(ElementIndex, EffectTD, _Level, i);
                 }
                 // 스탯 디버프 증가
                 else if (11 == affectType)
@@ -526,22 +526,22 @@ namespace Torvaria
             return str;
 
         }
-        static string SetStat(Stat.Parameter.ElementIndex _Index, AData _EffectTD, int _Level)
+        static string SetStat(Stat.Parameter.ElementIndex _Index, AData _EffectTD, int _Level, int _Slot)
         {
             string str = string.Empty;
 
-            float result = _EffectTD.GetValueSingle(SkillEffectKey.value + "_1_3");
+            float result = _EffectTD.GetValueSingle(SkillEffectKey.value + Define.String.ArraySep + _Slot.ToString() + "_3");
             float amount = 0f;
 
             string percentString = string.Empty;
 
             if (result == 2f || result == 4)
             {
-                amount = _EffectTD.GetValueSingle(SkillEffectKey.value + "_1_1") + _EffectTD.GetValueSingle(SkillEffectKey.value_growth + "_1") * _Level;
+                amount = _EffectTD.GetValueSingle(SkillEffectKey.value + Define.String.ArraySep + _Slot.ToString() + "_1") + _EffectTD.GetValueSingle(SkillEffectKey.value_growth + Define.String.ArraySep + _Slot.ToString()) * _Level;
             }
             else if (result == 3f || result == 5f)
             {
-                amount = (_EffectTD.GetValueSingle(SkillEffectKey.value + "_1_1") + _EffectTD.GetValueSingle(SkillEffectKey.value_growth + "_1") * _Level) * 100f;
+                amount = (_EffectTD.GetValueSingle(SkillEffectKey.value + Define.String.ArraySep + _Slot.ToString() + "_1") + _EffectTD.GetValueSingle(SkillEffectKey.value_growth + Define.String.ArraySep + _Slot.ToString()) * _Level) * 100f;
                 percentString = "%";
             }
 
