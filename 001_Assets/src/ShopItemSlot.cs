@@ -140,18 +140,17 @@ namespace Torvaria
 				_GradeImg.color = Color.white;
 			}
 				
+			if (mMaterialSlot != null)
+			{
+				mMaterialSlot.gameObject.SetActive(bSeal);
+				if (bSeal)
+					mMaterialSlot.Init(item);
+			}
 			if (!bSeal)
 			{
 				bool bPice = DataInfoExtractor.IsPice(nItemID);
 				if (!bPice)
 				{
-					if (mMaterialSlot != null)
-					{
-						mMaterialSlot.gameObject.SetActive(bSeal);
-						if (bSeal)
-							mMaterialSlot.Init(item);
-					}
-
 					if (itemData.GetValueInt(ItemTableKey.type) == (int)ItemTable.ItemType.SoulStone)
 					{
 						_CharImg.gameObject.SetActive(true);
