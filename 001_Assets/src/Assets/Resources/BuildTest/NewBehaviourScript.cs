@@ -63,6 +63,7 @@ public class NewBehaviourScript : MonoBehaviour {
 				{
 					AssetBundleTableData List = ComPT.patchlist[i] as AssetBundleTableData;
 					if(Downloader.Error) yield break;
+					yield return(StartCoroutine(Downloader.DownLoadAssetBundle(List.Name, List.Ver,List.VersionName, List.IsText)));
 				}
 				for(int i = 0 ; i < ComPT.loadlist.Count ; i++)
 				{

@@ -94,6 +94,7 @@ public class OpeningDownloader :  MonoBehaviour {
 				yield break;
 			}
 			mLodingLabel.text = "Now Loading...(" + i + "/" + ComPT.patchlist.Count + ")";
+			yield return(StartCoroutine(Downloader.DownLoadAssetBundle(List.Name, List.Ver,List.VersionName, List.IsText)));
 		}
 		if(Downloader.Error)
 		{
